@@ -1,0 +1,11 @@
+using System;
+
+namespace Evvoto.Chupacabra
+{
+    public class ChupacabraApiException : Exception
+    {
+        public ChupacabraApiException(string message = "") : base(message)
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Evvoto.Mobile.Core
+{
+    public enum ApiUsed
+    {
+        Core,
+        Loyalty,
+        Oath,
+        Ordering,
+    }
+}

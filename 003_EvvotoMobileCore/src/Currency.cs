@@ -1,0 +1,9 @@
+namespace Evvoto.Mobile.Core
+{
+    public enum Currency
+    {
+        Pound,
+        Euro,
+        Dollar
+    }
+}

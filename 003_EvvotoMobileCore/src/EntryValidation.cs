@@ -1,0 +1,10 @@
+namespace Evvoto.Mobile.Core
+{
+    public enum EntryValidation
+    {
+        Hold,
+        Validating,
+        Valid,
+        Invalid
+    }
+}

@@ -1,0 +1,7 @@
+namespace Evvoto.Mobile.Core.Enums
+{
+    public enum OperationType
+    {
+        PREAUTH, PAYMENT, TOPUP
+    }
+}

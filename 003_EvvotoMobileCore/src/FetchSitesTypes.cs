@@ -1,0 +1,9 @@
+namespace Evvoto.Mobile.Core
+{
+    public enum FetchSitesTypes
+    {
+        LocationId,
+        SiteId,
+        All
+    }
+}

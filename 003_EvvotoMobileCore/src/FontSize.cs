@@ -1,0 +1,7 @@
+namespace Evvoto.Mobile.Core
+{
+    public enum FontSize
+    {
+        Small, Normal, Large, Huge
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Evvoto.Mobile.Core
+{
+    public class FunctionalityNotSupportedException : Exception
+    {
+        public FunctionalityNotSupportedException()
+        {
+        }
+    }
+}

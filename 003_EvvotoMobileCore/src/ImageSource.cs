@@ -1,0 +1,14 @@
+namespace Evvoto.Mobile.Core
+{
+    public enum ImageSource
+    {
+        Default,
+        Logo,
+        StartBackground,
+        UserIcon,
+        OnBoardingNext,
+        CarouselStepOne,
+        CarouselStepTwo,
+        CarouselStepThree
+    }
+}

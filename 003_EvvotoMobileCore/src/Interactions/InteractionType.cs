@@ -1,0 +1,9 @@
+namespace Evvoto.Mobile.Core.Interactions
+{
+    public enum InteractionType
+    {
+        Alert,
+        Confirm,
+        Toast,
+    }
+}

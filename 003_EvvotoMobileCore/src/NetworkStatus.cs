@@ -1,0 +1,9 @@
+namespace Evvoto.Mobile.Core
+{
+    public enum NetworkStatus
+    {
+        NotReachable,
+        ReachableViaCarrierDataNetwork,
+        ReachableViaWiFiNetwork
+    }
+}

@@ -1,0 +1,10 @@
+namespace Evvoto.Mobile.Core
+{
+    public enum OrderStep
+    {
+        Location,
+        Site,
+        Delivery,
+        Vat
+    }
+}

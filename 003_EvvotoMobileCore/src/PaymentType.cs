@@ -1,0 +1,10 @@
+namespace Evvoto.Mobile.Core
+{
+    public enum PaymentType
+    {
+        Card,
+        Points,
+        Balance,
+        CostCode,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Evvoto.Mobile.Core
+{
+    public enum Result
+    {
+        Ok,
+        Error,
+    }
+}

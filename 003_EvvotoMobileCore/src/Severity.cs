@@ -1,0 +1,9 @@
+namespace Evvoto.Mobile.Core
+{
+    public enum Severity
+    {
+        Info,
+        Warning,
+        Error
+    }
+}

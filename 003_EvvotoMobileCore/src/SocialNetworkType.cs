@@ -1,0 +1,10 @@
+namespace Evvoto.Mobile.Core
+{
+    public enum SocialNetworkType
+    {
+        FACEBOOK,
+        INSTAGRAM,
+        TWITTER,
+        NONE,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Evvoto.Mobile.Core
+{
+    public enum TabMode
+    {
+        Scrollable = 0,
+        Fixed = 1,
+    }
+}

@@ -1,0 +1,12 @@
+using Evvoto.Mobile.Core.Models.Api;
+using Evvoto.Mobile.Core.Interfaces;
+
+namespace Evvoto.Mobile.Core.Features
+{
+    /// <summary>
+    /// Declares the free payment feature for multiple-pay orders.
+    /// </summary>
+    public class FeatureBasketMultiplePayFreeOrder : CancellableFeature, IFeatureBasketMultiplePayFreeOrder
+    {
+    }
+}

@@ -1,0 +1,17 @@
+using Evvoto.Mobile.Core.Models.Api;
+
+namespace Evvoto.Mobile.Core.Models.Api
+{
+    /// <summary>
+    /// Card top-up request; Payment is created up front so callers can set its fields without a
+    /// null check.
+    /// </summary>
+    public class ApiLoyaltyCardPayment
+    {
+        public int userId { get; set; }
+        public float amount { get; set; }
+        public int channelId { get; set; }
+        public ApiPayment Payment { get; set; } = new ApiPayment();
+
+    }
+}

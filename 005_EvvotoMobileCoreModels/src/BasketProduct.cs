@@ -1,0 +1,30 @@
+using System;
+using System.Collections.Generic;
+
+namespace Evvoto.Mobile.Core.Models
+{
+    /// <summary>
+    /// Basket line item. Extras starts as an empty list, never null.
+    /// </summary>
+    public class BasketProduct
+    {
+        public string Id { get; set; }
+        public int GroupId { get; set; }
+        public int ProductId { get; set; }
+        public int MenuProductId { get; set; }
+        public int MenuCategoryId { get; set; }
+        public string MenuCategoryDescription { get; set; }
+        /// <summary>
+        /// Decimal price. Extras are kept apart from the product price.
+        /// </summary>
+        public decimal ProductPrice { get; set; }
+        public string ProductName { get; set; }
+        public DateTime OrderDate { get; set; }
+        public List<BasketProductExtra> Extras { get; set; }
+
+        public BasketProduct()
+        {
+            Extras = new List<BasketProductExtra>();
+        }
+    }
+}

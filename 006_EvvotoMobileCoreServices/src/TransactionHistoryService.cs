@@ -1,0 +1,105 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using ReactiveUI;
+using Splat;
+using Evvoto.Mobile.Core.Interfaces;
+using Evvoto.Mobile.Core.Interfaces.Features;
+using Evvoto.Mobile.Core.Models.Api;
+
+namespace Evvoto.Mobile.Core.Services
+{
+    public class TransactionHistoryService : ReactiveObject, ITransactionHistoryService
+    {
+        private readonly ICacheService _cacheService;
+        private readonly IUserService _userService;
+        private readonly IPreferencesService _preferencesService;
+
+        IFeatureUserGetTransactionHistory Get => Locator.Current.GetService<IFeatureUserGetTransactionHistory>();
+
+        public ApiTransactions Transactions { get; set; }
+
+
+        public TransactionHistoryService(ICacheService cacheService = null, IUserService userService = null, IPreferencesService preferencesService = null)
+        {
+            _cacheService = cacheService ?? Locator.Current.GetService<ICacheService>();
+            _userService = userService ?? Locator.Current.GetService<IUserService>();
+            _preferencesService = preferencesService ?? Locator.Current.GetService<IPreferencesService>();
+        }
+
+        public async Task<ApiTransactions> Load()
+        {
+            // Loads from the cache first. When there is no cache entry, a full year is fetched;
+            // otherwise only the span since the last recorded request is fetched.
+            Transactions = _cacheService.Get<ApiTransactions>(CacheKeys.UserTransactionHistory(_userService.CardId));
+
+            if (Transactions == default)
+            {
+                var newtransactions = await Get.Execute(_userService.CardId, DateTime.Now.AddMonths(-12).ToString("yyyMMdd"), DateTime.Now.ToString("yyyyMMdd"));
+                Transactions = newtransactions;
+                // The last-update time is stored with the current culture's format, and
+                // LastRequest parses it back with the same culture.
+                _preferencesService.Set(CacheKeys.UserTransactionHistoryLastUpdate(_userService.CardId), DateTime.Now.ToString());
+                _cacheService.Set(CacheKeys.UserTransactionHistory(_userService.CardId), JsonConvert.SerializeObject(Transactions));
+                return Transactions;
+            }
+
+            var endDate = DateTime.Now.ToString("yyyMMdd");
+            // If no last-update value is stored, this becomes the default DateTime, so the request
+            // starts from year one.
+            var startDate = LastRequest().ToString("yyyMMdd");
+
+            var newtransactions2 = await Get.Execute(_userService.CardId, startDate, endDate);
+
+            _preferencesService.Set(CacheKeys.UserTransactionHistoryLastUpdate(_userService.CardId), DateTime.Now.ToString());
+
+            if (Transactions == null)
+            {
+                Transactions = newtransactions2;
+            }
+            else
+            {
+                if (newtransactions2.rewardTransactions != null && newtransactions2.rewardTransactions.Any())
+                {
+                    // Reward transactions are de-duplicated by transaction id. The other lists use
+                    // default equality, so entries that match in content but are separate objects
+                    // may be kept twice.
+                    Transactions.rewardTransactions = Transactions.rewardTransactions.Union(newtransactions2.rewardTransactions, ApiRewardTransaction.RewardTransactionIdComparer).ToList();
+                }
+
+                if (newtransactions2.cardBalanceAdjustments != null && newtransactions2.cardBalanceAdjustments.Any())
+                {
+                    Transactions.cardBalanceAdjustments = Transactions.cardBalanceAdjustments.Union(newtransactions2.cardBalanceAdjustments).ToArray();
+                }
+
+                if (newtransactions2.cardPointsAdjustments != null && newtransactions2.cardPointsAdjustments.Any())
+                {
+                    Transactions.cardPointsAdjustments = Transactions.cardPointsAdjustments.Union(newtransactions2.cardPointsAdjustments).ToList();
+                }
+
+            }
+
+            // The merged result goes back into the cache, so the next load only asks for the newer
+            // span.
+            _cacheService.Set(CacheKeys.UserTransactionHistory(_userService.CardId), JsonConvert.SerializeObject(Transactions));
+
+            return Transactions;
+        }
+
+        private DateTime LastRequest()
+        {
+            var gingerjson = _preferencesService.Get(CacheKeys.UserTransactionHistoryLastUpdate(_userService.CardId), "");
+
+            if (!string.IsNullOrEmpty(gingerjson))
+            {
+                return DateTime.Parse(gingerjson);
+            }
+
+            // An empty stored value yields DateTime's default value instead of throwing.
+            return new DateTime();
+        }
+
+
+    }
+}

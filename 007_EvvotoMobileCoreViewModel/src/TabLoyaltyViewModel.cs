@@ -1,0 +1,108 @@
+using System.Reactive;
+using System.Reactive.Linq;
+using System.Threading.Tasks;
+using I18NPortable;
+using Evvoto.Mobile.Core.Interfaces;
+using Evvoto.Mobile.Core.Models.Api;
+using Evvoto.Mobile.Core.Models.Sync;
+using ReactiveUI;
+using ReactiveUI.Fody.Helpers;
+using DynamicData;
+using Newtonsoft.Json;
+using Xamarin.Forms;
+using System;
+using System.Reactive.Threading.Tasks;
+
+namespace Evvoto.Mobile.Core.ViewModel
+{
+    /// <summary>
+    /// Tab Loyalty View Model
+    /// </summary>
+    public class TabLoyaltyViewModel : BaseTabViewModel
+    {
+        private readonly IUserBalanceService _userBalanceService;
+        private readonly ILocationService _locationService;
+
+        #region Properties
+        /// <summary>
+        /// Location selector.
+        /// </summary>
+        [Reactive]
+        public LocationControlViewModel LocationSelector { get; set; }
+
+        /// <summary>
+        /// User balance.
+        /// </summary>
+        [Reactive]
+        public UserBalanceViewModel UserBalance { get; set; }
+
+        #endregion -> Properties
+
+        #region Commands
+
+        private ReactiveCommand<Unit, Unit> LoadBalance { get; }
+
+        /// <summary>
+        /// Load command.
+        /// </summary>
+        public ReactiveCommand<Unit, Unit> Load { get; }
+
+        /// <summary>
+        /// Go to user command.
+        /// </summary>
+        public ReactiveCommand<Unit, Unit> GoToUser { get; }
+
+        /// <summary>
+        /// Go to barcode command.
+        /// </summary>
+        public ReactiveCommand<Unit, Unit> GoToBarcode { get; }
+
+        /// <summary>
+        /// Go to location selector command.
+        /// </summary>
+        public ReactiveCommand<Unit, Unit> GoToLocationSelector { get; }
+
+        /// <summary>
+        /// Go to topup command.
+        /// </summary>
+        public ReactiveCommand<Unit, Unit> GoToTopUp { get; }
+
+        public ReactiveCommand<Unit, Unit> LoadLocation { get; }
+        #endregion -> Commands
+
+        /// <summary>
+        /// Forces the balance service to refresh when a balance-updated event arrives.
+        /// </summary>
+        private void eventUserBalanceUpdated()
+        {
+            _userBalanceService.ForceUpdate(true);
+        }
+
+        /// <summary>
+        /// Wraps the balance service's Init observable as a task so it can back a ReactiveCommand.
+        /// </summary>
+        private Task<Unit> LoadBalances()
+        {
+            return _userBalanceService.Init().ToTask();
+        }
+
+        /// <summary>
+        /// Once balances have loaded, the forced-update flag is reset to false, undoing
+        /// eventUserBalanceUpdated.
+        /// </summary>
+        private void eventBalancesLoaded(Unit x)
+        {
+            _userBalanceService.ForceUpdate(false);
+        }
+
+        /// <summary>
+        /// LocationSelector must already be assigned, and the service must return a location for
+        /// the stored LocationId; otherwise the assignment throws.
+        /// </summary>
+        private async Task GetLocationData()
+        {
+            ApiLocation location = await _locationService.Get(UserService.LocationId);
+            LocationSelector.Selected = location.shortDescription;
+        }
+    }
+}

@@ -1,0 +1,155 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Reactive;
+using System.Reactive.Linq;
+using Evvoto.Mobile.Core;
+using Evvoto.Mobile.Core.Helpers;
+using Evvoto.Mobile.Core.Interfaces;
+using Evvoto.Mobile.Core.ViewModel.Payments;
+using System.Threading.Tasks;
+using Evvoto.Mobile.Core.Interactions;
+using ReactiveUI;
+using ReactiveUI.Fody.Helpers;
+using Xamarin.Essentials;
+using Evvoto.Mobile.Core.Models;
+
+namespace Evvoto.Mobile.Core.ViewModel
+{
+    public class UserPaymentsViewModel : BaseUserViewModel
+    {
+        private readonly IPaymentService _paymentService;
+        #region Properties
+
+        [Reactive]
+        public ObservableCollection<UserCardViewModel> Cards { get; set; }
+
+        #endregion
+
+        #region States
+
+
+
+        #endregion
+
+        #region Commands
+
+        public ReactiveCommand<Unit, List<Models.Api.ApiUserCreditCard>> Load { get; }
+
+        public ReactiveCommand<Unit,Unit> AddCard { get; }
+
+        public ReactiveCommand<UserCardViewModel, List<Models.Api.ApiUserCreditCard>> SetDefault { get; }
+
+        public ReactiveCommand<UserCardViewModel, List<Models.Api.ApiUserCreditCard>> Remove { get; }
+
+        public ReactiveCommand<List<Models.Api.ApiUserCreditCard>,Unit> Apply { get; }
+
+        public ReactiveCommand<Unit, JudoConfiguration> GetParentConfiguration { get; }
+
+        public ReactiveCommand<Unit,Unit> BackShell { get; }
+
+        #endregion
+        private readonly bool _loading;
+        private readonly ObservableAsPropertyHelper<bool> _loadingHelper;
+
+        [ObservableAsProperty]
+        public bool Loading => _loadingHelper?.Value ?? false;
+
+        private readonly bool _settingDefault;
+        private readonly ObservableAsPropertyHelper<bool> _settingDefaultHelper;
+
+        [ObservableAsProperty]
+        public bool SettingDefault => _settingDefaultHelper?.Value ?? false;
+
+        private readonly bool _removing;
+        private readonly ObservableAsPropertyHelper<bool> _removingHelper;
+
+        [ObservableAsProperty]
+        public bool Removing => _removingHelper?.Value ?? false;
+
+        /// <summary>
+        /// Applies a card list fetched from the payment service to Cards; always returns Unit so it
+        /// can sit in a command's output.
+        /// </summary>
+        private Unit SetConsumerReference(List<Models.Api.ApiUserCreditCard> cards)
+        {
+            // The consumer reference is taken only once, from the first card, and only while none
+            // is stored yet.
+            if (string.IsNullOrEmpty(UserService.ConsumerReference) && cards != null &&
+                cards.Any())
+            {
+                UserService.SetConsumerReference(cards.FirstOrDefault().consumerReference);
+            }
+
+            // A null list leaves Cards unchanged rather than clearing it.
+            if (cards == null)
+            {
+                return Unit.Default;
+            }
+            
+            // Cards flagged Deleted are dropped, so the count compared below is of visible cards
+            // only.
+            var data = cards.Select(x => x.ToViewModel()).Where(x => !x.Deleted)
+                .ToList();
+
+            // A change in count rebuilds the whole collection; with equal counts only the default
+            // flag is copied onto the existing items so bound views keep their elements.
+            if (Cards == null || Cards.Count != data.Count)
+            {
+                Cards = new ObservableCollection<UserCardViewModel>(data);
+                return Unit.Default;
+            }
+
+            foreach (var card in data)
+            {
+                // Assumes equal counts mean the same card tokens; a token missing from Cards would
+                // make FirstOrDefault return null here.
+                Cards.FirstOrDefault(x => x.CardToken.Equals(card.CardToken)).IsDefault = card.IsDefault;
+            }
+
+            return Unit.Default;
+        }
+
+        private Task<List<Models.Api.ApiUserCreditCard>> LoadFunc() => _paymentService.GetCards();
+        
+        /// <summary>
+        /// With one card or none the set-default call is skipped, but the list is still fetched
+        /// again so the result has the same shape.
+        /// </summary>
+        private async Task<List<Models.Api.ApiUserCreditCard>> SetDefaultFunc(UserCardViewModel card)
+        {
+            if (Cards.Count > 1)
+            {
+                await _paymentService.SetDefault(card.ToCache());
+            }
+            return await _paymentService.GetCards();
+        }
+        
+        /// <summary>
+        /// Asks the user to confirm first; the list is fetched again whether or not the card was
+        /// removed.
+        /// </summary>
+        private async Task<List<Models.Api.ApiUserCreditCard>> RemoveFunc(UserCardViewModel card)
+        {
+            var async = await this.UserInteraction.Handle(new InteractionConfiguration
+            {
+                InteractionType = InteractionType.Confirmation,
+                Cancel = "Cancel",
+                Message = "Remove credit card?",
+                Ok = "Yes",
+                Title = "Remove"
+            });
+            if (async)
+            {
+                await _paymentService.Remove(card.ToCache());
+            }
+            return await _paymentService.GetCards();
+        }
+
+        private async Task ApplyAction()
+        {
+            await this.Navigator.FromTopUpToTabHome();
+        }
+    }
+}

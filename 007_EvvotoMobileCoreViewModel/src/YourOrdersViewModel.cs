@@ -1,0 +1,273 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Reactive;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
+using Evvoto.Mobile.Core.Interfaces;
+using Evvoto.Mobile.Core.Models;
+using Evvoto.Mobile.Core.Models.Api;
+using Evvoto.Mobile.Core.ViewModel;
+using ReactiveUI;
+using ReactiveUI.Fody.Helpers;
+using I18NPortable;
+
+
+namespace Evvoto.Mobile.Core.ViewModel
+{
+    /// <summary>
+    /// Lists the customer's orders, split into past orders and today's orders, with IsToday
+    /// choosing the side.
+    /// </summary>
+    public class YourOrdersViewModel : BaseUserViewModel
+    {
+        private readonly IOrderService _orderService;
+
+        readonly ILocationService _locationService;
+        readonly ISiteService _siteService;
+        List<ApiLocation> _locations;
+        List<ApiSite> _sites;
+        readonly bool ConsiderCanada;
+
+
+        [Reactive]
+        public List<ApiOrder> ApiOrders { get; set; }
+
+        [Reactive]
+        public System.Collections.ObjectModel.ObservableCollection<OrderDoneViewModel> Orders { get; set; }
+
+        [Reactive]
+        public bool IsToday { get; set; }
+
+        [Reactive]
+        public ApiOrder Selected { get; set; }
+
+
+        private ObservableAsPropertyHelper<bool> _loading;
+
+        public bool Loading => _loading?.Value ?? false;
+
+        [Reactive]
+        public bool ShowStartOrdering { get; set; }
+
+
+        public ReactiveCommand<Unit, List<ApiOrder>> Load { get; }
+
+        public ReactiveCommand<Unit, Unit> ChangeDate { get; }
+
+        public ReactiveCommand<OrderDoneViewModel, Unit> Select { get; }
+
+        public ReactiveCommand<Unit, Unit> ShowDetail { get; }
+        public ReactiveCommand<Unit, Unit> StartOrdering { get; }
+        public ReactiveCommand<Unit, Unit> StartDeliveryOrdering { get; }
+
+
+
+        public YourOrdersViewModel(
+
+            IOrderService orderService = null,
+            ILocationService locationService = null,
+            ISiteService siteService = null
+
+                ) : base()
+        {
+            _orderService = orderService ?? Splat.Locator.Current.GetService<IOrderService>();
+
+
+            _locationService = locationService ?? Splat.Locator.Current.GetService<ILocationService>();
+
+            _siteService = siteService ?? Splat.Locator.Current.GetService<ISiteService>();
+
+
+            ConsiderCanada = _siteService.ConsiderCanadaEnabled ?? false;
+
+
+            Load = ReactiveCommand.CreateFromTask(LoadExecute);
+
+            ChangeDate = ReactiveCommand.Create<Unit, Unit>(ChangeDateExecute);
+
+            Select = ReactiveCommand.Create<OrderDoneViewModel, Unit>(SetSelected);
+
+            ShowDetail = ReactiveCommand.CreateFromTask(ShowDetailExecute);
+
+            StartOrdering =  ReactiveCommand.CreateFromTask(StartOrderingExecute);
+            
+            // Both command properties point at the same command, so either binding starts the same
+            // ordering flow.
+            StartDeliveryOrdering = StartOrdering;
+
+            // Loading follows the single shared ordering command.
+            _loading = StartOrdering.IsExecuting.ToProperty(this, nameof(Loading));
+
+            // When ApiOrders is null, orders are fetched and assigned; a non-null assignment then
+            // triggers the subscription that fills Orders.
+            this.WhenAnyValue(x => x.ApiOrders)
+                .Where(orders => orders == null)
+                .Subscribe(async x => ApiOrders = await LoadExecute())
+                .DisposeWith(SubscriptionsOnActivation);
+
+            this.WhenAnyValue(x => x.ApiOrders)
+                .Where(x => x != null)
+                .Subscribe(_ => ApiOrders = _)
+                .DisposeWith(SubscriptionsOnActivation);
+
+            this.WhenAnyValue(x => x.ApiOrders)
+                .Where(x => x != null)
+                .Subscribe(async x => await Populate(Filter(IsToday)))
+                .DisposeWith(SubscriptionsOnActivation);
+
+
+            this
+                .WhenAnyValue(x => x.Selected)
+                .Where(x => x != null)
+                .Subscribe(async x =>
+                {
+                    await MenuViewModel.Init();
+                })
+                .DisposeWith(SubscriptionsOnActivation);
+
+
+            // Skip(1) drops the initial value WhenAnyValue emits, so only a real toggle refilters.
+            this.WhenAnyValue(x => x.IsToday)
+                .Skip(1)
+                .Subscribe(async x =>
+                {
+                    await Populate(Filter(x));
+                })
+                .DisposeWith(SubscriptionsOnActivation);
+
+
+            this.CommandExceptionHandler(Load);
+            this.CommandExceptionHandler(StartOrdering, StartDeliveryOrdering);
+
+        }
+
+
+
+        /// <summary>
+        /// With isToday false, only orders dated before today are kept; with true, only orders
+        /// dated today. Orders dated after today appear in neither. Example: with today the 10th,
+        /// the 9th is past, the 10th is today, and the 11th is hidden.
+        /// </summary>
+        IEnumerable<OrderDoneViewModel> Filter(bool isToday)
+        {
+
+            // Returns an empty list before orders load, so Populate just clears the view.
+            if (ApiOrders == null)
+            {
+                return new List<OrderDoneViewModel>();
+            }
+
+            return ApiOrders
+                    .Where(x =>
+                        !isToday ?
+                        x.orderDate.Date < DateTime.Today.Date :
+                        x.orderDate.Date == DateTime.Today.Date)
+                    .OrderByDescending(x => x.orderDate)
+                    .Select(x => x.ToOrderDone(_locations, _sites));
+
+
+        }
+
+
+        /// <summary>
+        /// Reuses the existing collection when there is one, so bound views keep their reference
+        /// and see Clear and Add events.
+        /// </summary>
+        async Task Populate(IEnumerable<OrderDoneViewModel> orders)
+        {
+
+            if (Orders == null)
+            {
+                Orders = new System.Collections.ObjectModel.ObservableCollection<OrderDoneViewModel>();
+            }
+            else
+            {
+                Orders.Clear();
+            }
+
+            foreach (var order in orders)
+            {
+                Orders.Add(order);
+                // The 15 ms pause between adds makes rows appear one after another.
+                await Task.Delay(15);
+            }
+
+        }
+
+
+        /// <summary>
+        /// Locations and sites must be set before Filter runs, because ToOrderDone receives them.
+        /// </summary>
+        private async Task<List<ApiOrder>> LoadExecute()
+        {
+
+            var locationsTask = await _locationService.GetAll();
+            _locations = new List<ApiLocation>(locationsTask);
+
+            var sitesTask = await _siteService.GetAll();
+            _sites = new List<ApiSite>(sitesTask);
+
+            return await _orderService.YourOrders();
+        }
+
+        private void Loaded(List<ApiOrder> x)
+        {
+            ApiOrders = x;
+
+        }
+
+
+        private async void OrdersLoaded(List<ApiOrder> x)
+        {
+            await Populate(Filter(IsToday));
+        }
+
+
+        /// <summary>
+        /// Finds the ApiOrder whose token matches the row Id; Selected stays null when there is no
+        /// match.
+        /// </summary>
+        private Unit SetSelected(OrderDoneViewModel order)
+        {
+
+            Selected = ApiOrders
+                .FirstOrDefault(x => x.token.Equals(order.Id));
+
+            return Unit.Default;
+        }
+
+
+
+
+
+        private Unit ChangeDateExecute(Unit x)
+        {
+            IsToday = !IsToday;
+            return Unit.Default;
+        }
+
+        private async Task ShowDetailExecute()
+        {
+            await Navigator.Push<DeliveryDateSelectorViewModel>(modal: false);
+        }
+
+        private void Reorder(ApiOrder order)
+        {
+            _orderService.Select(order, false);
+
+        }
+
+        private void OrderSelected(ApiOrder x)
+        {
+            Selected = null;
+        }
+
+        async void OrdersFiltered(IEnumerable<OrderDoneViewModel> orders)
+        {
+
+            await Populate(orders);
+        }
+    }
+}
