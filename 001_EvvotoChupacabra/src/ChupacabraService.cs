@@ -52,7 +52,7 @@ namespace Evvoto.Chupacabra
             };
             // Refit builds the IChupacabraApi implementation over this client, so all calls share
             // the handler chain above.
-            _api = RestService.For<IChupacabraApi>(client);
+            _api = RestService.For<IChupacabraApi>(client, new RefitSettings(new NewtonsoftJsonContentSerializer()));
             // The saved token is optional. Without one, only unauthenticated calls or GetToken can
             // be made until a token is set.
             if (token != null)

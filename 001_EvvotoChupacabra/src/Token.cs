@@ -21,7 +21,7 @@ namespace Evvoto.Chupacabra
         public Token(string connection)
         {
             Connection = connection;
-            var passphrase = CryptoService.DecryptStringV1(Connection, "CONNECTION_PASSPHRASE_PLACEHOLDER");
+            var passphrase = CryptoService.DecryptStringV1(Connection, Environment.GetEnvironmentVariable("RENBEMEX_CONNECTION_PASSPHRASE") ?? "CONNECTION_PASSPHRASE_PLACEHOLDER");
             ChupacabraToken = passphrase.Split('|')[0];
             ChupacabraSecret = passphrase.Split('|')[1];
         }
