@@ -3,6 +3,8 @@ namespace Evvoto.Mobile.Core
     public enum Confirm
     {
         UserNotFound,
-        UserNeedActivation
+        UserNeedActivation,
+        Yes,
+        UserIsInactive = UserNeedActivation
     }
 }

@@ -4,6 +4,11 @@ namespace Evvoto.Mobile.Core
     {
         Pound,
         Euro,
-        Dollar
+        Dollar,
+        GBP = Pound,
+        EUR = Euro,
+        USD = Dollar,
+        Eur = Euro,
+        Usd = Dollar
     }
 }

@@ -3,6 +3,12 @@ namespace Evvoto.Mobile.Core
     public enum EntryState
     {
         Hold,
-        Focused
+        Focused,
+        Error,
+        Unfocused = Hold,
+        NotFocused = Hold,
+        Normal = Hold,
+        None = Hold,
+        Active = Focused
     }
 }

@@ -5,6 +5,15 @@ namespace Evvoto.Mobile.Core
         Hold,
         Validating,
         Valid,
-        Invalid
+        Invalid,
+        Pending = Validating,
+        Ok = Hold,
+        ValidationSuccess = Valid,
+        ValidationError = Invalid,
+        None = Hold,
+        OK = Valid,
+        Validate = Validating,
+        Error = Invalid,
+        Indifferent = Hold
     }
 }

@@ -8,6 +8,16 @@ namespace Evvoto.Mobile.Core
         UserRefreshNeeded,
         Redeemed,
         Rescan,
-        AlreadyScanned
+        AlreadyScanned,
+        Maxed,
+        Unreached = Idle,
+        Expired = UserRefreshNeeded,
+        RecentlyUpdated = AlreadyScanned,
+        Failed = Rescan,
+        InvalidCode = Invalid,
+        RequestRefresh = UserRefreshNeeded,
+        NotEnoughCredit = Maxed,
+        ClientError = Rescan,
+        AlreadySent = AlreadyScanned
     }
 }

@@ -5,6 +5,11 @@ namespace Evvoto.Mobile.Core
         Location,
         Site,
         Delivery,
-        Vat
+        Vat,
+        DeliveryLocation = Delivery,
+        Locations = Location,
+        Sites = Site,
+        DeliveryLocations = Delivery,
+        VatTypes = Vat
     }
 }

@@ -6,5 +6,10 @@ namespace Evvoto.Mobile.Core
         Points,
         Balance,
         CostCode,
+        Free,
+        POINTS = Points,
+        BALANCE = Balance,
+        COSTCENTRE = CostCode,
+        Cashless = Balance
     }
 }

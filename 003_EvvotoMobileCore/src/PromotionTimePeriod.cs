@@ -2,6 +2,6 @@ namespace Evvoto.Mobile.Core
 {
     public enum PromotionTimePeriod
     {
-        OneMonth, ThreeMonths, OneYear
+        OneMonth, ThreeMonths, OneYear, ThreeYears
     }
 }

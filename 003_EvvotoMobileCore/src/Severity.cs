@@ -4,6 +4,7 @@ namespace Evvoto.Mobile.Core
     {
         Info,
         Warning,
-        Error
+        Error,
+        Critical
     }
 }

@@ -27,4 +27,19 @@ namespace Evvoto.Mobile.Core.Models
             Extras = new List<BasketProductExtra>();
         }
     }
+
+    /// <summary>
+    /// Option chosen with a basket product. TotalPrice (Quantity times Price) is set only for
+    /// options of a multiple-quantity group, which also have IsMultiple set.
+    /// </summary>
+    public class BasketProductExtra
+    {
+        public int Id { get; set; }
+        public int ProductGroupId { get; set; }
+        public string Name { get; set; }
+        public decimal Price { get; set; }
+        public int Quantity { get; set; }
+        public decimal TotalPrice { get; set; }
+        public bool IsMultiple { get; set; }
+    }
 }

@@ -2,6 +2,6 @@ namespace Evvoto.Mobile.Core.Enums
 {
     public enum OperationType
     {
-        PREAUTH, PAYMENT, TOPUP
+        PREAUTH, PAYMENT, TOPUP, PreAuthorization, PaymentMethod, TopUp, PAYMENT_AS_HOP
     }
 }

@@ -5,5 +5,16 @@ namespace Evvoto.Mobile.Core.Interactions
         Alert,
         Confirm,
         Toast,
+        YesNo = Confirm,
+        Info = Alert,
+        Notification = Toast,
+        Confirmation = Confirm,
+        YesNoDialog = Confirm,
+        Error = Alert,
+        Ok = Alert,
+        Instant = Alert,
+        Complicated = Alert,
+        CONFIRMATION = Confirm,
+        Basic = Alert,
     }
 }

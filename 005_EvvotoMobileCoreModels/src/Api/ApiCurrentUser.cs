@@ -48,4 +48,10 @@ namespace Evvoto.Mobile.Core.Models.Api
 		public DateTime createdAt { get; set; }
 		public DateTime updatedAt { get; set; }
 	}
+
+	public class ApiUserContactMethod
+	{
+		public int contactMethodId { get; set; }
+		public bool enabled { get; set; }
+	}
 }

@@ -84,4 +84,8 @@ namespace Evvoto.Mobile.Core.Models.Api
         public DateTime createdAt { get; set; }
     }
 
+    public class ApiEvoucherAdminPerson
+    {
+    }
+
 }

@@ -85,4 +85,8 @@ namespace Evvoto.Mobile.Core.Models.Api
 		public bool displayTitle { get; set; }
 		public int orderGroup { get; set; }
 	}
+
+	public class ApiEvoucherUserPerson
+	{
+	}
 }

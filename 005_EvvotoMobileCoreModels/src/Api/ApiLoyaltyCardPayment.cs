@@ -1,5 +1,3 @@
-using Evvoto.Mobile.Core.Models.Api;
-
 namespace Evvoto.Mobile.Core.Models.Api
 {
     /// <summary>
@@ -13,5 +11,14 @@ namespace Evvoto.Mobile.Core.Models.Api
         public int channelId { get; set; }
         public ApiPayment Payment { get; set; } = new ApiPayment();
 
+    }
+
+    public class ApiPayment
+    {
+        public string paymentId { get; set; }
+        public string transactionId { get; set; }
+        public string merchantId { get; set; }
+        public string result { get; set; }
+        public string reason { get; set; }
     }
 }

@@ -1,4 +1,3 @@
-using Evvoto.Mobile.Core.Models.Api;
 using System;
 using System.Collections.Generic;
 
@@ -19,5 +18,9 @@ namespace Evvoto.Mobile.Core.Models.Api
 		public DateTime updatedAt { get; set; }
 		public List<ApiSiteMenu> SiteMenus { get; set; }
 		public List<ApiMenuCategory> menuCategories { get; set; }
+	}
+
+	public class ApiSiteMenu
+	{
 	}
 }

@@ -15,4 +15,12 @@ namespace Evvoto.Mobile.Core.Models.Api
 		public bool available { get; set; }
 
 	}
+
+	/// <summary>
+	/// Menu category with its image, as listed per menu.
+	/// </summary>
+	public class ApiMenuCategoryDetailed : ApiMenuCategory
+	{
+		public string imageUrl { get; set; }
+	}
 }

@@ -1,5 +1,3 @@
-using Evvoto.Mobile.Core.Models.Api;
-
 namespace Evvoto.Mobile.Core.Models.Api
 {
     /// <summary>
@@ -12,5 +10,17 @@ namespace Evvoto.Mobile.Core.Models.Api
 		public string description { get; set; }
 		public decimal priceChange { get; set; }
 		public ApiProductOptionGroup OptionGroup { get; set; }
+	}
+
+	/// <summary>
+	/// Group of options of a product; the quantity limits are nullable.
+	/// </summary>
+	public class ApiProductOptionGroup
+	{
+		public int optionGroupId { get; set; }
+		public string description { get; set; }
+		public bool allowMultipleQuantities { get; set; }
+		public int? minimumQuantity { get; set; }
+		public int? maximumQuantity { get; set; }
 	}
 }

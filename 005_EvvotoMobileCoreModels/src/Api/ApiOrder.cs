@@ -1,4 +1,3 @@
-using Evvoto.Mobile.Core.Models.Api;
 using System;
 using System.Collections.Generic;
 
@@ -66,7 +65,7 @@ namespace Evvoto.Mobile.Core.Models.Api
         public ApiOrderUser ApiOrderUser { get; set; }
         public List<ApiOrderLine> orderLines { get; set; }
         public ApiOrderStatus orderStatus { get; set; }
-        public ApiOrderSite ApiOrderSite { get; set; }
+        public ApiSite ApiOrderSite { get; set; }
         /// <summary>
         /// A list here, whereas ApiMultiplePaidOrder holds a single payment object.
         /// </summary>
@@ -75,7 +74,7 @@ namespace Evvoto.Mobile.Core.Models.Api
         /// A single object despite the plural name, so a JSON array under this key fails
         /// deserialization.
         /// </summary>
-        public ApiOrderRewardTransaction OrderRewardTransactions { get; set; }
+        public ApiRewardTransaction OrderRewardTransactions { get; set; }
     }
 
     public class ApiOrderStatus
@@ -88,60 +87,7 @@ namespace Evvoto.Mobile.Core.Models.Api
         public System.DateTime updatedAt { get; set; }
     }
 
-    public class ApiOrderSite
+    public class ApiOrderUser
     {
-        public int siteId { get; set; }
-        public int tenantId { get; set; }
-        public string code { get; set; }
-        public string description { get; set; }
-        public string address1 { get; set; }
-        public string address2 { get; set; }
-        public string postCode { get; set; }
-        public string telephone { get; set; }
-        public bool enabled { get; set; }
-        public int locationId { get; set; }
-        /// <summary>
-        /// Coordinates are int here but nullable float in ApiLocation, so any fractional part sent
-        /// by the service cannot be held.
-        /// </summary>
-        public int latitude { get; set; }
-        public int longitude { get; set; }
-        public string detail { get; set; }
-        public string imageUrl { get; set; }
-        public bool collection { get; set; }
-        public bool delivery { get; set; }
-        public int createdBy { get; set; }
-        public int updatedBy { get; set; }
-        public System.DateTime createdAt { get; set; }
-        public System.DateTime updatedAt { get; set; }
-    }
-
-    public class ApiOrderRewardTransaction
-    {
-        public int rewardTransactionId { get; set; }
-        public string reference { get; set; }
-        public int locationId { get; set; }
-        public int siteId { get; set; }
-        public int channelId { get; set; }
-        public object deviceId { get; set; }
-        public int userId { get; set; }
-        public int cardId { get; set; }
-        public object cardTypeId { get; set; }
-        public int orderId { get; set; }
-        public string firstName { get; set; }
-        public string lastName { get; set; }
-        /// <summary>
-        /// totalAmount is float while totalVat and totalDiscount are decimal.
-        /// </summary>
-        public float totalAmount { get; set; }
-        public decimal totalVat { get; set; }
-        public decimal totalDiscount { get; set; }
-        public int totalPointsEarned { get; set; }
-        public int totalPointsRedeemed { get; set; }
-        public int totalQty { get; set; }
-        public int createdBy { get; set; }
-        public int updatedBy { get; set; }
-        public DateTime createdAt { get; set; }
-        public DateTime updatedAt { get; set; }
     }
 }

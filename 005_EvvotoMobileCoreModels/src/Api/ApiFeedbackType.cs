@@ -1,0 +1,8 @@
+namespace Evvoto.Mobile.Core.Models.Api
+{
+    public class ApiFeedbackType
+    {
+        public int feedbackTypeId { get; set; }
+        public string subject { get; set; }
+    }
+}
