@@ -10,6 +10,7 @@ using Evvoto.Mobile.Core.Models;
 using Evvoto.Mobile.Core.Models.Api;
 
 using I18NPortable;
+using Splat;
 
 namespace Evvoto.Mobile.Core.Features
 {

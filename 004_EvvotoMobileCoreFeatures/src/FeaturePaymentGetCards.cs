@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Evvoto.Chupacabra;
-using Evvoto.Mobile.Core.Features.Extensions.Payments;
 using Evvoto.Mobile.Core.Interfaces;
 using Evvoto.Mobile.Core.Models.Api;
+using Splat;
 
 namespace Evvoto.Mobile.Core.Features
 {

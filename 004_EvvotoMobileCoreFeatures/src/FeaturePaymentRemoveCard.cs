@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Threading.Tasks;
-using Evvoto.Mobile.Core.Features.Extensions.Payments;
 using Evvoto.Mobile.Core.Interfaces;
 using Evvoto.Mobile.Core.Models.Api;
 using Newtonsoft.Json;

@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using Evvoto.Chupacabra;
-using Evvoto.Mobile.Core.Features.Extensions.Payments;
 using Evvoto.Mobile.Core.Interfaces;
 using Evvoto.Mobile.Core.Models.Api;
 using Newtonsoft.Json;

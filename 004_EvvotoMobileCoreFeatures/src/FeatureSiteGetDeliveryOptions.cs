@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Evvoto.Chupacabra;
-using Evvoto.Mobile.Core.Features.Extensions;
 using Evvoto.Mobile.Core.Interfaces.Features;
 using Evvoto.Mobile.Core.Interfaces;
 using Evvoto.Mobile.Core.Models.Api;
+using Splat;
 
 namespace Evvoto.Mobile.Core.Features
 {
