@@ -5,6 +5,7 @@ using Evvoto.Chupacabra;
 using Evvoto.Mobile.Core.Interfaces.Features;
 using Evvoto.Mobile.Core.Interfaces;
 using Evvoto.Mobile.Core.Models.Api;
+using Splat;
 
 namespace Evvoto.Mobile.Core.Features
 {
@@ -26,7 +27,7 @@ namespace Evvoto.Mobile.Core.Features
         {
             // Uses the same key and session as the current-site lookup, so the two share one
             // cached site list.
-            var sites = await _cacheService.GetOrFetchLatest<IEnumerable<ApiSite>>(CacheKeys.Sites, () => _chupacabraService.GetSites(CancellationToken.Token), session: "Session");
+            var sites = await _cacheService.GetOrFetchLatest<IEnumerable<ApiSite>>(CacheKeys.Sites, () => _chupacabraService.GetSites(CancellationToken.Token), tag: "Session");
             // The filter is applied after reading the cache, so disabled sites stay cached but are
             // never returned.
             return sites.Where(x => x.enabled);

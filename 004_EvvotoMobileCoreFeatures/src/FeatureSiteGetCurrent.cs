@@ -5,6 +5,7 @@ using Evvoto.Chupacabra;
 using Evvoto.Mobile.Core.Interfaces.Features;
 using Evvoto.Mobile.Core.Interfaces;
 using Evvoto.Mobile.Core.Models.Api;
+using Splat;
 
 namespace Evvoto.Mobile.Core.Features
 {
@@ -28,7 +29,7 @@ namespace Evvoto.Mobile.Core.Features
         {
             // This shares the site cache with the feature that lists all sites, so either one can
             // fill it.
-            var sites = await _cacheService.GetOrFetchLatest<IEnumerable<ApiSite>>(CacheKeys.Sites, () => _chupacabraService.GetSites(CancellationToken.Token), session: "Session");
+            var sites = await _cacheService.GetOrFetchLatest<IEnumerable<ApiSite>>(CacheKeys.Sites, () => _chupacabraService.GetSites(CancellationToken.Token), tag: "Session");
             // Returns null when no site matches. Disabled sites are not filtered out here.
             return sites.FirstOrDefault(x => 
                 x.siteId == _userService.SiteId);

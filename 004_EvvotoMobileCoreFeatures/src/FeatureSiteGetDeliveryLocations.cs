@@ -4,6 +4,7 @@ using Evvoto.Chupacabra;
 using Evvoto.Mobile.Core.Interfaces.Features;
 using Evvoto.Mobile.Core.Interfaces;
 using Evvoto.Mobile.Core.Models.Api;
+using Splat;
 
 namespace Evvoto.Mobile.Core.Features
 {
@@ -31,7 +32,7 @@ namespace Evvoto.Mobile.Core.Features
             // locations.
             var result = _cacheService.GetOrFetchLatest<IEnumerable<ApiDeliveryLocation>>(CacheKeys.DeliveryLocations,
                                              () => _chupacabraService.GetDeliveryLocations(CancellationToken.Token),
-                                             session: "Session");
+                                             tag: "Session");
 
             return result;
         }

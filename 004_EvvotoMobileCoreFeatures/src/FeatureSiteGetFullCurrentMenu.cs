@@ -31,7 +31,7 @@ namespace Evvoto.Mobile.Core.Features
         public async Task<List<ApiMenu>> Execute(DateTime time = new DateTime())
         {
             var menu =
-                await _cacheService.GetOrFetchLatest(CacheKeys.SiteMenu(_userService.SiteId),
+                await _cacheService.GetOrFetchLatest<List<ApiMenu>>(CacheKeys.SiteMenu(_userService.SiteId),
                     () => _chupacabraService.GetMenu(_userService.SiteId, CancellationToken.Token));
 
             // The time-filtered fetch goes to the service on every call, never the cache; it

@@ -30,7 +30,7 @@ namespace Evvoto.Mobile.Core.Features
         public async Task<List<ApiMenu>> Execute(DateTime time = new DateTime())
         {
             var menu =
-                await _cacheService.GetOrFetchLatest(CacheKeys.SiteMenu(_userService.SiteId),
+                await _cacheService.GetOrFetchLatest<List<ApiMenu>>(CacheKeys.SiteMenu(_userService.SiteId),
                     () => _chupacabraService.GetMenu(_userService.SiteId, CancellationToken.Token));
 
             var list = JsonConvert.DeserializeObject<List<ApiProductGroup>>(await _chupacabraService.GetMenu(_userService.SiteId, time.ToString("HH:mm"), CancellationToken.Token))

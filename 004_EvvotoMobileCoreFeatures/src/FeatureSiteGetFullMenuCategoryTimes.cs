@@ -29,7 +29,7 @@ namespace Evvoto.Mobile.Core.Features
         public async Task<List<ApiMenu>> Execute(DateTime time = new DateTime())
         {
             var menu =
-                         await _cacheService.GetOrFetchLatest(CacheKeys.SiteMenu(_userService.SiteId),
+                         await _cacheService.GetOrFetchLatest<List<ApiMenu>>(CacheKeys.SiteMenu(_userService.SiteId),
                             () => _chupacabraService.GetMenu(_userService.SiteId, CancellationToken.Token));
 
             // Iterates snapshots so removing categories does not invalidate the enumerators.

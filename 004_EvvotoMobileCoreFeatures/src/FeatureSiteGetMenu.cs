@@ -33,7 +33,7 @@ namespace Evvoto.Mobile.Core.Features
         {
             // The fetch delegate reads the site id when invoked, so it uses the current user's
             // site at fetch time.
-            return _cacheService.GetOrFetchLatest(CacheKeys.SiteMenu(_userService.SiteId),
+            return _cacheService.GetOrFetchLatest<List<ApiMenu>>(CacheKeys.SiteMenu(_userService.SiteId),
                 () => _chupacabraService.GetMenu(_userService.SiteId, CancellationToken.Token));
         }
     }

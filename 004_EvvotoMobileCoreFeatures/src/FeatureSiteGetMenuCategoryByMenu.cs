@@ -32,7 +32,7 @@ namespace Evvoto.Mobile.Core.Features
 		/// </summary>
 		public Task<List<ApiMenuCategoryDetailed>> Execute(int menuId)
 		{
-			return _cacheService.GetOrFetchLatest(
+			return _cacheService.GetOrFetchLatest<List<ApiMenuCategoryDetailed>>(
 				CacheKeys.MenuCategories(menuId),
 				() => _chupacabraService.GetMenuCategoryByMenuId(menuId, CancellationToken.Token)
 			);

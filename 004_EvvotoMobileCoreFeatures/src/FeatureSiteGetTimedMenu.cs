@@ -34,7 +34,7 @@ namespace Evvoto.Mobile.Core.Features
 		public async Task<List<ApiMenu>> Execute(DateTime time = default(DateTime))
 		{
 			//First we fetch the original menu
-			var menu = await _cacheService.GetOrFetchLatest(
+			var menu = await _cacheService.GetOrFetchLatest<List<ApiMenu>>(
 				CacheKeys.SiteMenu(_userService.SiteId),
 				() => _chupacabraService.GetMenu(_userService.SiteId, CancellationToken.Token)
 			);

@@ -27,7 +27,7 @@ namespace Evvoto.Mobile.Core.Features
 		public Task<IEnumerable<ApiVatType>> Execute()
 		{
 			// When the cache already has a value, the server is not called.
-			return _cacheService.GetOrFetchLatest(
+			return _cacheService.GetOrFetchLatest<IEnumerable<ApiVatType>>(
 				CacheKeys.VatTypes,
 				() => _chupacabraService.GetVatTypes(CancellationToken.Token)
 			);
