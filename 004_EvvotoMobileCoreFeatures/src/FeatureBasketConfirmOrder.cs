@@ -1,10 +1,10 @@
 using System.Threading.Tasks;
 using Evvoto.Chupacabra;
-using Evvoto.Chupacabra.Models.Request;
 using Evvoto.Mobile.Core.Interfaces;
 using Evvoto.Mobile.Core.Models.Api;
 using Newtonsoft.Json;
 using Splat;
+using ApiOrderPayment = Evvoto.Chupacabra.Models.Request.ApiOrderPayment;
 
 namespace Evvoto.Mobile.Core.Features
 {

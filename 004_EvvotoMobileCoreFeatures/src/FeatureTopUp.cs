@@ -1,10 +1,11 @@
 using System.Threading.Tasks;
 using Evvoto.Chupacabra;
-using Evvoto.Chupacabra.Models.Request;
-using Evvoto.Mobile.Core.Features.Extensions.Payments;
 using Evvoto.Mobile.Core.Interfaces;
 using Evvoto.Mobile.Core.Models.Api;
 using Newtonsoft.Json;
+using Splat;
+using ApiLoyaltyCardPayment = Evvoto.Chupacabra.Models.Request.ApiLoyaltyCardPayment;
+using ApiPayment = Evvoto.Chupacabra.Models.Request.ApiPayment;
 
 namespace Evvoto.Mobile.Core.Features
 {
