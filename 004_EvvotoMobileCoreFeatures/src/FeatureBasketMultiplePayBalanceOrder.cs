@@ -4,9 +4,22 @@ using Evvoto.Mobile.Core.Interfaces;
 namespace Evvoto.Mobile.Core.Features
 {
     /// <summary>
-    /// Declares the balance payment feature for multiple-pay orders.
+    /// Builds a local successful result for a balance payment of multiple orders without calling
+    /// the server. As in the single-order balance result, the amount is zero and the reason "freeItem".
     /// </summary>
     public class FeatureBasketMultiplePayBalanceOrder : CancellableFeature, IFeatureBasketMultiplePayBalanceOrder
     {
+        public ApiOrderPayResult Execute(ApiMultipleOrderVerify verify)
+        {
+            return new ApiOrderPayResult
+            {
+                amount = System.Convert.ToDecimal(0),
+                date = System.DateTime.UtcNow.ToString("o"),
+                reason = "freeItem",
+                result = "success",
+                transactionId = System.DateTime.UtcNow.Ticks.ToString(),
+                paymentReference = verify.checkoutId
+            };
+        }
     }
 }

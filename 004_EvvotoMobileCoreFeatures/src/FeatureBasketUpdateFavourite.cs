@@ -9,7 +9,7 @@ using Splat ;
 
 namespace Evvoto.Mobile.Core.Features
 {
-    public class FeatureBasketUpdateFavourite : CancellableFeature, IFeatureBasketAddFavourite
+    public class FeatureBasketUpdateFavourite : CancellableFeature, IFeatureBasketUpdateFavourite
     {
         private readonly IUserService _userService ;
         private readonly ICacheService _cacheService ;
@@ -37,9 +37,13 @@ namespace Evvoto.Mobile.Core.Features
                 } ;
                 model.UserFavouriteProductOptions.Add (option ) ;
             }
+            // The product must already be a favourite: its favourite id is read from the user's
+            // favourites on the server, and the update is sent to that favourite.
+            var favourites = JsonConvert.DeserializeObject <List <ApiFavouriteProduct > >(await _chupacabraService.GetFavouriteProducts (CancellationToken.Token ) ) ;
+            int favouriteId = favourites.Find (x => x.productId == productId ).userFavouriteProductId ;
             // The service response is JSON, deserialized into the favourite product that the call
             // returns.
-            return JsonConvert.DeserializeObject <ApiFavouriteProduct >(await _chupacabraService.AddToFavouriteProducts (model , CancellationToken.Token ) ) ;
+            return JsonConvert.DeserializeObject <ApiFavouriteProduct >(await _chupacabraService.UpdateFavouriteProducts (favouriteId , model , CancellationToken.Token ) ) ;
         }
     }
 }

@@ -132,14 +132,17 @@ namespace Evvoto.Mobile.Core.Interfaces
 
     public interface IFeatureBasketMultiplePayFreeOrder
     {
+        ApiOrderPayResult Execute(ApiMultipleOrderVerify verify);
     }
 
     public interface IFeatureBasketMultiplePayPointsOrder
     {
+        ApiOrderPayResult Execute(ApiMultipleOrderVerify verify);
     }
 
     public interface IFeatureBasketMultiplePayBalanceOrder
     {
+        ApiOrderPayResult Execute(ApiMultipleOrderVerify verify);
     }
 
     public interface IFeatureBasketPostPromotionTransaction
@@ -171,6 +174,7 @@ namespace Evvoto.Mobile.Core.Interfaces
 
     public interface IFeatureBasketUpdateFavourite
     {
+        Task<ApiFavouriteProduct> Execute(int productId, List<int> productOptionIds);
     }
 
     public interface IFeatureBasketRemoveFavourite
