@@ -9,6 +9,7 @@ using Evvoto.Mobile.Core.Models;
 using Evvoto.Mobile.Core.Models.Api;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
+using Splat;
 
 namespace Evvoto.Mobile.Core.ViewModel
 {

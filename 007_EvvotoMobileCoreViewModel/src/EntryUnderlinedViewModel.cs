@@ -4,7 +4,6 @@ using System.Reactive.Linq;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
 using Evvoto.Mobile.Core.Interfaces;
-using Evvoto.Mobile.Core.Models.Places;
 
 namespace Evvoto.Mobile.Core.ViewModel
 {

@@ -7,7 +7,6 @@ using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
 using Evvoto.Mobile.Core.Interfaces;
 using Evvoto.Mobile.Core.Interfaces.Features;
-using Evvoto.Mobile.Core.Models.Evoucher;
 using Evvoto.Mobile.Core.ViewModel;
 using Splat;
 

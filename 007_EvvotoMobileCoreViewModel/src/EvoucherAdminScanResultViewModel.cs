@@ -1,6 +1,5 @@
 using Plugin.SimpleAudioPlayer;
 using Evvoto.Mobile.Core.Interfaces;
-using Evvoto.Mobile.Core.Models.Evoucher;
 using Evvoto.Mobile.Core.ViewModel;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
@@ -9,8 +8,6 @@ using System.IO;
 using System.Reactive;
 using System.Reactive.Linq;
 using Xamarin.Forms;
-using Evvoto.Mobile.Core.Extensions;
-using Evvoto.Mobile.Core.Models.Others;
 
 namespace Evvoto.Mobile.Core.ViewModel
 {

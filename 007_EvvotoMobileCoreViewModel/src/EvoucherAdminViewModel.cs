@@ -8,9 +8,7 @@ using System.Reactive.Linq;
 using System.Threading.Tasks;
 
 using Evvoto.Mobile.Core.Interfaces;
-using Evvoto.Mobile.Core.Models.Evoucher;
 using System.Reactive.Threading.Tasks;
-using Evvoto.Mobile.Core.Models.Application;
 using Evvoto.Mobile.Core.Interfaces.Features;
 
 namespace Evvoto.Mobile.Core.ViewModel

@@ -5,8 +5,6 @@ using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
 using Splat;
 using Evvoto.Mobile.Core.Interfaces;
-using Evvoto.Mobile.Core.Models.Places;
-using Evvoto.Mobile.Core.Models.Email;
 
 namespace Evvoto.Mobile.Core.ViewModel
 {

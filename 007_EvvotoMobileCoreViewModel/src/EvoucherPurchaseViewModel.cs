@@ -41,6 +41,9 @@ namespace Evvoto.Mobile.Core.ViewModel
         [Reactive]
         public EvoucherViewModel Selected { get; set; }
 
+        [ObservableAsProperty]
+        public bool Loading { get; }
+
         public ReactiveCommand<Unit, Unit> Load { get; }
 
         public ReactiveCommand<Unit, Unit> Show { get; }

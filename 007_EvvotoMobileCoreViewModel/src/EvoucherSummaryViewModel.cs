@@ -119,6 +119,14 @@ namespace Evvoto.Mobile.Core.ViewModel
 
         private ApiEvoucher LoadExecute() => EvoucherService.Selected;
 
+        private Task<ApiUserCreditCard> LoadPaymentExecute() => _paymentService.GetDefault();
+
+        private Task ChangeCardExecute() => Navigator.Push<UserPaymentsEvoucherViewModel>(false);
+
+        private Task VerifyExecute() => EvoucherService.New();
+
+        private Task PayExecute() => Navigator.Push(new Payments.PayViewModel { IsEvoucher = true });
+
         /// <summary>
         /// The failed-order state is cleared whatever the outcome, before navigation or the error
         /// dialog.

@@ -2,6 +2,7 @@ using System;
 using Newtonsoft.Json;
 using ReactiveUI;
 using System.Reactive.Linq;
+using System.Reactive.Disposables;
 using System.Reactive.Subjects;
 using System.Reactive.Threading.Tasks;
 using System.Linq;
@@ -270,7 +271,7 @@ namespace Evvoto.Mobile.Core.ViewModel
 
                         // Every provider failure except the 3209 case is logged as Critical before
                         // the user sees it.
-                        _appCenterService.GenerateReport(new AppCenterLogModel(Enums.Severity.Critical, $"JUDO ERROR: {message}"));
+                        _appCenterService.GenerateReport(new AppCenterLogModel(Severity.Critical, $"JUDO ERROR: {message}"));
 
                         var handle = new InteractionConfiguration
                         {
@@ -382,7 +383,7 @@ namespace Evvoto.Mobile.Core.ViewModel
                                             ? $"{error.judoDetails.code}: {error.judoDetails.message}"
                                             : error.message;
 
-                            _appCenterService.GenerateReport(new AppCenterLogModel(Enums.Severity.Critical, $"JUDO ERROR: {message}"));
+                            _appCenterService.GenerateReport(new AppCenterLogModel(Severity.Critical, $"JUDO ERROR: {message}"));
 
                             var handle = new InteractionConfiguration
                             {
@@ -467,7 +468,7 @@ namespace Evvoto.Mobile.Core.ViewModel
                                             ? $"{error.judoDetails.code}: {error.judoDetails.message}"
                                             : error.message;
 
-                            _appCenterService.GenerateReport(new AppCenterLogModel(Enums.Severity.Critical, $"JUDO ERROR: {message}"));
+                            _appCenterService.GenerateReport(new AppCenterLogModel(Severity.Critical, $"JUDO ERROR: {message}"));
 
                             var handle = new InteractionConfiguration
                             {

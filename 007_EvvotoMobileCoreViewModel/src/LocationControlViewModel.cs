@@ -1,6 +1,4 @@
 using System.Reactive;
-using Evvoto.Mobile.Core.Constants;
-using Evvoto.Mobile.Core.I18n;
 using Evvoto.Mobile.Core.Interfaces;
 using Evvoto.Mobile.Core.Models.Api;
 using ReactiveUI;

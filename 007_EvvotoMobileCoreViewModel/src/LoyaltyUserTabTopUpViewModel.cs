@@ -100,16 +100,16 @@ namespace Evvoto.Mobile.Core.ViewModel
             _judoService = judoService ?? Locator.Current.GetService<IJudoService>();
 
             Load = ReactiveCommand.Create(() => { });
-            GetDefaultCard = ReactiveCommand.CreateFromTask(() => _userTopUpService.GetDefaultCreditCard());
+            GetDefaultCard = ReactiveCommand.CreateFromTask(() => _paymentService.GetDefault());
             // Add and Remove are enabled by the same limit checks that drive CanAdd and CanRemove,
             // so buttons and flags stay in step.
             Add = ReactiveCommand.Create(AddExecute, this.WhenAny(x => x.Amount, CanAddUpdate));
             Remove = ReactiveCommand.Create(RemoveExecute, this.WhenAny(x => x.Amount, CanRemoveUpdate));
-            ChangeOrAddCard = ReactiveCommand.CreateFromTask(() => _judoService.AddCard());
+            ChangeOrAddCard = ReactiveCommand.CreateFromTask(async () => await Navigator.Push(new JudoWebViewModel { Url = await _judoService.CreatePreAuthUrl() }));
             // Top-up needs a non-empty card label and a positive amount; an empty label means no
             // default card was returned.
             TopUp = ReactiveCommand.CreateFromTask(TopUpExecute, this.WhenAny(x => x.UserCreditCard, x => x.Amount, (card, amount) => !string.IsNullOrEmpty(card.Value) && amount.Value > 0));
-            CheckPending = ReactiveCommand.CreateFromTask(_ => _userTopUpService.CheckPending());
+            CheckPending = ReactiveCommand.Create(() => _userTopUpService.Result != null);
             TopUpApi = ReactiveCommand.CreateFromTask(async () => 
             {
                 await _userTopUpService.TopUp();
@@ -149,7 +149,7 @@ namespace Evvoto.Mobile.Core.ViewModel
                 .Select(x => x.Item1 || x.Item2 || x.Item3)
                 .ToPropertyEx(this, x => x.IsBusy);
 
-            _userBalanceService.CurrencyChanged.Subscribe(x => CurrencyBalance = _currencyService.Format(x.Item1));
+            this.WhenAnyValue(x => x._userBalanceService.Balance, x => x._currencyService.Current).Subscribe(x => CurrencyBalance = _currencyService.Format(x.Item1));
 
             // Pending is read from UserTopUpService.Result as a side effect of the filter; the
             // confirmation opens only when it is not null.

@@ -4,6 +4,7 @@ using System.Linq;
 using Evvoto.Mobile.Core.Models;
 using Evvoto.Mobile.Core.Models.Api;
 using Evvoto.Mobile.Core.Interfaces;
+using Splat;
 
 namespace Evvoto.Mobile.Core.ViewModel
 {

@@ -4,6 +4,7 @@ using System.Reactive.Linq;
 using Evvoto.Mobile.Core.Interfaces;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
+using Splat;
 
 namespace Evvoto.Mobile.Core.ViewModel
 {

@@ -57,7 +57,7 @@ namespace Evvoto.Mobile.Core.ViewModel
             GoToMenu = ReactiveCommand.CreateFromTask(async () =>
             {
                 await Navigator.Push<TabOurMenuPreferredOrderDateSelectorViewModel>(
-                    isModal: false);
+                    modal: false);
             }, nextCanExecute);
 
             this.CommandExceptionHandler(Load, GoToMenu);

@@ -8,7 +8,6 @@ using System.Linq;
 using Evvoto.Mobile.Core.Interfaces;
 using Evvoto.Mobile.Core.Models;
 using Evvoto.Mobile.Core.Models.Api;
-using Evvoto.Mobile.Core.ViewModel.Base;
 using I18NPortable;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
@@ -295,7 +294,7 @@ namespace Evvoto.Mobile.Core.ViewModel
 
             LoadLocations = ReactiveCommand.CreateFromTask(() =>
             {
-                return _locationService.GetLocations();
+                return _locationService.GetAll();
             });
 
             // Each load result becomes an OrderStepViewModel and goes through ConfigureStep. That
@@ -311,7 +310,7 @@ namespace Evvoto.Mobile.Core.ViewModel
 
             LoadSite = ReactiveCommand.CreateFromTask(() =>
             {
-                return _siteService.GetSites();
+                return _siteService.GetAll();
             });
 
             LoadSite

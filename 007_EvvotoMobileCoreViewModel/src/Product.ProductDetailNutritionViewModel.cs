@@ -12,6 +12,7 @@ using Evvoto.Mobile.Core.Models.Api;
 using Evvoto.Mobile.Core.ViewModel.Order.Product;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
+using Splat;
 
 namespace Evvoto.Mobile.Core.ViewModel
 {

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using I18NPortable;
 using Evvoto.Mobile.Core.Interfaces;
 using Evvoto.Mobile.Core.Models.Api;
-using Evvoto.Mobile.Core.Models.Sync;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
 using DynamicData;

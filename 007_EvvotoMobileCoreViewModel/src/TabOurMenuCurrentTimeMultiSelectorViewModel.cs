@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reactive;
+using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Evvoto.Chupacabra;
@@ -355,22 +356,22 @@ namespace Evvoto.Mobile.Core.ViewModel
             LoadLocation = ReactiveCommand.CreateFromTask<int, ApiLocation>(id =>
             {
                 return _locationService.Get(id);
-            }).DisposeWith(_disposables);
+            }).DisposeWith(Disposables);
 
             LoadLocation
                 .Where(x => x != null)
                 .Select(x => x.shortDescription)
                 .ToPropertyEx(this, x => x.LocationName)
-                .DisposeWith(_disposables);
+                .DisposeWith(Disposables);
 
-            LoadSite = ReactiveCommand.CreateFromTask<Unit, ApiSite>(x => _siteService.Get(UserService.SiteId))
-                .DisposeWith(_disposables);
+            LoadSite = ReactiveCommand.CreateFromTask<Unit, ApiSite>(x => _siteService.GetCurrent())
+                .DisposeWith(Disposables);
 
             LoadSite
                 .Where(x => x != null)
                 .Select(site => site.description)
                 .ToPropertyEx(this, model => model.SiteName)
-                .DisposeWith(_disposables);
+                .DisposeWith(Disposables);
 
             // The location id comes from UserService and not from the loaded site. The site result
             // only gates when the lookup runs.
@@ -378,11 +379,11 @@ namespace Evvoto.Mobile.Core.ViewModel
                 .Where(x => x != null)
                 .Select(x => UserService.LocationId)
                 .InvokeCommand(this, _ => _.LoadLocation)
-                .DisposeWith(_disposables);
+                .DisposeWith(Disposables);
 
             LoadSite
-                .ExecuteNow()
-                .DisposeWith(_disposables);
+                .Execute().Subscribe()
+                .DisposeWith(Disposables);
 
             ViewBasket = ReactiveCommand.CreateFromTask<Unit>(async x =>
             {
@@ -427,7 +428,7 @@ namespace Evvoto.Mobile.Core.ViewModel
                     OpeningTimes.Hide();
                     // The menu loads for the basket's preferred time, which is written back to the
                     // basket.
-                    SelectedTime = _basketService.PreferredTime;
+                    SelectedTime = _basketService.PreferredTimeObject;
 
                     _basketService.SetPreferredTime(SelectedTime);
 
@@ -441,7 +442,7 @@ namespace Evvoto.Mobile.Core.ViewModel
             LoadMenu
                 .IsExecuting
                 .Subscribe(x => Loading = x)
-                .DisposeWith(_disposables);
+                .DisposeWith(Disposables);
 
             ViewMyOrders = ReactiveCommand.CreateFromTask(async () =>
             {
@@ -486,7 +487,7 @@ namespace Evvoto.Mobile.Core.ViewModel
             ViewMyOrders
                 .IsExecuting
                 .Subscribe(x => Loading = x)
-                .DisposeWith(_disposables);
+                .DisposeWith(Disposables);
 
             // The menu loads straight after the site only when there is no valid site id or the
             // basket has no positive VAT type. Otherwise it waits for another trigger such as
@@ -495,7 +496,7 @@ namespace Evvoto.Mobile.Core.ViewModel
                 .Select(_ => Unit.Default)
                 .Where(x => UserService.SiteId < 0 || !(_basketService.VatType > 0))
                 .InvokeCommand(this, _ => _.LoadMenu)
-                .DisposeWith(_disposables);
+                .DisposeWith(Disposables);
 
             ChangeSelectorVisibility = ReactiveCommand.Create<Unit>(x =>
             {
@@ -532,7 +533,7 @@ namespace Evvoto.Mobile.Core.ViewModel
             });
 
             // Count and price are recalculated on every basket change.
-            _basketService.Changes.Subscribe(x => CheckBasket());
+            _basketService.Products.Connect().Subscribe(x => CheckBasket());
         }
     }
 }

@@ -12,7 +12,6 @@ using System.Reactive;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
 using System.Collections.ObjectModel;
-using Evvoto.Mobile.Core.Enumerations;
 using Splat;
 using I18NPortable;
 using Xamarin.Essentials;

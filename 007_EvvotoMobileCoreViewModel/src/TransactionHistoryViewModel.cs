@@ -1,7 +1,6 @@
 using Evvoto.Mobile.Core.Interfaces;
 using Evvoto.Mobile.Core.Models;
 using Evvoto.Mobile.Core.Models.Api;
-using Evvoto.Mobile.Core.Services;
 using I18NPortable;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
@@ -37,9 +36,9 @@ namespace Evvoto.Mobile.Core.ViewModel
 
         public TransactionHistoryViewModel()
         {
-            _transactionHistoryService = Locator.CurrentMutable.GetService<ITransactionHistoryService>();
+            _transactionHistoryService = Locator.Current.GetService<ITransactionHistoryService>();
 
-            Load = ReactiveCommand.CreateFromTask(() => _transactionHistoryService.GetTransactions(TransactionParameters));
+            Load = ReactiveCommand.CreateFromTask(() => _transactionHistoryService.Load());
             Transform = ReactiveCommand.Create<ApiTransactions, Unit>(api =>
             {
                 // A null response or a null transaction list leaves the current data unchanged.
@@ -57,7 +56,7 @@ namespace Evvoto.Mobile.Core.ViewModel
             });
 
             // Every Load result is handed to Transform, which merges it into the backup.
-            Load.Subscribe(Transform.Execute);
+            Load.InvokeCommand(Transform);
             Load.IsExecuting.Subscribe(x => Loading = x);
             // WhenAnyValue emits the current value on subscribe, so ApplyPeriod also runs once at
             // construction, when GetPeriod yields an empty list.

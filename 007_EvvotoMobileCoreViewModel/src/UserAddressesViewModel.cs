@@ -9,7 +9,6 @@ using Evvoto.Mobile.Core.Interactions;
 using Evvoto.Mobile.Core.Interfaces;
 using Evvoto.Mobile.Core.Models.Api;
 using Evvoto.Mobile.Core.ViewModel.Extensions;
-using Evvoto.Mobile.Core.ViewModel.Generic;
 using Evvoto.Mobile.Core.ViewModel.User;
 using DynamicData;
 using ReactiveUI;

@@ -1,6 +1,5 @@
 using Evvoto.Mobile.Core.Interactions;
 using Evvoto.Mobile.Core.Interfaces;
-using Evvoto.Mobile.Core.ViewModel.Generic;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
 using Splat;

@@ -1,9 +1,6 @@
-using Evvoto.Mobile.Core.Contracts;
 using Evvoto.Mobile.Core.Interactions;
 using Evvoto.Mobile.Core.Interfaces;
 using Evvoto.Mobile.Core.Models;
-using Evvoto.Mobile.Core.Service.cs.Extensions;
-using Evvoto.Mobile.Core.ViewModel.Extensions;
 using DynamicData.Binding;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;

@@ -15,7 +15,6 @@ using Splat;
 using System.Reactive.Subjects;
 using DynamicData.Binding;
 using Evvoto.Mobile.Core.Models;
-using Evvoto.Mobile.Core.Models.Enums;
 using System.Globalization;
 
 namespace Evvoto.Mobile.Core.ViewModel

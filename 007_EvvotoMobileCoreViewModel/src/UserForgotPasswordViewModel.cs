@@ -55,7 +55,7 @@ namespace Evvoto.Mobile.Core.ViewModel
             // password is not used for login.
             if (_userBiometric.CanUseBiometric && _userBiometric.IsUsingBiometric)
             {
-                await _userBiometric.Configure(false);
+                await _userBiometric.Configure(false, string.Empty, string.Empty);
             }
 
             var interactionConfiguration = new InteractionConfiguration

@@ -6,7 +6,6 @@ using System.Reactive.Subjects;
 using System.Threading.Tasks;
 using Evvoto.Mobile.Core.Interactions;
 using Evvoto.Mobile.Core.Interfaces;
-using Evvoto.Mobile.Core.Navigation;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
 using Splat;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reactive;
 using System.Reactive.Linq;
 using Evvoto.Mobile.Core;
-using Evvoto.Mobile.Core.Helpers;
 using Evvoto.Mobile.Core.Interfaces;
 using Evvoto.Mobile.Core.ViewModel.Payments;
 using System.Threading.Tasks;

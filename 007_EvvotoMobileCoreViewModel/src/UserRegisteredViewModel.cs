@@ -1,6 +1,5 @@
 using System.Reactive;
 using System.Reactive.Linq;
-using Evvoto.Mobile.Core.Helpers;
 using Evvoto.Mobile.Core.Interactions;
 using Evvoto.Mobile.Core.Interfaces;
 using ReactiveUI;

@@ -12,6 +12,7 @@ using Evvoto.Mobile.Core.ViewModel;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
 using I18NPortable;
+using Splat;
 
 
 namespace Evvoto.Mobile.Core.ViewModel
@@ -28,7 +29,6 @@ namespace Evvoto.Mobile.Core.ViewModel
         readonly ISiteService _siteService;
         List<ApiLocation> _locations;
         List<ApiSite> _sites;
-        readonly bool ConsiderCanada;
 
 
         [Reactive]
@@ -80,9 +80,6 @@ namespace Evvoto.Mobile.Core.ViewModel
             _siteService = siteService ?? Splat.Locator.Current.GetService<ISiteService>();
 
 
-            ConsiderCanada = _siteService.ConsiderCanadaEnabled ?? false;
-
-
             Load = ReactiveCommand.CreateFromTask(LoadExecute);
 
             ChangeDate = ReactiveCommand.Create<Unit, Unit>(ChangeDateExecute);
@@ -105,17 +102,17 @@ namespace Evvoto.Mobile.Core.ViewModel
             this.WhenAnyValue(x => x.ApiOrders)
                 .Where(orders => orders == null)
                 .Subscribe(async x => ApiOrders = await LoadExecute())
-                .DisposeWith(SubscriptionsOnActivation);
+                .DisposeWith(Disposables);
 
             this.WhenAnyValue(x => x.ApiOrders)
                 .Where(x => x != null)
                 .Subscribe(_ => ApiOrders = _)
-                .DisposeWith(SubscriptionsOnActivation);
+                .DisposeWith(Disposables);
 
             this.WhenAnyValue(x => x.ApiOrders)
                 .Where(x => x != null)
                 .Subscribe(async x => await Populate(Filter(IsToday)))
-                .DisposeWith(SubscriptionsOnActivation);
+                .DisposeWith(Disposables);
 
 
             this
@@ -123,9 +120,11 @@ namespace Evvoto.Mobile.Core.ViewModel
                 .Where(x => x != null)
                 .Subscribe(async x =>
                 {
-                    await MenuViewModel.Init();
+                    Reorder(x);
+                    OrderSelected(x);
+                    await Navigator.Push<OrderDetailViewModel>(modal: false);
                 })
-                .DisposeWith(SubscriptionsOnActivation);
+                .DisposeWith(Disposables);
 
 
             // Skip(1) drops the initial value WhenAnyValue emits, so only a real toggle refilters.
@@ -135,7 +134,7 @@ namespace Evvoto.Mobile.Core.ViewModel
                 {
                     await Populate(Filter(x));
                 })
-                .DisposeWith(SubscriptionsOnActivation);
+                .DisposeWith(Disposables);
 
 
             this.CommandExceptionHandler(Load);
@@ -251,6 +250,11 @@ namespace Evvoto.Mobile.Core.ViewModel
         private async Task ShowDetailExecute()
         {
             await Navigator.Push<DeliveryDateSelectorViewModel>(modal: false);
+        }
+
+        private async Task StartOrderingExecute()
+        {
+            await Navigator.Push<OrderStepperViewModel>(modal: false);
         }
 
         private void Reorder(ApiOrder order)

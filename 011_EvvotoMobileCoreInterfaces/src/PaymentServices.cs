@@ -38,6 +38,7 @@ namespace Evvoto.Mobile.Core.Interfaces
 
     public interface IJudoService
     {
+        Task<string> CreatePreAuthUrl(bool isEvoucher = false);
     }
 
     public interface IEvoucherService
@@ -59,6 +60,8 @@ namespace Evvoto.Mobile.Core.Interfaces
         List<ApiEvoucher> GetAll();
 
         void SelectById(int id);
+
+        Task New();
 
         void SetPayResult(ApiOrderPayResult result);
 

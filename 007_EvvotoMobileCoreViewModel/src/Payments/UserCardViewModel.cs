@@ -1,4 +1,3 @@
-using Evvoto.Mobile.Core.Interfaces.Services;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
 using Xamarin.Essentials;

@@ -3,7 +3,7 @@ namespace Evvoto.Mobile.Core.Models
 	/// <summary>
 	/// Device identifier used in registration.
 	/// </summary>
-	public class Device {
+	public class JudoDevice {
 
 		public string identifier { get; set; }
 

@@ -1,0 +1,8 @@
+namespace Evvoto.Mobile.Core.ViewModel
+{
+    public enum SelectionStatus
+    {
+        SelectingLocation,
+        SelectingSite
+    }
+}
