@@ -4,13 +4,13 @@ using System.Security.Cryptography;
 
 namespace Evvoto.Mobile.Core
 {
-    public class EncryptionUtils
+    public static class EncryptionUtils
     {
         public const string JudoQueryKeyQA = @"REPLACE_WITH_32_CHAR_QA_KEY_0000"; // 32 Character Key
 
         public const string JudoQueryKeyLive = @"REPLACE_WITH_32_CHAR_LIVE_KEY_00"; // 32 Character Key
 
-        public static string Encrypt(string value, string keyValue)
+        public static string Encrypt(this string value, string keyValue)
         {
             if (string.IsNullOrEmpty(value))
             {
@@ -56,7 +56,7 @@ namespace Evvoto.Mobile.Core
         }
 
 
-        public static string Decrypt(string value, string keyValue)
+        public static string Decrypt(this string value, string keyValue)
         {
             if (string.IsNullOrEmpty(value))
             {

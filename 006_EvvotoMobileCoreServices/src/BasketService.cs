@@ -1,4 +1,3 @@
-using Evvoto.Mobile.Core.Extensions;
 using Evvoto.Mobile.Core.Interfaces;
 using Evvoto.Mobile.Core.Models;
 using Evvoto.Mobile.Core.Models.Api;
@@ -381,8 +380,9 @@ namespace Evvoto.Mobile.Core.Services
 
         public async System.Threading.Tasks.Task ConfirmMultiple(string extraInfo = " ")
         {
-            // Uses the single-order OrderPayResult, not MultipleOrderPayResult.
-            MultiplePaidOrder = await _features.ConfirmMultiple.Execute(OrderPayResult, MultipleOrderVerify, extraInfo);
+            // A card payment's result comes through SetPayResult; free, points and balance ones
+            // through SetMultiplePayResult.
+            MultiplePaidOrder = await _features.ConfirmMultiple.Execute(PaymentType == PaymentType.Card ? OrderPayResult : MultipleOrderPayResult, MultipleOrderVerify, extraInfo);
 
             await _features.PostPromotionTransaction.Execute(Products, MultiplePaidOrder);
 

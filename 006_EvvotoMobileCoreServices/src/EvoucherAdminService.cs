@@ -176,7 +176,7 @@ namespace Evvoto.Mobile.Core.Services
             };
 
 
-            var data = await _chupacabraService.RemoveBalance(request, pending.UserCardId);
+            var data = await _chupacabraService.RemoveBalance(request, pending.UserCardId, CancellationToken.Token);
             ApiBalanceRemoved info = null;
             Models.APIError error = new Models.APIError();
 
@@ -234,7 +234,7 @@ namespace Evvoto.Mobile.Core.Services
                     };
 
 
-                    var data = await _chupacabraService.RemoveBalance(request, pending.UserCardId);
+                    var data = await _chupacabraService.RemoveBalance(request, pending.UserCardId, CancellationToken.Token);
                     ApiBalanceRemoved info = null;
                     Models.APIError error = new Models.APIError();
 

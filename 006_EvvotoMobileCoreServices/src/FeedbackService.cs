@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using Evvoto.Mobile.Core.Interfaces;
 using Evvoto.Mobile.Core.Interfaces.Features;
 using Evvoto.Mobile.Core.Models.Api;
+using Splat;
 
 namespace Evvoto.Mobile.Core.Services
 {

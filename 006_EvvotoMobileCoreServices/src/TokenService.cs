@@ -39,7 +39,7 @@ namespace Evvoto.Mobile.Core.Services
             {
                 var log = new AppCenterLogModel()
                 {
-                    Severity = Microsoft.AppCenter.Analytics.Sender.AppCenterLogSeverity.Error,
+                    Severity = Severity.Error,
                     Properties = new System.Collections.Generic.Dictionary<string, string>
                     {
                         { "SSL_ERROR",  error }

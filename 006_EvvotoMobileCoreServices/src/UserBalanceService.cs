@@ -13,6 +13,7 @@ using Newtonsoft.Json;
 using ReactiveUI.Fody.Helpers;
 using SocketIOClient;
 using SocketIOClient.Transport;
+using Splat;
 
 namespace Evvoto.Mobile.Core.Services
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using Evvoto.Mobile.Core.Interfaces;
+using Splat;
 using Xamarin.Essentials;
 
 namespace Evvoto.Mobile.Core.Services

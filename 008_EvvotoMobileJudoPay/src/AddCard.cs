@@ -4,7 +4,6 @@ using System.Reactive.Disposables;
 using System.Reactive.Subjects;
 using Evvoto.Mobile.Core;
 using Evvoto.Mobile.Core.Crypto;
-using Evvoto.Mobile.Core.Extensions;
 using Evvoto.Mobile.Core.Interactions;
 using Evvoto.Mobile.Core.Interfaces;
 using Evvoto.Mobile.Core.Models.Api;

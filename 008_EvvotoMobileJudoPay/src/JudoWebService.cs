@@ -38,7 +38,7 @@ public class JudoWebService : IJudoWebService
         {
             BaseAddress = new Uri(ApiUrl)
         };
-        _api = RestService.For<IJudoWebApi>(httpClient);
+        _api = RestService.For<IJudoWebApi>(httpClient, new RefitSettings(new NewtonsoftJsonContentSerializer()));
 
         return this;
     }
