@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+
 namespace Evvoto.Mobile.Core.Interfaces
 {
     /// <summary>
@@ -72,7 +75,11 @@ namespace Evvoto.Mobile.Core.Interfaces
         string Gateway { get; }
     }
 
+    /// <summary>
+    /// View model types whose pages refuse the back button.
+    /// </summary>
     public interface IForbiddenCanBack
     {
+        IEnumerable<Type> Types { get; }
     }
 }
