@@ -147,6 +147,7 @@ namespace Evvoto.Mobile.Builder
             Locator.CurrentMutable.Register(() => new FeatureSiteGetDeliveryLocations(), typeof(IFeatureSiteGetDeliveryLocations));
             Locator.CurrentMutable.Register(() => new FeatureSiteGetVatTypes(), typeof(IFeatureSiteGetVatTypes));
             Locator.CurrentMutable.Register(() => new FeatureSiteGetDisplayOpeningTimes(), typeof(IFeatureGetSiteDisplayTimes));
+            Locator.CurrentMutable.Register(() => new Core.Features.Site.FeatureSiteGetMenuCategoryTimes(), typeof(IFeatureSiteGetMenuCategoryTimes));
             
             //order features
             Locator.CurrentMutable.Register(() => new FeatureOrderGetMyOrders(), typeof(IFeatureOrderGetMyOrders));
@@ -209,6 +210,7 @@ namespace Evvoto.Mobile.Builder
             Locator.CurrentMutable.Register(() => new FeatureBasketAddFavourite(), typeof(IFeatureBasketAddFavourite));
             Locator.CurrentMutable.Register(() => new FeatureBasketGetFavourites(), typeof(IFeatureBasketGetFavourites));
             Locator.CurrentMutable.Register(() => new FeatureBasketRemoveFavourite(), typeof(IFeatureBasketRemoveFavourite));
+            Locator.CurrentMutable.Register(() => new FeatureBasketUpdateFavourite(), typeof(IFeatureBasketUpdateFavourite));
 
             // User Address
             Locator.CurrentMutable.Register(() => new FeatureUserAddAddress(), typeof(IFeatureUserAddAddress));
