@@ -1,7 +1,9 @@
 using System.Reactive;
 using System.Reactive.Linq;
+using System.Threading.Tasks;
 using Evvoto.Mobile.Core.Interfaces;
 using ReactiveUI;
+using Splat;
 
 namespace Evvoto.Mobile.Core.ViewModel
 {
@@ -15,8 +17,37 @@ namespace Evvoto.Mobile.Core.ViewModel
 
         private readonly IUserService _userService;
         private readonly IValidationService _validationService;
+        private readonly ITokenService _tokenService;
 
         #endregion -> private Fields
+
+        public StartLoadingViewModel(IUserService userService = null, IValidationService validationService = null, ITokenService tokenService = null)
+        {
+            _userService = userService ?? Locator.Current.GetService<IUserService>();
+            _validationService = validationService ?? Locator.Current.GetService<IValidationService>();
+            _tokenService = tokenService ?? Locator.Current.GetService<ITokenService>();
+
+            GetConfig = ReactiveCommand.CreateFromTask(async () => { await _validationService.Init(); });
+            Load = ReactiveCommand.CreateFromTask(LoadExecute);
+
+            CommandExceptionHandler(GetConfig, Load);
+        }
+
+        /// <summary>
+        /// Fetches the configuration, then sends a user whose token is cached home, a user who has
+        /// logged in before to login or sign-up, and a new one to the start screens.
+        /// </summary>
+        private async Task LoadExecute()
+        {
+            await GetConfig.Execute();
+
+            if (await _tokenService.Init())
+                await Navigator.LoggedIn();
+            else if (_userService.OnBoardingDone)
+                await Navigator.FromOnBoardingToNext();
+            else
+                await Navigator.LogOut();
+        }
 
         #region Commands
 

@@ -5,6 +5,7 @@ using System.Reactive.Threading.Tasks;
 using System.Threading.Tasks;
 using Evvoto.Mobile.Core.Interfaces;
 using ReactiveUI;
+using Splat;
 
 namespace Evvoto.Mobile.Core.ViewModel
 {
@@ -24,6 +25,17 @@ namespace Evvoto.Mobile.Core.ViewModel
         /// </value>
         public ReactiveCommand<Unit, Unit> ShowCarouselCommand { get; private set; }
         public ReactiveCommand<Unit, Unit> RequestGpsLocationPermission { get; private set; }
+
+        public StartViewModel(IUserLocationService userLocationService = null, IAppConfig appConfig = null)
+        {
+            _userLocationService = userLocationService ?? Locator.Current.GetService<IUserLocationService>();
+            _appConfig = appConfig ?? Locator.Current.GetService<IAppConfig>();
+
+            ShowCarouselCommand = ReactiveCommand.CreateFromTask(() => Navigator.Push<StartOnBoardingViewModel>(false));
+            RequestGpsLocationPermission = ReactiveCommand.CreateFromTask(GetPermissions);
+
+            CommandExceptionHandler(ShowCarouselCommand, RequestGpsLocationPermission);
+        }
 
         /// <summary>
         /// The location permission prompt is skipped entirely when geolocation is disabled in the

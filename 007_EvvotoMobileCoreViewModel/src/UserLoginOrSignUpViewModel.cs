@@ -16,6 +16,15 @@ namespace Evvoto.Mobile.Core.ViewModel
 
         public ReactiveCommand<Unit, Unit> GoToIntroduction { get; }
 
+        public UserLoginOrSignUpViewModel()
+        {
+            SignUp = ReactiveCommand.CreateFromTask(() => Navigator.Push<UserSignUpViewModel>(false));
+            LogIn = ReactiveCommand.CreateFromTask(() => Navigator.Push<UserLoginViewModel>(false));
+            GoToIntroduction = ReactiveCommand.CreateFromTask(ExecuteGoToIntroduction);
+
+            CommandExceptionHandler(SignUp, LogIn, GoToIntroduction);
+        }
+
         private async Task ExecuteGoToIntroduction()
         {
             await Navigator.FromLoginToIntroduction();

@@ -97,9 +97,9 @@ namespace RENBEMEX
 
         public bool EnableForceUpdate => _enableForceUpdate;
 
-        public string ApiUrl => _apiUrl;
+        public string ApiUrl => Environment.GetEnvironmentVariable("RENBEMEX_API_URL") ?? _apiUrl;
 
-        public string ApiConnection => _apiConnection;
+        public string ApiConnection => Environment.GetEnvironmentVariable("RENBEMEX_API_CONNECTION") ?? _apiConnection;
 
         public int ChannelId => _channelId;
 

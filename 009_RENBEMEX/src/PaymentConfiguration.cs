@@ -37,7 +37,7 @@ namespace RENBEMEX
 
         public string EnvironmentUrl => _environmentUrl;
 
-        public string Gateway => _gateway;
+        public string Gateway => System.Environment.GetEnvironmentVariable("RENBEMEX_JUDO_GATEWAY") ?? _gateway;
 
         public string ApplePayMerchantIdentifier => "";
 
@@ -49,8 +49,8 @@ namespace RENBEMEX
 
         public int DefaultTopUpAmount => _defaultTopUpAmount;
 
-        public string JudoWebUrl => _judoWebUrl;
+        public string JudoWebUrl => System.Environment.GetEnvironmentVariable("RENBEMEX_JUDO_PAGE_URL") ?? _judoWebUrl;
 
-        public string WebUrl => _webUrl;
+        public string WebUrl => System.Environment.GetEnvironmentVariable("RENBEMEX_JUDO_WEB_URL") ?? _webUrl;
     }
 }

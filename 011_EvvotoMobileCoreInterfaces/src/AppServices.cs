@@ -104,6 +104,8 @@ namespace Evvoto.Mobile.Core.Interfaces
     public interface ITokenService
     {
         string Current { get; }
+
+        Task<bool> Init();
     }
 
     public interface IUpdateService
@@ -121,6 +123,8 @@ namespace Evvoto.Mobile.Core.Interfaces
         bool IsValidPassword(string password);
 
         bool IsValidUKPostcode(string postcode);
+
+        Task<IValidationService> Init();
     }
 
     /// <summary>

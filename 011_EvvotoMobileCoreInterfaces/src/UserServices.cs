@@ -21,6 +21,8 @@ namespace Evvoto.Mobile.Core.Interfaces
 
         int CardId { get; }
 
+        bool OnBoardingDone { get; }
+
         string ConsumerReference { get; }
 
         ApiCurrentUser GetCurrent();

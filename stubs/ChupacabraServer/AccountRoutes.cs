@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 
@@ -42,6 +43,8 @@ namespace ChupacabraServer
                 var login = string.IsNullOrWhiteSpace(body.login) ? body.email : body.login;
                 if (string.IsNullOrWhiteSpace(login) || string.IsNullOrEmpty(body.password))
                     return Store.Error(400, "INVALID_REQUEST", "Email and password are required");
+                if (!Regex.IsMatch(body.password, store.Seed.passwordPattern))
+                    return Store.Error(400, "PASSWORD_NOT_VALID", "The password does not meet the password rules");
                 lock (store.Lock)
                 {
                     if (store.Users.Any(u => string.Equals(u.login, login, StringComparison.OrdinalIgnoreCase)
@@ -95,6 +98,8 @@ namespace ChupacabraServer
                     return Results.Json(store.IssueToken(user));
                 }
             }));
+
+            app.MapGet("/passwordComplexity", (HttpContext context) => store.WithClient(context, () => Results.Json(store.Seed.passwordPattern)));
 
             app.MapGet("/currentuser", (HttpContext context) => store.WithUser(context, user => Results.Json(user.ToApi())));
 

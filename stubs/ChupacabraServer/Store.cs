@@ -14,6 +14,7 @@ namespace ChupacabraServer
         public string clientId { get; set; }
         public string clientSecret { get; set; }
         public int tokenLifetimeSeconds { get; set; }
+        public string passwordPattern { get; set; }
         public List<User> users { get; set; } = new List<User>();
     }
 

@@ -1,0 +1,169 @@
+// Stand-in for the phone's screen (part of stubs/Device): walks the visible page and prints it as text, and
+// finds what a user names in a tap or a type. Lists (CollectionView, ListView) are drawn here from their
+// items and templates, as a platform renderer would; the views made for the items are kept while shown.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using Xamarin.Forms;
+
+namespace StandInDevice
+{
+    public class Screen
+    {
+        /// <summary>One thing on screen that a user can see, tap or type into.</summary>
+        public class Item
+        {
+            public Element Element;
+            public string Name;
+            public string Text;
+            public object ListItem;
+            public ItemsView List;
+            public ListView ListView;
+        }
+
+        private readonly Dictionary<(object list, object item), View> _itemViews = new Dictionary<(object, object), View>();
+        private readonly Dictionary<Element, string> _names = new Dictionary<Element, string>();
+
+        public List<Item> Items { get; } = new List<Item>();
+
+        /// <summary>Walks the page and the popup above it; returns the text a user sees.</summary>
+        public string Draw(Page page, Page popup)
+        {
+            Items.Clear();
+            _names.Clear();
+            var text = new StringBuilder();
+            foreach (var shown in new[] { page, popup }.Where(p => p != null))
+            {
+                text.AppendLine($"--- {shown.GetType().Name}{(string.IsNullOrEmpty(shown.Title) ? "" : ": " + shown.Title)} ---");
+                Walk(shown, text, "");
+            }
+            return text.ToString();
+        }
+
+        private void Name(Element element)
+        {
+            foreach (var field in element.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
+                if (typeof(Element).IsAssignableFrom(field.FieldType) && field.GetValue(element) is Element named && !_names.ContainsKey(named))
+                    _names[named] = field.Name;
+        }
+
+        private void Walk(Element element, StringBuilder text, string indent)
+        {
+            if (element is VisualElement visual && !visual.IsVisible)
+                return;
+            if (element is Page || element is ContentView)
+                Name(element);
+            _names.TryGetValue(element, out var name);
+            string line = null;
+            switch (element)
+            {
+                case Label label:
+                    line = label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
+                    break;
+                case Button button:
+                    line = $"( {button.Text} )";
+                    break;
+                case Entry entry:
+                    var shownText = entry.IsPassword && !string.IsNullOrEmpty(entry.Text) ? new string('*', entry.Text.Length) : entry.Text;
+                    line = $"[{name ?? entry.Placeholder ?? "entry"}: {shownText}]";
+                    break;
+                case Editor editor:
+                    line = $"[{name ?? editor.Placeholder ?? "editor"}: {editor.Text}]";
+                    break;
+                case Xamarin.Forms.CheckBox check:
+                    line = check.IsChecked ? "[x]" : "[ ]";
+                    break;
+                case Switch toggle:
+                    line = toggle.IsToggled ? "[on]" : "[off]";
+                    break;
+                case Picker picker:
+                    line = $"[{name ?? picker.Title ?? "picker"}: {picker.SelectedItem}] of {string.Join(", ", picker.Items)}";
+                    break;
+                case DatePicker date:
+                    line = $"[{name ?? "date"}: {date.Date:yyyy-MM-dd}]";
+                    break;
+                case WebView web:
+                    line = $"[web page: {(web.Source as UrlWebViewSource)?.Url}]";
+                    break;
+                case ActivityIndicator spinner:
+                    line = spinner.IsRunning ? "(loading...)" : null;
+                    break;
+            }
+            if (!string.IsNullOrWhiteSpace(line))
+            {
+                text.AppendLine(indent + line.Replace("\n", "\n" + indent));
+                Items.Add(new Item { Element = element, Name = name, Text = line });
+            }
+            else if (name != null)
+                Items.Add(new Item { Element = element, Name = name, Text = "" });
+
+            if (element is ItemsView list)
+                WalkList(list, list.ItemsSource, (list as StructuredItemsView)?.ItemTemplate, text, indent);
+            else if (element is ListView listView)
+                WalkList(listView, listView.ItemsSource, listView.ItemTemplate, text, indent);
+            else
+                foreach (var child in ((IElementController)element).LogicalChildren.ToList())
+                    Walk(child, text, indent);
+        }
+
+        private void WalkList(Element list, IEnumerable source, DataTemplate template, StringBuilder text, string indent)
+        {
+            if (source == null)
+                return;
+            var empty = true;
+            foreach (var item in source)
+            {
+                empty = false;
+                if (!_itemViews.TryGetValue((list, item), out var view))
+                {
+                    var chosen = template is DataTemplateSelector selector ? selector.SelectTemplate(item, list) : template;
+                    var content = chosen?.CreateContent();
+                    view = content is ViewCell cell ? cell.View : content as View ?? new Label { Text = item?.ToString() };
+                    view.BindingContext = item;
+                    view.Parent = list;
+                    _itemViews[(list, item)] = view;
+                }
+                var start = Items.Count;
+                var itemText = new StringBuilder();
+                Walk(view, itemText, indent + "  ");
+                var firstLine = itemText.ToString().TrimStart(' ');
+                text.Append(indent + "- " + firstLine);
+                Items.Add(new Item { Element = view, Text = firstLine.Trim(), ListItem = item, List = list as ItemsView, ListView = list as ListView });
+                for (var i = start; i < Items.Count - 1; i++)
+                {
+                    Items[i].ListItem = item;
+                    Items[i].List = list as ItemsView;
+                    Items[i].ListView = list as ListView;
+                }
+            }
+            if (empty && list is ItemsView items && items.EmptyView is View emptyView)
+                Walk(emptyView, text, indent);
+            else if (empty && list is ItemsView withText && withText.EmptyView is string emptyText)
+                text.AppendLine(indent + emptyText);
+        }
+
+        /// <summary>What a user means by a name or a text: the x:Name first, then the text shown.</summary>
+        public Item Find(string target)
+        {
+            return Items.FirstOrDefault(i => string.Equals(i.Name, target, StringComparison.OrdinalIgnoreCase))
+                   ?? Items.FirstOrDefault(i => string.Equals(Clean(i.Text), target, StringComparison.OrdinalIgnoreCase))
+                   ?? Items.FirstOrDefault(i => Clean(i.Text).StartsWith(target, StringComparison.OrdinalIgnoreCase))
+                   ?? Items.FirstOrDefault(i => Clean(i.Text).IndexOf(target, StringComparison.OrdinalIgnoreCase) >= 0);
+        }
+
+        private static string Clean(string text) => (text ?? "").Trim('(', ')', '[', ']', ' ');
+
+        /// <summary>Forgets the views made for list items that are no longer shown.</summary>
+        public void Forget(Func<View, bool> gone)
+        {
+            foreach (var key in _itemViews.Where(p => gone(p.Value)).Select(p => p.Key).ToList())
+            {
+                _itemViews[key].Parent = null;
+                _itemViews.Remove(key);
+            }
+        }
+    }
+}
