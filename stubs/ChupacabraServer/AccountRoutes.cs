@@ -34,6 +34,17 @@ namespace ChupacabraServer
         public string refresh_token { get; set; }
     }
 
+    public class EmailRequest
+    {
+        public string email { get; set; }
+    }
+
+    public class ChangePasswordRequest
+    {
+        public string oldPassword { get; set; }
+        public string newPassword { get; set; }
+    }
+
     public static class AccountRoutes
     {
         public static void MapAccountRoutes(this WebApplication app, Store store)
@@ -47,7 +58,7 @@ namespace ChupacabraServer
                     return Store.Error(400, "PASSWORD_NOT_VALID", "The password does not meet the password rules");
                 lock (store.Lock)
                 {
-                    if (store.Users.Any(u => string.Equals(u.login, login, StringComparison.OrdinalIgnoreCase)
+                    if (store.Users.Any(u => u.enabled && string.Equals(u.login, login, StringComparison.OrdinalIgnoreCase)
                                              || string.Equals(u.email, body.email, StringComparison.OrdinalIgnoreCase)))
                         return Store.Error(400, "USER_ALREADY_EXISTS", "A user with this email already exists");
                     var user = new User
@@ -100,6 +111,73 @@ namespace ChupacabraServer
             }));
 
             app.MapGet("/passwordComplexity", (HttpContext context) => store.WithClient(context, () => Results.Json(store.Seed.passwordPattern)));
+
+            app.MapGet("/contactMethods", (HttpContext context) => store.WithClient(context, () => Results.Json(store.Seed.contactMethods)));
+
+            app.MapGet("/cities", (HttpContext context) => store.WithClient(context, () => Results.Json(store.Seed.cities)));
+
+            // An inactive user asks for a code; the "mail" holds the link that activates the account.
+            app.MapPost("/register/activationcode", (HttpContext context, EmailRequest body) => store.WithClient(context, () =>
+            {
+                lock (store.Lock)
+                {
+                    var user = store.FindUser(body.email);
+                    if (user == null)
+                        return Store.Error(400, "USER_NOT_FOUND", "User not found");
+                    if (user.activated)
+                        return Store.Error(400, "USER_ALREADY_ACTIVE", "The account is already active");
+                    user.activateCode = Guid.NewGuid().ToString("N");
+                    Store.Mail(user.email, $"activate your account at {context.Request.Scheme}://{context.Request.Host}/activate/{user.activateCode}");
+                    return Results.Json(new[] { new { code = "USER_ACTIVATION_CODE_REQUESTED", message = "An activation code has been sent" } });
+                }
+            }));
+
+            // The link of the activation mail (opened in a browser, not by the app).
+            app.MapGet("/activate/{code}", (string code) =>
+            {
+                lock (store.Lock)
+                {
+                    var user = store.Users.FirstOrDefault(u => u.activateCode != null && u.activateCode == code);
+                    if (user == null)
+                        return Results.NotFound("This activation link is not valid");
+                    user.activated = true;
+                    user.activateCode = null;
+                    return Results.Text("Your account is active: you can log in now.");
+                }
+            });
+
+            // Success is an empty body; the "mail" holds a new password for the next login.
+            app.MapPost("/forgotpassword", (HttpContext context, EmailRequest body) => store.WithClient(context, () =>
+            {
+                lock (store.Lock)
+                {
+                    var user = store.FindUser(body.email);
+                    if (user == null)
+                        return Store.Error(400, "USER_NOT_FOUND", "User not found");
+                    user.password = "Reset" + Random.Shared.Next(100000, 999999) + "a";
+                    store.RevokeTokens(user.userId);
+                    Store.Mail(user.email, $"your new password is {user.password}");
+                    return Results.Ok();
+                }
+            }));
+
+            app.MapPost("/changepassword", (HttpContext context, ChangePasswordRequest body) => store.WithUser(context, user =>
+            {
+                if (user.password != body.oldPassword)
+                    return Store.Error(400, "INVALID_PASSWORD", "The current password is not correct");
+                if (string.IsNullOrEmpty(body.newPassword) || !Regex.IsMatch(body.newPassword, store.Seed.passwordPattern))
+                    return Store.Error(400, "PASSWORD_NOT_VALID", "The password does not meet the password rules");
+                user.password = body.newPassword;
+                user.updatedAt = DateTime.UtcNow;
+                return Results.Ok();
+            }));
+
+            app.MapDelete("/removeuser", (HttpContext context) => store.WithUser(context, user =>
+            {
+                user.enabled = false;
+                store.RevokeTokens(user.userId);
+                return Results.Ok();
+            }));
 
             app.MapGet("/currentuser", (HttpContext context) => store.WithUser(context, user => Results.Json(user.ToApi())));
 

@@ -16,6 +16,20 @@ namespace ChupacabraServer
         public int tokenLifetimeSeconds { get; set; }
         public string passwordPattern { get; set; }
         public List<User> users { get; set; } = new List<User>();
+        public List<ContactMethodType> contactMethods { get; set; } = new List<ContactMethodType>();
+        public List<City> cities { get; set; } = new List<City>();
+    }
+
+    public class ContactMethodType
+    {
+        public int contactMethodId { get; set; }
+        public string contactMethodDescription { get; set; }
+    }
+
+    public class City
+    {
+        public int cityId { get; set; }
+        public string cityName { get; set; }
     }
 
     public class ContactMethod
@@ -84,6 +98,9 @@ namespace ChupacabraServer
 
         public static IResult Error(int status, string code, string message)
             => Results.Json(new[] { new { code, message } }, statusCode: status);
+
+        /// <summary>Plays the mail server: what the backend would e-mail is printed instead.</summary>
+        public static void Mail(string to, string text) => Console.WriteLine($"[mail] to {to}: {text}");
 
         public int NextId<T>(IEnumerable<T> items, Func<T, int> id) => items.Select(id).DefaultIfEmpty(0).Max() + 1;
 
