@@ -58,8 +58,8 @@ namespace ChupacabraServer
                     return Store.Error(400, "PASSWORD_NOT_VALID", "The password does not meet the password rules");
                 lock (store.Lock)
                 {
-                    if (store.Users.Any(u => u.enabled && string.Equals(u.login, login, StringComparison.OrdinalIgnoreCase)
-                                             || string.Equals(u.email, body.email, StringComparison.OrdinalIgnoreCase)))
+                    if (store.Users.Any(u => u.enabled && (string.Equals(u.login, login, StringComparison.OrdinalIgnoreCase)
+                                             || string.Equals(u.email, body.email, StringComparison.OrdinalIgnoreCase))))
                         return Store.Error(400, "USER_ALREADY_EXISTS", "A user with this email already exists");
                     var user = new User
                     {
