@@ -185,6 +185,55 @@ namespace Evvoto.Mobile.Core.ViewModel
 
         public ReactiveCommand<Unit, bool> EvaluateDone { get; }
 
+        public UserDetailsViewModel(IValidationService validationService = null,
+            IUserContactMethodService userContactMethodService = null,
+            IUserCityService userCityService = null,
+            IFeatureUserGetGenders featureUserGetGenders = null)
+            : base(null, null)
+        {
+            _validationService = validationService ?? Locator.Current.GetService<IValidationService>();
+            _userContactMethodService = userContactMethodService ?? Locator.Current.GetService<IUserContactMethodService>();
+            _userCityService = userCityService ?? Locator.Current.GetService<IUserCityService>();
+            _featureUserGetGenders = featureUserGetGenders ?? Locator.Current.GetService<IFeatureUserGetGenders>();
+
+            InitialContactMethods = new ObservableCollection<ApiUserContactMethod>();
+            Setup();
+            AddressSubscriptions();
+
+            // Load reads the cached user into Current first; the contact methods, cities and
+            // genders are fetched next, and only then are the entries filled.
+            Load = ReactiveCommand.CreateFromObservable<Unit, ApiCurrentUser>(LoadCurrentUser);
+            _current = Load.ToProperty(this, x => x.Current);
+            LoadDetails = ReactiveCommand.CreateFromTask(LoadDetailsExecute);
+            LoadDetails.IsExecuting.Select(SetLoading).Subscribe();
+            Load.SelectMany(user => LoadDetails.Execute().Catch(Observable.Return(Unit.Default)).Select(x => user))
+                .Subscribe(PopulateUser);
+
+            EvaluateDone = ReactiveCommand.Create(EvaluateDoneExecute);
+            _doneVisible = EvaluateDone.ToProperty(this, x => x.DoneVisible);
+            Observable.Merge(
+                    FirstName.WhenAnyPropertyChanged(nameof(EntryUnderlinedViewModel.Text)),
+                    LastName.WhenAnyPropertyChanged(nameof(EntryUnderlinedViewModel.Text)),
+                    Email.WhenAnyPropertyChanged(nameof(EntryUnderlinedViewModel.Text)),
+                    DateOfBirth.WhenAnyPropertyChanged(nameof(EntryUnderlinedViewModel.Text)),
+                    Phone.WhenAnyPropertyChanged(nameof(EntryUnderlinedViewModel.Text)),
+                    Postcode.WhenAnyPropertyChanged(nameof(EntryUnderlinedViewModel.Text)))
+                .Select(x => Unit.Default)
+                .Where(x => Current != null)
+                .InvokeCommand(EvaluateDone);
+
+            Done = ReactiveCommand.CreateFromTask(SaveExecute, this.WhenAnyValue(x => x.DoneVisible));
+            _updatingUser = Done.IsExecuting.ToProperty(this, x => x.UpdatingUser);
+            Done.InvokeCommand(EvaluateDone);
+
+            ChangePassword = ReactiveCommand.CreateFromTask(() => Navigator.Push<UserChangePasswordViewModel>(false));
+            ChangeAddress = ReactiveCommand.CreateFromTask(() => Navigator.FromUserDetailsToChangeAddress());
+
+            CommandExceptionHandler(LoadDetails, Done, ChangePassword, ChangeAddress);
+            CommandExceptionHandler(Load);
+            CommandExceptionHandler(EvaluateDone);
+        }
+
         private async Task LoadDetailsExecute()
         {
             // Contact methods start unchecked; PopulateUser later sets them from the user's stored

@@ -6,6 +6,7 @@ using Evvoto.Mobile.Core.Interactions;
 using Evvoto.Mobile.Core.Interfaces;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
+using Splat;
 
 namespace Evvoto.Mobile.Core.ViewModel
 {
@@ -33,6 +34,28 @@ namespace Evvoto.Mobile.Core.ViewModel
         ///     Commando to show the native form for more help
         /// </summary>
         public ReactiveCommand<Unit, Unit> NativeHelp { get; }
+
+        public UserForgotPasswordViewModel(IValidationService validationService = null, IUserService userService = null, IUserBiometric userBiometric = null)
+        {
+            _validationService = validationService ?? Locator.Current.GetService<IValidationService>();
+            _userService = userService ?? Locator.Current.GetService<IUserService>();
+            _userBiometric = userBiometric ?? Locator.Current.GetService<IUserBiometric>();
+
+            Setup();
+
+            this.WhenAnyValue(x => x.Email.Text)
+                .Subscribe(EmailChanged);
+
+            // Sending is possible once the entry holds a valid e-mail address; after the answer
+            // the screen goes back.
+            Send = ReactiveCommand.CreateFromTask(SendCode, this.WhenAnyValue(x => x.Email.Validation, v => v == EntryValidation.Valid));
+            Send.Subscribe(Cancel);
+            NativeHelp = ReactiveCommand.Create(() => Cancel(Unit.Default));
+
+            _sending = Send.IsExecuting.ToProperty(this, x => x.Sending);
+
+            CommandExceptionHandler(Send, NativeHelp);
+        }
 
         protected virtual void Setup()
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Reactive;
+using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
 using System.Threading.Tasks;
@@ -8,6 +9,7 @@ using Evvoto.Mobile.Core.Interfaces;
 
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
+using Splat;
 using Xamarin.Essentials;
 
 namespace Evvoto.Mobile.Core.ViewModel
@@ -101,6 +103,44 @@ namespace Evvoto.Mobile.Core.ViewModel
         ///     Command to go to introduction
         /// </summary>
         public ReactiveCommand<Unit, Unit> GoToIntroduction { get; }
+
+        public UserLoginViewModel(IUserService userService = null, IUserBiometric userBiometric = null, IPushNotificationService pushNotification = null)
+            : base(userService)
+        {
+            _userService = UserService;
+            _userBiometric = userBiometric ?? Locator.Current.GetService<IUserBiometric>();
+            _pushNotification = pushNotification ?? Locator.Current.GetService<IPushNotificationService>();
+
+            Setup();
+
+            Biometric = ReactiveCommand.CreateFromTask(ExecuteBiometric);
+            CancelBiometric = ReactiveCommand.Create(ExecuteCancelBiometric);
+            Login = ReactiveCommand.CreateFromTask(ExecuteLogin);
+            LoginBiometric = ReactiveCommand.CreateFromTask(ExecuteLoginBiometric);
+            SignUp = ReactiveCommand.CreateFromTask(() => Navigator.FromLoginToSignUp());
+            ForgotPassword = ReactiveCommand.CreateFromTask(() => Navigator.Push<UserForgotPasswordViewModel>(false));
+            RequestActivationCode = ReactiveCommand.CreateFromTask(ExecuteRequestActivationCode);
+            GoToIntroduction = ReactiveCommand.CreateFromTask(() => Navigator.FromLoginToIntroduction());
+
+            _biometricExecuting = Biometric.IsExecuting.ToProperty(this, x => x.BiometricExecuting);
+            _loginExecuting = Login.IsExecuting.ToProperty(this, x => x.LoginExecuting);
+            _loginBiometricExecuting = LoginBiometric.IsExecuting.ToProperty(this, x => x.LoginBiometricExecuting);
+            _requestActivationCodeExecuting = RequestActivationCode.IsExecuting.ToProperty(this, x => x.RequestActivationCodeExecuting);
+
+            // A recognised fingerprint logs in with the stored credentials; a failed one brings the
+            // button back.
+            Observable.FromEvent<EventHandler<bool>, bool>(h => (s, ok) => h(ok), AddAuthenticatedHandler, RemoveAuthenticatedHandler)
+                .Subscribe(ok =>
+                {
+                    if (ok)
+                        Observable.Return(Unit.Default).InvokeCommand(LoginBiometric);
+                    else
+                        ExecuteCancelBiometric();
+                })
+                .DisposeWith(Disposables);
+
+            CommandExceptionHandler(Biometric, CancelBiometric, Login, LoginBiometric, SignUp, ForgotPassword, RequestActivationCode, GoToIntroduction);
+        }
 
         private void Setup()
         {

@@ -9,6 +9,7 @@ using Evvoto.Mobile.Core.Interfaces;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
 using Splat;
+using Xamarin.Essentials;
 
 namespace Evvoto.Mobile.Core.ViewModel
 {
@@ -73,6 +74,43 @@ namespace Evvoto.Mobile.Core.ViewModel
 
         public ReactiveCommand<Unit, Unit> HideDeleteAccount { get; } 
         #endregion
+
+        public UserOptionsViewModel() : base(null, null)
+        {
+            Load = ReactiveCommand.CreateFromObservable<Unit, Unit>(LoadUser);
+            YourOrders = ReactiveCommand.CreateFromTask(() => Navigator.Push<YourOrdersViewModel>(false));
+            TransactionsHistory = ReactiveCommand.CreateFromTask(() => Navigator.Push<TransactionHistoryViewModel>(false));
+            Payment = ReactiveCommand.CreateFromTask(() => Navigator.Push<UserPaymentsViewModel>(false));
+            Profile = ReactiveCommand.CreateFromTask(() => Navigator.FromOptionsToUserDetails());
+            Address = ReactiveCommand.CreateFromTask(() => Navigator.Push<UserAddressesViewModel>(false));
+            Help = ReactiveCommand.CreateFromTask(() => Browser.OpenAsync(new Uri(AppConfig.Help), BrowserLaunchMode.SystemPreferred));
+            TermAndConditions = ReactiveCommand.CreateFromTask(() => Browser.OpenAsync(new Uri(AppConfig.TermAndConditions), BrowserLaunchMode.SystemPreferred));
+            NativeHelp = ReactiveCommand.CreateFromTask(() => Navigator.Push(new WebViewModel { Title = Strings["UserView.Help"], Url = AppConfig.Help }, false));
+            NativeTerms = ReactiveCommand.CreateFromTask(() => Navigator.Push(new WebViewModel { Title = Strings["UserView.TermAndConditions"], Url = AppConfig.TermAndConditions }, false));
+            Feedback = ReactiveCommand.CreateFromTask(() => Navigator.Push<SendFeedbackViewModel>(false));
+            ChangePassword = ReactiveCommand.CreateFromTask(() => Navigator.Push<UserChangePasswordViewModel>(false));
+            LogOut = ReactiveCommand.CreateFromTask(async () =>
+            {
+                UserService.LogOut();
+                await Navigator.LogOut();
+            });
+            ShowDeleteAccount = ReactiveCommand.Create(doshowdelete);
+            ShowDeleteAccountConfirmation = ReactiveCommand.Create(doshowconfirmation);
+            HideDeleteAccount = ReactiveCommand.Create(dohidedelete);
+            // A deleted account is logged out to the start screens.
+            DeleteAccount = ReactiveCommand.CreateFromTask(async () =>
+            {
+                await DoDeleteAccount();
+                dohidedelete();
+                UserService.LogOut();
+                await Navigator.LogOut();
+            });
+
+            SetLoading(Load, DeleteAccount);
+            CommandExceptionHandler(Load, YourOrders, TransactionsHistory, Payment, Profile, Address, Help, TermAndConditions,
+                NativeHelp, NativeTerms, Feedback, ChangePassword, LogOut, ShowDeleteAccount, ShowDeleteAccountConfirmation,
+                HideDeleteAccount, DeleteAccount);
+        }
 
         private void SetLoading(params ReactiveCommand<Unit, Unit>[] commands)
         {

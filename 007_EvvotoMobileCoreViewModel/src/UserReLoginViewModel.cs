@@ -6,6 +6,7 @@ using Evvoto.Mobile.Core.Interactions;
 using Evvoto.Mobile.Core.Interfaces;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
+using Splat;
 using Xamarin.Essentials;
 
 namespace Evvoto.Mobile.Core.ViewModel
@@ -62,6 +63,40 @@ namespace Evvoto.Mobile.Core.ViewModel
 		public ReactiveCommand<Unit, Unit> Cancel { get; }
 
         #endregion
+
+        public UserReLoginViewModel(IValidationService validationService = null, IUserService userService = null, IUserBiometric userBiometric = null)
+            : base(userService)
+        {
+	        _validationService = validationService ?? Locator.Current.GetService<IValidationService>();
+	        _userService = UserService;
+	        _userBiometric = userBiometric ?? Locator.Current.GetService<IUserBiometric>();
+
+	        Setup();
+
+	        Biometric = ReactiveCommand.CreateFromTask(InitAction);
+	        CancelBiometric = ReactiveCommand.Create(CancelBioAction);
+	        Login = ReactiveCommand.CreateFromTask(LoginAction,
+		        this.WhenAny(x => x.HasInternet, x => x.UserName.Text, x => x.Password.Text, LoginExecutingCan));
+	        LoginBiometric = ReactiveCommand.CreateFromTask(LoginBiometricAction);
+	        // Giving up on signing back in logs the user out to the start screens.
+	        Cancel = ReactiveCommand.CreateFromTask(async () =>
+	        {
+		        _userService.LogOut();
+		        await Navigator.LogOut();
+	        });
+
+	        _biometricExecutingHelper = Biometric.IsExecuting.ToProperty(this, x => x.BiometricExecuting);
+	        _loginExecutingHelper = Login.IsExecuting.ToProperty(this, x => x.LoginExecuting);
+	        _loginBiometricExecutingHelper = LoginBiometric.IsExecuting.ToProperty(this, x => x.LoginBiometricExecuting);
+
+	        Observable.FromEventPattern<bool>(SubscribeBio, UnsubscribeBio)
+		        .Do(BiometricResultAction)
+		        .Where(x => x.EventArgs)
+		        .Select(x => Unit.Default)
+		        .InvokeCommand(LoginBiometric);
+
+	        CommandExceptionHandler(Biometric, CancelBiometric, Login, LoginBiometric, Cancel);
+        }
 
         void Setup()
         {

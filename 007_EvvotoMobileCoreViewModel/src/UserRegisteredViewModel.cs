@@ -19,5 +19,12 @@ namespace Evvoto.Mobile.Core.ViewModel
         public ReactiveCommand<Unit, Unit> LogIn { get; }
 
         #endregion
+
+        public UserRegisteredViewModel()
+        {
+            LogIn = ReactiveCommand.CreateFromTask(() => Navigator.Push<UserLoginViewModel>(false));
+
+            CommandExceptionHandler(LogIn);
+        }
     }
 }

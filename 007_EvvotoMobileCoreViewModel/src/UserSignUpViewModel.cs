@@ -15,6 +15,8 @@ using DynamicData.Binding;
 using I18NPortable;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
+using Splat;
+using Xamarin.Essentials;
 
 namespace Evvoto.Mobile.Core.ViewModel
 {
@@ -65,6 +67,56 @@ namespace Evvoto.Mobile.Core.ViewModel
         public ReactiveCommand<Unit, Unit> Register { get; }
         public ReactiveCommand<Unit, Unit> PushBack { get; }
         public ReactiveCommand<Unit, Unit> Load { get; }
+
+        public UserSignUpViewModel(IValidationService validationService = null,
+            IConfigurationService configurationService = null,
+            IRegisterService registerService = null,
+            IFeatureUserValidateSignUp featureUserValidateSignUp = null,
+            IFeatureUserGetGenders featureUserGetGenders = null,
+            IUserContactMethodService userContactMethodService = null,
+            IUserCityService userCityService = null)
+        {
+            _validationService = validationService ?? Locator.Current.GetService<IValidationService>();
+            _configurationService = configurationService ?? Locator.Current.GetService<IConfigurationService>();
+            _registerService = registerService ?? Locator.Current.GetService<IRegisterService>();
+            _featureUserValidateSignUp = featureUserValidateSignUp ?? Locator.Current.GetService<IFeatureUserValidateSignUp>();
+            _featureUserGetGenders = featureUserGetGenders ?? Locator.Current.GetService<IFeatureUserGetGenders>();
+            _userContactMethodService = userContactMethodService ?? Locator.Current.GetService<IUserContactMethodService>();
+            _userCityService = userCityService ?? Locator.Current.GetService<IUserCityService>();
+            _user = new ApiRegisterUserRequest();
+
+            Setup();
+            FirstNameSubscriptions();
+            SurnameSubscriptions();
+            PhoneSubscriptions();
+            AddressSubscriptions();
+            GenderSubscriptions();
+            EmailSubscriptions();
+            PasswordSubscriptions();
+            ConfirmPasswordSubscriptions();
+            AllowContactSubscriptions();
+            this.AcceptTermsAndConditions
+                .WhenAnyPropertyChanged()
+                .Do(terms => _user.agreedTerms = terms.IsChecked)
+                .Subscribe();
+
+            var canRegister = this.WhenAny(x => x.FirstName.Text, x => x.Surname.Text, x => x.Email.Validation,
+                x => x.Password.Validation, x => x.ConfirmPassword.Validation, x => x.DateOfBirth.Text, x => x.City.Text,
+                x => x.Postcode.Validation, x => x.Phone.Text, x => x.AcceptTermsAndConditions.IsChecked, x => x.SelectedGender,
+                CanRegister);
+
+            Register = ReactiveCommand.CreateFromTask(RegisterExecute, canRegister);
+            Register.IsExecuting.ToPropertyEx(this, x => x.Registering);
+            Load = ReactiveCommand.CreateFromTask(LoadExecute);
+            TermsAndConditions = ReactiveCommand.CreateFromTask(() => Browser.OpenAsync(new Uri(AppConfig.TermAndConditions), BrowserLaunchMode.SystemPreferred));
+            Policy = ReactiveCommand.CreateFromTask(() => Browser.OpenAsync(new Uri(AppConfig.PrivacyPolicy), BrowserLaunchMode.SystemPreferred));
+            PushBack = ReactiveCommand.CreateFromTask(PushBackExecute);
+
+            CommandExceptionHandler(Register, Load, TermsAndConditions, Policy, PushBack);
+
+            // The sign-up form needs the contact methods and cities as soon as it opens.
+            Observable.Return(Unit.Default).InvokeCommand(Load);
+        }
 
         private async Task LoadExecute()
         {

@@ -37,6 +37,12 @@ namespace Evvoto.Mobile.Core.Interfaces
         bool DisplayUserFavourites { get; }
 
         bool PreferredTimeCollectionEnabled { get; }
+
+        string TermAndConditions { get; }
+
+        string PrivacyPolicy { get; }
+
+        string Help { get; }
     }
 
     /// <summary>

@@ -11,6 +11,8 @@ namespace Evvoto.Mobile.Core.Interfaces
     {
         event EventHandler UserLogOut;
 
+        void LogOut();
+
         IUserFeatures Features { get; }
 
         int UserId { get; }
