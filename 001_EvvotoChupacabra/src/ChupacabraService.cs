@@ -936,17 +936,24 @@ namespace Evvoto.Chupacabra
             if (!RefreshingToken)
             {
                 RefreshingToken = true;
-                Func<Task<HttpResponseMessage>> call = () => _api.RefreshToken(cancellationToken);
-                // The refresh request uses the same retry and refresh policies as any other call.
-                var response = await ExecuteApiCall(call);
-                var converter = JsonConvert.DeserializeObject<GetTokenResponse>(response);
-                // The new token is stored on the handler before the caller's retry runs, so the
-                // retried request carries it.
-                SetSavedToken(converter);
-                // Saver receives the raw JSON response rather than the deserialized object. This
-                // lets the app persist it and pass it back later through Init or SetSavedToken.
-                Saver?.Invoke(response);
-                RefreshingToken = false;
+                try
+                {
+                    Func<Task<HttpResponseMessage>> call = () => _api.RefreshToken(cancellationToken);
+                    // The refresh request uses the same retry and refresh policies as any other call.
+                    var response = await ExecuteApiCall(call);
+                    var converter = JsonConvert.DeserializeObject<GetTokenResponse>(response);
+                    // The new token is stored on the handler before the caller's retry runs, so the
+                    // retried request carries it.
+                    SetSavedToken(converter);
+                    // Saver receives the raw JSON response rather than the deserialized object. This
+                    // lets the app persist it and pass it back later through Init or SetSavedToken.
+                    Saver?.Invoke(response);
+                }
+                finally
+                {
+                    // A failed refresh (the user must log in again) must not block later ones.
+                    RefreshingToken = false;
+                }
             }
         }
         /// <summary>

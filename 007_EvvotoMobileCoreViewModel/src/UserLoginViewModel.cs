@@ -159,7 +159,7 @@ namespace Evvoto.Mobile.Core.ViewModel
         /// </summary>
         protected override bool ConfirmAction(Confirm option)
         {
-            if (option == Confirm.Yes)
+            if (option == Confirm.UserIsInactive)
             {
                 Observable.Return(Unit.Default).InvokeCommand(RequestActivationCode);
             }
