@@ -32,6 +32,13 @@ namespace ChupacabraServer
                 store.ExpireAccessTokens();
                 return Results.Ok();
             });
+            app.MapPost("/standin/revokeTokens", () =>
+            {
+                lock (store.Lock)
+                    foreach (var user in store.Users)
+                        store.RevokeTokens(user.userId);
+                return Results.Ok();
+            });
             return app;
         }
     }
