@@ -187,6 +187,7 @@ namespace StandInDevice
                 Xamarin.Forms.Device.Info = new StandInDeviceInfo();
                 Xamarin.Forms.Device.SetIdiom(TargetIdiom.Phone);
                 DependencyService.Register<ISystemResourcesProvider, SystemResources>();
+                ReactiveUI.RxApp.MainThreadScheduler = new System.Reactive.Concurrency.SynchronizationContextScheduler(phone.Main);
                 onMainThread?.Invoke();
                 MessagingCenter.Subscribe<Page, AlertArguments>(phone, Page.AlertSignalName, (page, alert) => phone._alerts.Add(alert));
                 phone.App = createApp();
