@@ -6,6 +6,7 @@
 // The app's settings (RENBEMEX_API_URL, RENBEMEX_API_CONNECTION, ...) come from the environment; see README.
 using System;
 using System.Collections.Generic;
+using Evvoto.Mobile.Core.Interfaces;
 using ReactiveUI.XamForms;
 using Rg.Plugins.Popup.Services;
 using Splat;
@@ -16,8 +17,7 @@ namespace StandInDevice
     {
         public static int Main(string[] args)
         {
-            var phone = Phone.Start(() => new RENBEMEX.App(), () => XamFormsRegistrations.Register(Locator.CurrentMutable));
-            phone.Popups = () => PopupNavigation.Instance.PopupStack;
+            var phone = StartApp();
             Console.WriteLine(phone.Show());
             string line;
             while ((line = Console.ReadLine()) != null)
@@ -55,6 +55,18 @@ namespace StandInDevice
                 Console.WriteLine(phone.Show());
             }
             return 0;
+        }
+
+        /// <summary>Starts the real app on a new phone: the platform's registrations first, then RENBEMEX.App.</summary>
+        public static Phone StartApp()
+        {
+            var phone = Phone.Start(() => new RENBEMEX.App(), () =>
+            {
+                XamFormsRegistrations.Register(Locator.CurrentMutable);
+                Locator.CurrentMutable.RegisterConstant<IFingerprint>(new Fingerprint());
+            });
+            phone.Popups = () => PopupNavigation.Instance.PopupStack;
+            return phone;
         }
 
         /// <summary>The command word, the target (quoted when it holds spaces) and the rest of the line.</summary>
