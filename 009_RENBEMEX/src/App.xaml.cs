@@ -6,6 +6,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Splat;
 
+[assembly: XamlCompilation(XamlCompilationOptions.Compile)]
+
 namespace RENBEMEX
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]

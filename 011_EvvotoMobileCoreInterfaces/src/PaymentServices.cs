@@ -39,6 +39,10 @@ namespace Evvoto.Mobile.Core.Interfaces
     public interface IJudoService
     {
         Task<string> CreatePreAuthUrl(bool isEvoucher = false);
+
+        Task<string> CreatePaymentUrl();
+
+        Task<string> CreateTopUpUrl(decimal amount);
     }
 
     public interface IEvoucherService

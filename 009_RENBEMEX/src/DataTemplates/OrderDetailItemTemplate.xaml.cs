@@ -1,3 +1,4 @@
+using ReactiveUI;
 using ReactiveUI.XamForms;
 using System;
 using System.Windows.Input;

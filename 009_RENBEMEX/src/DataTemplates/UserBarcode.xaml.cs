@@ -13,7 +13,6 @@ using Xamarin.Forms.Xaml;
 
 namespace RENBEMEX.Datatemplates {
 
-    [XamlFilePath ("Datatemplates/Loyalty/UserBarcode.xaml")]
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class UserBarcode : ReactiveContentView<LoyaltyUserBarcodeViewModel> {
 

@@ -17,7 +17,8 @@ namespace RENBEMEX.Views
     {
         public Basket()
         {
-            
+            InitializeComponent();
+            this.WhenActivated(SetupBindings);
         }
         
         /// <summary>

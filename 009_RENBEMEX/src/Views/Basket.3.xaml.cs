@@ -1,17 +1,14 @@
 using Evvoto.Mobile.Core;
-using Evvoto.Mobile.Core.Extensions;
-using Evvoto.Mobile.Core.Models.Binding;
-using Evvoto.Mobile.Core.Models.DataModels.Orders;
 using Evvoto.Mobile.Core.ViewModel;
 using Evvoto.Mobile.Core.XamarinForms.Controls;
 using Evvoto.Mobile.Core.XamarinForms.Views;
 using ReactiveUI;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using IconControl = Evvoto.Mobile.Core.XamarinForms.Controls.Icon;
 
 namespace RENBEMEX.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Basket : BaseView<BasketViewModel>
     {
         private static DataTemplate CreateBasketItemTemplate()
@@ -63,16 +60,16 @@ namespace RENBEMEX.Views
             priceLabel.SetBinding(Label.TextProperty, "Price");
             itemGrid.Children.Add(priceLabel);
 
-            var closeIcon = new Icon
+            var closeIcon = new IconControl
             {
                 HorizontalOptions = LayoutOptions.End,
                 TranslationX = -6,
                 TranslationY = 6
             };
             Grid.SetRow(closeIcon, 0);
-            closeIcon.SetValue(Icon.SizeProperty, 28d);
-            closeIcon.SetValue(Icon.SourceProperty, Icons.CloseOutlined);
-            closeIcon.SetDynamicResource(Icon.ColorProperty, "Black");
+            closeIcon.SetValue(IconControl.SizeProperty, 28d);
+            closeIcon.SetValue(IconControl.SourceProperty, Icons.CloseOutlined);
+            closeIcon.SetDynamicResource(IconControl.ColorProperty, "Black");
             itemGrid.Children.Add(closeIcon);
 
             var extrasLabel = new Label

@@ -52,7 +52,7 @@ namespace RENBEMEX.Views
             if (Resources != null && Resources.TryGetValue(key, out var value))
                 return (Color)value;
 
-            return (Color)Application.Current.Resources[key];
+            return (Color)(Application.Current.Resources.TryGetValue(key, out var found) ? found : throw new System.Collections.Generic.KeyNotFoundException(key));
         }
     }
 }

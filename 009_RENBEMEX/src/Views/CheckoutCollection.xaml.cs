@@ -2,8 +2,8 @@ using Evvoto.Mobile.Core;
 using Evvoto.Mobile.Core.ViewModel;
 using Evvoto.Mobile.Core.XamarinForms.Behaviors;
 using Evvoto.Mobile.Core.XamarinForms.Controls;
-using Evvoto.Mobile.Core.XamarinForms.Popups;
 using Evvoto.Mobile.Core.XamarinForms.Views;
+using ReactiveUI;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using IconControl = Evvoto.Mobile.Core.XamarinForms.Controls.Icon;
@@ -13,15 +13,40 @@ namespace RENBEMEX.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CheckoutCollection : BaseView<CheckoutCollectionViewModel>
     {
+        private Label PageTitle;
+        private TapGestureRecognizer TapBack;
+        private Label FoodInfo;
+        private Label Today;
+        private Label SelectedTime;
+        private TapGestureRecognizer TapChange;
+        private Label ChangeTime;
+        private Label SiteName;
+        private Label OrderingTime;
+        private Label OrderSummary;
+        private Label PointsCollected;
+        private Label Points;
+        private Label Total;
+        private Label TotalPrice;
+        private Label PaymentMethod;
+        private Button PayWithDefault;
+        private Button PayWithPoints;
+        private Button OtherMethod;
+        private Grid FirstSlotFinder;
+        private Label CheckingSlots;
+        private Grid SlotSelector;
+        private TapGestureRecognizer TapCloseSelector;
+        private LoaderControl Loader;
+
         public CheckoutCollection()
         {
             InitializeComponent();
+            this.WhenActivated(BindControls);
         }
 
         /// <summary>
         /// Looks up app-wide resources; a missing key throws rather than returning null.
         /// </summary>
-        private static object FromResources(string key) => Application.Current.Resources[key];
+        private static object FromResources(string key) => Application.Current.Resources.TryGetValue(key, out var found) ? found : throw new System.Collections.Generic.KeyNotFoundException(key);
 
         /// <summary>
         /// Builds the page in code. Children added later draw on top, so the slot overlay, slot
@@ -192,11 +217,7 @@ namespace RENBEMEX.Views
             // Ordered items
             var itemsLayout = new StackLayout { BackgroundColor = Color.White };
             itemsLayout.SetBinding(BindableLayout.ItemsSourceProperty, "Items");
-            var itemsTemplateLoader = new ItemsTemplateLoader();
-            var itemsTemplate = new DataTemplate(itemsTemplateLoader.LoadDataTemplate);
-            itemsTemplateLoader.parentValues = new object[] { itemsTemplate, itemsLayout, content, scroll, layoutGrid, this };
-            itemsTemplateLoader.root = this;
-            BindableLayout.SetItemTemplate(itemsLayout, itemsTemplate);
+            BindableLayout.SetItemTemplate(itemsLayout, CreateBasketProductTemplate());
             content.Children.Add(itemsLayout);
 
             // Points
@@ -387,11 +408,7 @@ namespace RENBEMEX.Views
             Grid.SetRow(slotsScroll, 1);
             var slotsLayout = new StackLayout { VerticalOptions = LayoutOptions.End };
             slotsLayout.SetBinding(BindableLayout.ItemsSourceProperty, "TimeSlots");
-            var timeSlotsTemplateLoader = new TimeSlotsTemplateLoader();
-            var timeSlotsTemplate = new DataTemplate(timeSlotsTemplateLoader.LoadDataTemplate);
-            timeSlotsTemplateLoader.parentValues = new object[] { timeSlotsTemplate, slotsLayout, slotsScroll, SlotSelector, layoutGrid, this };
-            timeSlotsTemplateLoader.root = this;
-            BindableLayout.SetItemTemplate(slotsLayout, timeSlotsTemplate);
+            BindableLayout.SetItemTemplate(slotsLayout, CreateSlotTimeTemplate());
             var slotTapped = new StackLayoutItemTappedBehavior();
             slotTapped.SetBinding(StackLayoutItemTappedBehavior.CommandProperty, "Select");
             slotsLayout.Behaviors.Add(slotTapped);

@@ -11,7 +11,6 @@ using Evvoto.Mobile.Core.XamarinForms.Views;
 
 namespace RENBEMEX.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CheckoutTable : BaseView<Evvoto.Mobile.Core.ViewModel.CheckoutTableViewModel>
     {
         /// <summary>

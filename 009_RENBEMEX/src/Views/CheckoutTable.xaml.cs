@@ -2,15 +2,11 @@ using System.Reactive;
 using System.Reactive.Disposables;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using IconControl = Evvoto.Mobile.Core.XamarinForms.Controls.Icon;
 using Evvoto.Mobile.Core;
 using Evvoto.Mobile.Core.Models;
 using Evvoto.Mobile.Core.ViewModel;
-using Evvoto.Mobile.Core.XamarinForms.Components.Basket;
-using Evvoto.Mobile.Core.XamarinForms.Constants;
 using Evvoto.Mobile.Core.XamarinForms.Controls;
-using Evvoto.Mobile.Core.XamarinForms.Converters;
-using Evvoto.Mobile.Core.XamarinForms.Effects;
-using Evvoto.Mobile.Core.XamarinForms.Helpers;
 using Evvoto.Mobile.Core.XamarinForms.Views;
 using Evvoto.Mobile.JudoPay;
 using ReactiveUI;
@@ -20,12 +16,42 @@ namespace RENBEMEX.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CheckoutTable : Evvoto.Mobile.Core.XamarinForms.Views.BaseView<CheckoutTableViewModel>
     {
+        private Label PageTitle;
+        private TapGestureRecognizer TapBack;
+        private Label FoodInfo;
+        private Label Today;
+        private Label TableNumberText;
+        private TapGestureRecognizer TapChangeTable;
+        private Label Change;
+        private Label SiteName;
+        private Label OrderingTime;
+        private Label OrderSummary;
+        private Label PointsCollected;
+        private Label Points;
+        private Label Total;
+        private Label TotalPrice;
+        private Label PaymentMethod;
+        private Button PayWithDefault;
+        private Button PayWithPoints;
+        private Button OtherMethod;
+        private ScrollView TableContainer;
+        private Label TableNumberTitle;
+        private EntryUnderlined TableNumber;
+        private Button SetTableNumber;
+        private LoaderControl Loader;
+
+        public CheckoutTable()
+        {
+            InitializeComponent();
+            this.WhenActivated(SetupBindings);
+        }
+
         /// <summary>
         /// Throws if the key is absent from application resources or holds another type.
         /// </summary>
         private static T GetResource<T>(string key)
         {
-            return (T)Application.Current.Resources[key];
+            return (T)(Application.Current.Resources.TryGetValue(key, out var found) ? found : throw new System.Collections.Generic.KeyNotFoundException(key));
         }
 
         /// <summary>
@@ -40,14 +66,14 @@ namespace RENBEMEX.Views
             layout.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
 
             // Header
-            var backIcon = new Icon
+            var backIcon = new IconControl
             {
                 Margin = new Thickness(8, 0),
                 VerticalOptions = LayoutOptions.Center,
                 Color = GetResource<Color>("Accent")
             };
-            backIcon.SetValue(Icon.SizeProperty, 32d);
-            backIcon.SetValue(Icon.SourceProperty, Icons.ArrowRounded);
+            backIcon.SetValue(IconControl.SizeProperty, 32d);
+            backIcon.SetValue(IconControl.SourceProperty, Icons.ArrowRounded);
             layout.Children.Add(backIcon);
 
             PageTitle = new Label
@@ -104,8 +130,8 @@ namespace RENBEMEX.Views
             detailsGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(35) });
             detailsGrid.RowDefinitions.Add(new RowDefinition());
 
-            var calendarIcon = new Icon { Color = GetResource<Color>("Accent") };
-            calendarIcon.SetValue(Icon.SourceProperty, Icons.Calendar);
+            var calendarIcon = new IconControl { Color = GetResource<Color>("Accent") };
+            calendarIcon.SetValue(IconControl.SourceProperty, Icons.Calendar);
             detailsGrid.Children.Add(calendarIcon);
 
             Today = new Label
@@ -125,12 +151,12 @@ namespace RENBEMEX.Views
             tableGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
             tableGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
 
-            var tableIcon = new Icon
+            var tableIcon = new IconControl
             {
                 VerticalOptions = LayoutOptions.Center,
                 Color = GetResource<Color>("Accent")
             };
-            tableIcon.SetValue(Icon.SourceProperty, Icons.Table);
+            tableIcon.SetValue(IconControl.SourceProperty, Icons.Table);
             tableGrid.Children.Add(tableIcon);
 
             TableNumberText = new Label
@@ -158,10 +184,10 @@ namespace RENBEMEX.Views
             tableGrid.Children.Add(Change);
             detailsGrid.Children.Add(tableGrid);
 
-            var siteIcon = new Icon { Color = GetResource<Color>("Accent") };
+            var siteIcon = new IconControl { Color = GetResource<Color>("Accent") };
             Grid.SetRow(siteIcon, 3);
             Grid.SetColumn(siteIcon, 0);
-            siteIcon.SetValue(Icon.SourceProperty, Icons.PushPin);
+            siteIcon.SetValue(IconControl.SourceProperty, Icons.PushPin);
             detailsGrid.Children.Add(siteIcon);
 
             SiteName = new Label
@@ -199,14 +225,7 @@ namespace RENBEMEX.Views
             // Ordered items
             var itemsStack = new StackLayout { BackgroundColor = Color.White };
             itemsStack.SetBinding(BindableLayout.ItemsSourceProperty, "Items");
-            var itemsTemplate = new DataTemplate();
-            var templateLoader = new ItemTemplateLoader
-            {
-                parentValues = new object[] { itemsTemplate, itemsStack, content, scroll, layout, this },
-                root = this
-            };
-            ((Xamarin.Forms.Internals.IDataTemplate)itemsTemplate).LoadTemplate = templateLoader.LoadDataTemplate;
-            BindableLayout.SetItemTemplate(itemsStack, itemsTemplate);
+            BindableLayout.SetItemTemplate(itemsStack, BasketProductItemTemplate);
             content.Children.Add(itemsStack);
 
             // Points

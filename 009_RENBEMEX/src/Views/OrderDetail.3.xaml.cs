@@ -3,6 +3,7 @@ using Xamarin.Forms.Xaml;
 using Evvoto.Mobile.Core.XamarinForms.Views;
 using Evvoto.Mobile.Core.ViewModel;
 using I18NPortable;
+using ReactiveUI;
 
 namespace RENBEMEX.Views
 {
@@ -12,18 +13,19 @@ namespace RENBEMEX.Views
         public OrderDetail()
         {
             InitializeComponent();
+            this.WhenActivated(SetupBindings);
         }
 
         /// <summary>
         /// Page-level resources win over application resources. A key missing from both makes the
-        /// application indexer throw, and the casts at each call site throw if the stored value has
+        /// application lookup throw, and the casts at each call site throw if the stored value has
         /// another type.
         /// </summary>
         private object GetResource(string key)
         {
             if (Resources != null && Resources.TryGetValue(key, out var value))
                 return value;
-            return Application.Current.Resources[key];
+            return Application.Current.Resources.TryGetValue(key, out var found) ? found : throw new System.Collections.Generic.KeyNotFoundException(key);
         }
 
         /// <summary>
@@ -89,9 +91,7 @@ namespace RENBEMEX.Views
             // Extras stay bound even when hidden; ShowExtras only toggles visibility, so the list
             // is still populated.
             extrasLayout.SetBinding(VisualElement.IsVisibleProperty, "ShowExtras");
-            // The template is a method group, so each extra row gets freshly built views;
-            // CreateExtraView must return a View built from the extra's own binding context.
-            BindableLayout.SetItemTemplate(extrasLayout, new DataTemplate(CreateExtraView));
+            BindableLayout.SetItemTemplate(extrasLayout, CreateExtraTemplate());
             productLayout.Children.Add(extrasLayout);
 
             var separator = new BoxView

@@ -5,23 +5,8 @@ using Evvoto.Mobile.Core.ViewModel;
 
 namespace RENBEMEX.Views
 {
-    [XamlCompilation (XamlCompilationOptions.Compile)]
     public partial class OrderDetail : BaseView<OrderDetailViewModel>
     {
-        public OrderDetail ()
-        {
-            InitializeComponent ();
-        }
-
-        protected override void OnAppearing()
-        {
-            // Copied once per appearance rather than bound, so a later change to ViewModel.Title
-            // shows only after the page appears again. ViewModel must already be set here.
-            TitleLabel.Text = ViewModel.Title;
-
-            base.OnAppearing();
-        }
-
         /// <summary>
         /// Builds one row per product extra: name in a star column taking the leftover width, price
         /// in a fixed 72-unit column on the right.

@@ -3,11 +3,29 @@ using Evvoto.Mobile.Core.ViewModel;
 using Evvoto.Mobile.Core.XamarinForms.Controls;
 using Evvoto.Mobile.Core.XamarinForms.Views;
 using Xamarin.Forms;
+using IconControl = Evvoto.Mobile.Core.XamarinForms.Controls.Icon;
 
 namespace RENBEMEX.Views
 {
     public partial class OrderDetail : BaseView<OrderDetailViewModel>
     {
+        private Label PageTitle;
+        private TapGestureRecognizer TapBack;
+        private Label OrderSummary;
+        private Label Total;
+        private Label PickupDetails;
+        private Label CollectionDate;
+        private Grid CollectionTimeContainer;
+        private Label CollectionTime;
+        private Grid TableNumberContainer;
+        private Label TableNumber;
+        private Label SelectedLocation;
+        private Label OpeningTime;
+        private Label OrderNumber;
+        private Label OrderToken;
+        private Label PointsCollected;
+        private LoaderControl Loader;
+
         /// <summary>
         /// Builds the page in code; later children of rootGrid draw above earlier ones, so Loader
         /// is added last to cover everything.
@@ -50,15 +68,15 @@ namespace RENBEMEX.Views
                 { "GridDetails", gridDetails }
             };
 
-            Icon CreateDetailIcon(string source)
+            IconControl CreateDetailIcon(string source)
             {
-                var icon = new Icon
+                var icon = new IconControl
                 {
                     HorizontalOptions = LayoutOptions.Center,
                     VerticalOptions = LayoutOptions.Center,
                     Color = StaticResource<Color>("Black")
                 };
-                icon.SetValue(Icon.SourceProperty, source);
+                icon.SetValue(IconControl.SourceProperty, source);
                 return icon;
             }
 
@@ -84,14 +102,14 @@ namespace RENBEMEX.Views
                 }
             };
 
-            var backIcon = new Icon
+            var backIcon = new IconControl
             {
                 Margin = new Thickness(8, 0),
                 VerticalOptions = LayoutOptions.Center,
                 Color = StaticResource<Color>("Black")
             };
-            backIcon.SetValue(Icon.SizeProperty, 32d);
-            backIcon.SetValue(Icon.SourceProperty, Icons.ArrowRounded);
+            backIcon.SetValue(IconControl.SizeProperty, 32d);
+            backIcon.SetValue(IconControl.SourceProperty, Icons.ArrowRounded);
             rootGrid.Children.Add(backIcon);
 
             PageTitle = new Label
@@ -129,10 +147,7 @@ namespace RENBEMEX.Views
 
             var summaryProducts = new StackLayout { BackgroundColor = StaticResource<Color>("White") };
             summaryProducts.SetBinding(BindableLayout.ItemsSourceProperty, "Products");
-            var summaryItemLoader = new SummaryProductTemplate { root = this };
-            var summaryTemplate = new DataTemplate(summaryItemLoader.LoadDataTemplate);
-            summaryItemLoader.parentValues = new object[] { summaryTemplate, summaryProducts, details, detailsScroll, rootGrid, this };
-            BindableLayout.SetItemTemplate(summaryProducts, summaryTemplate);
+            BindableLayout.SetItemTemplate(summaryProducts, new DataTemplate(CreateProductView));
             details.Children.Add(summaryProducts);
 
             var totalGrid = new Grid
@@ -173,7 +188,7 @@ namespace RENBEMEX.Views
 
             var collectionDateContainer = new Grid { Style = gridDetails };
             var calendarIcon = CreateDetailIcon(Icons.Calendar);
-            calendarIcon.SetValue(Icon.SizeProperty, 28d);
+            calendarIcon.SetValue(IconControl.SizeProperty, 28d);
             collectionDateContainer.Children.Add(calendarIcon);
             CollectionDate = CreateDetailLabel();
             collectionDateContainer.Children.Add(CollectionDate);
@@ -187,7 +202,7 @@ namespace RENBEMEX.Views
 
             TableNumberContainer = new Grid { Style = gridDetails };
             var tableIcon = CreateDetailIcon(Icons.Table);
-            tableIcon.SetValue(Icon.SizeProperty, 32d);
+            tableIcon.SetValue(IconControl.SizeProperty, 32d);
             TableNumberContainer.Children.Add(tableIcon);
             TableNumber = CreateDetailLabel();
             TableNumberContainer.Children.Add(TableNumber);
@@ -246,10 +261,7 @@ namespace RENBEMEX.Views
                 Spacing = 0
             };
             receiptProducts.SetBinding(BindableLayout.ItemsSourceProperty, "Products");
-            var receiptItemLoader = new ReceiptProductTemplate { root = this };
-            var receiptTemplate = new DataTemplate(receiptItemLoader.LoadDataTemplate);
-            receiptItemLoader.parentValues = new object[] { receiptTemplate, receiptProducts, receipt, receiptScroll, rootGrid, this };
-            BindableLayout.SetItemTemplate(receiptProducts, receiptTemplate);
+            BindableLayout.SetItemTemplate(receiptProducts, new DataTemplate(CreateProductView));
             receipt.Children.Add(receiptProducts);
 
             var receiptFooter = new StackLayout { Spacing = 0 };
@@ -404,7 +416,7 @@ namespace RENBEMEX.Views
         /// </summary>
         private static T StaticResource<T>(string key)
         {
-            return (T)Application.Current.Resources[key];
+            return (T)(Application.Current.Resources.TryGetValue(key, out var found) ? found : throw new System.Collections.Generic.KeyNotFoundException(key));
         }
     }
 }

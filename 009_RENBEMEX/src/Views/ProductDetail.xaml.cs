@@ -13,7 +13,6 @@ using Format = I18NPortable.Extensions;
 
 namespace RENBEMEX.Views
 {
-    [XamlFilePath("Views/Order/ProductDetail.xaml")]
     public partial class ProductDetail : BaseView<ProductDetailViewModel>
     {
         public ProductDetail()

@@ -16,6 +16,38 @@ namespace RENBEMEX.Views
 	{
 		private sealed partial class MenuProductDataTemplate
 		{
+			internal object[] parentValues;
+
+			internal TabOurMenu root;
+
+			static (string, bool) GetImageUrl(MenuProductViewModel source) => (source.ImageUrl, true);
+
+			static void SetImageUrl(MenuProductViewModel source, string value) => source.ImageUrl = value;
+
+			static object GetImageUrlSource(MenuProductViewModel source) => source;
+
+			static (string, bool) GetView(MenuProductViewModel source) => (source.View, true);
+
+			static object GetViewSource(MenuProductViewModel source) => source;
+
+			static (string, bool) GetDescription(MenuProductViewModel source) => (source.Description, true);
+
+			static void SetDescription(MenuProductViewModel source, string value) => source.Description = value;
+
+			static object GetDescriptionSource(MenuProductViewModel source) => source;
+
+			static (string, bool) GetCalories(MenuProductViewModel source) => (source.Calories, true);
+
+			static void SetCalories(MenuProductViewModel source, string value) => source.Calories = value;
+
+			static object GetCaloriesSource(MenuProductViewModel source) => source;
+
+			static (string, bool) GetPrice(MenuProductViewModel source) => (source.Price, true);
+
+			static void SetPrice(MenuProductViewModel source, string value) => source.Price = value;
+
+			static object GetPriceSource(MenuProductViewModel source) => source;
+
 			internal object LoadDataTemplate()
 			{
 				// Every element is created and tagged with its source position up front, then
@@ -78,7 +110,7 @@ namespace RENBEMEX.Views
 
 				// There is no bottom padding, so tiles stacked in a list are spaced only by the 12
 				// at the top of each.
-				__root.SetValue(Layout.PaddingProperty, new Thickness(12d, 12d, 12d, 0d));
+				__root.SetValue(global::Xamarin.Forms.Layout.PaddingProperty, new Thickness(12d, 12d, 12d, 0d));
 				__stateGroupsSetter.Property = VisualStateManager.VisualStateGroupsProperty;
 				__commonStates.Name = "CommonStates";
 				__normalState.Name = "Normal";
@@ -108,7 +140,7 @@ namespace RENBEMEX.Views
 				__itemHeight.WidthPercentage = 0.47;
 				__root.SetValue(VisualElement.HeightRequestProperty, ((IMarkupExtension<double>)__itemHeight).ProvideValue(CreateServiceProvider(VisualElement.HeightRequestProperty, rootNameScope, 215, 30, __root)));
 
-				__imageFrame.SetValue(Layout.PaddingProperty, new Thickness(0d));
+				__imageFrame.SetValue(global::Xamarin.Forms.Layout.PaddingProperty, new Thickness(0d));
 				// Frame.CornerRadius is a float property, hence 12f rather than a double.
 				__imageFrame.SetValue(Frame.CornerRadiusProperty, 12f);
 				__imageFrame.SetValue(Frame.HasShadowProperty, false);
@@ -192,7 +224,7 @@ namespace RENBEMEX.Views
 				__badgeGrid.Children.Add(__viewLabel);
 				__overlayGrid.Children.Add(__badgeGrid);
 
-				__detailsLayout.SetValue(Layout.PaddingProperty, new Thickness(12d, 0d));
+				__detailsLayout.SetValue(global::Xamarin.Forms.Layout.PaddingProperty, new Thickness(12d, 0d));
 				// Column direction with SpaceEvenly spreads the description, calories and price
 				// evenly down the overlay's height. This holds whatever the text lengths are.
 				__detailsLayout.SetValue(FlexLayout.DirectionProperty, new FlexDirectionTypeConverter().ConvertFromInvariantString("Column"));

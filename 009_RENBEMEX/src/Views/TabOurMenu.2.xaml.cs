@@ -4,17 +4,29 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.Internals;
 using I18NPortable;
-using RENBEMEX.Resources.Strings;
 using Evvoto.Mobile.Builder;
 using Evvoto.Mobile.Core;
-using Evvoto.Mobile.Core.Interfaces.UI;
-using Evvoto.Mobile.Core.Models.UI;
 using Evvoto.Mobile.Core.ViewModel;
 
 namespace RENBEMEX.Views
 {
     public partial class TabOurMenu : BaseView<TabOurMenuPreferredTimeMultiSelectorViewModel>
     {
+        private DataTemplate CreateCategoryTemplate()
+        {
+            return new DataTemplate(() =>
+            {
+                var descriptionLabel = new Label
+                {
+                    Padding = new Thickness(16, 0),
+                    TextColor = GetColorResource("Black"),
+                    VerticalTextAlignment = TextAlignment.Center
+                };
+                descriptionLabel.SetBinding(Label.TextProperty, nameof(MenuCategoryViewModel.Description));
+                return descriptionLabel;
+            });
+        }
+
         private DataTemplate CreateOpeningTimeDayTemplate()
         {
             // The factory runs once per item, so each row gets its own spans and bindings.
@@ -86,7 +98,7 @@ namespace RENBEMEX.Views
 
             // Falls back to application-wide resources when the page lacks the key; throws if
             // neither has it or the value is not a Color.
-            return (Color)Application.Current.Resources[key];
+            return (Color)(Application.Current.Resources.TryGetValue(key, out var found) ? found : throw new System.Collections.Generic.KeyNotFoundException(key));
         }
     }
 }

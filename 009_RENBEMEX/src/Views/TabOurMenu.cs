@@ -1,10 +1,7 @@
-using Evvoto.Mobile.Api.Common.Models.DataObjects;
 using Evvoto.Mobile.Core;
 using Evvoto.Mobile.Core.ViewModel;
 using Evvoto.Mobile.Core.XamarinForms.Behaviors;
 using Evvoto.Mobile.Core.XamarinForms.Controls;
-using Evvoto.Mobile.Core.XamarinForms.Converters;
-using Evvoto.Mobile.Core.XamarinForms.Formatters;
 using Evvoto.Mobile.Core.XamarinForms.Views;
 using Rg.Plugins.Popup.Services;
 using System;
@@ -12,6 +9,7 @@ using System.Reactive;
 using System.Reactive.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
+using IconControl = Evvoto.Mobile.Core.XamarinForms.Controls.Icon;
 
 namespace RENBEMEX.Views
 {
@@ -39,12 +37,6 @@ namespace RENBEMEX.Views
         private TapGestureRecognizer TapCloseSelector;
         private LoaderControl Loader;
 
-        public TabOurMenu()
-        {
-			// Every field below is assigned only here, so nothing may touch them before this call.
-			InitializeComponent();
-        }
-
         /// <summary>
         /// Page resources take precedence over application resources with the same key. A missing
         /// key, or a value of another type than T, throws.
@@ -53,7 +45,7 @@ namespace RENBEMEX.Views
         {
             if (Resources != null && Resources.TryGetValue(key, out var value))
                 return (T)value;
-            return (T)Application.Current.Resources[key];
+            return (T)(Application.Current.Resources.TryGetValue(key, out var found) ? found : throw new System.Collections.Generic.KeyNotFoundException(key));
         }
 
         /// <summary>
@@ -115,11 +107,11 @@ namespace RENBEMEX.Views
                 Orientation = StackOrientation.Horizontal,
                 Spacing = 2
             };
-            var pinIcon = new Icon();
-            pinIcon.SetValue(Icon.SizeProperty, 15.5);
-            pinIcon.SetValue(Icon.SourceProperty, Icons.PushPinFilled);
+            var pinIcon = new IconControl();
+            pinIcon.SetValue(IconControl.SizeProperty, 15.5);
+            pinIcon.SetValue(IconControl.SourceProperty, Icons.PushPinFilled);
             pinIcon.SetValue(View.VerticalOptionsProperty, LayoutOptions.Center);
-            pinIcon.SetValue(Icon.ColorProperty, Color.White);
+            pinIcon.SetValue(IconControl.ColorProperty, Color.White);
             siteStack.Children.Add(pinIcon);
 
             SelectedSite = new Label
@@ -150,14 +142,7 @@ namespace RENBEMEX.Views
                 ItemsLayout = new LinearItemsLayout(ItemsLayoutOrientation.Horizontal)
             };
             Grid.SetRow(Categories, 2);
-            var categoryTemplate = new DataTemplate();
-            var categoryLoader = new bc
-            {
-                parentValues = new object[] { categoryTemplate, Categories, mainGrid, this },
-                root = this
-            };
-            ((IDataTemplate)categoryTemplate).LoadTemplate = categoryLoader.LoadDataTemplate;
-            Categories.ItemTemplate = categoryTemplate;
+            Categories.ItemTemplate = CreateCategoryTemplate();
             mainGrid.Children.Add(Categories);
 
             Products = new CollectionView
@@ -168,7 +153,7 @@ namespace RENBEMEX.Views
             };
             Grid.SetRow(Products, 3);
             var productTemplate = new DataTemplate();
-            var productLoader = new bd
+            var productLoader = new MenuProductDataTemplate
             {
                 parentValues = new object[] { productTemplate, Products, mainGrid, this },
                 root = this
@@ -215,14 +200,7 @@ namespace RENBEMEX.Views
                 Spacing = 12
             };
             openingTimesList.SetBinding(BindableLayout.ItemsSourceProperty, "OpeningTimes");
-            var openingTimeTemplate = new DataTemplate();
-            var openingTimeLoader = new be
-            {
-                parentValues = new object[] { openingTimeTemplate, openingTimesList, openingTimesStack, StoreInformation, EmptyContainer, emptyView, Products, mainGrid, this },
-                root = this
-            };
-            ((IDataTemplate)openingTimeTemplate).LoadTemplate = openingTimeLoader.LoadDataTemplate;
-            BindableLayout.SetItemTemplate(openingTimesList, openingTimeTemplate);
+            BindableLayout.SetItemTemplate(openingTimesList, CreateOpeningTimeDayTemplate());
             openingTimesStack.Children.Add(openingTimesList);
             StoreInformation.Children.Add(openingTimesStack);
 
@@ -337,10 +315,10 @@ namespace RENBEMEX.Views
             };
             Grid.SetRow(TimeInformation, 5);
 
-            var clockIcon = new Icon();
+            var clockIcon = new IconControl();
             clockIcon.SetValue(View.MarginProperty, new Thickness(12, 6));
-            clockIcon.SetValue(Icon.SizeProperty, 40d);
-            clockIcon.SetValue(Icon.SourceProperty, Icons.Clock);
+            clockIcon.SetValue(IconControl.SizeProperty, 40d);
+            clockIcon.SetValue(IconControl.SourceProperty, Icons.Clock);
             clockIcon.SetValue(View.VerticalOptionsProperty, LayoutOptions.Center);
             TimeInformation.Children.Add(clockIcon);
 
@@ -412,14 +390,7 @@ namespace RENBEMEX.Views
                 VerticalOptions = LayoutOptions.Start
             };
             timesList.SetBinding(BindableLayout.ItemsSourceProperty, "Times");
-            var timeTemplate = new DataTemplate();
-            var timeLoader = new bf
-            {
-                parentValues = new object[] { timeTemplate, timesList, timesScroll, TimeSelector, mainGrid, this },
-                root = this
-            };
-            ((IDataTemplate)timeTemplate).LoadTemplate = timeLoader.LoadDataTemplate;
-            BindableLayout.SetItemTemplate(timesList, timeTemplate);
+            BindableLayout.SetItemTemplate(timesList, CreatePreferredTimeTemplate());
 
             var timeTappedBehavior = new StackLayoutItemTappedBehavior();
             timeTappedBehavior.SetBinding(StackLayoutItemTappedBehavior.CommandProperty, "SelectPreferredTime");

@@ -12,6 +12,7 @@ namespace RENBEMEX.Views
     using ReactiveUI.XamForms;
     using ReactiveUI;
     using System.Reactive.Linq;
+    using Splat;
 
     
     [XamlCompilation(XamlCompilationOptions.Compile)]
@@ -20,6 +21,9 @@ namespace RENBEMEX.Views
 		public TabOurMenu ()
 		{
 			InitializeComponent ();
+			this.WhenActivated(BindControls);
+
+			ViewModel = Locator.Current.GetService<TabOurMenuPreferredTimeMultiSelectorViewModel>();
         }
 
         /// <summary>

@@ -10,9 +10,14 @@ using Evvoto.Mobile.Core.XamarinForms.Views;
 
 namespace RENBEMEX.Views
 {
-    [XamlFilePath("Views/User/UserDetails.xaml")]
     public partial class UserDetails : BaseView<UserDetailsViewModel>
     {
+        public UserDetails()
+        {
+            InitializeComponent();
+            this.WhenActivated(pt);
+        }
+
         /// <summary>
         /// Each binding passed to d is disposed through d's owner, so it must not outlive the view.
         /// </summary>

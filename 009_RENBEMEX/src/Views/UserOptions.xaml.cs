@@ -1,15 +1,13 @@
 using System;
 using System.Threading.Tasks;
-using Evvoto.Builders;
 using Evvoto.Chupacabra;
 using Evvoto.Mobile.Core;
 using Evvoto.Mobile.Core.Interfaces;
 using Evvoto.Mobile.Core.Models;
 using Evvoto.Mobile.Core.ViewModel;
 using Evvoto.Mobile.Core.XamarinForms.Controls;
-using Evvoto.Mobile.Core.XamarinForms.Extensions;
-using Evvoto.Mobile.Core.XamarinForms.Helpers;
 using Evvoto.Mobile.Core.XamarinForms.Views;
+using ReactiveUI;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -22,7 +20,7 @@ namespace RENBEMEX.Views
     /// (64). The delete views span rows 1 to 3, covering both bottom buttons.
     /// </summary>
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public class UserOptions : BaseView<UserOptionsViewModel>
+    public partial class UserOptions : BaseView<UserOptionsViewModel>
     {
         private Label PageTitle;
         private TapGestureRecognizer TapBack;
@@ -62,6 +60,7 @@ namespace RENBEMEX.Views
         public UserOptions()
         {
             InitializeComponent();
+            this.WhenActivated(qq);
         }
 
         private object GetResource(string key)
@@ -70,7 +69,7 @@ namespace RENBEMEX.Views
             // application-wide dictionary, which throws if the key is absent there too.
             if (Resources != null && Resources.TryGetValue(key, out var value))
                 return value;
-            return Application.Current.Resources[key];
+            return Application.Current.Resources.TryGetValue(key, out var found) ? found : throw new System.Collections.Generic.KeyNotFoundException(key);
         }
 
         /// <summary>
@@ -173,7 +172,6 @@ namespace RENBEMEX.Views
                 }
             };
             VersionCheck = new TapGestureRecognizer { NumberOfTapsRequired = 2 };
-            VersionCheck.Tapped += TapGestureRecognizer_OnTapped;
             NameContainer.GestureRecognizers.Add(VersionCheck);
 
             Circle = new IconControl();
@@ -384,78 +382,5 @@ namespace RENBEMEX.Views
 
             Content = root;
         }
-
-        private async void OnTapBack(object sender, EventArgs e)
-        {
-            await BlueNavigationManager.NavigateTo("..");
-        }
-
-        private  void TapGestureRecognizer_OnTapped(object sender, EventArgs e)
-        {
-            // Removing the double-tap recognizer first means the version lookup runs at most once
-            // per page instance; further double taps on the name area do nothing.
-            NameContainer.GestureRecognizers.Remove(VersionCheck);
-            var builder = BuilderFactory.Get<IResourceBuilder>();
-            // The build is started on a background thread and the running task itself is passed to
-            // the command, so the command receives the result by awaiting it.
-            ViewModel.TapVersionNumberCommand.Execute(Task.Run(() => builder.Build()));
-        }
-
-
-        #region COMMUNICATIONS
-
-        private async void OnChangeCommunications(object sender, EventArgs e)
-        {
-            await BlueNavigationManager.NavigateTo(Destinations.App.User.MemberPreferences);
-        }
-
-        private async void OnTapCommunications(object sender, EventArgs e)
-        {
-            await BlueNavigationManager.NavigateTo(Destinations.App.User.MemberPreferences);
-        }
-
-        /// <summary>
-        /// Marks the cached user as modified after changing the opt-out flag so the builder knows
-        /// the stored user is out of date.
-        /// </summary>
-        private void SignOutContactedStatus(bool status)
-        {
-            ViewModel.User.OptedOut = status;
-            BuilderFactory.Get<IAppUserBuilder>().SetUserAsModified();
-        }
-
-        #endregion
-        
-
-        #region DELETE ACCOUNT
-
-        private async void OnDeleteAccount(object sender, EventArgs e)
-        {
-            await BlueNavigationManager.NavigateTo(Destinations.App.User.DeleteAccount);
-        }
-        /// <summary>
-        /// Cancel in either delete step navigates one level back rather than returning to a fixed
-        /// destination.
-        /// </summary>
-        private async void OnCloseDelete(object sender, EventArgs e)
-        {
-            await BlueNavigationManager.NavigateTo("..");
-        }
-
-        private async void OnProceedToConfirmation(object sender, EventArgs e)
-        {
-            await BlueNavigationManager.NavigateTo(Destinations.App.User.ConfirmDeleteAccount);
-        }
-
-        private void OnConfirmDelete(object sender, EventArgs e)
-        {
-        }
-
-        private async void OnCloseDeleteConfirm(object sender, EventArgs e)
-        {
-            await BlueNavigationManager.NavigateTo("..");
-        }
-
-        #endregion
     }
 }

@@ -8,7 +8,6 @@ using ReactiveUI.XamForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Evvoto.Mobile.Core.XamarinForms.Extensions;
 using Evvoto.Mobile.Core.XamarinForms.Views;
 using Evvoto.Mobile.Core.ViewModel;
 

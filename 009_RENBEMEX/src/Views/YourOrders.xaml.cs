@@ -1,25 +1,21 @@
 using System;
 
 using Evvoto.Mobile.Core;
-using Evvoto.Mobile.Core.Common;
-using Evvoto.Mobile.Core.Interfaces.Request;
 using Evvoto.Mobile.Core.Models;
-using Evvoto.Mobile.Core.Models.Hotspot;
 using Evvoto.Mobile.Core.ViewModel;
 using Evvoto.Mobile.Core.XamarinForms;
 using Evvoto.Mobile.Core.XamarinForms.Controls;
 using Evvoto.Mobile.Core.XamarinForms.Views;
 using Rg.Plugins.Popup.Services;
-using static Evvoto.Chupacabra.Library.ApiRequest;
+using RENBEMEX.DataTemplates;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Evvoto.Mobile.Core.AppUtility;
 using Evvoto.Mobile.Core.Models.Location;
 using System.Reactive.Linq;
 using ReactiveUI;
 using System.Reactive.Disposables;
-using Evvoto.Mobile.Core.Models.Order;
+using IconControl = Evvoto.Mobile.Core.XamarinForms.Controls.Icon;
 
 namespace RENBEMEX.Views
 {
@@ -38,88 +34,10 @@ namespace RENBEMEX.Views
         private Button StartOrdering;
         private LoaderControl Loader;
 
-        public YourOrders()
-        {
-            InitializeComponent();
-
-            this.OneWayBind(ViewModel, vm => vm.YourOrdersLabel, control => control.PageTitle.Text);
-            this.OneWayBind(ViewModel, vm => vm.Orders, control => control.Orders.ItemsSource);
-
-            this.OneWayBind(ViewModel, vm => vm.Today.Label, control => control.Today.Text);
-            this.OneWayBind(ViewModel, vm => vm.Today.Border, control => control.Today.IsVisible);
-
-            this.OneWayBind(ViewModel, vm => vm.Previous.Label, control => control.Previous.Text);
-            this.OneWayBind(ViewModel, vm => vm.Previous.Border, control => control.Previous.IsVisible);
-
-
-            this.OneWayBind(ViewModel, vm => vm.NoOrdersLabel, control => control.NoOrdersTitle.Text);
-            this.OneWayBind(ViewModel, vm => vm.NoOrdersHowToOrderLabel, control => control.NoOrdersHowTo.Text);
-            this.OneWayBind(ViewModel, vm => vm.StartOrderingLabel, control => control.StartOrdering.Text);
-
-            // Only this subscription is disposed with the view; the others live as long as their
-            // sources.
-            TapBack.Events().Tapped
-             .Subscribe(x => ViewModel.NavigateBack())
-             .DisposeWith(Disposables);
-
-            TapToday.Events().Tapped.InvokeCommand(ViewModel.TapToday);
-            TapPrevious.Events().Tapped.InvokeCommand(ViewModel.TapPrevious);
-
-            StartOrdering.Events().Clicked.InvokeCommand(ViewModel.StartOrdering);
-
-            // Passes the whole current selection list, which may be empty after a deselect.
-            Orders.Events().SelectionChanged.Select(e => e.EventArgs.CurrentSelection)
-             .Subscribe(x => ViewModel.SelectOrder(x));
-
-            ViewModel.WhenAnyValue(vm => vm.Today).Where(t => t.Border)
-                .Subscribe(_ =>
-                {
-                    // Skips the animation when the underline already sits under Today, as on first
-                    // load.
-                    if(Selector.TranslationX != 0)
-                    {
-                        Selector.TranslateTo(0, Selector.TranslationY,250.MillisecondsDelay());
-                    }
-
-                });
-
-
-            // Slides the underline one selector width right, onto the Previous tab; this relies on
-            // the selector spanning only the first column.
-            ViewModel.WhenAnyValue(vm => vm.Previous).Where(t => t.Border)
-                .Subscribe(_ =>
-                {
-                    Selector.TranslateTo(Selector.Width, Selector.TranslationY, 250.MillisecondsDelay());
-
-                });
-
-
-            // While loading, only the loader shows; when loading ends the underline snaps back to
-            // Today without animation and Today gets the heavier font, so the tabs reset to Today
-            // after every load.
-            ViewModel.WhenAnyValue(vm => vm.IsLoading)
-                .Subscribe(b => {
-                    b.ToggleView([Loader], [Selector, Orders]);
-
-                    if(!b)
-                    {
-                        Selector.TranslationX = 0;
-
-                        Today.FontFamily = AppUtility.AppFonts.SemiBold;
-                        Previous.FontFamily = AppUtility.AppFonts.Medium;
-                    }
-
-                });
-
-              // The style already sets SemiBold; this repeats it so Today starts out marked as the
-              // active tab.
-              Today.FontFamily = AppUtility.AppFonts.SemiBold;
-        }
-
         /// <summary>
         /// Looks resources up at application level, so a missing key fails when the view is built.
         /// </summary>
-        private static object StaticResource(string key) => Application.Current.Resources[key];
+        private static object StaticResource(string key) => Application.Current.Resources.TryGetValue(key, out var found) ? found : throw new System.Collections.Generic.KeyNotFoundException(key);
 
         /// <summary>
         /// Builds the view tree in code; it must run before any binding or subscription in the
@@ -134,12 +52,12 @@ namespace RENBEMEX.Views
             mainContainerStyle.Setters.Add(new Setter { Property = Grid.RowSpacingProperty, Value = 0d });
             resources.Add("YourOrdersMainContainerStyle", mainContainerStyle);
 
-            var backIconStyle = new Style(typeof(Icon));
+            var backIconStyle = new Style(typeof(IconControl));
             backIconStyle.Setters.Add(new Setter { Property = View.MarginProperty, Value = new Thickness(8d, 0d) });
-            backIconStyle.Setters.Add(new Setter { Property = Icon.SizeProperty, Value = 32d });
-            backIconStyle.Setters.Add(new Setter { Property = Icon.SourceProperty, Value = Icons.ArrowRounded });
+            backIconStyle.Setters.Add(new Setter { Property = IconControl.SizeProperty, Value = 32d });
+            backIconStyle.Setters.Add(new Setter { Property = IconControl.SourceProperty, Value = Icons.ArrowRounded });
             backIconStyle.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.Center });
-            backIconStyle.Setters.Add(new Setter { Property = Icon.ColorProperty, Value = StaticResource("Black") });
+            backIconStyle.Setters.Add(new Setter { Property = IconControl.ColorProperty, Value = StaticResource("Black") });
             resources.Add("YourOrdersBackIconStyle", backIconStyle);
 
             var titleStyle = new Style(typeof(Label));
@@ -194,14 +112,14 @@ namespace RENBEMEX.Views
             noOrdersContainerStyle.Setters.Add(new Setter { Property = StackLayout.SpacingProperty, Value = 0d });
             resources.Add("YourOrdersNoOrdersContainerStyle", noOrdersContainerStyle);
 
-            var noOrdersIconStyle = new Style(typeof(Icon));
+            var noOrdersIconStyle = new Style(typeof(IconControl));
             noOrdersIconStyle.Setters.Add(new Setter { Property = View.MarginProperty, Value = new Thickness(0d, 32d, 0d, 0d) });
             noOrdersIconStyle.Setters.Add(new Setter { Property = View.HorizontalOptionsProperty, Value = LayoutOptions.Center });
-            noOrdersIconStyle.Setters.Add(new Setter { Property = Icon.SourceProperty, Value = Icons.HandDishWithStars });
-            noOrdersIconStyle.Setters.Add(new Setter { Property = Icon.ColorProperty, Value = StaticResource("White") });
+            noOrdersIconStyle.Setters.Add(new Setter { Property = IconControl.SourceProperty, Value = Icons.HandDishWithStars });
+            noOrdersIconStyle.Setters.Add(new Setter { Property = IconControl.ColorProperty, Value = StaticResource("White") });
             noOrdersIconStyle.Setters.Add(new Setter
             {
-                Property = Icon.SizeProperty,
+                Property = IconControl.SizeProperty,
                 Value = ((IMarkupExtension<double>)new DisplayPercentageExtension { WidthPercentage = 0.75 }).ProvideValue(null)
             });
             resources.Add("YourOrdersNoOrdersIconStyle", noOrdersIconStyle);
@@ -231,7 +149,7 @@ namespace RENBEMEX.Views
             mainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
             mainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
 
-            var backIcon = new Icon { Style = backIconStyle };
+            var backIcon = new IconControl { Style = backIconStyle };
             mainGrid.Children.Add(backIcon);
 
             PageTitle = new Label { Style = titleStyle };
@@ -263,7 +181,7 @@ namespace RENBEMEX.Views
             mainGrid.Children.Add(tabs);
 
             Orders = new CollectionView { Style = ordersStyle };
-            Orders.ItemTemplate = new DataTemplate(LoadDataTemplate);
+            Orders.ItemTemplate = new DataTemplate(typeof(OrderDoneTemplate));
 
             var noOrders = new StackLayout
             {
@@ -272,7 +190,7 @@ namespace RENBEMEX.Views
             };
 
             var noOrdersIconContainer = new Grid();
-            noOrdersIconContainer.Children.Add(new Icon { Style = noOrdersIconStyle });
+            noOrdersIconContainer.Children.Add(new IconControl { Style = noOrdersIconStyle });
             noOrders.Children.Add(noOrdersIconContainer);
 
             NoOrdersTitle = new Label { Style = noOrdersTitleStyle };

@@ -11,16 +11,17 @@ namespace Evvoto.Mobile.Core.XamarinForms.Controls
             nameof(Color), typeof(Color), typeof(LoaderControl), Color.Default,
             propertyChanged: (b, o, n) => ((LoaderControl)b)._spinner.Color = (Color)n);
 
-        private readonly ActivityIndicator _spinner;
+        // Made before the base constructor runs: the app's implicit LoaderControl style (Color) can
+        // be applied from there.
+        private readonly ActivityIndicator _spinner = new ActivityIndicator
+        {
+            IsRunning = true,
+            HorizontalOptions = LayoutOptions.Center,
+            VerticalOptions = LayoutOptions.Center
+        };
 
         public LoaderControl()
         {
-            _spinner = new ActivityIndicator
-            {
-                IsRunning = true,
-                HorizontalOptions = LayoutOptions.Center,
-                VerticalOptions = LayoutOptions.Center
-            };
             Children.Add(_spinner);
         }
 
