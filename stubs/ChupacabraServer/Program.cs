@@ -32,6 +32,10 @@ namespace ChupacabraServer
                 store.ExpireAccessTokens();
                 return Results.Ok();
             });
+            // The app's API connection setting for this stand-in's client, made with the project's own
+            // Crypto.Encrypting under the passphrase the app is given (RENBEMEX_CONNECTION_PASSPHRASE).
+            app.MapGet("/standin/connection", (string passphrase)
+                => Results.Text(Evvoto.Mobile.Core.Crypto.Crypto.Encrypting(store.Seed.clientId + "|" + store.Seed.clientSecret, passphrase)));
             app.MapPost("/standin/revokeTokens", () =>
             {
                 lock (store.Lock)

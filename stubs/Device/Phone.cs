@@ -183,6 +183,8 @@ namespace StandInDevice
             var phone = new Phone(new MainThread());
             phone.Main.Run(() =>
             {
+                // DependencyService scans the loaded assemblies once; the XAML loader's must be among them.
+                typeof(Xamarin.Forms.Xaml.Extensions).Assembly.GetTypes();
                 Xamarin.Forms.Device.PlatformServices = new PlatformServices(phone.Main);
                 Xamarin.Forms.Device.Info = new StandInDeviceInfo();
                 Xamarin.Forms.Device.SetIdiom(TargetIdiom.Phone);
@@ -322,6 +324,11 @@ namespace StandInDevice
             var item = Find(target);
             Main.Run(() =>
             {
+                if (item.Element is ShellSection tab)
+                {
+                    ((ShellItem)tab.Parent).CurrentItem = tab;
+                    return;
+                }
                 for (var element = item.Element; element != null && !(element is Page); element = element.Parent)
                 {
                     if (element is Button button)

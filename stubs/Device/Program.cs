@@ -47,9 +47,9 @@ namespace StandInDevice
                             continue;
                     }
                 }
-                catch (Exception e) when (e is InvalidOperationException || e is TimeoutException)
+                catch (Exception e)
                 {
-                    Console.WriteLine("! " + e.Message);
+                    Console.WriteLine("! " + (e is InvalidOperationException || e is TimeoutException ? e.Message : e.ToString()));
                     continue;
                 }
                 Console.WriteLine(phone.Show());

@@ -40,6 +40,15 @@ namespace StandInDevice
                 text.AppendLine($"--- {shown.GetType().Name}{(string.IsNullOrEmpty(shown.Title) ? "" : ": " + shown.Title)} ---");
                 Walk(shown, text, "");
             }
+            // The Shell's tab bar, the current tab in brackets; a tab is tapped by its title.
+            if (popup == null && Application.Current?.MainPage is Shell shell && shell.Navigation.ModalStack.Count == 0
+                && shell.CurrentItem != null && page != null && Shell.GetTabBarIsVisible(page))
+            {
+                var tabs = shell.CurrentItem.Items.ToList();
+                text.AppendLine("=== " + string.Join(" | ", tabs.Select(t => t == shell.CurrentItem.CurrentItem ? $"[{t.Title}]" : t.Title)) + " ===");
+                foreach (var tab in tabs)
+                    Items.Add(new Item { Element = tab, Text = tab.Title });
+            }
             return text.ToString();
         }
 
@@ -99,9 +108,18 @@ namespace StandInDevice
             }
             else if (name != null)
                 Items.Add(new Item { Element = element, Name = name, Text = "" });
+            // A named tap on a view that shows no text of its own (an icon, an arrow) is shown by its name.
+            if (element is View tappable)
+                foreach (var tap in tappable.GestureRecognizers.OfType<TapGestureRecognizer>())
+                    if (_names.TryGetValue(tap, out var tapName))
+                    {
+                        if (string.IsNullOrWhiteSpace(line) && !Descendants(tappable).OfType<Label>().Any(l => !string.IsNullOrWhiteSpace(l.Text)))
+                            text.AppendLine($"{indent}[{tapName}]");
+                        Items.Add(new Item { Element = tappable, Name = tapName, Text = "" });
+                    }
 
             if (element is ItemsView list)
-                WalkList(list, list.ItemsSource, (list as StructuredItemsView)?.ItemTemplate, text, indent);
+                WalkList(list, list.ItemsSource, list.ItemTemplate, text, indent);
             else if (element is ListView listView)
                 WalkList(listView, listView.ItemsSource, listView.ItemTemplate, text, indent);
             else
@@ -109,14 +127,21 @@ namespace StandInDevice
                     Walk(child, text, indent);
         }
 
+        private static IEnumerable<Element> Descendants(Element element)
+            => ((IElementController)element).LogicalChildren.SelectMany(child => new[] { child }.Concat(Descendants(child)));
+
         private void WalkList(Element list, IEnumerable source, DataTemplate template, StringBuilder text, string indent)
         {
             if (source == null)
                 return;
             var empty = true;
+            var position = 0;
             foreach (var item in source)
             {
                 empty = false;
+                // A carousel shows one item: the one at its position.
+                if (list is CarouselView carousel && position++ != carousel.Position)
+                    continue;
                 if (!_itemViews.TryGetValue((list, item), out var view))
                 {
                     var chosen = template is DataTemplateSelector selector ? selector.SelectTemplate(item, list) : template;

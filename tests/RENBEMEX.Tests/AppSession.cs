@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+using System.Net.Http;
+using StandInDevice;
+using Xunit;
+
+namespace RENBEMEX.Tests
+{
+    /// <summary>
+    /// A fresh install of the real app on a new stand-in phone, pointed at the stand-in backend the way the
+    /// README's start command points it: the settings are environment variables, and each session gets
+    /// its own app data folder.
+    /// </summary>
+    public class AppSession
+    {
+        public Phone Phone { get; }
+        public ServerFixture Server { get; }
+
+        public AppSession(ServerFixture server)
+        {
+            Server = server;
+            Environment.SetEnvironmentVariable("RENBEMEX_API_URL", server.Url);
+            Environment.SetEnvironmentVariable("RENBEMEX_API_CONNECTION", server.Connection);
+            Environment.SetEnvironmentVariable("RENBEMEX_DATA_DIR", Path.Combine(Path.GetTempPath(), "renbemex-phone-" + Guid.NewGuid().ToString("N")));
+            Phone = Program.StartApp();
+        }
+
+        /// <summary>From the first start to the login-or-sign-up screen, as a new user goes.</summary>
+        public AppSession ToLoginOrSignUp()
+        {
+            Phone.WaitFor("Get started");
+            Phone.Tap("Get started");
+            Phone.WaitFor("Skip");
+            Phone.Tap("Skip");
+            Phone.WaitFor("Log in");
+            return this;
+        }
+
+        /// <summary>Logs in from the start and waits for the home tabs.</summary>
+        public AppSession LogIn(string email, string password)
+        {
+            ToLoginOrSignUp();
+            Phone.Tap("Log in");
+            Phone.WaitFor("Forgot password");
+            Phone.Type("Email", email);
+            Phone.Type("Password", password);
+            Phone.Tap("Log in");
+            Phone.WaitFor("=== [Home]");
+            return this;
+        }
+
+        public void Standin(string control)
+        {
+            using (var http = new HttpClient())
+                http.PostAsync(Server.Url + "/standin/" + control, null).Result.EnsureSuccessStatusCode();
+        }
+    }
+
+    /// <summary>App tests share static state (the Xamarin.Forms application, Splat's locator), so they run one at a time.</summary>
+    [CollectionDefinition("app", DisableParallelization = true)]
+    public class AppCollection : ICollectionFixture<ServerFixture>
+    {
+    }
+}
