@@ -27,6 +27,7 @@ namespace ChupacabraServer
             builder.Services.AddSingleton(store);
             var app = builder.Build();
             app.MapAccountRoutes(store);
+            app.MapLocationRoutes(store);
             app.MapPost("/standin/expireTokens", () =>
             {
                 store.ExpireAccessTokens();

@@ -9,7 +9,7 @@ using Microsoft.AspNetCore.Http;
 
 namespace ChupacabraServer
 {
-    public class Seed
+    public partial class Seed
     {
         public string clientId { get; set; }
         public string clientSecret { get; set; }
