@@ -74,7 +74,9 @@ namespace ChupacabraServer
             app.MapGet("/locations/{id:int}", (HttpContext context, int id) => store.WithUser(context, user =>
             {
                 var location = store.Seed.locations.FirstOrDefault(l => l.locationId == id);
-                return location == null ? Store.Error(404, "LOCATION_NOT_FOUND", "Location not found") : Results.Json(store.WithSites(location));
+                // No such location (the app asks for -1 while the user has chosen none): null, which
+                // the app reads as "no location".
+                return Results.Json(location == null ? null : store.WithSites(location));
             }));
 
             app.MapGet("/sites", (HttpContext context) => store.WithUser(context, user => Results.Json(store.Seed.sites)));

@@ -28,6 +28,7 @@ namespace ChupacabraServer
             var app = builder.Build();
             app.MapAccountRoutes(store);
             app.MapLocationRoutes(store);
+            app.MapLoyaltyRoutes(store);
             app.MapPost("/standin/expireTokens", () =>
             {
                 store.ExpireAccessTokens();
