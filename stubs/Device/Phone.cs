@@ -324,6 +324,11 @@ namespace StandInDevice
             var item = Find(target);
             Main.Run(() =>
             {
+                if (item.Tap != null)
+                {
+                    item.Tap.SendTapped((View)item.Element);
+                    return;
+                }
                 if (item.Element is ShellSection tab)
                 {
                     ((ShellItem)tab.Parent).CurrentItem = tab;

@@ -22,6 +22,7 @@ namespace StandInDevice
             public object ListItem;
             public ItemsView List;
             public ListView ListView;
+            public TapGestureRecognizer Tap;
         }
 
         private readonly Dictionary<(object list, object item), View> _itemViews = new Dictionary<(object, object), View>();
@@ -89,7 +90,7 @@ namespace StandInDevice
                     line = toggle.IsToggled ? "[on]" : "[off]";
                     break;
                 case Picker picker:
-                    line = $"[{name ?? picker.Title ?? "picker"}: {picker.SelectedItem}] of {string.Join(", ", picker.Items)}";
+                    line = $"[{name ?? picker.Title ?? "picker"}: {(picker.SelectedIndex >= 0 && picker.SelectedIndex < picker.Items.Count ? picker.Items[picker.SelectedIndex] : null)}] of {string.Join(", ", picker.Items)}";
                     break;
                 case DatePicker date:
                     line = $"[{name ?? "date"}: {date.Date:yyyy-MM-dd}]";
@@ -100,12 +101,20 @@ namespace StandInDevice
                 case ActivityIndicator spinner:
                     line = spinner.IsRunning ? "(loading...)" : null;
                     break;
+                case SkiaSharp.Views.Forms.SKCanvasView canvas:
+                    line = Drawing.Read(canvas);
+                    break;
             }
             if (!string.IsNullOrWhiteSpace(line))
             {
                 text.AppendLine(indent + line.Replace("\n", "\n" + indent));
                 Items.Add(new Item { Element = element, Name = name, Text = line });
             }
+            // A tappable span (a link in a text) is tapped by its text or its tap's name.
+            if (element is Label linked && linked.FormattedText != null)
+                foreach (var span in linked.FormattedText.Spans)
+                    foreach (var tap in span.GestureRecognizers.OfType<TapGestureRecognizer>())
+                        Items.Add(new Item { Element = linked, Name = _names.TryGetValue(tap, out var spanTap) ? spanTap : null, Text = span.Text, Tap = tap });
             else if (name != null)
                 Items.Add(new Item { Element = element, Name = name, Text = "" });
             // A named tap on a view that shows no text of its own (an icon, an arrow) is shown by its name.
@@ -130,6 +139,21 @@ namespace StandInDevice
         private static IEnumerable<Element> Descendants(Element element)
             => ((IElementController)element).LogicalChildren.SelectMany(child => new[] { child }.Concat(Descendants(child)));
 
+        /// <summary>The view made from the template for an item (or a group's header), kept while shown.</summary>
+        private View ItemView(Element list, object key, object item, DataTemplate template)
+        {
+            if (!_itemViews.TryGetValue((key, item), out var view))
+            {
+                var chosen = template is DataTemplateSelector selector ? selector.SelectTemplate(item, list) : template;
+                var content = chosen?.CreateContent();
+                view = content is ViewCell cell ? cell.View : content as View ?? new Label { Text = item?.ToString() };
+                view.BindingContext = item;
+                view.Parent = list;
+                _itemViews[(key, item)] = view;
+            }
+            return view;
+        }
+
         private void WalkList(Element list, IEnumerable source, DataTemplate template, StringBuilder text, string indent)
         {
             if (source == null)
@@ -139,35 +163,51 @@ namespace StandInDevice
             foreach (var item in source)
             {
                 empty = false;
+                // A grouped list shows each group's header, then the group's items.
+                if (list is GroupableItemsView grouped && grouped.IsGrouped)
+                {
+                    if (grouped.GroupHeaderTemplate != null)
+                        Walk(ItemView(list, grouped.GroupHeaderTemplate, item, grouped.GroupHeaderTemplate), text, indent);
+                    WalkItems(list, item as IEnumerable, template, text, indent);
+                    continue;
+                }
                 // A carousel shows one item: the one at its position.
                 if (list is CarouselView carousel && position++ != carousel.Position)
                     continue;
-                if (!_itemViews.TryGetValue((list, item), out var view))
-                {
-                    var chosen = template is DataTemplateSelector selector ? selector.SelectTemplate(item, list) : template;
-                    var content = chosen?.CreateContent();
-                    view = content is ViewCell cell ? cell.View : content as View ?? new Label { Text = item?.ToString() };
-                    view.BindingContext = item;
-                    view.Parent = list;
-                    _itemViews[(list, item)] = view;
-                }
-                var start = Items.Count;
-                var itemText = new StringBuilder();
-                Walk(view, itemText, indent + "  ");
-                var firstLine = itemText.ToString().TrimStart(' ');
-                text.Append(indent + "- " + firstLine);
-                Items.Add(new Item { Element = view, Text = firstLine.Trim(), ListItem = item, List = list as ItemsView, ListView = list as ListView });
-                for (var i = start; i < Items.Count - 1; i++)
-                {
-                    Items[i].ListItem = item;
-                    Items[i].List = list as ItemsView;
-                    Items[i].ListView = list as ListView;
-                }
+                WalkItem(list, item, template, text, indent);
             }
             if (empty && list is ItemsView items && items.EmptyView is View emptyView)
+            {
+                // The platform makes the empty view a child of the list, in the list's binding context.
+                if (emptyView.Parent == null)
+                    emptyView.Parent = list;
                 Walk(emptyView, text, indent);
+            }
             else if (empty && list is ItemsView withText && withText.EmptyView is string emptyText)
                 text.AppendLine(indent + emptyText);
+        }
+
+        private void WalkItems(Element list, IEnumerable items, DataTemplate template, StringBuilder text, string indent)
+        {
+            foreach (var item in items ?? Array.Empty<object>())
+                WalkItem(list, item, template, text, indent);
+        }
+
+        private void WalkItem(Element list, object item, DataTemplate template, StringBuilder text, string indent)
+        {
+            var view = ItemView(list, list, item, template);
+            var start = Items.Count;
+            var itemText = new StringBuilder();
+            Walk(view, itemText, indent + "  ");
+            var firstLine = itemText.ToString().TrimStart(' ');
+            text.Append(indent + "- " + firstLine);
+            Items.Add(new Item { Element = view, Text = firstLine.Trim(), ListItem = item, List = list as ItemsView, ListView = list as ListView });
+            for (var i = start; i < Items.Count - 1; i++)
+            {
+                Items[i].ListItem = item;
+                Items[i].List = list as ItemsView;
+                Items[i].ListView = list as ListView;
+            }
         }
 
         /// <summary>What a user means by a name or a text: the x:Name first, then the text shown.</summary>
