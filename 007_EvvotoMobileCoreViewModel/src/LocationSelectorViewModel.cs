@@ -44,6 +44,31 @@ namespace Evvoto.Mobile.Core.ViewModel
         [Reactive]
         public ApiLocation SelectedLocation { get; set; }
 
+        public LocationSelectorViewModel(ILocationService locationService = null, IBasketService basketService = null)
+        {
+            _locationService = locationService ?? Locator.Current.GetService<ILocationService>();
+            _basketService = basketService ?? Locator.Current.GetService<IBasketService>();
+
+            _locationsData = new SourceList<ApiLocation>();
+            _locationsData.Connect()
+                .ObserveOn(RxApp.MainThreadScheduler)
+                .Bind(out _locations)
+                .Subscribe()
+                .DisposeWith(Disposables);
+
+            LoadLocations = ReactiveCommand.CreateFromTask(() => _locationService.GetAll());
+            LoadPins = ReactiveCommand.Create<IEnumerable<ApiLocation>>(Locations_PinsRetrieved);
+            Selection = ReactiveCommand.CreateFromTask<ApiLocation, Unit>(Selection_Selected);
+
+            LoadLocations.InvokeCommand(LoadPins);
+            LoadLocations.IsExecuting.ToPropertyEx(this, x => x.Loading);
+            Selection.IsExecuting.ToPropertyEx(this, x => x.Selecting);
+
+            CommandExceptionHandler(LoadLocations);
+            CommandExceptionHandler(LoadPins);
+            CommandExceptionHandler(Selection);
+        }
+
         private Task<Unit> Selection_Selected(ApiLocation location)
         {
             // Only a change of location resets the site to -1 and clears the basket; choosing the

@@ -59,8 +59,8 @@ namespace Evvoto.Mobile.Core.ViewModel
                 }
                 return await UserService.Features.RequestCode.Execute();
             });
-            Load.IsExecuting.ToPropertyEx(this, x => x.Loading);
-            Load.ToPropertyEx(this, x => x.CardRequestCode);
+            Load.IsExecuting.ToProperty(this, x => x.Loading, out _loadingHelper);
+            Load.ToProperty(this, x => x.CardRequestCode, out _cardRequestCodeHelper);
             // Each time Load starts, Code becomes the "Updating" placeholder, which the ShowError
             // rule below depends on.
             Load.IsExecuting

@@ -11,6 +11,7 @@ using Newtonsoft.Json;
 using Xamarin.Forms;
 using System;
 using System.Reactive.Threading.Tasks;
+using Splat;
 
 namespace Evvoto.Mobile.Core.ViewModel
 {
@@ -68,6 +69,40 @@ namespace Evvoto.Mobile.Core.ViewModel
 
         public ReactiveCommand<Unit, Unit> LoadLocation { get; }
         #endregion -> Commands
+
+        public TabLoyaltyViewModel(IUserBalanceService userBalanceService = null, ILocationService locationService = null)
+        {
+            _userBalanceService = userBalanceService ?? Locator.Current.GetService<IUserBalanceService>();
+            _locationService = locationService ?? Locator.Current.GetService<ILocationService>();
+
+            UserBalance = new UserBalanceViewModel();
+            LocationSelector = new LocationControlViewModel();
+
+            // The tab's load is its balances' load.
+            LoadBalance = ReactiveCommand.CreateFromTask(LoadBalances);
+            Load = LoadBalance;
+            LoadLocation = ReactiveCommand.CreateFromTask(GetLocationData);
+            GoToUser = ReactiveCommand.CreateFromTask(() => Navigator.Push<UserOptionsViewModel>(false));
+            GoToBarcode = ReactiveCommand.CreateFromTask(() => Navigator.Push<LoyaltyUserBarcodeViewModel>(false));
+            GoToLocationSelector = ReactiveCommand.CreateFromTask(() => Navigator.Push<LocationSelectorViewModel>(false));
+
+            LoadBalance.Subscribe(eventBalancesLoaded);
+            CommandExceptionHandler(Load, LoadLocation, GoToUser, GoToBarcode, GoToLocationSelector);
+
+            // The balances load when the tab is made and again whenever the balance service asks
+            // for an update (e.g. after the barcode was shown at the till).
+            this.WhenAnyValue(x => x._userBalanceService.NeedUpdate)
+                .Where(x => x)
+                .Select(x => Unit.Default)
+                .StartWith(Unit.Default)
+                .InvokeCommand(Load);
+
+            // The location shows once the user has chosen one, and again on each change.
+            this.WhenAnyValue(x => x.UserService.LocationId)
+                .Where(x => x > 0)
+                .Select(x => Unit.Default)
+                .InvokeCommand(LoadLocation);
+        }
 
         /// <summary>
         /// Forces the balance service to refresh when a balance-updated event arrives.

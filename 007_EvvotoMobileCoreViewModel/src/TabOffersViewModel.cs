@@ -15,6 +15,7 @@ using ReactiveUI.Fody.Helpers;
 using Evvoto.Mobile.Core.Interfaces.Features;
 using Evvoto.Mobile.Core.Models;
 using Evvoto.Mobile.Core.Models.Api;
+using Splat;
 
 namespace Evvoto.Mobile.Core.ViewModel
 {
@@ -45,6 +46,50 @@ namespace Evvoto.Mobile.Core.ViewModel
         [Reactive] public DateTime UpdatedOn { get; set; }
 
         [Reactive] public bool Connected { get; set; }
+
+        public TabOffersViewModel(IOffersService offersService = null, ILocationService locationService = null, IAppConfig appConfig = null,
+            IFeatureOfferFilter featureOfferFilter = null, IConnectivityService connectivityService = null, ICacheService cacheService = null,
+            IUserService userService = null)
+        {
+            _offersService = offersService ?? Locator.Current.GetService<IOffersService>();
+            _locationService = locationService ?? Locator.Current.GetService<ILocationService>();
+            _appConfig = appConfig ?? Locator.Current.GetService<IAppConfig>();
+            _featureOfferFilter = featureOfferFilter ?? Locator.Current.GetService<IFeatureOfferFilter>();
+            _connectivityService = connectivityService ?? Locator.Current.GetService<IConnectivityService>();
+            _cacheService = cacheService ?? Locator.Current.GetService<ICacheService>();
+            _userService = userService ?? Locator.Current.GetService<IUserService>();
+
+            // The shown offers are the loaded ones that the filter keeps for the user's location.
+            _rewards = new SourceCache<Offer, int>(x => x.OfferId);
+            _rewards.Connect()
+                .Filter(this.WhenAnyValue(x => x.Location).Select(x => _featureOfferFilter.OffersFilter((x, UserService.SiteId))))
+                .ObserveOn(RxApp.MainThreadScheduler)
+                .Bind(out _offers)
+                .Subscribe()
+                .DisposeWith(Disposables);
+
+            // Load gives the cached offers first, then the fetched ones.
+            Load = ReactiveCommand.CreateFromObservable(() => _offersService.GetAndFetch());
+            LoadLocation = ReactiveCommand.CreateFromTask(GetLocation);
+            SetUpdatedOn = ReactiveCommand.Create<List<Offer>, Unit>(ReloadCache);
+            ForceLoad = ReactiveCommand.Create(ClearCache);
+
+            Load.Subscribe(AddOrUpdate);
+            Load.InvokeCommand(SetUpdatedOn);
+            ForceLoad.InvokeCommand(Load);
+            Load.IsExecuting.ToPropertyEx(this, x => x.Loading);
+            LoadLocation.ToPropertyEx(this, x => x.Location);
+            _connectivityService.HasInternet.Subscribe(OnConnectivityChanged).DisposeWith(Disposables);
+
+            CommandExceptionHandler(Load);
+            CommandExceptionHandler(LoadLocation);
+            CommandExceptionHandler(SetUpdatedOn);
+            CommandExceptionHandler(ForceLoad);
+
+            this.WhenAnyValue(x => x.UserService.LocationId)
+                .Select(x => Unit.Default)
+                .InvokeCommand(LoadLocation);
+        }
 
         /// <summary>
         /// Keeps the keyed cache in step with a fresh list. Null or empty clears it, a different

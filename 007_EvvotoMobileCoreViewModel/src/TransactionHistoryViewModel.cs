@@ -58,6 +58,8 @@ namespace Evvoto.Mobile.Core.ViewModel
             // Every Load result is handed to Transform, which merges it into the backup.
             Load.InvokeCommand(Transform);
             Load.IsExecuting.Subscribe(x => Loading = x);
+            // Once loaded, a period without transactions says so.
+            Load.Subscribe(x => NoTransactions = Strings["TransactionHistory.NoTransactions"]);
             // WhenAnyValue emits the current value on subscribe, so ApplyPeriod also runs once at
             // construction, when GetPeriod yields an empty list.
             this.WhenAnyValue(x => x.SelectedPeriod)
@@ -68,6 +70,8 @@ namespace Evvoto.Mobile.Core.ViewModel
             // re-applies the filter.
             ChangeTimePeriod.ToPropertyEx(this, x => x.SelectedPeriod);
             ChangeTimePeriod.IsExecuting.ToPropertyEx(this, x => x.ChangingPeriod);
+
+            CommandExceptionHandler(Load);
         }
 
         private void AddOrUpdate(List<TransactionHistoryModel> transactions)
@@ -109,7 +113,7 @@ namespace Evvoto.Mobile.Core.ViewModel
             {
                 case PromotionTimePeriod.ThreeMonths:
                     return data.Where(x => x.Date > DateTime.Now.AddMonths(-3)).ToList().ToViewModel();
-                case PromotionTimePeriod.ThreeYears:
+                case PromotionTimePeriod.OneYear:
                     // This case keeps the last twelve months.
                     return data.Where(x => x.Date > DateTime.Now.AddMonths(-12)).ToList().ToViewModel();
                 case PromotionTimePeriod.OneMonth:

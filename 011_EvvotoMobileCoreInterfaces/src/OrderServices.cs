@@ -171,5 +171,6 @@ namespace Evvoto.Mobile.Core.Interfaces
 
     public interface IOffersService
     {
+        IObservable<List<Offer>> GetAndFetch();
     }
 }

@@ -69,6 +69,8 @@ namespace Evvoto.Mobile.Core.Interfaces
 
         DateTime DateUpdated { get; }
 
+        bool NeedUpdate { get; }
+
         IObservable<Unit> Init();
 
         void ForceUpdate(bool force);

@@ -20,8 +20,7 @@ namespace RENBEMEX.Views
             this.WhenActivated(
                 d =>
                 {
-                    // The location selector starts hidden by its style (IsVisible False), so this
-                    // command only fires if something makes it visible.
+                    // The location selector (the pin and the chosen location) opens the location list.
                     d(this.BindCommand(ViewModel, vm => vm.GoToLocationSelector, v => v.LocationSelector));
                     d(this.BindCommand(ViewModel, vm => vm.GoToUser, v => v.UserTap));
                     d(this.BindCommand(ViewModel, vm => vm.GoToBarcode, v => v.MemberCardTap));

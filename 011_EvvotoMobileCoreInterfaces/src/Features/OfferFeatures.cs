@@ -38,5 +38,6 @@ namespace Evvoto.Mobile.Core.Interfaces.Features
 
     public interface IFeatureOfferFilter
     {
+        Func<Offer, bool> OffersFilter((ApiLocation, int) values);
     }
 }
