@@ -1,0 +1,175 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Evvoto.Chupacabra;
+using Evvoto.Chupacabra.Models.Request;
+using Xunit;
+
+namespace RENBEMEX.Tests
+{
+    [Collection("app")]
+    public class LoyaltyTests
+    {
+        private readonly ServerFixture _server;
+
+        public LoyaltyTests(ServerFixture server) => _server = server;
+
+        /// <summary>A new user of the test's own, registered through the backend's /register; no card yet.</summary>
+        private string NewUser()
+        {
+            var email = $"loyal-{Guid.NewGuid():N}@renbemex.example";
+            new ChupacabraService().Init(_server.Connection, "18", "2", _server.Url)
+                .Register(new RegisterUserRequest { login = email, email = email, password = "Passw0rd!", firstName = "Lou", lastName = "Yal", agreedTerms = true }, CancellationToken.None)
+                .Wait();
+            return email;
+        }
+
+        [Fact]
+        public void AFirstLoginGivesTheUserACardWithTheWelcomeBonus()
+        {
+            var email = NewUser();
+
+            var app = new AppSession(_server).LogIn(email, "Passw0rd!");
+
+            var screen = app.Phone.WaitFor("50 points");
+            Assert.Contains("or £0.50", screen);
+            var user = _server.Store.Users.Single(u => u.email == email);
+            Assert.Single(_server.Store.Seed.cards, c => c.userId == user.userId);
+        }
+
+        [Fact]
+        public void TheMemberCardShowsTheCardsCodeToScan()
+        {
+            var app = new AppSession(_server).LogIn("ana@renbemex.example", "Passw0rd!");
+            app.Phone.WaitFor("250 points");
+
+            app.Phone.Tap("MemberCardTap");
+
+            var screen = app.Phone.WaitFor("[QR code: ");
+            var code = _server.Store.Seed.cardCodes.Single(c => c.cardId == 1).code;
+            Assert.Contains($"[QR code: {code}]", screen);
+            app.Phone.Tap("Done");
+            app.Phone.WaitFor("--- TabLoyalty");
+        }
+
+        [Fact]
+        public void AChosenLocationShowsOnTheLoyaltyTabAndKeepsItsOffers()
+        {
+            var app = new AppSession(_server).LogIn("ana@renbemex.example", "Passw0rd!");
+            app.Phone.WaitFor("Waiting for data");
+
+            app.Phone.Tap("LocationSelector");
+            app.Phone.WaitFor("City Centre");
+            app.Phone.Tap("City Centre");
+
+            app.Phone.WaitFor("--- TabLoyalty");
+            app.Phone.WaitFor("City Centre");
+            app.Phone.Tap("Offers");
+            var offers = app.Phone.WaitFor("Lunch club");
+            Assert.DoesNotContain("Coffee card", offers);
+        }
+
+        [Fact]
+        public void TheOffersTabShowsTheOffersAndTheCardsProgress()
+        {
+            var app = new AppSession(_server).LogIn(NewUser(), "Passw0rd!");
+            app.Phone.WaitFor("50 points");
+
+            app.Phone.Tap("Offers");
+
+            var screen = app.Phone.WaitFor("Lunch club");
+            Assert.Contains("Welcome gift", screen);
+            Assert.Contains("Coffee card", screen);
+            Assert.Contains("6 more to go", screen);
+        }
+
+        [Fact]
+        public void TheHistoryListsTheCardsTransactionsOfThePeriodChosen()
+        {
+            var app = new AppSession(_server).LogIn("ben@renbemex.example", "Passw0rd!");
+            app.Phone.Tap("UserTap");
+            app.Phone.WaitFor("Transaction history");
+            app.Phone.Tap("Transaction history");
+
+            // Ben's last purchase is 40 days old: nothing in the last month.
+            app.Phone.WaitFor("You have no transactions yet.");
+            app.Phone.Tap("3 months");
+            var threeMonths = app.Phone.WaitFor("£0.50");
+            Assert.DoesNotContain("£4.50", threeMonths);
+            app.Phone.Tap("1 year");
+            var year = app.Phone.WaitFor("£4.50");
+            Assert.Contains("Points earned: 50", year);
+        }
+
+        [Fact]
+        public void FeedbackIsSentOnlyWithAMessage()
+        {
+            var app = new AppSession(_server).LogIn("ana@renbemex.example", "Passw0rd!");
+            app.Phone.Tap("Services");
+            app.Phone.WaitFor("Get in touch with us");
+            app.Phone.Tap("TapFeedback");
+            app.Phone.WaitFor("[PickerMask: Food and drink]");
+            var sent = _server.Store.Seed.feedbacks.Count;
+
+            app.Phone.Tap("SUBMIT");
+            Assert.DoesNotContain("***", app.Phone.Show());
+            Assert.Equal(sent, _server.Store.Seed.feedbacks.Count);
+
+            var message = "Great soup " + Guid.NewGuid().ToString("N");
+            app.Phone.Type("Message", message);
+            app.Phone.Tap("SUBMIT");
+            app.Phone.WaitFor("Thank you for your feedback.");
+            app.Phone.Tap("OK");
+            app.Phone.WaitFor("Get in touch with us");
+            var feedback = _server.Store.Seed.feedbacks.Single(f => f.body == message);
+            Assert.Equal(("ana@renbemex.example", 1), (feedback.email, feedback.feedbackTypeId));
+        }
+
+        [Fact]
+        public void TheWebPagesOpenInTheBrowser()
+        {
+            var console = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(TextWriter.Synchronized(output));
+            try
+            {
+                var app = new AppSession(_server).ToLoginOrSignUp();
+                app.Phone.Tap("Sign up");
+                app.Phone.WaitFor("Privacy Policy");
+                app.Phone.Tap("TapTermsAndConditions");
+                app.Phone.Tap("TapPolicy");
+                app.Phone.Back();
+                app.Phone.WaitFor("UserLoginOrSignUp");
+                app.Phone.Tap("Log in");
+                app.Phone.WaitFor("Forgot password");
+                app.Phone.Type("Email", "ana@renbemex.example");
+                app.Phone.Type("Password", "Passw0rd!");
+                app.Phone.Tap("Log in");
+                app.Phone.WaitFor("=== [Home]");
+                app.Phone.Tap("Services");
+                app.Phone.WaitFor("Get in touch with us");
+                app.Phone.Tap("TapSite");
+                app.Phone.Tap("TapWeekly");
+                app.Phone.Tap("Home");
+                app.Phone.Tap("UserTap");
+                app.Phone.WaitFor("Terms and conditions");
+                app.Phone.Tap("Help");
+                app.Phone.Tap("Terms and conditions");
+                app.Phone.Show();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+
+            var opened = output.ToString().Split('\n').Where(l => l.StartsWith("[browser] ")).Select(l => l.Substring(10).Trim());
+            Assert.Equal(new[]
+            {
+                "https://app.example/terms-and-conditions/", "https://app.example/terms-and-conditions/",
+                "https://cafe-site.example/", "https://cafe-site.example/index.php/menu/",
+                "https://support.example/index.php/help/", "https://app.example/terms-and-conditions/"
+            }, opened);
+        }
+    }
+}
