@@ -20,7 +20,7 @@ namespace ChupacabraServer
         public string longDescription { get; set; }
         public string webUrl { get; set; }
         public string canOrder { get; set; } = "1";
-        public string enabled { get; set; } = "1";
+        public string enabled { get; set; } = "true";
         public float? latitude { get; set; }
         public float? longitude { get; set; }
         public string phone { get; set; }
