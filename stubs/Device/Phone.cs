@@ -341,6 +341,12 @@ namespace StandInDevice
                         tap.SendTapped(view);
                         return;
                     }
+                    if (element is Span span)
+                    {
+                        // A link in a label's text: the platform reports the tap on the label.
+                        span.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped((View)span.Parent.Parent);
+                        return;
+                    }
                     if (element is Xamarin.Forms.CheckBox check)
                     {
                         check.IsChecked = !check.IsChecked;

@@ -26,6 +26,7 @@ namespace StandInDevice
 
         private readonly Dictionary<(object list, object item), View> _itemViews = new Dictionary<(object, object), View>();
         private readonly Dictionary<Element, string> _names = new Dictionary<Element, string>();
+        private int _touchable;
 
         public List<Item> Items { get; } = new List<Item>();
 
@@ -35,8 +36,12 @@ namespace StandInDevice
             Items.Clear();
             _names.Clear();
             var text = new StringBuilder();
+            _touchable = 0;
             foreach (var shown in new[] { page, popup }.Where(p => p != null))
             {
+                // A popup covers the page: only the popup's items can be touched.
+                if (shown == popup)
+                    _touchable = Items.Count;
                 text.AppendLine($"--- {shown.GetType().Name}{(string.IsNullOrEmpty(shown.Title) ? "" : ": " + shown.Title)} ---");
                 Walk(shown, text, "");
             }
@@ -73,7 +78,7 @@ namespace StandInDevice
                     line = label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
                     break;
                 case Button button:
-                    line = $"( {button.Text} )";
+                    line = $"( {button.Text} )" + (button.IsEnabled ? "" : " disabled");
                     break;
                 case Entry entry:
                     var shownText = entry.IsPassword && !string.IsNullOrEmpty(entry.Text) ? new string('*', entry.Text.Length) : entry.Text;
@@ -117,6 +122,13 @@ namespace StandInDevice
                             text.AppendLine($"{indent}[{tapName}]");
                         Items.Add(new Item { Element = tappable, Name = tapName, Text = "" });
                     }
+            // A link inside a label's text (a span with a tap) is tapped by its text or its tap's name.
+            if (element is Label withSpans && withSpans.FormattedText != null)
+                foreach (var span in withSpans.FormattedText.Spans.Where(s => s.GestureRecognizers.OfType<TapGestureRecognizer>().Any()))
+                {
+                    _names.TryGetValue(span.GestureRecognizers.OfType<TapGestureRecognizer>().First(), out var spanName);
+                    Items.Add(new Item { Element = span, Name = spanName, Text = span.Text });
+                }
 
             if (element is ItemsView list)
                 WalkList(list, list.ItemsSource, list.ItemTemplate, text, indent);
@@ -173,10 +185,11 @@ namespace StandInDevice
         /// <summary>What a user means by a name or a text: the x:Name first, then the text shown.</summary>
         public Item Find(string target)
         {
-            return Items.FirstOrDefault(i => string.Equals(i.Name, target, StringComparison.OrdinalIgnoreCase))
-                   ?? Items.FirstOrDefault(i => string.Equals(Clean(i.Text), target, StringComparison.OrdinalIgnoreCase))
-                   ?? Items.FirstOrDefault(i => Clean(i.Text).StartsWith(target, StringComparison.OrdinalIgnoreCase))
-                   ?? Items.FirstOrDefault(i => Clean(i.Text).IndexOf(target, StringComparison.OrdinalIgnoreCase) >= 0);
+            var items = Items.Skip(_touchable).ToList();
+            return items.FirstOrDefault(i => string.Equals(i.Name, target, StringComparison.OrdinalIgnoreCase))
+                   ?? items.FirstOrDefault(i => string.Equals(Clean(i.Text), target, StringComparison.OrdinalIgnoreCase))
+                   ?? items.FirstOrDefault(i => Clean(i.Text).StartsWith(target, StringComparison.OrdinalIgnoreCase))
+                   ?? items.FirstOrDefault(i => Clean(i.Text).IndexOf(target, StringComparison.OrdinalIgnoreCase) >= 0);
         }
 
         private static string Clean(string text) => (text ?? "").Trim('(', ')', '[', ']', ' ');
