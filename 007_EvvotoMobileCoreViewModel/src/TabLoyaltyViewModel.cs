@@ -69,6 +69,13 @@ namespace Evvoto.Mobile.Core.ViewModel
         public ReactiveCommand<Unit, Unit> LoadLocation { get; }
         #endregion -> Commands
 
+        public TabLoyaltyViewModel()
+        {
+            GoToUser = ReactiveCommand.CreateFromTask(() => Navigator.Push<UserOptionsViewModel>(false));
+
+            CommandExceptionHandler(GoToUser);
+        }
+
         /// <summary>
         /// Forces the balance service to refresh when a balance-updated event arrives.
         /// </summary>

@@ -207,6 +207,7 @@ namespace Evvoto.Mobile.Core.ViewModel
             LoadDetails = ReactiveCommand.CreateFromTask(LoadDetailsExecute);
             LoadDetails.IsExecuting.Select(SetLoading).Subscribe();
             Load.SelectMany(user => LoadDetails.Execute().Catch(Observable.Return(Unit.Default)).Select(x => user))
+                .ObserveOn(Scheduler)
                 .Subscribe(PopulateUser);
 
             EvaluateDone = ReactiveCommand.Create(EvaluateDoneExecute);

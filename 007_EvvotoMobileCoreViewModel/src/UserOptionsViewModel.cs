@@ -81,7 +81,9 @@ namespace Evvoto.Mobile.Core.ViewModel
             YourOrders = ReactiveCommand.CreateFromTask(() => Navigator.Push<YourOrdersViewModel>(false));
             TransactionsHistory = ReactiveCommand.CreateFromTask(() => Navigator.Push<TransactionHistoryViewModel>(false));
             Payment = ReactiveCommand.CreateFromTask(() => Navigator.Push<UserPaymentsViewModel>(false));
-            Profile = ReactiveCommand.CreateFromTask(() => Navigator.FromOptionsToUserDetails());
+            // The profile opens from the options and from the links of the delete-account panel,
+            // which it closes.
+            Profile = ReactiveCommand.CreateFromTask(DeleteAccountCancel);
             Address = ReactiveCommand.CreateFromTask(() => Navigator.Push<UserAddressesViewModel>(false));
             Help = ReactiveCommand.CreateFromTask(() => Browser.OpenAsync(new Uri(AppConfig.Help), BrowserLaunchMode.SystemPreferred));
             TermAndConditions = ReactiveCommand.CreateFromTask(() => Browser.OpenAsync(new Uri(AppConfig.TermAndConditions), BrowserLaunchMode.SystemPreferred));
