@@ -43,8 +43,12 @@ namespace Evvoto.Mobile.Core.ViewModel
 
             Setup();
 
+            // The entry is checked as it changes, and again when leaving it asks for validation.
             this.WhenAnyValue(x => x.Email.Text)
                 .Subscribe(EmailChanged);
+            this.WhenAnyValue(x => x.Email.Validation)
+                .Where(x => x == EntryValidation.Validating)
+                .Subscribe(x => EmailChanged(Email.Text));
 
             // Sending is possible once the entry holds a valid e-mail address; after the answer
             // the screen goes back.
