@@ -34,14 +34,15 @@ namespace Evvoto.Mobile.Core.ViewModel
         }
 
         /// <summary>
-        /// Fetches the configuration, then sends a user whose token is cached home, a user who has
-        /// logged in before to login or sign-up, and a new one to the start screens.
+        /// Fetches the configuration, then sends a logged-in user (an id, and its token cached)
+        /// home, a user who has logged in before to login or sign-up, and a new one to the start
+        /// screens. A user who logged out has no id (-1), whatever token the cache still holds.
         /// </summary>
         private async Task LoadExecute()
         {
             await GetConfig.Execute();
 
-            if (await _tokenService.Init())
+            if (_userService.UserId != -1 && await _tokenService.Init())
                 await Navigator.LoggedIn();
             else if (_userService.OnBoardingDone)
                 await Navigator.FromOnBoardingToNext();
