@@ -27,6 +27,7 @@ namespace StandInDevice
 
         private readonly Dictionary<(object list, object item), View> _itemViews = new Dictionary<(object, object), View>();
         private readonly Dictionary<Element, string> _names = new Dictionary<Element, string>();
+        private int _touchable;
 
         public List<Item> Items { get; } = new List<Item>();
 
@@ -36,8 +37,12 @@ namespace StandInDevice
             Items.Clear();
             _names.Clear();
             var text = new StringBuilder();
+            _touchable = 0;
             foreach (var shown in new[] { page, popup }.Where(p => p != null))
             {
+                // A popup covers the page: only the popup's items can be touched.
+                if (shown == popup)
+                    _touchable = Items.Count;
                 text.AppendLine($"--- {shown.GetType().Name}{(string.IsNullOrEmpty(shown.Title) ? "" : ": " + shown.Title)} ---");
                 Walk(shown, text, "");
             }
@@ -74,7 +79,7 @@ namespace StandInDevice
                     line = label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
                     break;
                 case Button button:
-                    line = $"( {button.Text} )";
+                    line = $"( {button.Text} )" + (button.IsEnabled ? "" : " disabled");
                     break;
                 case Entry entry:
                     var shownText = entry.IsPassword && !string.IsNullOrEmpty(entry.Text) ? new string('*', entry.Text.Length) : entry.Text;
@@ -110,13 +115,13 @@ namespace StandInDevice
                 text.AppendLine(indent + line.Replace("\n", "\n" + indent));
                 Items.Add(new Item { Element = element, Name = name, Text = line });
             }
+            else if (name != null)
+                Items.Add(new Item { Element = element, Name = name, Text = "" });
             // A tappable span (a link in a text) is tapped by its text or its tap's name.
             if (element is Label linked && linked.FormattedText != null)
                 foreach (var span in linked.FormattedText.Spans)
                     foreach (var tap in span.GestureRecognizers.OfType<TapGestureRecognizer>())
                         Items.Add(new Item { Element = linked, Name = _names.TryGetValue(tap, out var spanTap) ? spanTap : null, Text = span.Text, Tap = tap });
-            else if (name != null)
-                Items.Add(new Item { Element = element, Name = name, Text = "" });
             // A named tap on a view that shows no text of its own (an icon, an arrow) is shown by its name.
             if (element is View tappable)
                 foreach (var tap in tappable.GestureRecognizers.OfType<TapGestureRecognizer>())
@@ -213,10 +218,11 @@ namespace StandInDevice
         /// <summary>What a user means by a name or a text: the x:Name first, then the text shown.</summary>
         public Item Find(string target)
         {
-            return Items.FirstOrDefault(i => string.Equals(i.Name, target, StringComparison.OrdinalIgnoreCase))
-                   ?? Items.FirstOrDefault(i => string.Equals(Clean(i.Text), target, StringComparison.OrdinalIgnoreCase))
-                   ?? Items.FirstOrDefault(i => Clean(i.Text).StartsWith(target, StringComparison.OrdinalIgnoreCase))
-                   ?? Items.FirstOrDefault(i => Clean(i.Text).IndexOf(target, StringComparison.OrdinalIgnoreCase) >= 0);
+            var items = Items.Skip(_touchable).ToList();
+            return items.FirstOrDefault(i => string.Equals(i.Name, target, StringComparison.OrdinalIgnoreCase))
+                   ?? items.FirstOrDefault(i => string.Equals(Clean(i.Text), target, StringComparison.OrdinalIgnoreCase))
+                   ?? items.FirstOrDefault(i => Clean(i.Text).StartsWith(target, StringComparison.OrdinalIgnoreCase))
+                   ?? items.FirstOrDefault(i => Clean(i.Text).IndexOf(target, StringComparison.OrdinalIgnoreCase) >= 0);
         }
 
         private static string Clean(string text) => (text ?? "").Trim('(', ')', '[', ']', ' ');
