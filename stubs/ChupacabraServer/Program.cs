@@ -29,6 +29,8 @@ namespace ChupacabraServer
             app.MapAccountRoutes(store);
             app.MapLocationRoutes(store);
             app.MapLoyaltyRoutes(store);
+            app.MapPaymentRoutes(store);
+            app.MapJudoRoutes(store);
             app.MapPost("/standin/expireTokens", () =>
             {
                 store.ExpireAccessTokens();
