@@ -253,7 +253,7 @@ namespace StandInDevice
             while (true)
             {
                 var now = Main.Run(Draw);
-                if (now != last || !Main.Idle)
+                if (now != last || !Main.Idle || WebPage.Loading)
                 {
                     last = now;
                     stableSince = DateTime.UtcNow;

@@ -95,6 +95,9 @@ namespace StandInDevice
                 case DatePicker date:
                     line = $"[{name ?? "date"}: {date.Date:yyyy-MM-dd}]";
                     break;
+                case Evvoto.Mobile.Core.XamarinForms.Controls.JudoWebView judoWeb:
+                    line = $"[web page: {WebPage.Of(judoWeb).Title ?? "loading..."}]";
+                    break;
                 case WebView web:
                     line = $"[web page: {(web.Source as UrlWebViewSource)?.Url}]";
                     break;
@@ -117,10 +120,11 @@ namespace StandInDevice
                         Items.Add(new Item { Element = linked, Name = _names.TryGetValue(tap, out var spanTap) ? spanTap : null, Text = span.Text, Tap = tap });
             else if (name != null)
                 Items.Add(new Item { Element = element, Name = name, Text = "" });
-            // A named tap on a view that shows no text of its own (an icon, an arrow) is shown by its name.
+            // A named tap on a view that shows no text of its own (an icon, an arrow) is shown by its name; an
+            // unnamed one on an image, by the image's name.
             if (element is View tappable)
                 foreach (var tap in tappable.GestureRecognizers.OfType<TapGestureRecognizer>())
-                    if (_names.TryGetValue(tap, out var tapName))
+                    if (_names.TryGetValue(tap, out var tapName) || (tapName = ImageName(tappable)) != null)
                     {
                         if (string.IsNullOrWhiteSpace(line) && !Descendants(tappable).OfType<Label>().Any(l => !string.IsNullOrWhiteSpace(l.Text)))
                             text.AppendLine($"{indent}[{tapName}]");
@@ -131,9 +135,24 @@ namespace StandInDevice
                 WalkList(list, list.ItemsSource, list.ItemTemplate, text, indent);
             else if (element is ListView listView)
                 WalkList(listView, listView.ItemsSource, listView.ItemTemplate, text, indent);
+            else if (element is Evvoto.Mobile.Core.XamarinForms.Controls.JudoWebView shownWeb)
+            {
+                if (WebPage.Of(shownWeb).Content is View page)
+                    Walk(page, text, indent);
+            }
             else
                 foreach (var child in ((IElementController)element).LogicalChildren.ToList())
                     Walk(child, text, indent);
+        }
+
+        /// <summary>The file name of the image a view shows when it shows no text; else null.</summary>
+        private static string ImageName(View view)
+        {
+            var all = new[] { view }.Concat(Descendants(view)).ToList();
+            if (all.Any(e => e is InputView || e is Label label && !string.IsNullOrWhiteSpace(label.Text)))
+                return null;
+            var file = all.OfType<Image>().Select(i => i.Source).OfType<FileImageSource>().FirstOrDefault()?.File;
+            return string.IsNullOrEmpty(file) ? null : System.IO.Path.GetFileNameWithoutExtension(file);
         }
 
         private static IEnumerable<Element> Descendants(Element element)
