@@ -103,7 +103,7 @@ namespace Evvoto.Mobile.Builder
             Locator.CurrentMutable.Register(() => new FeaturePaymentGetCards(), typeof(IFeaturePaymentGetCards));
             Locator.CurrentMutable.Register(() => new FeaturePaymentAddCard(), typeof(IFeaturePaymentAddCard));
             Locator.CurrentMutable.Register(() => new FeaturePaymentSetDefaultCard(), typeof(IFeaturePaymentSetDefaultCard));
-            Locator.CurrentMutable.Register(() => new FeaturePaymentRemoveCard(), typeof(IFeaturePaymentRemoveCard));
+            Locator.CurrentMutable.Register(() => new FeatureDirectPaymentRemoveCard(), typeof(IFeaturePaymentRemoveCard));
             Locator.CurrentMutable.Register(() => new FeatureGetPaymentConfiguration(), typeof(IFeatureGetPaymentConfiguration));
             Locator.CurrentMutable.Register(() => new FeatureTopUp(), typeof(IFeatureTopUp));
             //user top up

@@ -90,7 +90,7 @@ namespace Evvoto.Mobile.Core.Services
                     YourPaymentReference = session.YourPaymentReference
                 }
             });
-            var key = _paymentConfiguration.IsLive ? "<LIVE_ENCRYPTION_KEY>" : "<TEST_ENCRYPTION_KEY>";
+            var key = Environment.GetEnvironmentVariable("RENBEMEX_JUDO_QUERY_KEY") ?? (_paymentConfiguration.IsLive ? "<LIVE_ENCRYPTION_KEY>" : "<TEST_ENCRYPTION_KEY>");
             // The link is the configured base URL followed by the encrypted JSON query.
             return _paymentConfiguration.JudoWebUrl + json.Encrypt(key);
         }
@@ -137,7 +137,7 @@ namespace Evvoto.Mobile.Core.Services
                     CardRegistered = card.createdAt
                 }
             });
-            var key = _paymentConfiguration.IsLive ? "<LIVE_ENCRYPTION_KEY>" : "<TEST_ENCRYPTION_KEY>";
+            var key = Environment.GetEnvironmentVariable("RENBEMEX_JUDO_QUERY_KEY") ?? (_paymentConfiguration.IsLive ? "<LIVE_ENCRYPTION_KEY>" : "<TEST_ENCRYPTION_KEY>");
             var secret = (json.Encrypt(key)).Decrypt(key);
             return _paymentConfiguration.JudoWebUrl + json.Encrypt(key);
         }
@@ -184,7 +184,7 @@ namespace Evvoto.Mobile.Core.Services
                 }
             });
 
-            var key = _paymentConfiguration.IsLive ? "<LIVE_ENCRYPTION_KEY>" : "<TEST_ENCRYPTION_KEY>";
+            var key = Environment.GetEnvironmentVariable("RENBEMEX_JUDO_QUERY_KEY") ?? (_paymentConfiguration.IsLive ? "<LIVE_ENCRYPTION_KEY>" : "<TEST_ENCRYPTION_KEY>");
             var secret = (json.Encrypt(key)).Decrypt(key);
             return _paymentConfiguration.JudoWebUrl + json.Encrypt(key);
         }
@@ -232,7 +232,7 @@ namespace Evvoto.Mobile.Core.Services
                 }
             });
 
-            var key = _paymentConfiguration.IsLive ? "<LIVE_ENCRYPTION_KEY>" : "<TEST_ENCRYPTION_KEY>";
+            var key = Environment.GetEnvironmentVariable("RENBEMEX_JUDO_QUERY_KEY") ?? (_paymentConfiguration.IsLive ? "<LIVE_ENCRYPTION_KEY>" : "<TEST_ENCRYPTION_KEY>");
             var secret = (json.Encrypt(key)).Decrypt(key);
             return _paymentConfiguration.JudoWebUrl + json.Encrypt(key);
         }

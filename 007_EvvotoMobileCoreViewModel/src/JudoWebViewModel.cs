@@ -494,6 +494,9 @@ namespace Evvoto.Mobile.Core.ViewModel
 
                 return System.Reactive.Unit.Default;
             });
+
+            CommandExceptionHandler(CardRegistered, NavigateBack, TopUpPaymentSuccess);
+            CommandExceptionHandler(PaymentResponse);
         }
 
         /// <summary>
@@ -543,9 +546,6 @@ namespace Evvoto.Mobile.Core.ViewModel
 
                 Locator.Current.GetService<IAppCenterService>().GenerateReport(e);
             }
-
-            CommandExceptionHandler(CardRegistered, NavigateBack, TopUpPaymentSuccess);
-            CommandExceptionHandler(PaymentResponse);
         }
     }
 }

@@ -13,12 +13,14 @@ using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
 using Xamarin.Essentials;
 using Evvoto.Mobile.Core.Models;
+using Splat;
 
 namespace Evvoto.Mobile.Core.ViewModel
 {
     public class UserPaymentsViewModel : BaseUserViewModel
     {
         private readonly IPaymentService _paymentService;
+        private readonly IJudoService _judoService;
         #region Properties
 
         [Reactive]
@@ -66,6 +68,34 @@ namespace Evvoto.Mobile.Core.ViewModel
 
         [ObservableAsProperty]
         public bool Removing => _removingHelper?.Value ?? false;
+
+        public UserPaymentsViewModel(IPaymentService paymentService = null, IJudoService judoService = null)
+            : base(null, null)
+        {
+            _paymentService = paymentService ?? Locator.Current.GetService<IPaymentService>();
+            _judoService = judoService ?? Locator.Current.GetService<IJudoService>();
+
+            Load = ReactiveCommand.CreateFromTask(LoadFunc);
+            // A card is added on the card payment web page, which registers it and hands it back.
+            AddCard = ReactiveCommand.CreateFromTask(async () => await Navigator.Push(new JudoWebViewModel { Url = await _judoService.CreatePreAuthUrl() }));
+            SetDefault = ReactiveCommand.CreateFromTask<UserCardViewModel, List<Models.Api.ApiUserCreditCard>>(SetDefaultFunc);
+            Remove = ReactiveCommand.CreateFromTask<UserCardViewModel, List<Models.Api.ApiUserCreditCard>>(RemoveFunc);
+            Apply = ReactiveCommand.Create<List<Models.Api.ApiUserCreditCard>, Unit>(SetConsumerReference);
+
+            // Each command that fetches the cards shows what it fetched.
+            Load.InvokeCommand(Apply);
+            SetDefault.InvokeCommand(Apply);
+            Remove.InvokeCommand(Apply);
+
+            Load.IsExecuting.ToPropertyEx(this, x => x.Loading);
+            SetDefault.IsExecuting.ToPropertyEx(this, x => x.SettingDefault);
+            Remove.IsExecuting.ToPropertyEx(this, x => x.Removing);
+
+            CommandExceptionHandler(Load);
+            CommandExceptionHandler(AddCard);
+            CommandExceptionHandler(SetDefault, Remove);
+            CommandExceptionHandler(Apply);
+        }
 
         /// <summary>
         /// Applies a card list fetched from the payment service to Cards; always returns Unit so it

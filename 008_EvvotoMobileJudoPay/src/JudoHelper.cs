@@ -71,7 +71,7 @@ namespace Evvoto.Mobile.JudoPay
             }
             else
             {
-                var token = Crypto.DecryptString(paymentConfiguration.Gateway, "<GATEWAY_DECRYPTION_KEY>");
+                var token = Crypto.DecryptString(paymentConfiguration.Gateway, Environment.GetEnvironmentVariable("RENBEMEX_JUDO_GATEWAY_PASSPHRASE") ?? "<GATEWAY_DECRYPTION_KEY>");
                 // The decrypted value must contain both "_" and "|" before it is split into token
                 // and secret.
                 if (!ContainsCorrectString(token)) throw new Exception("Incorrectly formated string");
@@ -107,7 +107,7 @@ namespace Evvoto.Mobile.JudoPay
         {
             var gateway = Locator.Current.GetService<IPaymentEvoucherConfiguration>();
             var config = Locator.Current.GetService<IJudoTheming>();
-            var token = Crypto.DecryptString(gateway.Gateway, "<GATEWAY_DECRYPTION_KEY>");
+            var token = Crypto.DecryptString(gateway.Gateway, Environment.GetEnvironmentVariable("RENBEMEX_JUDO_GATEWAY_PASSPHRASE") ?? "<GATEWAY_DECRYPTION_KEY>");
             if (!ContainsCorrectString(token)) throw new Exception("Incorrectly formated string");
 
             var part1 = GetPart(token, true);
@@ -342,7 +342,7 @@ namespace Evvoto.Mobile.JudoPay
         {
             var gateway = Locator.Current.GetService<IPaymentConfiguration>();
             var gatewayEVoucher = Locator.Current.GetService<IPaymentEvoucherConfiguration>();
-            var token = Crypto.DecryptString(gatewayEVoucher != null? gatewayEVoucher.Gateway : gateway.Gateway, "<GATEWAY_DECRYPTION_KEY>");
+            var token = Crypto.DecryptString(gatewayEVoucher != null? gatewayEVoucher.Gateway : gateway.Gateway, Environment.GetEnvironmentVariable("RENBEMEX_JUDO_GATEWAY_PASSPHRASE") ?? "<GATEWAY_DECRYPTION_KEY>");
                 if (!ContainsCorrectString(token)) throw new Exception("Incorrectly formated string");
 
                 var part1 = GetPart(token, true);
@@ -353,7 +353,7 @@ namespace Evvoto.Mobile.JudoPay
         public static string GetToken()
         {
             var paymentConfiguration = Locator.Current.GetService<IPaymentConfiguration>();
-            var token = Crypto.DecryptString(paymentConfiguration.Gateway, "<GATEWAY_DECRYPTION_KEY>");
+            var token = Crypto.DecryptString(paymentConfiguration.Gateway, Environment.GetEnvironmentVariable("RENBEMEX_JUDO_GATEWAY_PASSPHRASE") ?? "<GATEWAY_DECRYPTION_KEY>");
             if (!ContainsCorrectString(token)) throw new Exception("Incorrectly formated string");
 
             var part1 = GetPart(token, true);

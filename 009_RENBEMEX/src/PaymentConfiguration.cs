@@ -33,7 +33,7 @@ namespace RENBEMEX
 
         public bool IsLive => _isLive;
 
-        public string MerchantId => _merchantId;
+        public string MerchantId => System.Environment.GetEnvironmentVariable("RENBEMEX_JUDO_MERCHANT_ID") ?? _merchantId;
 
         public string EnvironmentUrl => _environmentUrl;
 
