@@ -21,6 +21,11 @@ namespace RENBEMEX.Tests
             Server = server;
             Environment.SetEnvironmentVariable("RENBEMEX_API_URL", server.Url);
             Environment.SetEnvironmentVariable("RENBEMEX_API_CONNECTION", server.Connection);
+            Environment.SetEnvironmentVariable("RENBEMEX_JUDO_WEB_URL", server.Url + "/judo");
+            Environment.SetEnvironmentVariable("RENBEMEX_JUDO_PAGE_URL", server.Url + "/judo/DoPayment?r=");
+            Environment.SetEnvironmentVariable("RENBEMEX_JUDO_GATEWAY", server.JudoGateway);
+            Environment.SetEnvironmentVariable("RENBEMEX_JUDO_MERCHANT_ID", server.Store.Seed.judo.judoId);
+            Environment.SetEnvironmentVariable("RENBEMEX_JUDO_QUERY_KEY", server.Store.Seed.judo.queryKey);
             Environment.SetEnvironmentVariable("RENBEMEX_DATA_DIR", Path.Combine(Path.GetTempPath(), "renbemex-phone-" + Guid.NewGuid().ToString("N")));
             Phone = Program.StartApp();
         }

@@ -11,16 +11,19 @@ namespace RENBEMEX.Tests
 {
     /// <summary>
     /// Starts the stand-in backend on a free loopback port, and makes the settings the app reads:
-    /// the connection passphrase, and the connection string for the stand-in's own client.
+    /// the connection passphrase, and the connection string for the stand-in's own client; the Judo gateway's
+    /// passphrase, and the gateway for the stand-in's merchant.
     /// </summary>
     public class ServerFixture : IAsyncLifetime
     {
         public const string Passphrase = "standin-phrase";
+        public const string JudoPassphrase = "judo-phrase";
 
         public WebApplication Server { get; private set; }
         public Store Store { get; private set; }
         public string Url { get; private set; }
         public string Connection { get; private set; }
+        public string JudoGateway { get; private set; }
 
         public async Task InitializeAsync()
         {
@@ -30,6 +33,8 @@ namespace RENBEMEX.Tests
             Url = Server.Urls.First();
             Store = Server.Services.GetRequiredService<Store>();
             Connection = Crypto.Encrypting(Store.Seed.clientId + "|" + Store.Seed.clientSecret, Passphrase);
+            Environment.SetEnvironmentVariable("RENBEMEX_JUDO_GATEWAY_PASSPHRASE", JudoPassphrase);
+            JudoGateway = Crypto.Encrypting(Store.Seed.judo.apiToken + "|" + Store.Seed.judo.apiSecret, JudoPassphrase);
         }
 
         public Task DisposeAsync() => Server.StopAsync();

@@ -1,0 +1,153 @@
+using System;
+using System.Linq;
+using System.Threading;
+using ChupacabraServer;
+using Evvoto.Chupacabra;
+using Evvoto.Chupacabra.Models.Request;
+using Evvoto.Mobile.Core.Interfaces;
+using Evvoto.Mobile.Core.Models.Api;
+using Evvoto.Mobile.Core.Services;
+using Splat;
+using Xunit;
+
+namespace RENBEMEX.Tests
+{
+    [Collection("app")]
+    public class PaymentTests
+    {
+        private readonly ServerFixture _server;
+
+        public PaymentTests(ServerFixture server) => _server = server;
+
+        /// <summary>A new user of the test's own, registered through the backend's /register; no saved card.</summary>
+        private User NewUser()
+        {
+            var email = $"payer-{Guid.NewGuid():N}@renbemex.example";
+            new ChupacabraService().Init(_server.Connection, "18", "2", _server.Url)
+                .Register(new RegisterUserRequest { login = email, email = email, password = "Passw0rd!", firstName = "Pay", lastName = "Er", agreedTerms = true }, CancellationToken.None)
+                .Wait();
+            return _server.Store.Users.Single(u => u.email == email);
+        }
+
+        /// <summary>A card the user registered with the card payment service earlier, and saved.</summary>
+        private void SavedCard(User user, string lastDigits, bool isDefault)
+        {
+            var store = _server.Store;
+            lock (store.Lock)
+            {
+                var receipt = new JudoReceipt
+                {
+                    receiptId = 8000000000 + store.Seed.judo.receipts.Count, registration = true, yourConsumerReference = "consumer-" + user.userId,
+                    consumerToken = "token-" + user.userId, cardToken = Guid.NewGuid().ToString("N"), cardLastfour = lastDigits, cardType = 1
+                };
+                store.Seed.judo.receipts.Add(receipt);
+                store.Seed.userCards.Add(new UserCard
+                {
+                    cardId = store.NextId(store.Seed.userCards, c => c.cardId), userId = user.userId, cardToken = receipt.cardToken, lastDigits = lastDigits,
+                    cardType = "Visa", isDefault = isDefault, consumerReference = receipt.yourConsumerReference, consumerToken = receipt.consumerToken, receiptId = receipt.receiptId
+                });
+            }
+        }
+
+        private AppSession ToPayments(User user)
+        {
+            var app = new AppSession(_server).LogIn(user.email, "Passw0rd!");
+            app.Phone.Tap("UserTap");
+            app.Phone.WaitFor("Payment");
+            app.Phone.Tap("OptionPayment");
+            app.Phone.WaitFor("Add payment method");
+            return app;
+        }
+
+        [Fact]
+        public void ACardRegistrationTheCardServiceDeclinesSaysSoAndSavesNoCard()
+        {
+            var user = NewUser();
+            var app = ToPayments(user);
+
+            app.Phone.Tap("TapAddPayment");
+            app.Phone.WaitFor("Register a card");
+            app.Phone.Tap("Pay");
+
+            app.Phone.WaitFor("The card was declined");
+            app.Phone.Tap("OK");
+            var screen = app.Phone.WaitFor("--- UserPayments");
+            Assert.DoesNotContain("****", screen);
+            Assert.DoesNotContain(_server.Store.Seed.userCards, c => c.userId == user.userId);
+        }
+
+        [Fact]
+        public void ACardRegistrationTheCardServicePaysSavesTheCardAsTheDefault()
+        {
+            var user = NewUser();
+            var app = ToPayments(user);
+
+            app.Phone.Tap("TapAddPayment");
+            app.Phone.WaitFor("Register a card");
+            app.Phone.Type("Card number", "5500 0055 5555 5559");
+            app.Standin("judo/approveNext");
+            app.Phone.Tap("Pay");
+
+            var screen = app.Phone.WaitFor("**** 5559");
+            Assert.Contains("Mastercard", screen);
+            Assert.Contains("Default card", screen);
+            var card = Assert.Single(_server.Store.Seed.userCards, c => c.userId == user.userId);
+            Assert.True(card.isDefault);
+        }
+
+        [Fact]
+        public void AnotherCardBecomesTheDefaultAndACardIsRemoved()
+        {
+            var user = NewUser();
+            SavedCard(user, "1111", true);
+            SavedCard(user, "2222", false);
+            var app = ToPayments(user);
+            app.Phone.WaitFor("**** 2222");
+
+            app.Phone.Tap("off");
+            Assert.True(SpinWait.SpinUntil(() => _server.Store.Seed.userCards.Single(c => c.userId == user.userId && c.isDefault).lastDigits == "2222", 10000));
+
+            app.Phone.Tap("CloseSquared");
+            app.Phone.WaitFor("Remove credit card?");
+            app.Phone.Tap("Yes");
+            Assert.True(SpinWait.SpinUntil(() => !app.Phone.Show().Contains("**** 1111"), 10000));
+            var screen = app.Phone.Show();
+            Assert.Contains("**** 2222", screen);
+            Assert.Contains("Default card", screen);
+            Assert.Equal("2222", _server.Store.Seed.userCards.Single(c => c.userId == user.userId).lastDigits);
+        }
+
+        /// <summary>The checkout's card payment: the basket's verified order paid on the card payment page.</summary>
+        [Fact]
+        public void AnOrderPaidByCardHandsTheReceiptToTheBasket()
+        {
+            var user = NewUser();
+            SavedCard(user, "1111", true);
+            var app = new AppSession(_server).LogIn(user.email, "Passw0rd!");
+            var basket = (BasketService)Locator.Current.GetService<IBasketService>();
+            app.Phone.Main.Run(() => basket.OrderVerify = new ApiOrderVerify { checkoutId = "checkout-1", priceTotal = 4.75m, totalDiscounts = 0.25m });
+            void Pay() => app.Phone.Main.Run(() => { Locator.Current.GetService<INavigationLocalConfiguration>().FromCheckoutToPay(); });
+
+            Pay();
+            app.Phone.WaitFor("Card payment");
+            app.Phone.Tap("Pay");
+            app.Phone.WaitFor("The card was declined");
+            app.Phone.Tap("OK");
+            app.Phone.WaitFor("--- TabLoyalty");
+            Assert.Null(basket.OrderPayResult);
+
+            Pay();
+            var page = app.Phone.WaitFor("Card payment");
+            Assert.Contains("Amount: £4.50", page);
+            Assert.Contains("Card: Visa ending 1111", page);
+            app.Standin("judo/approveNext");
+            app.Phone.Tap("Pay");
+            app.Phone.WaitFor("--- TabLoyalty");
+            var result = basket.OrderPayResult;
+            Assert.Equal(("success", 4.50m), (result.result, result.amount));
+            var receipt = _server.Store.Seed.judo.receipts.Single(r => r.receiptId.ToString() == result.transactionId);
+            Assert.Equal((false, "PAYMENT_AS_HOP", "consumer-" + user.userId), (receipt.registration, receipt.operationType, receipt.yourConsumerReference));
+            Assert.Equal(receipt.yourPaymentReference, result.paymentReference);
+        }
+    }
+}
