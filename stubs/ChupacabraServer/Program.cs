@@ -29,6 +29,8 @@ namespace ChupacabraServer
             app.MapAccountRoutes(store);
             app.MapLocationRoutes(store);
             app.MapLoyaltyRoutes(store);
+            app.MapAddressRoutes(store);
+            app.MapConfigurationRoutes(store);
             app.MapPost("/standin/expireTokens", () =>
             {
                 store.ExpireAccessTokens();
