@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Mail;
 using System.Threading.Tasks;
 using Evvoto.Mobile.Core.Interfaces;
@@ -53,8 +54,14 @@ namespace Evvoto.Mobile.Core.Services
             return false;
         }
 
+        /// <summary>
+        /// The tenant configuration lists the tenant's own hosts, none when any domain may
+        /// register; a restricted tenant also admits the domains the backend allows.
+        /// </summary>
         public async Task<IConfigurationService> Init()
         {
+            var tenantHosts = await _featureGetTenantConfiguration.Execute();
+            AllowedEmailDomains = tenantHosts.Count == 0 ? tenantHosts : tenantHosts.Concat(await _featureGetAllowedDomains.Execute()).ToList();
             return this;
         }
     }

@@ -120,6 +120,9 @@ namespace Evvoto.Mobile.Core.ViewModel
 
         private async Task LoadExecute()
         {
+            // The e-mail domains allowed to register, checked by Register.
+            await _configurationService.Init();
+
             // A fresh collection on every load keeps a repeated Load from adding the contact
             // methods twice.
             ContactMethods = new ObservableCollection<CheckboxWithTextViewModel>();

@@ -72,6 +72,8 @@ namespace Evvoto.Mobile.Core.Interfaces
     public interface IConfigurationService
     {
         bool IsAllowedEmail(string email);
+
+        Task<IConfigurationService> Init();
     }
 
     public interface ICurrencyService
@@ -110,6 +112,7 @@ namespace Evvoto.Mobile.Core.Interfaces
 
     public interface IUpdateService
     {
+        Task<bool> ForcedUpdateRequired();
     }
 
     public interface IValidationService

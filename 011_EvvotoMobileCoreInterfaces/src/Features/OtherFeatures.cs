@@ -26,9 +26,11 @@ namespace Evvoto.Mobile.Core.Interfaces.Features
 
     public interface IFeatureGetAllowedDomains
     {
+        Task<List<string>> Execute();
     }
 
     public interface IFeatureGetTenantConfiguration
     {
+        Task<List<string>> Execute();
     }
 }
