@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Reactive;
+using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Evvoto.Mobile.Core.Interfaces;
@@ -68,6 +69,52 @@ namespace Evvoto.Mobile.Core.ViewModel
 
         public ReactiveCommand<ApiLocation, Unit> SelectLocation { get; }
         public ReactiveCommand<ApiSite, Unit> SelectSite { get; }
+
+        public LocationAndSiteSelectorViewModel(ILocationService locationService = null, ISiteService siteService = null, IBasketService basketService = null)
+        {
+            _locationService = locationService ?? Locator.Current.GetService<ILocationService>();
+            _siteService = siteService ?? Locator.Current.GetService<ISiteService>();
+            _basketService = basketService ?? Locator.Current.GetService<IBasketService>();
+
+            _locationsCache = new SourceCache<ApiLocation, int>(x => x.locationId);
+            _locationsCache.Connect()
+                .ObserveOn(RxApp.MainThreadScheduler)
+                .Bind(out _locations)
+                .Subscribe()
+                .DisposeWith(Disposables);
+
+            // The sites shown are those of the chosen location.
+            _sitesCache = new SourceCache<ApiSite, int>(x => x.siteId);
+            _sitesCache.Connect()
+                .Filter(this.WhenAnyValue(x => x.SelectedLocation).Select(FilterSite))
+                .ObserveOn(RxApp.MainThreadScheduler)
+                .Bind(out _sites)
+                .Subscribe()
+                .DisposeWith(Disposables);
+
+            LoadLocations = ReactiveCommand.CreateFromTask(() => _locationService.GetAll());
+            LoadSite = ReactiveCommand.CreateFromTask(() => _siteService.GetAll());
+            SelectLocation = ReactiveCommand.Create<ApiLocation, Unit>(OnLocationSelected);
+            SelectSite = ReactiveCommand.Create<ApiSite, Unit>(OnSiteSelected);
+
+            LoadLocations.Subscribe(UpdateLocationsCache).DisposeWith(Disposables);
+            LoadSite.Subscribe(UpdateSitesCache).DisposeWith(Disposables);
+            _isLoadingLocations = LoadLocations.IsExecuting.ToProperty(this, x => x.LoadingLocations);
+            _isLoadingSites = LoadSite.IsExecuting.ToProperty(this, x => x.LoadingSites);
+
+            // A chosen location moves on to its sites; a chosen site completes the choice.
+            SelectLocation.Subscribe(_ => OnSelectingLocationAndSite(SelectedLocation)).DisposeWith(Disposables);
+            SelectLocation.InvokeCommand(LoadSite).DisposeWith(Disposables);
+            SelectSite.Select(_ => (SelectedLocation, SelectedSite))
+                .Where(x => x.Item1 != null && x.Item2 != null)
+                .Subscribe(SaveLocationChange)
+                .DisposeWith(Disposables);
+
+            CommandExceptionHandler(LoadLocations);
+            CommandExceptionHandler(LoadSite);
+            CommandExceptionHandler(SelectLocation);
+            CommandExceptionHandler(SelectSite);
+        }
 
         /// <summary>
         /// Back from the site step with no site chosen returns to the location step instead of
