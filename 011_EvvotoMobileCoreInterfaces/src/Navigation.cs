@@ -53,7 +53,7 @@ namespace Evvoto.Mobile.Core.Interfaces
         Task PushPopup(IViewModel viewModel);
 
         /// <summary>
-        /// Takes the pages of that view model type out of the current stack.
+        /// Takes the pages of that view model type out of the current stack, below the page on top.
         /// </summary>
         void RemoveFromStack<TViewModel>() where TViewModel : IViewModel;
     }

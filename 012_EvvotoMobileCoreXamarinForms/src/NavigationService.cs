@@ -132,7 +132,9 @@ namespace Evvoto.Mobile.Core.XamarinForms
                     return;
                 }
 
-                foreach (var page in navigation.NavigationStack.Where(p => p?.BindingContext is TViewModel).ToList())
+                // The page on top stays: callers take out the screens they leave behind it.
+                var top = navigation.NavigationStack.LastOrDefault();
+                foreach (var page in navigation.NavigationStack.Where(p => p != top && p?.BindingContext is TViewModel).ToList())
                 {
                     navigation.RemovePage(page);
                 }
