@@ -4,8 +4,10 @@
 //   type <name or placeholder> <text>   (quote a target that holds spaces: type "Email address" ana@x.example)
 //   back | show | quit
 // The app's settings (RENBEMEX_API_URL, RENBEMEX_API_CONNECTION, ...) come from the environment; see README.
+// RENBEMEX_BUILDAPP names builder calls to add to the app's own (comma-separated), e.g. SignUpWithRequiredPostcode.
 using System;
 using System.Collections.Generic;
+using Evvoto.Mobile.Builder;
 using Evvoto.Mobile.Core.Interfaces;
 using ReactiveUI.XamForms;
 using Rg.Plugins.Popup.Services;
@@ -17,7 +19,8 @@ namespace StandInDevice
     {
         public static int Main(string[] args)
         {
-            var phone = StartApp();
+            var phone = StartApp((Environment.GetEnvironmentVariable("RENBEMEX_BUILDAPP") ?? "")
+                .Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries));
             Console.WriteLine(phone.Show());
             string line;
             while ((line = Console.ReadLine()) != null)
@@ -57,10 +60,21 @@ namespace StandInDevice
             return 0;
         }
 
-        /// <summary>Starts the real app on a new phone: the platform's registrations first, then RENBEMEX.App.</summary>
-        public static Phone StartApp()
+        /// <summary>
+        /// Starts the real app on a new phone: the platform's registrations first, then RENBEMEX.App. The builder
+        /// calls named (public calls of BuildApp, e.g. "SignUpWithRequiredPostcode") follow the app's own, before it
+        /// starts, as in an app built with them added: the later registration wins.
+        /// </summary>
+        public static Phone StartApp(params string[] buildAppCalls)
         {
-            var phone = Phone.Start(() => new RENBEMEX.App(), () =>
+            var phone = Phone.Start(() =>
+            {
+                var app = new RENBEMEX.App();
+                var builder = new BuildApp();
+                foreach (var call in buildAppCalls)
+                    (typeof(BuildApp).GetMethod(call, Type.EmptyTypes) ?? throw new ArgumentException($"BuildApp has no call {call}()")).Invoke(builder, null);
+                return app;
+            }, () =>
             {
                 XamFormsRegistrations.Register(Locator.CurrentMutable);
                 Locator.CurrentMutable.RegisterConstant<IFingerprint>(new Fingerprint());

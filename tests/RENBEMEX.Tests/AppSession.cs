@@ -16,13 +16,14 @@ namespace RENBEMEX.Tests
         public Phone Phone { get; }
         public ServerFixture Server { get; }
 
-        public AppSession(ServerFixture server)
+        /// <param name="buildAppCalls">BuildApp calls added to the app's own (Program.StartApp).</param>
+        public AppSession(ServerFixture server, params string[] buildAppCalls)
         {
             Server = server;
             Environment.SetEnvironmentVariable("RENBEMEX_API_URL", server.Url);
             Environment.SetEnvironmentVariable("RENBEMEX_API_CONNECTION", server.Connection);
             Environment.SetEnvironmentVariable("RENBEMEX_DATA_DIR", Path.Combine(Path.GetTempPath(), "renbemex-phone-" + Guid.NewGuid().ToString("N")));
-            Phone = Program.StartApp();
+            Phone = Program.StartApp(buildAppCalls);
         }
 
         /// <summary>From the first start to the login-or-sign-up screen, as a new user goes.</summary>
