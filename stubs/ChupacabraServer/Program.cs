@@ -28,6 +28,8 @@ namespace ChupacabraServer
             var app = builder.Build();
             app.MapAccountRoutes(store);
             app.MapLocationRoutes(store);
+            app.MapOrderingRoutes(store);
+            app.MapOrderingNeedsUntilMerged(store);
             app.MapPost("/standin/expireTokens", () =>
             {
                 store.ExpireAccessTokens();

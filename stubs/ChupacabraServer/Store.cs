@@ -74,7 +74,7 @@ namespace ChupacabraServer
         };
     }
 
-    public class Store
+    public partial class Store
     {
         private class Grant
         {
