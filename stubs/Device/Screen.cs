@@ -108,10 +108,10 @@ namespace StandInDevice
             }
             else if (name != null)
                 Items.Add(new Item { Element = element, Name = name, Text = "" });
-            // A named tap on a view that shows no text of its own (an icon, an arrow) is shown by its name.
+            // A named tap (its x:Name, else its StyleId) on a view that shows no text of its own (an icon, an arrow) is shown by its name.
             if (element is View tappable)
                 foreach (var tap in tappable.GestureRecognizers.OfType<TapGestureRecognizer>())
-                    if (_names.TryGetValue(tap, out var tapName))
+                    if (_names.TryGetValue(tap, out var tapName) || !string.IsNullOrEmpty(tapName = tap.StyleId))
                     {
                         if (string.IsNullOrWhiteSpace(line) && !Descendants(tappable).OfType<Label>().Any(l => !string.IsNullOrWhiteSpace(l.Text)))
                             text.AppendLine($"{indent}[{tapName}]");
@@ -119,7 +119,7 @@ namespace StandInDevice
                     }
 
             if (element is ItemsView list)
-                WalkList(list, list.ItemsSource, list.ItemTemplate, text, indent);
+                WalkItemsView(list, text, indent);
             else if (element is ListView listView)
                 WalkList(listView, listView.ItemsSource, listView.ItemTemplate, text, indent);
             else
@@ -130,7 +130,52 @@ namespace StandInDevice
         private static IEnumerable<Element> Descendants(Element element)
             => ((IElementController)element).LogicalChildren.SelectMany(child => new[] { child }.Concat(Descendants(child)));
 
-        private void WalkList(Element list, IEnumerable source, DataTemplate template, StringBuilder text, string indent)
+        /// <summary>
+        /// A CollectionView as its renderer draws it: the header, the items (in groups, each under its group
+        /// header and above its group footer, when IsGrouped), then the footer.
+        /// </summary>
+        private void WalkItemsView(ItemsView list, StringBuilder text, string indent)
+        {
+            var structured = list as StructuredItemsView;
+            WalkPart(list, structured?.Header, structured?.HeaderTemplate, "header", text, indent);
+            if (list is GroupableItemsView groupable && groupable.IsGrouped && list.ItemsSource != null)
+            {
+                foreach (var group in list.ItemsSource)
+                {
+                    WalkPart(list, group, groupable.GroupHeaderTemplate, "group header", text, indent);
+                    WalkList(list, group as IEnumerable, list.ItemTemplate, text, indent, false);
+                    WalkPart(list, group, groupable.GroupFooterTemplate, "group footer", text, indent);
+                }
+            }
+            else
+                WalkList(list, list.ItemsSource, list.ItemTemplate, text, indent);
+            WalkPart(list, structured?.Footer, structured?.FooterTemplate, "footer", text, indent);
+        }
+
+        /// <summary>A header or footer: a view as it is, or the content its template makes for it.</summary>
+        private void WalkPart(ItemsView list, object part, DataTemplate template, string kind, StringBuilder text, string indent)
+        {
+            if (part == null)
+                return;
+            var view = part as View;
+            if (view == null && template != null && !_itemViews.TryGetValue((list, (part, kind)), out view))
+            {
+                var chosen = template is DataTemplateSelector selector ? selector.SelectTemplate(part, list) : template;
+                var content = chosen.CreateContent();
+                view = content is ViewCell cell ? cell.View : content as View;
+                if (view == null)
+                    return;
+                view.BindingContext = part;
+                _itemViews[(list, (part, kind))] = view;
+            }
+            if (view == null)
+                return;
+            if (view.Parent == null)
+                view.Parent = list;
+            Walk(view, text, indent);
+        }
+
+        private void WalkList(Element list, IEnumerable source, DataTemplate template, StringBuilder text, string indent, bool showEmpty = true)
         {
             if (source == null)
                 return;
@@ -164,6 +209,8 @@ namespace StandInDevice
                     Items[i].ListView = list as ListView;
                 }
             }
+            if (!showEmpty)
+                return;
             if (empty && list is ItemsView items && items.EmptyView is View emptyView)
                 Walk(emptyView, text, indent);
             else if (empty && list is ItemsView withText && withText.EmptyView is string emptyText)
