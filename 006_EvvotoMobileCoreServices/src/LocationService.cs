@@ -30,7 +30,7 @@ namespace Evvoto.Mobile.Core.Services
         {
             return (await _cacheService.GetOrFetchLatest<IEnumerable<ApiLocation>>(CacheKeys.LocationsKey,
                     () => _chupacabraService.GetLocations(CancellationToken.Token)))
-                .Where(x => x.enabled.Equals("true"))
+                .Where(x => x.enabled.Equals("1"))
                 .ToList();
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Reactive;
+using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Threading.Tasks;
@@ -100,6 +101,61 @@ namespace Evvoto.Mobile.Core.ViewModel
         public ReactiveCommand<Unit, Unit> ConfirmMultipleOrder { get; }
 
         public ReactiveCommand<Unit, Unit> PlatformPaymentFailed { get; }
+
+        protected BaseCheckoutViewModel(IBasketService basketService = null, ICurrencyService currencyService = null,
+            IPaymentService paymentService = null, ISiteService siteService = null, IUserBalanceService userBalanceService = null,
+            IPlatformPaymentService platformPaymentService = null, IUserCostCodeService userCostCodeService = null)
+        {
+            BasketService = basketService ?? Locator.Current.GetService<IBasketService>();
+            CurrencyService = currencyService ?? Locator.Current.GetService<ICurrencyService>();
+            PaymentService = paymentService ?? Locator.Current.GetService<IPaymentService>();
+            SiteService = siteService ?? Locator.Current.GetService<ISiteService>();
+            UserBalanceService = userBalanceService ?? Locator.Current.GetService<IUserBalanceService>();
+            PlatformPaymentService = platformPaymentService ?? Locator.Current.GetService<IPlatformPaymentService>();
+            UserCostCodeService = userCostCodeService ?? Locator.Current.GetService<IUserCostCodeService>();
+
+            Today = DateTime.Today.ToString("dddd dd MMMM");
+            BasketService.Products.Connect().Bind(out _items).Subscribe().DisposeWith(Disposables);
+
+            // Loading the checkout reads the card's points again first (paying with points depends on them),
+            // and then asks for the points the order earns and the saved card it can be paid with.
+            Load = ReactiveCommand.CreateFromTask(async () =>
+            {
+                await UserBalanceService.Init();
+                await LoadExecute();
+            });
+            GetPoints = ReactiveCommand.CreateFromTask(GetPointsExecute);
+            GetDefaultCard = ReactiveCommand.CreateFromTask(() => PaymentService.GetDefault());
+            _userCreditCard = GetDefaultCard
+                .Select(card => card == null ? null : LoyaltyUserTabTopUpViewModel.GetMatchingName(card.cardType) + " - **** " + card.lastDigits)
+                .ToProperty(this, x => x.UserCreditCard);
+            Load.InvokeCommand(GetPoints);
+            Load.InvokeCommand(GetDefaultCard);
+
+            PayWithDefault = ReactiveCommand.CreateFromTask(PayWithDefaultExecute);
+            PayMultipleWithDefault = ReactiveCommand.CreateFromTask(PayMultipleWithDefaultExecute);
+            PayWithPoints = ReactiveCommand.CreateFromTask(PayWithPointsExecute, this.WhenAnyValue(x => x.CanPayWithPoints));
+            PayWithBalance = ReactiveCommand.CreateFromTask(PayWithBalanceExecute, this.WhenAnyValue(x => x.CanPayWithBalance));
+            PayWithCostCode = ReactiveCommand.CreateFromTask(PayWithCostCodeExecute);
+            PayWithPlatform = ReactiveCommand.CreateFromTask(PayWithPlatformExecute);
+            PlatformPaymentFailed = ReactiveCommand.CreateFromTask(PlatformPaymentFailedExecute);
+            OtherMethod = ReactiveCommand.CreateFromTask(OtherMethodExecute);
+
+            // A payment made here (points, balance, cost code) confirms the order at once.
+            ConfirmOrder = ReactiveCommand.CreateFromTask(ConfirmOrderExecute);
+            ConfirmMultipleOrder = ConfirmOrder;
+            PayWithPoints.Merge(PayWithBalance).Merge(PayWithCostCode).InvokeCommand(ConfirmOrder);
+
+            _paying = Observable.CombineLatest(PayWithDefault.IsExecuting, PayMultipleWithDefault.IsExecuting, PayWithPoints.IsExecuting,
+                    PayWithBalance.IsExecuting, PayWithCostCode.IsExecuting, PayWithPlatform.IsExecuting)
+                .Select(executing => executing.Any(x => x))
+                .ToProperty(this, x => x.Paying);
+            _confirming = ConfirmOrder.IsExecuting.ToProperty(this, x => x.Confirming);
+
+            CommandExceptionHandler(Load, GetPoints, PayWithDefault, PayMultipleWithDefault, PayWithPoints, PayWithBalance,
+                PayWithCostCode, PayWithPlatform, PlatformPaymentFailed, OtherMethod, ConfirmOrder);
+            CommandExceptionHandler(GetDefaultCard);
+        }
 
         private async Task LoadExecute()
         {

@@ -209,7 +209,7 @@ namespace Evvoto.Mobile.Core.ViewModel
                 }
                 else if(ex is InsufficientQuantityException)
                 {                    
-                    return UserInteraction.SafeHandle(SetDialog(ex));
+                    return Observable.Return(await UserInteraction.SafeHandle(SetDialog(ex)));
                 }
                 else if (ex is EmailDomainNotAllowedException)
                 {

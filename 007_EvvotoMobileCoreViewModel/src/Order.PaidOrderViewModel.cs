@@ -7,6 +7,7 @@ using Evvoto.Mobile.Core.Interfaces;
 using Evvoto.Mobile.Core.Models.Api;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
+using Splat;
 
 namespace Evvoto.Mobile.Core.ViewModel
 {
@@ -30,6 +31,21 @@ namespace Evvoto.Mobile.Core.ViewModel
 
         [ObservableAsProperty]
         public bool NavigatingToMyOrder { get; }
+
+        public PaidOrderViewModel(IBasketService basketService = null, ICurrencyService currencyService = null, IOrderService orderService = null)
+        {
+            _basketService = basketService ?? Locator.Current.GetService<IBasketService>();
+            _currencyService = currencyService ?? Locator.Current.GetService<ICurrencyService>();
+            _orderService = orderService ?? Locator.Current.GetService<IOrderService>();
+
+            // Closing the confirmation and asking for the order both show the order just paid.
+            Load = ReactiveCommand.Create(LoadExecute);
+            Close = ReactiveCommand.CreateFromTask(CloseExecute);
+            MyOrder = Close;
+            Close.IsExecuting.ToPropertyEx(this, x => x.NavigatingToMyOrder);
+
+            CommandExceptionHandler(Load, Close);
+        }
 
 
         private void LoadExecute()

@@ -55,9 +55,9 @@ namespace Evvoto.Mobile.Core.ViewModel
             Load = ReactiveCommand.CreateFromTask(SetValues);
             Load.IsExecuting.ToPropertyEx(this, x => x.Loading);
 
-            // Reloads whenever a non-null order is selected; SetValues clears the selection at the
-            // end, so the same order can trigger another load later.
-            _orderService.WhenAnyValue(x => x.Selected).Where(x => x != null)
+            // Loads the order selected when the page opens (SetValues clears the selection at the
+            // end); a page closed before does not take, and clear, the orders selected later.
+            _orderService.WhenAnyValue(x => x.Selected).Where(x => x != null).Take(1)
                 .Select(_ => Unit.Default).InvokeCommand(Load).DisposeWith(Disposables);
 
             Close = ReactiveCommand.CreateFromTask(_ =>

@@ -57,6 +57,62 @@ namespace Evvoto.Mobile.Core.ViewModel
         public ReactiveCommand<SelectableStep, Unit> SelectStep { get; }
         public ReactiveCommand<Unit, Unit> Cancel { get; }
 
+        public OrderStepperViewModel(ILocationService locationService = null, ISiteService siteService = null,
+            IBasketService basketService = null, IFeatureGetSiteDisplayTimes featureSiteGetDisplayTimes = null)
+        {
+            _locationService = locationService ?? Locator.Current.GetService<ILocationService>();
+            _siteService = siteService ?? Locator.Current.GetService<ISiteService>();
+            _basketService = basketService ?? Locator.Current.GetService<IBasketService>();
+            _featureSiteGetDisplayTimes = featureSiteGetDisplayTimes ?? Locator.Current.GetService<IFeatureGetSiteDisplayTimes>();
+
+            // Each step's options are loaded when the flow reaches it, and either taken at once (a
+            // single option) or shown.
+            LoadLocations = ReactiveCommand.CreateFromTask(() => _locationService.GetAll());
+            LoadLocations.Select(ConfigureLocations).Subscribe(ConfigureStep);
+            LoadLocations.IsExecuting.ToPropertyEx(this, x => x.LoadingLocations);
+
+            LoadSite = ReactiveCommand.CreateFromTask(() => _siteService.GetAll());
+            LoadSite.Select(ConfigureSites).Subscribe(ConfigureStep);
+            LoadSite.IsExecuting.ToPropertyEx(this, x => x.LoadingSites);
+
+            LoadDeliveryLocations = ReactiveCommand.CreateFromTask<int, IEnumerable<ApiDeliveryLocation>>(GetDeliveryLocations);
+            LoadDeliveryLocations.Select(ConfigureDeliveryLocations).Subscribe(ConfigureStep);
+            LoadDeliveryLocations.IsExecuting.ToPropertyEx(this, x => x.LoadingDeliveryLocations);
+
+            LoadVatTypes = ReactiveCommand.CreateFromTask(() => _siteService.GetVatTypes());
+            LoadVatTypes.Select(ConfigureVatTypes).Subscribe(ConfigureStep);
+            LoadVatTypes.IsExecuting.ToPropertyEx(this, x => x.LoadingVatTypes);
+
+            SetValues = ReactiveCommand.Create(ApplyValues);
+            SetValues.IsExecuting.ToPropertyEx(this, x => x.SettingValues);
+
+            BeforeStep = ReactiveCommand.Create(GoToPreviousStep, this.WhenAnyValue(x => x.Step, step => step != OrderStep.Locations));
+            SelectStep = ReactiveCommand.Create<SelectableStep, Unit>(ChooseStep);
+            Cancel = ReactiveCommand.CreateFromTask(CancelOrder);
+
+            this.WhenAnyValue(x => x.LoadingLocations, x => x.LoadingSites, x => x.LoadingDeliveryLocations, x => x.LoadingVatTypes, x => x.SettingValues)
+                .Select(x => x.Item1 || x.Item2 || x.Item3 || x.Item4 || x.Item5)
+                .ToPropertyEx(this, x => x.Loading);
+
+            this.WhenAnyValue(x => x.Step).Where(x => x == OrderStep.Locations).Select(_ => Unit.Default).InvokeCommand(LoadLocations);
+            this.WhenAnyValue(x => x.Step).Where(x => x == OrderStep.Sites).Select(_ => Unit.Default).InvokeCommand(LoadSite);
+            this.WhenAnyValue(x => x.Step).Where(CanLoadDeliveryLocations).Select(SelectedSiteId).InvokeCommand(LoadDeliveryLocations);
+            this.WhenAnyValue(x => x.Step).Where(x => x == OrderStep.VatTypes).Select(_ => Unit.Default).InvokeCommand(LoadVatTypes);
+
+            // Once a location, a site and a VAT type are chosen they are applied, and the stepper closes.
+            this.WhenAnyValue(x => x.Location, x => x.Site, x => x.Vat)
+                .Where(x => x.Item1 != null && x.Item2 != null && x.Item3 != null)
+                .Select(_ => Unit.Default)
+                .InvokeCommand(SetValues);
+
+            CommandExceptionHandler(LoadLocations);
+            CommandExceptionHandler(LoadSite);
+            CommandExceptionHandler(LoadDeliveryLocations);
+            CommandExceptionHandler(LoadVatTypes);
+            CommandExceptionHandler(SetValues, BeforeStep, Cancel);
+            CommandExceptionHandler(SelectStep);
+        }
+
         void ConfigureStep(OrderStepViewModel step)
         {
             if (Steps == null)

@@ -10,9 +10,11 @@ using Evvoto.Mobile.Core.ViewModel.Exceptions;
 using Evvoto.Mobile.Core.ViewModel.Product;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
+using Splat;
 
 namespace Evvoto.Mobile.Core.ViewModel
 {
+	using System.Reactive.Disposables;
 	using System.Reactive.Linq;
 	using System.Threading.Tasks;
 
@@ -57,6 +59,48 @@ namespace Evvoto.Mobile.Core.ViewModel
 		public ReactiveCommand<ApiMenuProduct, Unit> SetSelected { get; }
 		public ReactiveCommand<Unit, Unit> SetFavouritedOptions { get; }
 		public ReactiveCommand<Unit, Unit> CalculatePrice { get; }
+
+		public ProductDetailViewModel(ISiteService siteService = null, IBasketService basketService = null, IAppConfig appConfig = null)
+		{
+			_siteService = siteService ?? Locator.Current.GetService<ISiteService>();
+			_basketService = basketService ?? Locator.Current.GetService<IBasketService>();
+			_appConfig = appConfig ?? Locator.Current.GetService<IAppConfig>();
+
+			// The product chosen on the menu when the page opens fills it; its options and the quantity
+			// set the price.
+			SetSelected = ReactiveCommand.Create<ApiMenuProduct, Unit>(SetSelectedExecute);
+			SetFavouritedOptions = ReactiveCommand.Create(SetFavouritedOptionsExecute);
+			CalculatePrice = ReactiveCommand.Create(CalculateFinalPrice);
+			_siteService.WhenAnyValue(x => x.SelectedProduct).Where(x => x != null).Take(1).InvokeCommand(SetSelected).DisposeWith(Disposables);
+			SetSelected.InvokeCommand(SetFavouritedOptions);
+			SetSelected.InvokeCommand(CalculatePrice);
+
+			// The quantity can go from one up to what the basket can still take (the site's items a day).
+			GetMaxItems = ReactiveCommand.CreateFromTask(() => _basketService.GetMaxItems());
+			GetMaxItems.ToPropertyEx(this, x => x.MaxItems);
+			GetMaxItems.Subscribe(SetInitialQuantity);
+			_basketService.Products.CountChanged.ToPropertyEx(this, x => x.BasketItemsCount);
+			this.WhenAnyValue(x => x.Quantity, x => x.MaxItems, (quantity, max) => quantity >= max).ToPropertyEx(this, x => x.CanAddVisible);
+			this.WhenAnyValue(x => x.Quantity, quantity => quantity <= 1).ToPropertyEx(this, x => x.CanRemoveVisible);
+			Add = ReactiveCommand.Create(AddExecute, this.WhenAnyValue(x => x.Quantity, x => x.MaxItems, (quantity, max) => quantity < max));
+			Remove = ReactiveCommand.Create(RemoveExecute, this.WhenAnyValue(x => x.Quantity, quantity => quantity > 1));
+			this.WhenAnyValue(x => x.Quantity).Skip(1).Select(_ => Unit.Default).InvokeCommand(CalculatePrice);
+
+			ChangeSelection = ReactiveCommand.Create<ProductExtraViewModel, Unit>(ChangeSelectionExecute);
+			AddOptionQuantity = ReactiveCommand.Create<ProductExtraViewModel, Unit>(AddOptionQuantityExecute);
+			RemoveOptionQuantity = ReactiveCommand.Create<ProductExtraViewModel, Unit>(RemoveOptionQuantityExecute);
+			ChangeSelection.Merge(AddOptionQuantity).Merge(RemoveOptionQuantity).InvokeCommand(CalculatePrice);
+
+			// Added to the basket, the product's page closes.
+			AddToBasket = ReactiveCommand.CreateFromTask(AddToBasketExecute, this.WhenAnyValue(x => x.Quantity, quantity => quantity > 0));
+			AddToBasket.InvokeCommand(Back);
+			AddToFavourite = ReactiveCommand.CreateFromTask(AddToFavouriteExecute);
+
+			CommandExceptionHandler(SetSelected);
+			CommandExceptionHandler(GetMaxItems);
+			CommandExceptionHandler(ChangeSelection, AddOptionQuantity, RemoveOptionQuantity);
+			CommandExceptionHandler(SetFavouritedOptions, CalculatePrice, Add, Remove, AddToBasket, AddToFavourite);
+		}
 		
 
 	    private void SetFavouritedOptionsExecute()

@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reactive;
+using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
 using System.Collections.ObjectModel;
@@ -22,7 +23,7 @@ using Xamarin.Forms;
 
 namespace Evvoto.Mobile.Core.ViewModel
 {
-    public class TabOurMenuPreferredTimeMultiSelectorViewModel : BaseTabViewModel
+    public class TabOurMenuPreferredTimeMultiSelectorViewModel : BaseTabViewModel, IActivatableViewModel
     {
         readonly ILocationService _locationService;
         readonly ISiteService _siteService;
@@ -76,6 +77,75 @@ namespace Evvoto.Mobile.Core.ViewModel
         public ReactiveCommand<Unit, Unit> ShowSelector { get; }
         public ReactiveCommand<DateTime,Unit> SelectPreferredTime { get; } 
         public ReactiveCommand<MenuCategoryViewModel, Unit> ConfigureCategoryProducts { get; }
+
+        public ViewModelActivator Activator { get; } = new ViewModelActivator();
+
+        public TabOurMenuPreferredTimeMultiSelectorViewModel(ILocationService locationService = null, ISiteService siteService = null,
+            IBasketService basketService = null, IAppConfig appConfig = null)
+        {
+            _locationService = locationService ?? Locator.Current.GetService<ILocationService>();
+            _siteService = siteService ?? Locator.Current.GetService<ISiteService>();
+            _basketService = basketService ?? Locator.Current.GetService<IBasketService>();
+            _appConfig = appConfig ?? Locator.Current.GetService<IAppConfig>();
+
+            OpeningTimes = new OpeningTimesViewModel(_siteService);
+            MenuCategoryTimes = new MenuCategoryTimesViewModel();
+            Categories = new ObservableCollection<MenuCategoryViewModel>();
+            Products = new ObservableCollection<MenuProductViewModel>();
+            Times = new ObservableCollection<DateTime>();
+
+            LoadSite = ReactiveCommand.CreateFromTask(() => _siteService.GetCurrent());
+            LoadSite.Where(x => x != null).Select(x => x.description).ToPropertyEx(this, x => x.SiteName);
+            LoadLocation = ReactiveCommand.CreateFromTask<int, ApiLocation>(GetLocation);
+            LoadLocation.Where(x => x != null).Select(x => x.shortDescription).ToPropertyEx(this, x => x.LocationName);
+            LoadSite.Where(x => x != null).Select(GetSiteLocationId).InvokeCommand(LoadLocation);
+            this.WhenAnyValue(x => x.LocationName, x => x.SiteName, (location, site) => $"{location} - {site}")
+                .ToPropertyEx(this, x => x.LocationAndSiteName);
+
+            // The menu tab loads its menu each time it shows: without a site and VAT type the order
+            // stepper opens (while the tab is still on screen); with a preferred time that is not the
+            // one shown, that time's menu loads.
+            LoadMenu = ReactiveCommand.CreateFromTask(CheckSite);
+            LoadMenu.IsExecuting.Subscribe(MenuLoading);
+            Selector = ReactiveCommand.CreateFromTask(() => Navigator.Push<OrderStepperViewModel>(false));
+            SelectPreferredTime = ReactiveCommand.CreateFromTask<DateTime, Unit>(ValidateTimeSelection);
+            SelectPreferredTime.IsExecuting.Subscribe(MenuLoading);
+            LoadMenu.InvokeCommand(LoadSite);
+            this.WhenActivated(d => LoadMenu.Where(CanDisplay).InvokeCommand(Selector).DisposeWith(d));
+            LoadMenu.Where(ShowPreferred).Select(PreferredTimeSelected).Where(time => time != SelectedTime).InvokeCommand(SelectPreferredTime);
+
+            ConfigureCategoryProducts = ReactiveCommand.CreateFromTask<MenuCategoryViewModel, Unit>(ConfigureProducts);
+            ConfigureCategoryProducts.IsExecuting.Subscribe(MenuLoadingCategory);
+            this.WhenAnyValue(x => x.SelectedCategory).Where(x => x != null).InvokeCommand(ConfigureCategoryProducts);
+
+            // A product tapped is handed to the site service and opens its detail page.
+            Selected = ReactiveCommand.CreateFromTask(() => Navigator.Push<ProductDetailViewModel>(false));
+            this.WhenAnyValue(x => x.SelectedProduct)
+                .Where(x => x != null)
+                .Select(x => (x, false))
+                .Do(OnSelectProduct)
+                .Select(_ => Unit.Default)
+                .InvokeCommand(Selected);
+
+            ModifyFavourite = ReactiveCommand.CreateFromTask<int, Unit>(AddFavourite);
+            ViewBasket = ReactiveCommand.CreateFromTask(Go);
+            ViewMyOrders = ReactiveCommand.CreateFromTask(() => Navigator.FromOurMenuToMyOrders());
+            ChangeSelectorVisibility = ReactiveCommand.Create(ChangeVisibility);
+            ShowSelector = ReactiveCommand.Create(SelectorOn);
+            // A time picked closes the time selector.
+            SelectPreferredTime.Where(_ => ShowTimeSelector).Select(_ => Unit.Default).InvokeCommand(ChangeSelectorVisibility);
+
+            _basketService.Products.Connect().Subscribe(CheckBasketChangeSet).DisposeWith(Disposables);
+            // A paid order empties the menu, so that the next visit starts a new order.
+            _basketService.WhenAnyValue(x => x.PaidOrder).Where(x => x != null).Subscribe(ViewOrders).DisposeWith(Disposables);
+
+            CommandExceptionHandler(LoadMenu, Selector, ViewBasket, ViewMyOrders, ChangeSelectorVisibility, ShowSelector, Selected);
+            CommandExceptionHandler(LoadSite);
+            CommandExceptionHandler(LoadLocation);
+            CommandExceptionHandler(SelectPreferredTime);
+            CommandExceptionHandler(ConfigureCategoryProducts);
+            CommandExceptionHandler(ModifyFavourite);
+        }
 
         async Task ConfigureCategories()
         {

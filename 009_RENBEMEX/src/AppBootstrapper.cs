@@ -135,6 +135,9 @@ namespace RENBEMEX
             Locator.CurrentMutable.Register(() => new CheckoutCollection(), typeof(IViewFor<CheckoutCollectionViewModel>));
             Locator.CurrentMutable.Register(() => new CheckoutTable(), typeof(IViewFor<CheckoutTableViewModel>));
             Locator.CurrentMutable.Register(() => new PaidOrder(), typeof(IViewFor<PaidOrderViewModel>));
+            Locator.CurrentMutable.Register(() => new CheckoutDelivery(), typeof(IViewFor<CheckoutDeliveryViewModel>));
+            Locator.CurrentMutable.Register(() => new CheckoutRoom(), typeof(IViewFor<CheckoutRoomViewModel>));
+            Locator.CurrentMutable.Register(() => new PaidMultipleOrder(), typeof(IViewFor<PaidMultipleOrderViewModel>));
             // These tab view models are registered under their own type, not under IViewFor, so
             // Locator resolves the view model itself.
             Locator.CurrentMutable.Register(() => new TabLoyaltyViewModel(), typeof(TabLoyaltyViewModel));

@@ -8,7 +8,10 @@ using ReactiveUI;
 
 namespace Evvoto.Mobile.Core.Interfaces
 {
-    public interface IBasketService
+    /// <summary>
+    /// Observed with WhenAnyValue, so it raises property changes.
+    /// </summary>
+    public interface IBasketService : IReactiveObject
     {
         SourceCache<BasketProduct, string> Products { get; }
 
@@ -69,6 +72,8 @@ namespace Evvoto.Mobile.Core.Interfaces
         Task ConfirmMultiple(string extraInfo = " ");
 
         Task<bool> IsSlotAvailable(DateTime dateTime);
+
+        Task<int> GetMaxItems();
 
         void SetDeliveryLocation(int id);
 

@@ -128,12 +128,14 @@ namespace RENBEMEX.Services
         }
 
         /// <summary>
-        /// Back on the menu tab (the checkout stack closes), with the orders on top.
+        /// The orders, pushed from the menu tab, or in place of the checkout's pages after orders were
+        /// paid there; closing them goes back to the tabs.
         /// </summary>
         public async Task FromOurMenuToMyOrders()
         {
-            await Navigation.ShowHome(HomeView.OurMenuTab);
             await Navigation.Push(new YourOrdersViewModel());
+            Navigation.RemoveFromStack<PaidMultipleOrderViewModel>();
+            Navigation.RemoveFromStack<BaseCheckoutViewModel>();
         }
 
         /// <summary>
@@ -174,12 +176,14 @@ namespace RENBEMEX.Services
         }
 
         /// <summary>
-        /// Back on the home tabs (the checkout stack closes), with the orders on top.
+        /// The order just paid (the paid-order screen selects it in the order service, which the order
+        /// detail reads) takes the place of the checkout's pages; closing it goes back to the tabs.
         /// </summary>
         public async Task FromPaidToMyOrder()
         {
-            await Navigation.ShowHome();
-            await Navigation.Push(new YourOrdersViewModel());
+            await Navigation.Push(new OrderDetailViewModel());
+            Navigation.RemoveFromStack<PaidOrderViewModel>();
+            Navigation.RemoveFromStack<BaseCheckoutViewModel>();
         }
 
         public Task FromOrderDetailToHome()

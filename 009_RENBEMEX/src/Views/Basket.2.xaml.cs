@@ -18,6 +18,8 @@ namespace RENBEMEX.Views
         public Basket()
         {
             InitializeComponent();
+            // The rows are basket lines (the XAML's BasketProductTemplate holds a copy of the page).
+            BindableLayout.SetItemTemplate(Products, CreateBasketItemTemplate());
             this.WhenActivated(SetupBindings);
         }
         
