@@ -39,6 +39,7 @@ namespace RENBEMEX.Tests
         private static void OpenMenu(Phone phone, string location, string site, string vatType)
         {
             phone.Tap("Menu");
+            phone.WaitFor("--- OrderStepper");
             phone.WaitFor(location);
             phone.Tap(location);
             if (site != null)
