@@ -204,6 +204,15 @@ namespace ChupacabraServer
         public static int PointsEarned(this Store store, decimal paid)
             => (int)Math.Floor(paid * store.Seed.loyalty.pointsPerPound);
 
+        /// <summary>A new card for the user, its data the number shown as its barcode.</summary>
+        public static Card NewCard(this Store store, int userId, int cardTypeId)
+        {
+            var card = new Card { cardId = store.NextId(store.Seed.cards, c => c.cardId), userId = userId, cardTypeId = cardTypeId };
+            card.data = "6337" + card.cardId.ToString("D12", CultureInfo.InvariantCulture);
+            store.Seed.cards.Add(card);
+            return card;
+        }
+
         /// <summary>The user's own card with that id, or null.</summary>
         public static Card CardOf(this Store store, User user, int cardId)
             => store.Seed.cards.FirstOrDefault(c => c.cardId == cardId && c.userId == user.userId);
@@ -251,7 +260,8 @@ namespace ChupacabraServer
                     progress.totalFreeItems = progress.numberPurchased / reward.quantityRequired.Value;
                     progress.availableFreeItems = progress.totalFreeItems - progress.freeItemsRedeemed;
                 }
-            card.points += earned - body.pointsAmount;
+            // The points paid with were taken off the card when the order was confirmed; here they are recorded.
+            card.points += earned;
             card.updatedAt = DateTime.UtcNow;
             var transaction = new RewardTransaction
             {
@@ -296,10 +306,7 @@ namespace ChupacabraServer
                     return Store.Error(400, "CARD_TYPE_NOT_FOUND", "Card type not found");
                 if (store.Seed.cards.Any(c => c.userId == user.userId && c.cardTypeId == body.cardTypeId))
                     return Store.Error(400, "CARD_ALREADY_ALLOCATED", "A card is already allocated to this user");
-                var card = new Card { cardId = store.NextId(store.Seed.cards, c => c.cardId), userId = user.userId, cardTypeId = body.cardTypeId };
-                card.data = "6337" + card.cardId.ToString("D12", CultureInfo.InvariantCulture);
-                store.Seed.cards.Add(card);
-                return Results.Json(card.ToApi(), statusCode: 201);
+                return Results.Json(store.NewCard(user.userId, body.cardTypeId).ToApi(), statusCode: 201);
             }));
 
             app.MapPost("/cards/{cardId:int}/requestcode", (HttpContext context, int cardId) => store.WithUser(context, user =>
@@ -319,8 +326,6 @@ namespace ChupacabraServer
                 var card = store.CardOf(user, body.cardId);
                 if (card == null)
                     return NoCard();
-                if (body.pointsAmount > card.points)
-                    return Store.Error(400, "INSUFFICIENT_POINTS", "There are not enough points on the card");
                 return Results.Json(store.PromotionTransaction(user, card, body), statusCode: 201);
             }));
 

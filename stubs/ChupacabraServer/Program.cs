@@ -33,6 +33,7 @@ namespace ChupacabraServer
             app.MapJudoRoutes(store);
             app.MapAddressRoutes(store);
             app.MapConfigurationRoutes(store);
+            app.MapOrderingRoutes(store);
             app.MapPost("/standin/expireTokens", () =>
             {
                 store.ExpireAccessTokens();

@@ -125,11 +125,11 @@ namespace StandInDevice
                 foreach (var span in linked.FormattedText.Spans)
                     foreach (var tap in span.GestureRecognizers.OfType<TapGestureRecognizer>())
                         Items.Add(new Item { Element = linked, Name = _names.TryGetValue(tap, out var spanTap) ? spanTap : null, Text = span.Text, Tap = tap });
-            // A named tap on a view that shows no text of its own (an icon, an arrow) is shown by its name; an
-            // unnamed one on an image, by the image's name.
+            // A named tap (its x:Name, else its StyleId) on a view that shows no text of its own (an icon, an arrow)
+            // is shown by its name; an unnamed one on an image, by the image's name.
             if (element is View tappable)
                 foreach (var tap in tappable.GestureRecognizers.OfType<TapGestureRecognizer>())
-                    if (_names.TryGetValue(tap, out var tapName) || (tapName = ImageName(tappable)) != null)
+                    if (_names.TryGetValue(tap, out var tapName) || !string.IsNullOrEmpty(tapName = tap.StyleId) || (tapName = ImageName(tappable)) != null)
                     {
                         if (string.IsNullOrWhiteSpace(line) && !Descendants(tappable).OfType<Label>().Any(l => !string.IsNullOrWhiteSpace(l.Text)))
                             text.AppendLine($"{indent}[{tapName}]");
@@ -137,7 +137,7 @@ namespace StandInDevice
                     }
 
             if (element is ItemsView list)
-                WalkList(list, list.ItemsSource, list.ItemTemplate, text, indent);
+                WalkItemsView(list, text, indent);
             else if (element is ListView listView)
                 WalkList(listView, listView.ItemsSource, listView.ItemTemplate, text, indent);
             else if (element is Evvoto.Mobile.Core.XamarinForms.Controls.JudoWebView shownWeb)
@@ -178,7 +178,52 @@ namespace StandInDevice
             return view;
         }
 
-        private void WalkList(Element list, IEnumerable source, DataTemplate template, StringBuilder text, string indent)
+        /// <summary>
+        /// A CollectionView as its renderer draws it: the header, the items (in groups, each under its group
+        /// header and above its group footer, when IsGrouped), then the footer.
+        /// </summary>
+        private void WalkItemsView(ItemsView list, StringBuilder text, string indent)
+        {
+            var structured = list as StructuredItemsView;
+            WalkPart(list, structured?.Header, structured?.HeaderTemplate, "header", text, indent);
+            if (list is GroupableItemsView groupable && groupable.IsGrouped && list.ItemsSource != null && list.ItemsSource.Cast<object>().Any())
+            {
+                foreach (var group in list.ItemsSource)
+                {
+                    WalkPart(list, group, groupable.GroupHeaderTemplate, "group header", text, indent);
+                    WalkList(list, group as IEnumerable, list.ItemTemplate, text, indent, false);
+                    WalkPart(list, group, groupable.GroupFooterTemplate, "group footer", text, indent);
+                }
+            }
+            else
+                WalkList(list, list.ItemsSource, list.ItemTemplate, text, indent);
+            WalkPart(list, structured?.Footer, structured?.FooterTemplate, "footer", text, indent);
+        }
+
+        /// <summary>A header or footer: a view as it is, or the content its template makes for it.</summary>
+        private void WalkPart(ItemsView list, object part, DataTemplate template, string kind, StringBuilder text, string indent)
+        {
+            if (part == null)
+                return;
+            var view = part as View;
+            if (view == null && template != null && !_itemViews.TryGetValue((list, (part, kind)), out view))
+            {
+                var chosen = template is DataTemplateSelector selector ? selector.SelectTemplate(part, list) : template;
+                var content = chosen.CreateContent();
+                view = content is ViewCell cell ? cell.View : content as View;
+                if (view == null)
+                    return;
+                view.BindingContext = part;
+                _itemViews[(list, (part, kind))] = view;
+            }
+            if (view == null)
+                return;
+            if (view.Parent == null)
+                view.Parent = list;
+            Walk(view, text, indent);
+        }
+
+        private void WalkList(Element list, IEnumerable source, DataTemplate template, StringBuilder text, string indent, bool showEmpty = true)
         {
             if (source == null)
                 return;
@@ -187,19 +232,13 @@ namespace StandInDevice
             foreach (var item in source)
             {
                 empty = false;
-                // A grouped list shows each group's header, then the group's items.
-                if (list is GroupableItemsView grouped && grouped.IsGrouped)
-                {
-                    if (grouped.GroupHeaderTemplate != null)
-                        Walk(ItemView(list, grouped.GroupHeaderTemplate, item, grouped.GroupHeaderTemplate), text, indent);
-                    WalkItems(list, item as IEnumerable, template, text, indent);
-                    continue;
-                }
                 // A carousel shows one item: the one at its position.
                 if (list is CarouselView carousel && position++ != carousel.Position)
                     continue;
                 WalkItem(list, item, template, text, indent);
             }
+            if (!showEmpty)
+                return;
             if (empty && list is ItemsView items && items.EmptyView is View emptyView)
             {
                 // The platform makes the empty view a child of the list, in the list's binding context.
@@ -209,12 +248,6 @@ namespace StandInDevice
             }
             else if (empty && list is ItemsView withText && withText.EmptyView is string emptyText)
                 text.AppendLine(indent + emptyText);
-        }
-
-        private void WalkItems(Element list, IEnumerable items, DataTemplate template, StringBuilder text, string indent)
-        {
-            foreach (var item in items ?? Array.Empty<object>())
-                WalkItem(list, item, template, text, indent);
         }
 
         private void WalkItem(Element list, object item, DataTemplate template, StringBuilder text, string indent)
