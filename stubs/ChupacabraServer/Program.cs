@@ -31,6 +31,8 @@ namespace ChupacabraServer
             app.MapLoyaltyRoutes(store);
             app.MapPaymentRoutes(store);
             app.MapJudoRoutes(store);
+            app.MapEvoucherRoutes(store);
+            app.MapTopUpRoutes(store);
             app.MapPost("/standin/expireTokens", () =>
             {
                 store.ExpireAccessTokens();
