@@ -6,6 +6,7 @@
 // The app's settings (RENBEMEX_API_URL, RENBEMEX_API_CONNECTION, ...) come from the environment; see README.
 using System;
 using System.Collections.Generic;
+using Evvoto.Mobile.Builder;
 using Evvoto.Mobile.Core.Interfaces;
 using ReactiveUI.XamForms;
 using Rg.Plugins.Popup.Services;
@@ -57,10 +58,18 @@ namespace StandInDevice
             return 0;
         }
 
-        /// <summary>Starts the real app on a new phone: the platform's registrations first, then RENBEMEX.App.</summary>
-        public static Phone StartApp()
+        /// <summary>
+        /// Starts the real app on a new phone: the platform's registrations first, then RENBEMEX.App; then the
+        /// BuildApp calls of a caller app that uses the same libraries, if any, after the app's own.
+        /// </summary>
+        public static Phone StartApp(Action<BuildApp> build = null)
         {
-            var phone = Phone.Start(() => new RENBEMEX.App(), () =>
+            var phone = Phone.Start(() =>
+            {
+                var app = new RENBEMEX.App();
+                build?.Invoke(new BuildApp());
+                return app;
+            }, () =>
             {
                 XamFormsRegistrations.Register(Locator.CurrentMutable);
                 Locator.CurrentMutable.RegisterConstant<IFingerprint>(new Fingerprint());

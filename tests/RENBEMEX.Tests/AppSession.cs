@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Net.Http;
+using Evvoto.Mobile.Builder;
 using StandInDevice;
 using Xunit;
 
@@ -16,7 +17,8 @@ namespace RENBEMEX.Tests
         public Phone Phone { get; }
         public ServerFixture Server { get; }
 
-        public AppSession(ServerFixture server)
+        /// <param name="build">A caller app's own BuildApp calls, made after the app's.</param>
+        public AppSession(ServerFixture server, Action<BuildApp> build = null)
         {
             Server = server;
             Environment.SetEnvironmentVariable("RENBEMEX_API_URL", server.Url);
@@ -27,7 +29,7 @@ namespace RENBEMEX.Tests
             Environment.SetEnvironmentVariable("RENBEMEX_JUDO_MERCHANT_ID", server.Store.Seed.judo.judoId);
             Environment.SetEnvironmentVariable("RENBEMEX_JUDO_QUERY_KEY", server.Store.Seed.judo.queryKey);
             Environment.SetEnvironmentVariable("RENBEMEX_DATA_DIR", Path.Combine(Path.GetTempPath(), "renbemex-phone-" + Guid.NewGuid().ToString("N")));
-            Phone = Program.StartApp();
+            Phone = Program.StartApp(build);
         }
 
         /// <summary>From the first start to the login-or-sign-up screen, as a new user goes.</summary>
