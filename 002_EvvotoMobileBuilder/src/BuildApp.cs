@@ -100,9 +100,9 @@ namespace Evvoto.Mobile.Builder
             // resolve will not reach it.
             Locator.CurrentMutable.RegisterLazySingleton(() => new UserFeatures(), typeof(IUserFeatures));
             //Payment features
-            Locator.CurrentMutable.Register(() => new FeaturePaymentGetCards(), typeof(IFeaturePaymentGetCards));
-            Locator.CurrentMutable.Register(() => new FeaturePaymentAddCard(), typeof(IFeaturePaymentAddCard));
-            Locator.CurrentMutable.Register(() => new FeaturePaymentSetDefaultCard(), typeof(IFeaturePaymentSetDefaultCard));
+            Locator.CurrentMutable.Register(() => new FeatureDirectPaymentGetCards(), typeof(IFeaturePaymentGetCards));
+            Locator.CurrentMutable.Register(() => new FeatureDirectPaymentAddCard(), typeof(IFeaturePaymentAddCard));
+            Locator.CurrentMutable.Register(() => new FeatureDirectPaymentSetDefaultCard(), typeof(IFeaturePaymentSetDefaultCard));
             Locator.CurrentMutable.Register(() => new FeatureDirectPaymentRemoveCard(), typeof(IFeaturePaymentRemoveCard));
             Locator.CurrentMutable.Register(() => new FeatureGetPaymentConfiguration(), typeof(IFeatureGetPaymentConfiguration));
             Locator.CurrentMutable.Register(() => new FeatureTopUp(), typeof(IFeatureTopUp));

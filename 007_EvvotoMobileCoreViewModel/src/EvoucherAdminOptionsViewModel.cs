@@ -14,12 +14,27 @@ using Splat;
 namespace Evvoto.Mobile.Core.ViewModel
 {
     /// <summary>
-    /// Options menu; LogOut and LoadTickets are declared but never assigned here.
+    /// Options menu of the e-voucher scanner.
     /// </summary>
     public class EvoucherAdminOptionsViewModel : BaseUserViewModel
     {
         public ReactiveCommand<Unit, Unit> LogOut { get; }
         public ReactiveCommand<Unit, Unit> LoadTickets { get; }
+
+        /// <summary>
+        /// LoadTickets fetches the e-vouchers again before scanning; LogOut ends the session.
+        /// </summary>
+        public EvoucherAdminOptionsViewModel() : base()
+        {
+            LoadTickets = ReactiveCommand.CreateFromTask(Process);
+            LogOut = ReactiveCommand.CreateFromTask(async () =>
+            {
+                UserService.LogOut();
+                await Navigator.LogOut();
+            });
+
+            this.CommandExceptionHandler(LogOut, LoadTickets);
+        }
 
         /// <summary>
         /// Pushes the email initial-load screen without animation.

@@ -133,6 +133,9 @@ namespace Evvoto.Mobile.Core.ViewModel
 
             CheckCache = ReactiveCommand.CreateFromTask(async () => await Navigator.OpenDatabaseCache());
 
+            // Sends the redemptions still pending to the backend, as Update does.
+            RemovePending = ReactiveCommand.CreateFromTask(() => _evoucherAdminService.RetryValidateOnCloud());
+
             Options = ReactiveCommand.CreateFromTask(async () => await Navigator.Push<EvoucherAdminOptionsViewModel>(false));
 
             // Validate gets its own registration, separate from the other commands; GoTo,

@@ -28,6 +28,8 @@ namespace Evvoto.Mobile.Core.ViewModel
                 await Task.Delay(3000);
                 await Navigator.FromIntermediateEvoucherToEvoucherAdminScan(); 
             });
+
+            this.CommandExceptionHandler(Load);
         }
     }
 }

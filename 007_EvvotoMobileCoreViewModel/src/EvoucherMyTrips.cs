@@ -13,6 +13,7 @@ using DynamicData.Binding;
 using Newtonsoft.Json;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
+using Splat;
 
 namespace Evvoto.Mobile.Core.ViewModel
 {
@@ -36,7 +37,46 @@ namespace Evvoto.Mobile.Core.ViewModel
 
         public ReactiveCommand<Unit, List<ApiEvoucherUserDetails>> Load { get; }
         public ReactiveCommand<Unit, List<ApiEvoucherUserDetails>> ReLoad { get; }
-        
+
+        /// <summary>
+        /// Load shows the user's e-vouchers the service holds; ReLoad fetches them first. Either
+        /// result is added to the trips shown, and an empty one says there are none.
+        /// </summary>
+        public EvoucherMyTripsViewModel(ICurrencyService currencyService = null) : base()
+        {
+            _currencyService = currencyService ?? Locator.Current.GetService<ICurrencyService>();
+            _cache = new SourceCache<ApiEvoucherUserDetails, int>(x => x.evoucher.voucherId);
+
+            Load = ReactiveCommand.Create(GetRemainingTrips);
+            ReLoad = ReactiveCommand.CreateFromTask(ReloadingTrips);
+
+            Load.Merge(ReLoad)
+                .Subscribe(trips =>
+                {
+                    if (trips != null)
+                    {
+                        _cache.AddOrUpdate(trips);
+                    }
+
+                    OnLoadSuccess(trips != null && trips.Count > 0);
+                })
+                .DisposeWith(Disposables);
+
+            Load.IsExecuting.ToPropertyEx(this, x => x.Loading);
+            ReLoad.IsExecuting.ToPropertyEx(this, x => x.Reloading);
+            this.WhenAnyValue(x => x.Loading, x => x.Reloading, (loading, reloading) => loading || reloading)
+                .ToPropertyEx(this, x => x.ShowLoader);
+
+            _cache.Connect()
+                .Transform(ToUI)
+                .ObserveOn(RxApp.MainThreadScheduler)
+                .Bind(out _trips)
+                .Subscribe()
+                .DisposeWith(Disposables);
+
+            CommandExceptionHandler(Load, ReLoad);
+        }
+
         /// <summary>
         /// Dates use the invariant culture so the day.month.year pattern looks the same in every
         /// locale, e.g. 03.07.24.

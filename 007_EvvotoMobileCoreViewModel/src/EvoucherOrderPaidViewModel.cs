@@ -3,6 +3,7 @@ using System.Reactive;
 using Evvoto.Mobile.Core.Interfaces;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
+using Splat;
 using Xamarin.Essentials;
 
 namespace Evvoto.Mobile.Core.ViewModel
@@ -16,6 +17,17 @@ namespace Evvoto.Mobile.Core.ViewModel
         public ReactiveCommand<Unit, Unit> Load { get; }
         public ReactiveCommand<Unit, Unit> Close { get; }
         public ReactiveCommand<Unit, Unit> OpenMyTickets { get; }
+
+        public EvoucherOrderPaidViewModel(ICurrencyService currencyService = null) : base()
+        {
+            _currencyService = currencyService ?? Locator.Current.GetService<ICurrencyService>();
+
+            Load = ReactiveCommand.Create(LoadInfo);
+            Close = ReactiveCommand.CreateFromTask(Close_Start);
+            OpenMyTickets = ReactiveCommand.CreateFromTask(() => Navigator.OpenEvoucherMyTickets());
+
+            CommandExceptionHandler(Load, Close, OpenMyTickets);
+        }
 
         /// <summary>
         /// Reads the price of the order in progress; this must run before ClearPurchase empties

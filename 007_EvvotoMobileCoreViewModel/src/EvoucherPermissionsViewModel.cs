@@ -62,13 +62,11 @@ namespace Evvoto.Mobile.Core.ViewModel
                         {
                             await Navigator.LogOut();
                         }
-                        
-                        // This push runs after both branches above, so the scanner entry page is
-                        // pushed even after LogOut, and pushed twice when open is true.
-                        await Navigator.Push<EvoucherEmailInitialLoadViewModel>();
                     }
                 }
             });
+
+            CommandExceptionHandler(Load, NavigateToScanner);
         }
     }
 }

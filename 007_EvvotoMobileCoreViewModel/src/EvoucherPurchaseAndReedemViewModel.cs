@@ -10,6 +10,20 @@ namespace Evvoto.Mobile.Core.ViewModel
     /// </summary>
     public class EvoucherPurchaseAndReedemViewModel : EvoucherBaseViewModel
     {
+        /// <summary>
+        /// Load fetches the e-vouchers on sale (and the user's own from the cache) for the screens opened
+        /// from here.
+        /// </summary>
+        public EvoucherPurchaseAndReedemViewModel() : base()
+        {
+            Load = ReactiveCommand.CreateFromTask(() => EvoucherService.Load());
+            MyTickets = ReactiveCommand.CreateFromTask(ShowMyTicketsExecute);
+            Purchase = ReactiveCommand.CreateFromTask(ShowPurchaseExecute);
+            Trips = ReactiveCommand.CreateFromTask(ShowTripsExecute);
+
+            CommandExceptionHandler(Load, MyTickets, Purchase, Trips);
+        }
+
         public ReactiveCommand<Unit, Unit> Load { get; }
 
         public ReactiveCommand<Unit, Unit> MyTickets { get; }

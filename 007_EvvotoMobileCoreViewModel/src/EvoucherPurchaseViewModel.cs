@@ -2,6 +2,7 @@ using Evvoto.Mobile.Core.Interfaces;
 using Evvoto.Mobile.Core.Models.Api;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
+using Splat;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -19,8 +20,10 @@ namespace Evvoto.Mobile.Core.ViewModel
         /// Loading runs synchronously; choosing an item is handled reactively instead of by a
         /// direct call.
         /// </summary>
-        public EvoucherPurchaseViewModel() : base()
+        public EvoucherPurchaseViewModel(ICurrencyService currencyService = null) : base()
         {
+            _currencyService = currencyService ?? Locator.Current.GetService<ICurrencyService>();
+
             Load = ReactiveCommand.Create(LoadExecute);
             // Subscribing keeps any thrown error on the command's stream.
             Load.Subscribe();
@@ -33,6 +36,8 @@ namespace Evvoto.Mobile.Core.ViewModel
                 .Where(x => x != null)
                 .Select(x => Unit.Default)
                 .InvokeCommand(Show);
+
+            CommandExceptionHandler(Load, Show);
         }
 
         [Reactive]

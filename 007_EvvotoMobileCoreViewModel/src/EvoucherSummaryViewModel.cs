@@ -3,6 +3,7 @@ using Evvoto.Mobile.Core.Interfaces;
 using Evvoto.Mobile.Core.Models.Api;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
+using Splat;
 using System;
 using System.Reactive;
 using System.Reactive.Linq;
@@ -32,8 +33,11 @@ namespace Evvoto.Mobile.Core.ViewModel
 
         private readonly string _transactionRef;
 
-        public EvoucherSummaryViewModel() : base()
+        public EvoucherSummaryViewModel(ICurrencyService currencyService = null, IPaymentEvoucherService paymentService = null) : base()
         {
+            _currencyService = currencyService ?? Locator.Current.GetService<ICurrencyService>();
+            _paymentService = paymentService ?? Locator.Current.GetService<IPaymentEvoucherService>();
+
             #region Observables
 
             // Pay needs both a card type and an order number; either empty string keeps it
@@ -105,6 +109,10 @@ namespace Evvoto.Mobile.Core.ViewModel
             this.WhenAnyValue(x => x.EvoucherNew)
                 .Select(x => x == null ? "" : x.evoucher.transactionRef)
                 .ToPropertyEx(this, x => x.OrderNumber);
+
+            CommandExceptionHandler(Load);
+            CommandExceptionHandler(LoadPayment);
+            CommandExceptionHandler(ChangeCard, Confirm, Verify, Pay);
         }
 
         private InteractionConfiguration WrongPurchase()
@@ -125,7 +133,15 @@ namespace Evvoto.Mobile.Core.ViewModel
 
         private Task VerifyExecute() => EvoucherService.New();
 
-        private Task PayExecute() => Navigator.Push(new Payments.PayViewModel { IsEvoucher = true });
+        /// <summary>
+        /// The order is paid with the default e-voucher card on the card payment web page, which hands
+        /// the result to the e-voucher service (IsEvoucher) before coming back here to Confirm.
+        /// </summary>
+        private async Task PayExecute() => await Navigator.Push(new JudoWebViewModel
+        {
+            Url = await Locator.Current.GetService<IJudoService>().CreateEvoucherPaymentUrl(),
+            IsEvoucher = true
+        });
 
         /// <summary>
         /// The failed-order state is cleared whatever the outcome, before navigation or the error

@@ -108,13 +108,13 @@ namespace Evvoto.Mobile.Core.ViewModel
             ChangeOrAddCard = ReactiveCommand.CreateFromTask(async () => await Navigator.Push(new JudoWebViewModel { Url = await _judoService.CreatePreAuthUrl() }));
             // Top-up needs a non-empty card label and a positive amount; an empty label means no
             // default card was returned.
-            TopUp = ReactiveCommand.CreateFromTask(TopUpExecute, this.WhenAny(x => x.UserCreditCard, x => x.Amount, (card, amount) => !string.IsNullOrEmpty(card.Value) && amount.Value > 0));
+            TopUp = ReactiveCommand.CreateFromTask(ShowConfirmation, this.WhenAny(x => x.UserCreditCard, x => x.Amount, (card, amount) => !string.IsNullOrEmpty(card.Value) && amount.Value > 0));
             CheckPending = ReactiveCommand.Create(() => _userTopUpService.Result != null);
             TopUpApi = ReactiveCommand.CreateFromTask(async () => 
             {
                 await _userTopUpService.TopUp();
             });
-            UpdateUser = ReactiveCommand.CreateFromTask(ShowConfirmation);
+            UpdateUser = ReactiveCommand.CreateFromTask(TopUpExecute);
             Finish = ReactiveCommand.CreateFromTask(async() =>
             {
                 await Navigator.GoToHomeIndex(0);
@@ -122,42 +122,43 @@ namespace Evvoto.Mobile.Core.ViewModel
             Home = ReactiveCommand.CreateFromTask(() => Navigator.GoToHomeIndex(0));
 
             TopUp.IsExecuting
-                .ToPropertyEx(this, x => x.TopUping);
+                .ToProperty(this, x => x.TopUping, out _topUping);
             this.WhenAnyValue(x => x.Amount)
                 .Select(x => _currencyService.Format((double)x))
-                .ToPropertyEx(this, x => x.CurrencyAmount);
+                .ToProperty(this, x => x.CurrencyAmount, out _currencyAmount);
             this.WhenAnyValue(x => x.Amount)
                 .Select(x => string.Format("{0}{1}", _currencyService.Symbol, x))
-                .ToPropertyEx(this, x => x.CurrencyAmountNoDecimal);
+                .ToProperty(this, x => x.CurrencyAmountNoDecimal, out _currencyAmountNoDecimal);
             this.WhenAnyValue(x => x.Amount)
                 .Select(amount => amount < _paymentConfiguration.MaximumTopUpAmount)
-                .ToPropertyEx(this, x => x.CanAdd);
+                .ToProperty(this, x => x.CanAdd, out _canAdd);
             this.WhenAnyValue(x => x.Amount)
                 .Select(amount => amount > _paymentConfiguration.MinimumTopUpAmount)
-                .ToPropertyEx(this, x => x.CanRemove);
+                .ToProperty(this, x => x.CanRemove, out _canRemove);
             TopUpApi.IsExecuting
-                .ToPropertyEx(this, x => x.TopUpApiExecuting);
+                .ToProperty(this, x => x.TopUpApiExecuting, out _topUpApiExecuting);
             UpdateUser.IsExecuting
-                .ToPropertyEx(this, x => x.UpdatingUser);
+                .ToProperty(this, x => x.UpdatingUser, out _updatingUser);
 
             // A null card gives an empty label, which keeps TopUp disabled; otherwise, e.g.
             // "visa_debit" with "1234" gives "Visa - **** 1234".
             GetDefaultCard.Select(x => x == null ? "" : GetMatchingName(x.cardType) + " - **** " + x.lastDigits)
-                .ToPropertyEx(this, x => x.UserCreditCard);
+                .ToProperty(this, x => x.UserCreditCard, out _userCreditCardHelper);
 
             this.WhenAnyValue(x => x.TopUping, x => x.TopUpApiExecuting, x => x.UpdatingUser)
                 .Select(x => x.Item1 || x.Item2 || x.Item3)
-                .ToPropertyEx(this, x => x.IsBusy);
+                .ToProperty(this, x => x.IsBusy, out _isBusy);
 
             this.WhenAnyValue(x => x._userBalanceService.Balance, x => x._currencyService.Current).Subscribe(x => CurrencyBalance = _currencyService.Format(x.Item1));
 
-            // Pending is read from UserTopUpService.Result as a side effect of the filter; the
-            // confirmation opens only when it is not null.
+            // Pending is read from UserTopUpService.Result as a side effect of the filter; only when
+            // it is not null is the paid top-up sent to the card, then confirmed.
             CheckPending.Select(x => Unit.Default).Where(unit =>
             {
                 Pending = UserTopUpService.Result;
                 return Pending != null;
-            }).InvokeCommand(UpdateUser);
+            }).InvokeCommand(TopUpApi);
+            TopUpApi.InvokeCommand(UpdateUser);
             // After adding or changing a card the default card is fetched again so the label
             // matches.
             ChangeOrAddCard.Select(x => Unit.Default).InvokeCommand(GetDefaultCard);

@@ -90,6 +90,62 @@ namespace Evvoto.Mobile.Core.ViewModel
         public ReactiveCommand<Unit, Unit> Finish { get; }
         public ReactiveCommand<Unit, bool> CheckPending { get; }
 
+        /// <summary>
+        /// The member steps the amount within the configured limits and pays it on the card payment
+        /// page (TopUp); back on this screen, CheckPending finds the paid top-up, which is sent to the
+        /// card (TopUpApi) and confirmed (UpdateUser).
+        /// </summary>
+        public LoyaltyUserTopUpViewModel(IUserTopUpService userTopUpService = null, ICurrencyService currencyService = null, IUserBalanceService userBalanceService = null,
+            IPaymentService paymentService = null, IPaymentConfiguration paymentConfiguration = null)
+            : base()
+        {
+            _currencyService = currencyService ?? Locator.Current.GetService<ICurrencyService>();
+            _userTopUpService = userTopUpService ?? Locator.Current.GetService<IUserTopUpService>();
+            _paymentService = paymentService ?? Locator.Current.GetService<IPaymentService>();
+            _userBalanceService = userBalanceService ?? Locator.Current.GetService<IUserBalanceService>();
+            _paymentConfiguration = paymentConfiguration ?? Locator.Current.GetService<IPaymentConfiguration>();
+            Amount = _paymentConfiguration.DefaultTopUpAmount;
+
+            Load = ReactiveCommand.Create(() => { });
+            GetDefaultCard = ReactiveCommand.CreateFromTask(() => _paymentService.GetDefault());
+            Add = ReactiveCommand.Create(AddTopUpAmount, this.WhenAny(x => x.Amount, CanNotGoAboveMaximumAmount));
+            Remove = ReactiveCommand.Create(RemoveTopUpAmount, this.WhenAny(x => x.Amount, CanNotGoBelowMinimumAmount));
+            // A card is added, or another one made the default, on the saved cards screen.
+            ChangeOrAddCard = ReactiveCommand.CreateFromTask(() => Navigator.Push<UserPaymentsViewModel>(false));
+            // Paying needs a default card and a positive amount.
+            TopUp = ReactiveCommand.CreateFromTask(Pay, this.WhenAny(x => x.UserCreditCard, x => x.Amount, (card, amount) => !string.IsNullOrEmpty(card.Value) && amount.Value > 0));
+            CheckPending = ReactiveCommand.Create<Unit, bool>(OnActivation);
+            TopUpApi = ReactiveCommand.CreateFromTask(ExecuteTopUp);
+            UpdateUser = ReactiveCommand.CreateFromTask(ShowTopUpConfirmation);
+            Finish = ReactiveCommand.CreateFromTask(() => Navigator.FromTopUpToTabHome());
+
+            TopUp.IsExecuting.ToProperty(this, x => x.TopUping, out _topUping);
+            TopUpApi.IsExecuting.ToProperty(this, x => x.TopUpApiExecuting, out _topUpApiExecuting);
+            UpdateUser.IsExecuting.ToProperty(this, x => x.UpdatingUser, out _updatingUser);
+            this.WhenAnyValue(x => x.TopUping, x => x.TopUpApiExecuting, x => x.UpdatingUser, (paying, sending, confirming) => paying || sending || confirming)
+                .ToProperty(this, x => x.IsBusy, out _isBusy);
+            GetDefaultCard.Select(x => x == null ? "" : GetMatchingName(x.cardType) + " - **** " + x.lastDigits)
+                .ToProperty(this, x => x.UserCreditCard, out _userCreditCard);
+            this.WhenAnyValue(x => x.Amount).Select(CurrencyFormat).ToProperty(this, x => x.CurrencyAmount, out _currencyAmount);
+            this.WhenAnyValue(x => x.Amount).Select(Symbol).ToProperty(this, x => x.CurrencyAmountNoDecimal, out _currencyAmountNoDecimal);
+            this.WhenAny(x => x.Amount, CanNotGoAboveMaximumAmount).ToProperty(this, x => x.CanAdd, out _canAdd);
+            this.WhenAny(x => x.Amount, CanNotGoBelowMinimumAmount).ToProperty(this, x => x.CanRemove, out _canRemove);
+
+            var initial = _userBalanceService.Balance;
+            this.WhenAnyValue(x => x._userBalanceService.Balance)
+                .Select(current => (current, initial))
+                .Subscribe(UpdateFormatBalance)
+                .DisposeWith(Disposables);
+
+            Load.InvokeCommand(GetDefaultCard);
+            CheckPending.Where(x => x).Select(x => Unit.Default).InvokeCommand(TopUpApi);
+            TopUpApi.InvokeCommand(UpdateUser);
+
+            this.CommandExceptionHandler(GetDefaultCard);
+            this.CommandExceptionHandler(CheckPending);
+            this.CommandExceptionHandler(Load, Add, Remove, ChangeOrAddCard, TopUp, TopUpApi, UpdateUser, Finish);
+        }
+
 
         /// <summary>
         /// Maps a card type string to a display brand name, returning "Other" for null, blank or

@@ -45,6 +45,41 @@ namespace Evvoto.Mobile.Core.ViewModel
 
         #endregion
 
+        public UserPaymentsEvoucherViewModel(IPaymentEvoucherService paymentService = null) : base(null, null)
+        {
+            _paymentService = paymentService ?? Locator.Current.GetService<IPaymentEvoucherService>();
+
+            Load = ReactiveCommand.CreateFromTask(GetCards);
+            // An e-voucher card is registered on the card payment web page with the e-voucher merchant, which
+            // hands it to the e-voucher payment service.
+            AddCard = ReactiveCommand.CreateFromTask(async () => await Navigator.Push(new JudoWebViewModel
+            {
+                Url = await Locator.Current.GetService<IJudoService>().CreatePreAuthUrl(true),
+                IsEvoucher = true
+            }));
+            SetDefault = ReactiveCommand.CreateFromTask<UserCardViewModel, List<ApiUserCreditCard>>(SetDefaultCard);
+            Remove = ReactiveCommand.CreateFromTask<UserCardViewModel, List<ApiUserCreditCard>>(async card =>
+            {
+                await _paymentService.Remove(card.ToCache());
+                return await _paymentService.GetCards();
+            });
+            Apply = ReactiveCommand.Create<List<ApiUserCreditCard>, Unit>(SetConsumerReference);
+
+            // Each command that fetches the cards shows what it fetched.
+            Load.InvokeCommand(Apply);
+            SetDefault.InvokeCommand(Apply);
+            Remove.InvokeCommand(Apply);
+
+            Load.IsExecuting.ToPropertyEx(this, x => x.Loading);
+            SetDefault.IsExecuting.ToPropertyEx(this, x => x.SettingDefault);
+            Remove.IsExecuting.ToPropertyEx(this, x => x.Removing);
+
+            CommandExceptionHandler(Load);
+            CommandExceptionHandler(AddCard);
+            CommandExceptionHandler(SetDefault, Remove);
+            CommandExceptionHandler(Apply);
+        }
+
         #region private / lifecycle
 
         private Unit SetConsumerReference(List<ApiUserCreditCard> cards)

@@ -33,6 +33,8 @@ namespace Evvoto.Mobile.Core.Interfaces
 
         Task SetDefault(ApiUserCreditCard card);
 
+        Task Remove(ApiUserCreditCard card);
+
         Task<ApiUserCreditCard> GetDefault();
     }
 
@@ -43,6 +45,8 @@ namespace Evvoto.Mobile.Core.Interfaces
         Task<string> CreatePaymentUrl();
 
         Task<string> CreateTopUpUrl(decimal amount);
+
+        Task<string> CreateEvoucherPaymentUrl();
     }
 
     public interface IEvoucherService
@@ -58,6 +62,8 @@ namespace Evvoto.Mobile.Core.Interfaces
         DateTimeOffset LastConnection { get; }
 
         bool NeedUpdate { get; set; }
+
+        Task Load();
 
         Task UpdateMyEvouchers();
 
