@@ -1,0 +1,441 @@
+using System;
+using System.Linq;
+using System.Reactive;
+using System.Reactive.Linq;
+using System.Reactive.Threading.Tasks;
+using System.Threading;
+using System.Threading.Tasks;
+using ChupacabraServer;
+using Evvoto.Chupacabra;
+using Evvoto.Chupacabra.Models.Request;
+using Evvoto.Mobile.Core.Interfaces;
+using Evvoto.Mobile.Core.Models;
+using Evvoto.Mobile.Core.Models.Api;
+using Evvoto.Mobile.Core.Services;
+using Evvoto.Mobile.Core.ViewModel;
+using Evvoto.Mobile.Core.ViewModel.Payments;
+using Evvoto.Mobile.Core.XamarinForms.Views;
+using Evvoto.Mobile.JudoPay;
+using JudoDotNetXamarin;
+using JudoPayDotNet.Enums;
+using JudoPayDotNet.Models;
+using Newtonsoft.Json;
+using ReactiveUI;
+using Splat;
+using Xunit;
+
+namespace RENBEMEX.Tests
+{
+    /// <summary>
+    /// The library jobs this app shows no screen for, run in the app as a caller app would run them: it hands in
+    /// the e-voucher merchant through BuildApp and has a page for each of their view models (CallerPage), which the
+    /// app's navigation pushes; the test runs the view models' commands as the pages' controls would.
+    /// </summary>
+    [Collection("app")]
+    public class LibraryJobTests
+    {
+        private readonly ServerFixture _server;
+
+        public LibraryJobTests(ServerFixture server) => _server = server;
+
+        private class EvoucherMerchant : IPaymentEvoucherConfiguration
+        {
+            public bool IsLive => false;
+            public string MerchantId { get; set; }
+            public string Gateway { get; set; }
+        }
+
+        /// <summary>A caller app's page for a view model: its title is the view model's name; its dialogs show.</summary>
+        private class CallerPage<T> : BaseView<T> where T : BaseViewModel
+        {
+            public CallerPage() => Title = typeof(T).Name;
+        }
+
+        private static readonly Type[] CallerViewModels =
+        {
+            typeof(EvoucherPurchaseAndReedemViewModel), typeof(EvoucherPurchaseViewModel), typeof(EvoucherSummaryViewModel),
+            typeof(EvoucherOrderPaidViewModel), typeof(EvoucherMyTicketsViewModel), typeof(EvoucherMyTripsViewModel),
+            typeof(EvoucherQrCodeViewModel), typeof(UserPaymentsEvoucherViewModel), typeof(EvoucherPermissionsViewModel),
+            typeof(EvoucherEmailInitialLoadViewModel), typeof(EvoucherIntermediateLoadViewModel), typeof(EvoucherAdminViewModel),
+            typeof(EvoucherAdminScanResultViewModel), typeof(EvoucherAdminOptionsViewModel), typeof(LoyaltyUserTopUpViewModel),
+            typeof(LoyaltyUserTabTopUpViewModel)
+        };
+
+        /// <summary>The app started with a caller app's additions, and the user logged in.</summary>
+        private AppSession CallerApp(User user)
+        {
+            return new AppSession(_server, build =>
+            {
+                build.PaymentEvoucherConfiguration(() => new EvoucherMerchant { MerchantId = _server.Store.Seed.judo.judoId, Gateway = _server.JudoGateway });
+                foreach (var viewModel in CallerViewModels)
+                {
+                    var page = typeof(CallerPage<>).MakeGenericType(viewModel);
+                    Locator.CurrentMutable.Register(() => Activator.CreateInstance(page), typeof(IViewFor<>).MakeGenericType(viewModel));
+                }
+            }).LogIn(user.email, "Passw0rd!");
+        }
+
+        private User NewUser(string name)
+        {
+            var email = $"{name}-{Guid.NewGuid():N}@renbemex.example";
+            new ChupacabraService().Init(_server.Connection, "18", "2", _server.Url)
+                .Register(new RegisterUserRequest { login = email, email = email, password = "Passw0rd!", firstName = name, lastName = "Tester", agreedTerms = true }, CancellationToken.None)
+                .Wait();
+            return _server.Store.Users.Single(u => u.email == email);
+        }
+
+        /// <summary>A card the user registered with the card payment service and saved, the default.</summary>
+        private void SavedCard(User user, string lastDigits)
+        {
+            var store = _server.Store;
+            lock (store.Lock)
+            {
+                var receipt = new JudoReceipt
+                {
+                    receiptId = 8200000000 + store.Seed.judo.receipts.Count, registration = true, yourConsumerReference = "consumer-" + user.userId,
+                    consumerToken = "token-" + user.userId, cardToken = Guid.NewGuid().ToString("N"), cardLastfour = lastDigits, cardType = 1
+                };
+                store.Seed.judo.receipts.Add(receipt);
+                store.Seed.userCards.Add(new UserCard
+                {
+                    cardId = store.NextId(store.Seed.userCards, c => c.cardId), userId = user.userId, cardToken = receipt.cardToken, lastDigits = lastDigits,
+                    cardType = "Visa", isDefault = true, consumerReference = receipt.yourConsumerReference, consumerToken = receipt.consumerToken, receiptId = receipt.receiptId
+                });
+            }
+        }
+
+        /// <summary>An e-voucher of the first kind on sale, bought and paid earlier: its card holds all its tickets.</summary>
+        private Card PaidVoucher(User user)
+        {
+            var store = _server.Store;
+            lock (store.Lock)
+            {
+                var type = store.Seed.evoucherTypes[0];
+                var card = new Card { cardId = store.NextId(store.Seed.cards, c => c.cardId), userId = user.userId, cardTypeId = type.cardTypeId, amount = (double)type.configuration.price };
+                card.data = "EV" + card.cardId.ToString("D10");
+                store.Seed.cards.Add(card);
+                var voucherId = store.NextId(store.Seed.evouchers, v => v.voucherId);
+                store.Seed.evouchers.Add(new Evoucher
+                {
+                    voucherId = voucherId, userId = user.userId, transactionRef = "EV" + voucherId.ToString("D8"), statusTypeId = 2, statusTypeName = "PAID",
+                    amount = type.configuration.price, unitPrice = type.configuration.unitPrice, message = type.description, cardId = card.cardId, cardTypeId = type.cardTypeId
+                });
+                return card;
+            }
+        }
+
+        /// <summary>The QR code the buyer's app shows for the card (EvoucherQrCodeViewModel's payload), made some minutes ago.</summary>
+        private static string QrCode(Card card, double minutesAgo)
+            => JsonConvert.SerializeObject(new EvoucherData
+            {
+                ChannelId = -1, CreatedAt = DateTimeOffset.UtcNow.AddMinutes(-minutesAgo), UnitPrice = 1.50m, UserCardId = card.cardId, UserId = card.userId, TicketsRemaining = 10
+            });
+
+        /// <summary>Creates the view model on the main thread and pushes it as the app's navigation map does; waits for its page.</summary>
+        private static T Open<T>(AppSession app, Func<T> create) where T : IViewModel
+        {
+            var viewModel = app.Phone.Main.Run(() =>
+            {
+                var created = create();
+                Locator.Current.GetService<INavigationLocalConfiguration>().Push(created);
+                return created;
+            });
+            Until(() => app.Phone.Main.Run(() => (app.Phone.VisiblePage as IViewFor)?.ViewModel) == (object)viewModel);
+            return viewModel;
+        }
+
+        /// <summary>The view model of the page on screen, once it is a T's.</summary>
+        private static T Shown<T>(AppSession app)
+        {
+            app.Phone.WaitFor($": {typeof(T).Name} ---");
+            return app.Phone.Main.Run(() => (T)((IViewFor)app.Phone.VisiblePage).ViewModel);
+        }
+
+        /// <summary>Runs the command on the main thread, as its page's control does, and waits for its result.</summary>
+        private static TResult Run<TResult>(AppSession app, ReactiveCommand<Unit, TResult> command)
+        {
+            var done = new TaskCompletionSource<TResult>();
+            app.Phone.Main.Run(() => command.Execute().Subscribe(r => done.TrySetResult(r), e => done.TrySetException(e)));
+            Assert.True(done.Task.Wait(15000), "the command did not finish");
+            return done.Task.Result;
+        }
+
+        /// <summary>A tap on the command's button once the app has settled: nothing happens while the command cannot execute.</summary>
+        private static void Press(AppSession app, ReactiveCommand<Unit, Unit> command)
+        {
+            app.Phone.Show(100);
+            app.Phone.Main.Run(() => { Observable.Return(Unit.Default).InvokeCommand(command); });
+            app.Phone.Show(100);
+        }
+
+        private static void Until(Func<bool> condition) => Assert.True(SpinWait.SpinUntil(condition, 15000));
+
+        private double Balance(int cardId) => _server.Store.Seed.cards.Single(c => c.cardId == cardId).amount;
+
+        [Fact]
+        public void AnEvoucherIsBoughtWithAnEvoucherCardOnTheCardPaymentPage()
+        {
+            var user = NewUser("buyer");
+            var app = CallerApp(user);
+            var hub = Open(app, () => new EvoucherPurchaseAndReedemViewModel());
+            Run(app, hub.Load);
+            Run(app, hub.Purchase);
+            var purchase = Shown<EvoucherPurchaseViewModel>(app);
+            Run(app, purchase.Load);
+            Assert.Equal(new[] { "BUS 10 TRIPS £15.00", "COFFEE 5 CUPS £10.00" }, purchase.Evouchers.Select(e => e.Description + " " + e.Price));
+
+            app.Phone.Main.Run(() => purchase.Selected = purchase.Evouchers[0]);
+            var summary = Shown<EvoucherSummaryViewModel>(app);
+            Run(app, summary.Load);
+            Until(() => !string.IsNullOrEmpty(summary.OrderNumber));
+            var voucher = _server.Store.Seed.evouchers.Single(v => v.userId == user.userId);
+            Assert.Equal((voucher.transactionRef, "PENDING", "£15.00", null), (summary.OrderNumber, voucher.statusTypeName, summary.Price, summary.DefaultCardType));
+
+            // The e-voucher card is registered with the e-voucher merchant and kept on the phone.
+            Run(app, summary.ChangeCard);
+            var cards = Shown<UserPaymentsEvoucherViewModel>(app);
+            Run(app, cards.AddCard);
+            app.Phone.WaitFor("Register a card");
+            app.Standin("judo/approveNext");
+            app.Phone.Tap("Pay");
+            Shown<UserPaymentsEvoucherViewModel>(app);
+            Run(app, cards.Load);
+            Until(() => cards.Cards.Count == 1);
+            Assert.Equal("3436", cards.Cards[0].LastDigits);
+            app.Phone.Back();
+            Shown<EvoucherSummaryViewModel>(app);
+            Run(app, summary.LoadPayment);
+            Until(() => summary.DefaultCardType == "Visa");
+
+            Run(app, summary.Pay);
+            var page = app.Phone.WaitFor("Card payment");
+            Assert.Contains("Amount: £15.00", page);
+            Assert.Contains("Card: Visa ending 3436", page);
+            app.Standin("judo/approveNext");
+            app.Phone.Tap("Pay");
+            Shown<EvoucherSummaryViewModel>(app);
+            Run(app, summary.Confirm);
+
+            var paid = Shown<EvoucherOrderPaidViewModel>(app);
+            Run(app, paid.Load);
+            Assert.Equal("£15.00", paid.Amount);
+            var card = _server.Store.Seed.cards.Single(c => c.cardId == voucher.cardId);
+            Assert.Equal(("PAID", 15.0, 31), (voucher.statusTypeName, card.amount, card.cardTypeId));
+        }
+
+        [Fact]
+        public void TheBuyersTicketShowsItsQrCodeAndTheTripsList()
+        {
+            var user = NewUser("traveller");
+            var app = CallerApp(user);
+            var card = PaidVoucher(user);
+            var hub = Open(app, () => new EvoucherPurchaseAndReedemViewModel());
+            Run(app, hub.Load);
+            Run(app, hub.MyTickets);
+            var tickets = Shown<EvoucherMyTicketsViewModel>(app);
+            var updated = tickets.Update.FirstAsync().ToTask();
+            Run(app, tickets.Load);
+            Assert.True(updated.Wait(15000));
+            Until(() => tickets.Tickets.Count == 1);
+            Assert.Equal("10", tickets.Tickets[0].Remaining);
+
+            app.Phone.Main.Run(() => tickets.Selected = tickets.Tickets[0]);
+            var qr = Shown<EvoucherQrCodeViewModel>(app);
+            Run(app, qr.Load);
+            var code = JsonConvert.DeserializeObject<EvoucherData>(qr.Code);
+            Assert.Equal((card.cardId, user.userId, 10, 1.50m), (code.UserCardId, code.UserId, code.TicketsRemaining, code.UnitPrice));
+            Run(app, qr.Close);
+            Shown<EvoucherMyTicketsViewModel>(app);
+            app.Phone.Back();
+
+            Shown<EvoucherPurchaseAndReedemViewModel>(app);
+            Run(app, hub.Trips);
+            var trips = Shown<EvoucherMyTripsViewModel>(app);
+            Run(app, trips.ReLoad);
+            Until(() => trips.Trips.Count == 1);
+            var voucher = _server.Store.Seed.evouchers.Single(v => v.cardId == card.cardId);
+            Assert.Equal((voucher.transactionRef, "£15.00", "Bus 10 trips"), (trips.Trips[0].Order, trips.Trips[0].Amount, trips.Trips[0].Description));
+        }
+
+        /// <summary>Staff read the code printed on (or e-mailed with) a voucher; its ticket is taken off the card.</summary>
+        [Fact]
+        public void StaffScanAVouchersCodeAndItsTicketIsTakenOffTheCard()
+        {
+            var card = PaidVoucher(NewUser("buyer"));
+            var app = CallerApp(NewUser("staff"));
+            var permissions = Open(app, () => new EvoucherPermissionsViewModel());
+            Run(app, permissions.Load);
+            var load = Shown<EvoucherEmailInitialLoadViewModel>(app);
+            Run(app, load.Load);
+            var admin = Shown<EvoucherAdminViewModel>(app);
+
+            app.Phone.Main.Run(() => admin.Data = card.data);
+            var result = Shown<EvoucherAdminScanResultViewModel>(app);
+            Run(app, result.Load);
+            Until(() => result.ValidationResultText == "Validated");
+            Assert.Equal(15.0, Balance(card.cardId));
+            app.Phone.Back();
+            Shown<EvoucherAdminViewModel>(app);
+            Run(app, admin.Update);
+            Assert.Equal((13.5, 0), (Balance(card.cardId), admin.PendingNumber));
+
+            // The options fetch the vouchers again for the next scans.
+            Run(app, admin.Options);
+            Run(app, Shown<EvoucherAdminOptionsViewModel>(app).LoadTickets);
+            Shown<EvoucherEmailInitialLoadViewModel>(app);
+        }
+
+        [Fact]
+        public void AnExpiredQrCodeAndAnotherScanOfTheCardWithinTwoMinutesAreRefused()
+        {
+            var card = PaidVoucher(NewUser("buyer"));
+            var app = CallerApp(NewUser("staff"));
+            var intermediate = Open(app, () => new EvoucherIntermediateLoadViewModel());
+            Run(app, intermediate.Load);
+            var admin = Shown<EvoucherAdminViewModel>(app);
+            string Scan(string code)
+            {
+                app.Phone.Main.Run(() => admin.Data = code);
+                var result = Shown<EvoucherAdminScanResultViewModel>(app);
+                Run(app, result.Load);
+                Until(() => result.ValidationResultText != null && result.ValidationResultText != "Scanning...");
+                app.Phone.Back();
+                Shown<EvoucherAdminViewModel>(app);
+                return result.ValidationResultText;
+            }
+
+            Assert.Equal("User needs to refresh the code!", Scan(QrCode(card, 6)));
+            Assert.Equal("Validated", Scan(QrCode(card, 0)));
+            Assert.Equal("Code has been successfully scanned already", Scan(QrCode(card, 0)));
+            Run(app, admin.Update);
+            Assert.Equal(13.5, Balance(card.cardId));
+        }
+
+        [Fact]
+        public void TheCardIsToppedUpWithAnAmountPaidOnTheCardPaymentPage()
+        {
+            var user = NewUser("topper");
+            SavedCard(user, "4444");
+            var app = CallerApp(user);
+            Until(() => _server.Store.Seed.cards.Any(c => c.userId == user.userId));
+            var loyaltyCard = _server.Store.Seed.cards.Single(c => c.userId == user.userId);
+            var topUp = Open(app, () => new LoyaltyUserTopUpViewModel());
+            Run(app, topUp.Load);
+            Until(() => topUp.UserCreditCard == "Visa - **** 4444");
+            Press(app, topUp.Add);
+            Press(app, topUp.Add);
+            Press(app, topUp.TopUp);
+
+            var page = app.Phone.WaitFor("Amount: £10.00");
+            Assert.Contains("Card: Visa ending 4444", page);
+            app.Standin("judo/approveNext");
+            app.Phone.Tap("Pay");
+            Shown<LoyaltyUserTopUpViewModel>(app);
+            Assert.True(Run(app, topUp.CheckPending));
+            app.Phone.WaitFor("Your top-up of £10 was successful.");
+            app.Phone.Tap("OK");
+            Until(() => topUp.Amount == 0);
+            Assert.Equal(10.0, Balance(loyaltyCard.cardId));
+
+            Run(app, topUp.Finish);
+            app.Phone.WaitFor("--- TabLoyalty");
+        }
+
+        [Fact]
+        public void ATopUpTheCardServiceDeclinesAddsNothingToTheCard()
+        {
+            var user = NewUser("declined");
+            SavedCard(user, "4444");
+            var app = CallerApp(user);
+            Until(() => _server.Store.Seed.cards.Any(c => c.userId == user.userId));
+            var loyaltyCard = _server.Store.Seed.cards.Single(c => c.userId == user.userId);
+            var topUp = Open(app, () => new LoyaltyUserTabTopUpViewModel());
+            Run(app, topUp.GetDefaultCard);
+            Until(() => topUp.UserCreditCard == "Visa - **** 4444");
+            Press(app, topUp.Add);
+            Press(app, topUp.TopUp);
+
+            app.Phone.WaitFor("Amount: £5.00");
+            app.Phone.Tap("Pay");
+            app.Phone.WaitFor("The card was declined");
+            app.Phone.Tap("OK");
+            Shown<LoyaltyUserTabTopUpViewModel>(app);
+            Assert.False(Run(app, topUp.CheckPending));
+            Assert.Equal(0.0, Balance(loyaltyCard.cardId));
+        }
+
+        [Fact]
+        public void TheTopUpAmountStaysWithinTheConfiguredLimits()
+        {
+            var user = NewUser("limits");
+            SavedCard(user, "4444");
+            var app = CallerApp(user);
+            var topUp = Open(app, () => new LoyaltyUserTopUpViewModel());
+            Run(app, topUp.Load);
+            Until(() => !string.IsNullOrEmpty(topUp.UserCreditCard));
+
+            // The minimum (0) is nothing to pay, and there is no going below it.
+            Press(app, topUp.TopUp);
+            Press(app, topUp.Remove);
+            Assert.Equal(0, topUp.Amount);
+            for (var i = 0; i < 12; i++)
+            {
+                Press(app, topUp.Add);
+            }
+            Assert.Equal((50, false), (topUp.Amount, topUp.CanAdd));
+            Assert.Contains(": LoyaltyUserTopUpViewModel ---", app.Phone.Show());
+        }
+
+        /// <summary>
+        /// The card payment SDK's own pages; the gateway behind them is the card payment service the backend knows,
+        /// so an approved registration is one of its receipts.
+        /// </summary>
+        [Fact]
+        public void TheNativeCardPagesRegisterACardThenPayAnOrderAndATopUpWithIt()
+        {
+            var user = NewUser("native");
+            var app = CallerApp(user);
+            var store = _server.Store;
+            var registration = new JudoReceipt { receiptId = 8300000000 + store.Seed.judo.receipts.Count, registration = true, cardToken = Guid.NewGuid().ToString("N"), cardLastfour = "4444", cardType = 1 };
+            lock (store.Lock)
+                store.Seed.judo.receipts.Add(registration);
+            JudoStandIn.ApproveNext(new PaymentReceiptModel
+            {
+                ReceiptId = registration.receiptId,
+                CardDetails = new CardDetailsModel { CardToken = registration.cardToken, CardLastfour = "4444", CardType = CardNetwork.Visa, EndDate = "12/30" },
+                Consumer = new ConsumerModel { ConsumerToken = "native-token", YourConsumerReference = "native-" + user.userId }
+            });
+            var addCard = JudoHelper.Get().Result;
+            Locator.CurrentMutable.Register(() => new AddCard(addCard), typeof(IViewFor<AddCardViewModel>));
+            Open(app, () => new AddCardViewModel());
+            app.Phone.Tap("REGISTER");
+            app.Phone.WaitFor("=== [Home]");
+            Assert.Equal(("4444", "Visa", true), store.Seed.userCards.Where(c => c.userId == user.userId).Select(c => (c.lastDigits, c.cardType, c.isDefault)).Single());
+
+            var basket = (BasketService)Locator.Current.GetService<IBasketService>();
+            app.Phone.Main.Run(() => basket.OrderVerify = new ApiOrderVerify { checkoutId = "checkout-2", priceTotal = 4.75m, totalDiscounts = 0.25m });
+            var (pay, card) = (JudoHelper.GetForPay().Result, JudoHelper.Pay().Result);
+            Locator.CurrentMutable.Register(() => new Pay(pay, card), typeof(IViewFor<PayViewModel>));
+            app.Phone.Main.Run(() => { Locator.Current.GetService<INavigationLocalConfiguration>().FromCheckoutToMultipleOrderPay(); });
+            app.Phone.WaitFor("Pay 4.50 GBP with Visa ending 4444");
+            JudoStandIn.ApproveNext(new PaymentReceiptModel { ReceiptId = 8300000101 });
+            app.Phone.Tap("PAY");
+            app.Phone.WaitFor("=== [Home]");
+            Assert.Equal(("success", 4.50m, "8300000101"), (basket.OrderPayResult.result, basket.OrderPayResult.amount, basket.OrderPayResult.transactionId));
+
+            var handed = new System.Collections.Generic.List<ApiOrderPayResult>();
+            ((UserTopUpService)Locator.Current.GetService<IUserTopUpService>()).WhenAnyValue(x => x.Result).Where(r => r != null).Subscribe(handed.Add);
+            var topUp = JudoHelper.GetForTopUp(10).Result;
+            Locator.CurrentMutable.Register(() => new TopUp(topUp, card), typeof(IViewFor<TopUpViewModel>));
+            var viewModel = Open(app, () => new TopUpViewModel());
+            app.Phone.WaitFor("Pay 10.00 GBP with Visa ending 4444");
+            app.Phone.Tap("PAY");
+            app.Phone.WaitFor(JudoStandIn.DeclinedMessage);
+            app.Phone.Tap("OK");
+            JudoStandIn.ApproveNext(new PaymentReceiptModel { ReceiptId = 8300000102 });
+            app.Phone.Tap("PAY");
+            app.Phone.WaitFor("=== [Home]");
+            Assert.Equal((10m, "8300000102"), (Assert.Single(handed).amount, handed[0].transactionId));
+        }
+    }
+}
