@@ -34,6 +34,8 @@ namespace ChupacabraServer
             app.MapAddressRoutes(store);
             app.MapConfigurationRoutes(store);
             app.MapOrderingRoutes(store);
+            app.MapEvoucherRoutes(store);
+            app.MapTopUpRoutes(store);
             app.MapPost("/standin/expireTokens", () =>
             {
                 store.ExpireAccessTokens();

@@ -19,8 +19,8 @@ namespace StandInDevice
     {
         public static int Main(string[] args)
         {
-            var phone = StartApp((Environment.GetEnvironmentVariable("RENBEMEX_BUILDAPP") ?? "")
-                .Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries));
+            var phone = StartApp(Calls((Environment.GetEnvironmentVariable("RENBEMEX_BUILDAPP") ?? "")
+                .Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)));
             Console.WriteLine(phone.Show());
             string line;
             while ((line = Console.ReadLine()) != null)
@@ -61,18 +61,15 @@ namespace StandInDevice
         }
 
         /// <summary>
-        /// Starts the real app on a new phone: the platform's registrations first, then RENBEMEX.App. The builder
-        /// calls named (public calls of BuildApp, e.g. "SignUpWithRequiredPostcode") follow the app's own, before it
-        /// starts, as in an app built with them added: the later registration wins.
+        /// Starts the real app on a new phone: the platform's registrations first, then RENBEMEX.App; then the
+        /// BuildApp calls of a caller app that uses the same libraries, if any, after the app's own.
         /// </summary>
-        public static Phone StartApp(params string[] buildAppCalls)
+        public static Phone StartApp(Action<BuildApp> build = null)
         {
             var phone = Phone.Start(() =>
             {
                 var app = new RENBEMEX.App();
-                var builder = new BuildApp();
-                foreach (var call in buildAppCalls)
-                    (typeof(BuildApp).GetMethod(call, Type.EmptyTypes) ?? throw new ArgumentException($"BuildApp has no call {call}()")).Invoke(builder, null);
+                build?.Invoke(new BuildApp());
                 return app;
             }, () =>
             {
@@ -82,6 +79,13 @@ namespace StandInDevice
             phone.Popups = () => PopupNavigation.Instance.PopupStack;
             return phone;
         }
+
+        /// <summary>The builder calls named (public calls of BuildApp, e.g. "SignUpWithRequiredPostcode"), in order.</summary>
+        public static Action<BuildApp> Calls(params string[] names) => builder =>
+        {
+            foreach (var call in names)
+                (typeof(BuildApp).GetMethod(call, Type.EmptyTypes) ?? throw new ArgumentException($"BuildApp has no call {call}()")).Invoke(builder, null);
+        };
 
         /// <summary>The command word, the target (quoted when it holds spaces) and the rest of the line.</summary>
         private static List<string> Split(string line)

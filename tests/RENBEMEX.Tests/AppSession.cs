@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Net.Http;
+using Evvoto.Mobile.Builder;
 using StandInDevice;
 using Xunit;
 
@@ -16,8 +17,8 @@ namespace RENBEMEX.Tests
         public Phone Phone { get; }
         public ServerFixture Server { get; }
 
-        /// <param name="buildAppCalls">BuildApp calls added to the app's own (Program.StartApp).</param>
-        public AppSession(ServerFixture server, params string[] buildAppCalls)
+        /// <param name="build">A caller app's own BuildApp calls, made after the app's.</param>
+        public AppSession(ServerFixture server, Action<BuildApp> build = null)
         {
             Server = server;
             Environment.SetEnvironmentVariable("RENBEMEX_API_URL", server.Url);
@@ -28,7 +29,7 @@ namespace RENBEMEX.Tests
             Environment.SetEnvironmentVariable("RENBEMEX_JUDO_MERCHANT_ID", server.Store.Seed.judo.judoId);
             Environment.SetEnvironmentVariable("RENBEMEX_JUDO_QUERY_KEY", server.Store.Seed.judo.queryKey);
             Environment.SetEnvironmentVariable("RENBEMEX_DATA_DIR", Path.Combine(Path.GetTempPath(), "renbemex-phone-" + Guid.NewGuid().ToString("N")));
-            Phone = Program.StartApp(buildAppCalls);
+            Phone = Program.StartApp(build);
         }
 
         /// <summary>From the first start to the login-or-sign-up screen, as a new user goes.</summary>
@@ -60,6 +61,16 @@ namespace RENBEMEX.Tests
             using (var http = new HttpClient())
                 http.PostAsync(Server.Url + "/standin/" + control, null).Result.EnsureSuccessStatusCode();
         }
+    }
+
+    /// <summary>
+    /// A caller app's page for a view model this app shows no screen for: the library's BaseView (its dialogs,
+    /// going back), titled by the view model's name.
+    /// </summary>
+    public class CallerPage<TViewModel> : Evvoto.Mobile.Core.XamarinForms.Views.BaseView<TViewModel>
+        where TViewModel : Evvoto.Mobile.Core.ViewModel.BaseViewModel
+    {
+        public CallerPage() => Title = typeof(TViewModel).Name;
     }
 
     /// <summary>App tests share static state (the Xamarin.Forms application, Splat's locator), so they run one at a time.</summary>

@@ -30,7 +30,7 @@ namespace RENBEMEX.Tests
         /// <summary>The sign-up form of the app built with that call, filled in (terms not accepted).</summary>
         private Phone SignUp(string buildAppCall, string email, string dateOfBirth = "07-03-1990")
         {
-            var phone = new AppSession(_server, buildAppCall).ToLoginOrSignUp().Phone;
+            var phone = new AppSession(_server, Program.Calls(buildAppCall)).ToLoginOrSignUp().Phone;
             phone.Tap("Sign up");
             phone.WaitFor("Date of birth");
             phone.Type("FirstName", "Vee");
@@ -149,7 +149,7 @@ namespace RENBEMEX.Tests
                 login = email, email = email, password = Password, firstName = "Vee", lastName = "Ant", agreedTerms = true
             }, CancellationToken.None).Wait();
 
-            var phone = new AppSession(_server, nameof(BuildApp.LoginWithLocationAndSiteSelection)).LogIn(email, Password).Phone;
+            var phone = new AppSession(_server, b => b.LoginWithLocationAndSiteSelection()).LogIn(email, Password).Phone;
 
             phone.WaitFor("Riverside");
             var user = phone.Main.Run(() => Locator.Current.GetService<IUserService>());

@@ -27,12 +27,6 @@ namespace RENBEMEX.Tests
 
         public LibraryJobTests(ServerFixture server) => _server = server;
 
-        /// <summary>A caller app's page for a view model: the library's BaseView (dialogs, going back), titled by the view model.</summary>
-        private class CallerPage<TViewModel> : BaseView<TViewModel> where TViewModel : BaseViewModel
-        {
-            public CallerPage() => Title = typeof(TViewModel).Name;
-        }
-
         private static void HasPage<TViewModel>(Phone phone) where TViewModel : BaseViewModel
             => phone.Main.Run(() => Locator.CurrentMutable.Register(() => new CallerPage<TViewModel>(), typeof(IViewFor<TViewModel>)));
 
