@@ -152,6 +152,11 @@ namespace Evvoto.Mobile.Core.ViewModel
                 .ToProperty(this, x => x.Paying);
             _confirming = ConfirmOrder.IsExecuting.ToProperty(this, x => x.Confirming);
 
+            // The Judo page hands a card payment's result to the basket before it goes back, so the result is in
+            // place when the checkout shows (and loads) again: a paid one confirms the order; a declined one gives none.
+            Load.Where(_ => BasketService.PaymentType == PaymentType.Card && BasketService.OrderPayResult != null)
+                .InvokeCommand(ConfirmOrder);
+
             CommandExceptionHandler(Load, GetPoints, PayWithDefault, PayMultipleWithDefault, PayWithPoints, PayWithBalance,
                 PayWithCostCode, PayWithPlatform, PlatformPaymentFailed, OtherMethod, ConfirmOrder);
             CommandExceptionHandler(GetDefaultCard);
@@ -258,6 +263,7 @@ namespace Evvoto.Mobile.Core.ViewModel
             if (BasketService.OrderVerify.priceTotal <= 0) {
                 return;
             }
+            BasketService.SetPayResult(null);
             await Navigator.FromCheckoutToPay();
         }
 

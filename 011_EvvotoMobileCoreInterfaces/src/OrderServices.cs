@@ -21,6 +21,8 @@ namespace Evvoto.Mobile.Core.Interfaces
 
         ApiMultipleOrderVerify MultipleOrderVerify { get; }
 
+        ApiOrderPayResult OrderPayResult { get; }
+
         ApiPaidOrder PaidOrder { get; }
 
         ApiMultiplePaidOrder MultiplePaidOrder { get; }
