@@ -69,6 +69,8 @@ namespace ChupacabraServer
         public int cardType { get; set; }
         public string endDate { get; set; }
         public DateTime createdAt { get; set; } = DateTime.UtcNow;
+        /// <summary>The checkout a payment's receipt confirmed (the backend's), once it did.</summary>
+        public string checkoutId { get; set; }
     }
 
     public class JudoSessionRequest

@@ -369,7 +369,8 @@ namespace ChupacabraServer
 
         /// <summary>
         /// Pays a verified checkout and makes its orders: points are taken off the card (100 points a pound),
-        /// other payments must have succeeded. Null error and the orders made, or the error.
+        /// other payments must have succeeded (a card payment with the Judo receipt of the amount due). Null error and
+        /// the orders made, or the error.
         /// </summary>
         public (List<Order> orders, IResult error) Confirm(User user, string checkoutId, PaymentRequest payment, bool multiple)
         {
@@ -384,6 +385,14 @@ namespace ChupacabraServer
             }
             else if (due > 0 && !string.Equals(payment.result, "success", StringComparison.OrdinalIgnoreCase))
                 return (null, Error(400, "PAYMENT_NOT_SUCCESSFUL", "The payment did not succeed"));
+            else if (due > 0 && payment.paymentMethod == "CARD")
+            {
+                // Paid on the Judo page: its receipt of this amount, with the payment's reference, not used before.
+                var receipt = Seed.judo.receipts.FirstOrDefault(r => r.operationType == "PAYMENT_AS_HOP" && r.receiptId.ToString() == payment.transactionId);
+                if (receipt == null || receipt.amount != due || receipt.yourPaymentReference != payment.paymentId || receipt.checkoutId != null)
+                    return (null, Error(400, "PAYMENT_NOT_SUCCESSFUL", "The card payment has no receipt of this order's payment"));
+                receipt.checkoutId = checkoutId;
+            }
             checkout.confirmed = true;
             foreach (var order in checkout.orders)
             {
