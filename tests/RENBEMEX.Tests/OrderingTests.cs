@@ -36,7 +36,7 @@ namespace RENBEMEX.Tests
         }
 
         /// <summary>The menu tab: the order stepper's choices (a lone site is taken by itself), then the day's last collection time.</summary>
-        private static void OpenMenu(Phone phone, string location, string site, string vatType)
+        internal static void OpenMenu(Phone phone, string location, string site, string vatType)
         {
             phone.Tap("Menu");
             phone.WaitFor("--- OrderStepper");
@@ -54,7 +54,7 @@ namespace RENBEMEX.Tests
             phone.WaitFor("kcal");
         }
 
-        private static void AddToBasket(Phone phone, string category, string product)
+        internal static void AddToBasket(Phone phone, string category, string product)
         {
             phone.Tap(category);
             phone.WaitFor(product);

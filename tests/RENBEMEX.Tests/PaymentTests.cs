@@ -1,12 +1,11 @@
 using System;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using ChupacabraServer;
 using Evvoto.Chupacabra;
 using Evvoto.Chupacabra.Models.Request;
 using Evvoto.Mobile.Core.Interfaces;
-using Evvoto.Mobile.Core.Models.Api;
-using Evvoto.Mobile.Core.Services;
 using Splat;
 using Xunit;
 
@@ -117,37 +116,40 @@ namespace RENBEMEX.Tests
             Assert.Equal("2222", _server.Store.Seed.userCards.Single(c => c.userId == user.userId).lastDigits);
         }
 
-        /// <summary>The checkout's card payment: the basket's verified order paid on the card payment page.</summary>
+        /// <summary>The checkout's default card paid on the Judo page: declined, nothing confirmed; then paid, the order confirmed.</summary>
         [Fact]
-        public void AnOrderPaidByCardHandsTheReceiptToTheBasket()
+        public async Task AnOrderPaidWithTheDefaultCardIsConfirmedOnlyOnceTheCardServicePays()
         {
             var user = NewUser();
             SavedCard(user, "1111", true);
-            var app = new AppSession(_server).LogIn(user.email, "Passw0rd!");
-            var basket = (BasketService)Locator.Current.GetService<IBasketService>();
-            app.Phone.Main.Run(() => basket.OrderVerify = new ApiOrderVerify { checkoutId = "checkout-1", priceTotal = 4.75m, totalDiscounts = 0.25m });
-            void Pay() => app.Phone.Main.Run(() => { Locator.Current.GetService<INavigationLocalConfiguration>().FromCheckoutToPay(); });
+            var app = new AppSession(_server);
+            app.Standin($"cardPoints?email={user.email}&points=1000");
+            var phone = app.LogIn(user.email, "Passw0rd!").Phone;
+            OrderingTests.OpenMenu(phone, "Riverside", "Riverside Cafe", "Take away");
+            OrderingTests.AddToBasket(phone, "Bakery", "Croissant");
+            phone.Tap("Collection");
 
-            Pay();
-            app.Phone.WaitFor("Card payment");
-            app.Phone.Tap("Pay");
-            app.Phone.WaitFor("The card was declined");
-            app.Phone.Tap("OK");
-            app.Phone.WaitFor("--- TabLoyalty");
-            Assert.Null(basket.OrderPayResult);
+            phone.WaitFor("Visa - **** 1111");
+            phone.Tap("Visa - **** 1111");
+            Assert.Contains("Amount: £1.40", phone.WaitFor("Card payment"));
+            phone.Tap("Pay");
+            phone.WaitFor("The card was declined");
+            phone.Tap("OK");
+            phone.WaitFor("--- CheckoutCollection");
+            var checkoutId = Locator.Current.GetService<IBasketService>().OrderVerify.checkoutId;
+            var client = new ChupacabraService().Init(_server.Connection, "18", "2", _server.Url);
+            await client.GetToken(user.email, "Passw0rd!", CancellationToken.None);
+            var forged = new ApiOrderPayment { paymentGateway = "JUDO", paymentMethod = "CARD", result = "success", amount = 1.40m, transactionId = "7000000001", paymentId = "forged" };
+            await Assert.ThrowsAnyAsync<Exception>(() => client.OrderConfirm(forged, checkoutId, CancellationToken.None));
+            Assert.DoesNotContain(_server.Store.Orders, o => o.userId == user.userId);
 
-            Pay();
-            var page = app.Phone.WaitFor("Card payment");
-            Assert.Contains("Amount: £4.50", page);
-            Assert.Contains("Card: Visa ending 1111", page);
             app.Standin("judo/approveNext");
-            app.Phone.Tap("Pay");
-            app.Phone.WaitFor("--- TabLoyalty");
-            var result = basket.OrderPayResult;
-            Assert.Equal(("success", 4.50m), (result.result, result.amount));
-            var receipt = _server.Store.Seed.judo.receipts.Single(r => r.receiptId.ToString() == result.transactionId);
-            Assert.Equal((false, "PAYMENT_AS_HOP", "consumer-" + user.userId), (receipt.registration, receipt.operationType, receipt.yourConsumerReference));
-            Assert.Equal(receipt.yourPaymentReference, result.paymentReference);
+            phone.Tap("Visa - **** 1111");
+            phone.WaitFor("Card payment");
+            phone.Tap("Pay");
+            Assert.Contains("£1.40", phone.WaitFor("Total paid"));
+            Assert.Single(_server.Store.Orders, o => o.userId == user.userId);
+            Assert.True(_server.Store.CardPointsOf(user.userId) >= 1000);
         }
     }
 }
