@@ -83,6 +83,8 @@ namespace ChupacabraServer
     {
         public int menuCategoryId { get; set; }
         public string description { get; set; }
+        public string notes { get; set; }
+        public string imageUrl { get; set; }
         public List<int> productIds { get; set; } = new List<int>();
         public List<int> days { get; set; } = new List<int>();
         public string startTime { get; set; }
@@ -190,6 +192,7 @@ namespace ChupacabraServer
         public string cardType { get; set; }
         public int orderTypeId { get; set; }
         public string orderTypeInfo { get; set; }
+        public int costCentreId { get; set; }
     }
 
     /// <summary>A verified basket waiting for its payment: one order, or several (verifyMultiple).</summary>
@@ -215,6 +218,7 @@ namespace ChupacabraServer
         public int orderTypeId { get; set; }
         public string orderTypeInfo { get; set; }
         public int addressId { get; set; }
+        public int costCentreId { get; set; }
         public string specialInstructions { get; set; }
         public string email { get; set; }
         public int vatTypeId { get; set; }
@@ -368,8 +372,9 @@ namespace ChupacabraServer
         }
 
         /// <summary>
-        /// Pays a verified checkout and makes its orders: points are taken off the card (100 points a pound),
-        /// other payments must have succeeded. Null error and the orders made, or the error.
+        /// Pays a verified checkout and makes its orders: points are taken off the card (100 points a pound), a
+        /// balance payment off its balance, a cost centre charged must be the user's, other payments must have
+        /// succeeded. Null error and the orders made, or the error.
         /// </summary>
         public (List<Order> orders, IResult error) Confirm(User user, string checkoutId, PaymentRequest payment, bool multiple)
         {
@@ -382,6 +387,12 @@ namespace ChupacabraServer
                 if (!TakePoints(user.userId, (double)(due * 100)))
                     return (null, Error(400, "INSUFFICIENT_POINTS", "There are not enough points on the card to pay this order"));
             }
+            else if (payment.paymentMethod == "BALANCE" || payment.paymentMethod == "COSTCENTRE")
+            {
+                var refused = TakeAccountPayment(user, payment, due);
+                if (refused != null)
+                    return (null, refused);
+            }
             else if (due > 0 && !string.Equals(payment.result, "success", StringComparison.OrdinalIgnoreCase))
                 return (null, Error(400, "PAYMENT_NOT_SUCCESSFUL", "The payment did not succeed"));
             checkout.confirmed = true;
@@ -390,6 +401,7 @@ namespace ChupacabraServer
                 order.orderId = ++_lastOrderId;
                 order.token = $"{order.orderId}-{Random.Shared.Next(1000, 9999)}";
                 order.orderTypeInfo = payment.orderTypeInfo;
+                order.costCentreId = payment.paymentMethod == "COSTCENTRE" ? payment.costCentreId : 0;
                 order.orderStatusId = 2;
                 order.orderPayments.Add(new
                 {
@@ -431,9 +443,10 @@ namespace ChupacabraServer
             }
         };
 
+        /// <summary>The category's times, one a day; the service numbers these days from Sunday (1) to Saturday (7).</summary>
         private static IEnumerable<object> TimesOf(MenuCategory category) => category.days.Select(day => new
         {
-            menuCategoryTimeId = category.menuCategoryId * 10 + day, category.menuCategoryId, dayOfWeek = day,
+            menuCategoryTimeId = category.menuCategoryId * 10 + day, category.menuCategoryId, dayOfWeek = day % 7 + 1,
             category.startTime, category.endTime, category.leadTime, maxItems = 0, maxOrders = 0, actionTypeId = 2
         });
 
@@ -488,18 +501,20 @@ namespace ChupacabraServer
                 return Results.Json(store.CategoriesOf(siteId).Where(c => OpenAt(c, DateTime.Today + time)).Select(c => new { groupId = c.menuCategoryId }));
             }));
 
+            // The menu's categories with their pictures and notes, and their times.
+            app.MapGet("/menucategories/{menuId:int}", (HttpContext context, int menuId) => store.WithUser(context, user =>
+            {
+                var menu = store.Seed.menus.FirstOrDefault(m => m.menuId == menuId);
+                return menu == null
+                    ? Store.Error(404, "MENU_NOT_FOUND", "Menu not found")
+                    : Results.Json(menu.menuCategoryIds.Select(id => store.Seed.menuCategories.First(c => c.menuCategoryId == id))
+                        .Select(c => new { c.menuCategoryId, c.description, c.notes, c.imageUrl, available = true, menuCategoryTimes = TimesOf(c) }));
+            }));
+
             app.MapGet("/menucategoriesTimes/{menuCategoryId:int}", (HttpContext context, int menuCategoryId) => store.WithUser(context, user =>
             {
                 var category = store.Seed.menuCategories.FirstOrDefault(c => c.menuCategoryId == menuCategoryId);
                 return category == null ? Store.Error(404, "MENU_CATEGORY_NOT_FOUND", "Menu category not found") : Results.Json(TimesOf(category));
-            }));
-
-            app.MapGet("/products/{productId:int}/nutrition", (HttpContext context, int productId) => store.WithUser(context, user =>
-            {
-                var product = store.Seed.products.FirstOrDefault(p => p.productId == productId);
-                if (product == null)
-                    return Store.Error(404, "PRODUCT_NOT_FOUND", "Product not found");
-                return Results.Json(new[] { new { productId, nutritionId = 1, description = "Calories", low = 0, medium = 0, valuePerPortion = product.calories } });
             }));
 
             // The answer lists the requested time when the site can still take the items then, and is empty when not.

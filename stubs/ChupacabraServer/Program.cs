@@ -34,6 +34,9 @@ namespace ChupacabraServer
             app.MapAddressRoutes(store);
             app.MapConfigurationRoutes(store);
             app.MapOrderingRoutes(store);
+            app.MapFavouriteRoutes(store);
+            app.MapCostCentreRoutes(store);
+            app.MapNutritionRoutes(store);
             app.MapPost("/standin/expireTokens", () =>
             {
                 store.ExpireAccessTokens();
