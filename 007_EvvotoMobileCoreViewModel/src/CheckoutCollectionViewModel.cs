@@ -173,9 +173,8 @@ namespace Evvoto.Mobile.Core.ViewModel
                 SelectingCostCode = false;
             });
 
-            GetCostCodes = ReactiveCommand.CreateFromTask(async () =>
-            {
-            });
+            // The cost centres the user may charge an order to; one is chosen into CostCode.
+            GetCostCodes = ReactiveCommand.CreateFromTask(() => UserCostCodeService.GetUserCostCodes());
 
             // Every change to a non-default SelectedSlot is re-checked against the server when
             // preferred-time collection is off. CheckSlot assigns the same value back, which
@@ -260,6 +259,7 @@ namespace Evvoto.Mobile.Core.ViewModel
             this.CommandExceptionHandler(Select);
             this.CommandExceptionHandler(CheckSlot);
             this.CommandExceptionHandler(ChangeCard);
+            this.CommandExceptionHandler(GetCostCodes);
         }
 
         protected override Task Verify(PaymentType paymentType)

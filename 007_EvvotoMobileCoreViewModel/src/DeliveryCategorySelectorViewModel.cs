@@ -24,6 +24,7 @@ namespace Evvoto.Mobile.Core.ViewModel
         public ReactiveCommand<Unit, Unit> Load { get; }
         public ReactiveCommand<Unit, Unit> GoToMenu { get; }
 
+        [Reactive]
         public System.Collections.ObjectModel.ObservableCollection<MenuCategoryViewModel> DetailedCategories { get; set; }
 
         [Reactive]

@@ -54,9 +54,9 @@ namespace Evvoto.Mobile.Core.ViewModel
             // Load must exist before its IsExecuting stream is bound to Loading below.
             Load = ReactiveCommand.CreateFromTask(LoadExecute);
 
-            Load
+            _isLoading = Load
                 .IsExecuting
-                .ToPropertyEx(this, x => x.Loading);
+                .ToProperty(this, x => x.Loading);
 
             // Every non-null selection, including the automatic first pick after Load, is pushed
             // to the site service at once; a cleared selection is not.
@@ -105,8 +105,8 @@ namespace Evvoto.Mobile.Core.ViewModel
 
 
         /// <summary>
-        /// Weekday ids are compared with the DayOfWeek cast to int, so 0 is Sunday and 6 is
-        /// Saturday.
+        /// Weekday ids are those of the category times, 1 for Sunday to 7 for Saturday: the
+        /// DayOfWeek cast to int, plus one.
         /// </summary>
         private List<DeliveryDateViewModel> ToDeliveryDisplayDates(List<int> dayOfWeek, int advanceMonths)
         {
@@ -129,7 +129,7 @@ namespace Evvoto.Mobile.Core.ViewModel
                     {
                         var thisDate = new DateTime(thisYear, thisMonth, day);
 
-                        if ((int)(thisDate.DayOfWeek) == cday)
+                        if ((int)(thisDate.DayOfWeek) + 1 == cday)
                         {
                             // Only dates more than six days after the current time count; today
                             // being the 1st, the 7th at midnight is not after the 7th at the

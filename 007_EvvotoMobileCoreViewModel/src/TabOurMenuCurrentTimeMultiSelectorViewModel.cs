@@ -339,12 +339,20 @@ namespace Evvoto.Mobile.Core.ViewModel
             _appConfig = Locator.Current.GetService<IAppConfig>();
             _locationService = Locator.Current.GetService<ILocationService>();
 
+            OpeningTimes = new OpeningTimesViewModel(_siteService);
+            MenuCategoryTimes = new MenuCategoryTimesViewModel();
+            Categories = new ObservableCollection<MenuCategoryViewModel>();
+            Products = new ObservableCollection<MenuProductViewModel>();
+            Times = new ObservableCollection<DateTime>();
+
             // Any non-default time triggers Selector, which rebuilds Times only when the chosen
             // time is already in the past.
             this.ObservableForProperty(_ => _.SelectedTime)
                 .Where(time => time.Value != default)
                 .Select(_ => Unit.Default)
                 .InvokeCommand(this, _ => _.Selector);
+
+            ConfigureCategoryProducts = ReactiveCommand.CreateFromTask<MenuCategoryViewModel, Unit>(ConfigureProducts);
 
             // Only a change to null is forwarded, and ConfigureProducts then falls back to the
             // site's first category. Assigning a non-null category here does not reload products.
@@ -506,8 +514,6 @@ namespace Evvoto.Mobile.Core.ViewModel
                 SelectedCategory = null;
 #pragma warning restore 4014
             });
-
-            ConfigureCategoryProducts = ReactiveCommand.CreateFromTask<MenuCategoryViewModel, Unit>(ConfigureProducts);
 
             SelectPreferredTime = ReactiveCommand.CreateFromTask<DateTime, Unit>(async time =>
             {

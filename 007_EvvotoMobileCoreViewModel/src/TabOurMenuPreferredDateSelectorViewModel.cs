@@ -107,7 +107,74 @@ namespace Evvoto.Mobile.Core.ViewModel
 
         public ReactiveCommand<MenuCategoryViewModel, Unit> ConfigureCategoryProducts { get; }
 
+        public TabOurMenuPreferredDateSelectorViewModel(ILocationService locationService = null, ISiteService siteService = null, IBasketService basketService = null)
+        {
+            _locationService = locationService ?? Locator.Current.GetService<ILocationService>();
+            _siteService = siteService ?? Locator.Current.GetService<ISiteService>();
+            _basketService = basketService ?? Locator.Current.GetService<IBasketService>();
+
+            OpeningTimes = new OpeningTimesViewModel(_siteService);
+            MenuCategoryTimes = new MenuCategoryTimesViewModel();
+            Categories = new System.Collections.ObjectModel.ObservableCollection<MenuCategoryViewModel>();
+            Products = new System.Collections.ObjectModel.ObservableCollection<MenuProductViewModel>();
+            Times = new System.Collections.ObjectModel.ObservableCollection<DateTime>();
+
+            LoadSite = ReactiveCommand.CreateFromTask(() => _siteService.GetCurrent());
+            LoadSite.Where(x => x != null).Subscribe(x => SiteName = x.description);
+            LoadLocation = ReactiveCommand.CreateFromTask<int, ApiLocation>(id => _locationService.Get(id));
+            _locationName = LoadLocation.Where(x => x != null).Select(x => x.shortDescription).ToProperty(this, x => x.LocationName);
+            LoadSite.Where(x => x != null).Select(_ => UserService.LocationId).InvokeCommand(LoadLocation);
+            _locationAndSiteName = this.WhenAnyValue(x => x.LocationName, x => x.SiteName, (location, site) => $"{location} - {site}")
+                .ToProperty(this, x => x.LocationAndSiteName);
+
+            // The menu of the delivery date chosen, opening at the category chosen; without a date the delivery
+            // date selector opens.
+            LoadMenu = ReactiveCommand.CreateFromTask(LoadMenuExecute);
+            LoadMenu.IsExecuting.Subscribe(x => Loading = x);
+            LoadMenu.InvokeCommand(LoadSite);
+            Selector = ReactiveCommand.CreateFromTask(() => Navigator.Push<DeliveryDateSelectorViewModel>(false));
+            LoadMenu.Where(_ => SelectedDate == default(DateTime)).InvokeCommand(Selector);
+
+            ConfigureCategoryProducts = ReactiveCommand.CreateFromTask<MenuCategoryViewModel, Unit>(ConfigureProducts);
+            this.WhenAnyValue(x => x.SelectedCategory).Where(x => x != null).InvokeCommand(ConfigureCategoryProducts);
+
+            // A product tapped is handed to the site service, for the date chosen, and opens its detail page.
+            Selected = ReactiveCommand.CreateFromTask(() => Navigator.Push<ProductDetailViewModel>(false));
+            this.WhenAnyValue(x => x.SelectedProduct)
+                .Where(x => x != null)
+                .Do(x =>
+                {
+                    _siteService.SetSelectedProduct(x.CategoryId, x.Id, x.Description, SelectedDate);
+                    SelectedProduct = null;
+                })
+                .Select(_ => Unit.Default)
+                .InvokeCommand(Selected);
+
+            ViewBasket = ReactiveCommand.CreateFromTask(() => Navigator.FromOurMenuToBasket());
+            ViewMyOrders = ReactiveCommand.CreateFromTask(() => Navigator.FromOurMenuToMyOrders());
+            _basketService.Products.Connect().Subscribe(_ => CheckBasket());
+
+            this.CommandExceptionHandler(LoadMenu, ViewMyOrders, Selector, Selected, ViewBasket);
+            this.CommandExceptionHandler(LoadSite);
+            this.CommandExceptionHandler(LoadLocation);
+            this.CommandExceptionHandler(ConfigureCategoryProducts);
+        }
+
         #region Methods
+
+        private async Task LoadMenuExecute()
+        {
+            SelectedDate = _siteService.SelectedDeliveryDate;
+            if (SelectedDate == default(DateTime))
+            {
+                return;
+            }
+
+            Products = new System.Collections.ObjectModel.ObservableCollection<MenuProductViewModel>();
+            await _siteService.GetMenu(SelectedDate);
+            await ConfigureCategories();
+            SelectedCategory = Categories.FirstOrDefault(x => x.Id == _siteService.InitialDeliveryCategory?.menuCategoryId) ?? Categories.FirstOrDefault();
+        }
 
         private async Task ConfigureCategories()
         {
@@ -115,9 +182,8 @@ namespace Evvoto.Mobile.Core.ViewModel
             // categories are left untouched.
             if (SelectedDate == default(DateTime)) return;
 
-            // Converts to a Monday=1 … Sunday=7 numbering because menuCategoryTimes uses that
-            // scheme; DayOfWeek itself has Sunday=0, so passing it directly would mismatch every
-            // Sunday.
+            // Converts to the Sunday=1 … Saturday=7 numbering of menuCategoryTimes; DayOfWeek
+            // itself has Sunday=0, so passing it directly would mismatch every day.
             int dayOfWeek = this.GetDay(SelectedDate.DayOfWeek);
 
             this._currentSiteId = UserService.SiteId;
@@ -239,20 +305,20 @@ namespace Evvoto.Mobile.Core.ViewModel
         }
 
         /// <summary>
-        /// Maps DayOfWeek to 1–7 with Monday first, e.g. Sunday → 7 and Wednesday → 3. The default
+        /// Maps DayOfWeek to 1–7 with Sunday first, e.g. Sunday → 1 and Wednesday → 4. The default
         /// branch returns 0, which matches no category day.
         /// </summary>
         private int GetDay(DayOfWeek day)
         {
             switch (day)
             {
-                case DayOfWeek.Monday: return 1;
-                case DayOfWeek.Tuesday: return 2;
-                case DayOfWeek.Wednesday: return 3;
-                case DayOfWeek.Thursday: return 4;
-                case DayOfWeek.Friday: return 5;
-                case DayOfWeek.Saturday: return 6;
-                case DayOfWeek.Sunday: return 7;
+                case DayOfWeek.Monday: return 2;
+                case DayOfWeek.Tuesday: return 3;
+                case DayOfWeek.Wednesday: return 4;
+                case DayOfWeek.Thursday: return 5;
+                case DayOfWeek.Friday: return 6;
+                case DayOfWeek.Saturday: return 7;
+                case DayOfWeek.Sunday: return 1;
                 default: return 0;
             }
         }

@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reactive;
 using System.Reactive.Disposables;
+using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
 using System.Threading.Tasks;
 using Evvoto.Mobile.Core.Interfaces;
@@ -69,6 +70,49 @@ namespace Evvoto.Mobile.Core.ViewModel {
         public ReactiveCommand<Unit, Unit> Selector { get; }
         public ReactiveCommand<Unit, Unit> Selected { get; }
         public ReactiveCommand<Unit, Unit> ViewBasket { get; }
+
+        public TabOurMenuPreferredOrderDateSelectorViewModel(ILocationService locationService = null, ISiteService siteService = null,
+            IBasketService basketService = null, IUserService userService = null) {
+            _locationService = locationService ?? Locator.Current.GetService<ILocationService>();
+            _siteService     = siteService ?? Locator.Current.GetService<ISiteService>();
+            _basketService   = basketService ?? Locator.Current.GetService<IBasketService>();
+            _userService     = userService ?? Locator.Current.GetService<IUserService>();
+
+            OpeningTimes      = new OpeningTimesViewModel(_siteService);
+            MenuCategoryTimes = new MenuCategoryTimesViewModel();
+            Categories        = new ObservableCollection<MenuCategoryViewModel>();
+            Products          = new ObservableCollection<MenuProductViewModel>();
+            Times             = new ObservableCollection<DateTime>();
+
+            LoadSite     = ReactiveCommand.CreateFromTask(() => _siteService.GetCurrent());
+            LoadLocation = ReactiveCommand.CreateFromTask<int, ApiLocation>(GetLocation);
+            LoadLocation.Where(x => x != null).Select(x => x.shortDescription).ToPropertyEx(this, x => x.LocationName);
+            LoadSite.Where(x => x != null).Select(GetLocationId).InvokeCommand(LoadLocation);
+            this.WhenAnyValue(x => x.LocationName, x => x.SiteName, (location, site) => $"{location} - {site}")
+                .ToPropertyEx(this, x => x.LocationAndSiteName);
+
+            // The menu of the order date chosen, every category's products in one list; without a date the
+            // order date selector opens.
+            LoadMenu = ReactiveCommand.CreateFromTask(LoadMenuContent);
+            LoadMenu.IsExecuting.Subscribe(SetLoading);
+            LoadMenu.InvokeCommand(LoadSite);
+            Selector = ReactiveCommand.CreateFromTask(LoadSelector);
+            LoadMenu.Where(IsMenuDateMissing).InvokeCommand(Selector);
+
+            this.WhenAnyValue(x => x.SelectedCategory).Where(x => x != null).Subscribe(OnCategorySelected).DisposeWith(Disposables);
+
+            // A product tapped is handed to the site service, for the date chosen, and opens its detail page.
+            Selected = ReactiveCommand.CreateFromTask(() => Navigator.Push<ProductDetailViewModel>(false));
+            this.WhenAnyValue(x => x.SelectedProduct).Where(x => x != null).Do(SelectProduct).Select(_ => Unit.Default).InvokeCommand(Selected);
+
+            ViewBasket   = ReactiveCommand.CreateFromTask(GoToBasket);
+            ViewMyOrders = ReactiveCommand.CreateFromTask(() => Navigator.FromOurMenuToMyOrders());
+            _basketService.Products.Connect().Subscribe(OnBasketProductsChanged).DisposeWith(Disposables);
+
+            CommandExceptionHandler(LoadMenu, ViewMyOrders, Selector, Selected, ViewBasket);
+            CommandExceptionHandler(LoadSite);
+            CommandExceptionHandler(LoadLocation);
+        }
 
         Task LoadSelector() => Navigator.Push<OrderDateSelectorViewModel>(false);
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reactive;
+using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Threading.Tasks;
@@ -113,6 +114,65 @@ namespace Evvoto.Mobile.Core.ViewModel
         public string LocationName => locationName?.Value;
 
         public string LocationAndSiteName => locationAndSiteName?.Value;
+
+        public TabOurMenuPreferredTimeViewModel(ILocationService locationService = null, ISiteService siteService = null, IBasketService basketService = null)
+        {
+            _locationService = locationService ?? Locator.Current.GetService<ILocationService>();
+            _siteService = siteService ?? Locator.Current.GetService<ISiteService>();
+            _basketService = basketService ?? Locator.Current.GetService<IBasketService>();
+
+            OpeningTimes = new OpeningTimesViewModel(_siteService);
+            MenuCategoryTimes = new MenuCategoryTimesViewModel();
+            Categories = new ObservableCollection<MenuCategoryViewModel>();
+            Products = new ObservableCollection<MenuProductViewModel>();
+            Times = new ObservableCollection<DateTime>();
+
+            LoadSite = ReactiveCommand.CreateFromTask(() => _siteService.GetCurrent());
+            siteName = LoadSite.Where(x => x != null).Select(x => x.description).ToProperty(this, x => x.SiteName);
+            LoadLocation = ReactiveCommand.CreateFromTask<int, ApiLocation>(DoRequestLocation);
+            locationName = LoadLocation.Where(x => x != null).Select(x => x.shortDescription).ToProperty(this, x => x.LocationName);
+            LoadSite.Where(x => x != null).Select(GetCurrentLocationId).InvokeCommand(LoadLocation);
+            locationAndSiteName = this.WhenAnyValue(x => x.LocationName, x => x.SiteName, (location, site) => $"{location} - {site}")
+                .ToProperty(this, x => x.LocationAndSiteName);
+
+            // The menu tab loads its menu each time it shows: without a site the order stepper opens; the
+            // times are offered once the site has changed; with a preferred time, that time's menu loads.
+            LoadMenu = ReactiveCommand.CreateFromTask(ReloadMenu);
+            LoadMenu.IsExecuting.Subscribe(OnNextLoading);
+            LoadMenu.InvokeCommand(LoadSite);
+            Selector = ReactiveCommand.CreateFromTask(() => Navigator.Push<OrderStepperViewModel>(false));
+            LoadMenu.Where(IsSiteNotSelected).InvokeCommand(Selector);
+            SelectPreferredTime = ReactiveCommand.CreateFromTask<DateTime, Unit>(OnNextSelected);
+            SelectPreferredTime.IsExecuting.Subscribe(OnNextLoading);
+            LoadMenu.Where(OnNextPreferredTimeAvailable).Select(GetPreferredTime).Where(time => time != SelectedTime).InvokeCommand(SelectPreferredTime);
+
+            ConfigureCategoryProducts = ReactiveCommand.CreateFromTask<MenuCategoryViewModel, Unit>(ConfigureProducts);
+            ConfigureCategoryProducts.IsExecuting.Subscribe(OnNextProductsLoading);
+            this.WhenAnyValue(x => x.SelectedCategory).Where(x => x != null).InvokeCommand(ConfigureCategoryProducts);
+
+            // A product tapped is handed to the site service and opens its detail page.
+            Selected = ReactiveCommand.CreateFromTask(() => Navigator.Push<ProductDetailViewModel>(false));
+            this.WhenAnyValue(x => x.SelectedProduct)
+                .Where(x => x != null)
+                .Do(OnNextSelectedProduct)
+                .Select(_ => Unit.Default)
+                .InvokeCommand(Selected);
+
+            ViewBasket = ReactiveCommand.CreateFromTask(RequestMenu);
+            ViewMyOrders = ReactiveCommand.CreateFromTask(() => Navigator.FromOurMenuToMyOrders());
+            ChangeSelectorVisibility = ReactiveCommand.Create(OnNextShowSelector);
+            ShowSelector = ReactiveCommand.Create(OnNextSelector);
+            // A time picked closes the time selector.
+            SelectPreferredTime.Where(_ => ShowTimeSelector).Select(_ => Unit.Default).InvokeCommand(ChangeSelectorVisibility);
+
+            _basketService.Products.Connect().Subscribe(OnNextBasketChanged).DisposeWith(Disposables);
+
+            CommandExceptionHandler(LoadMenu, Selector, Selected, ViewBasket, ViewMyOrders, ChangeSelectorVisibility, ShowSelector);
+            CommandExceptionHandler(LoadSite);
+            CommandExceptionHandler(LoadLocation);
+            CommandExceptionHandler(SelectPreferredTime);
+            CommandExceptionHandler(ConfigureCategoryProducts);
+        }
 
         private async Task ConfigureCategories()
         {

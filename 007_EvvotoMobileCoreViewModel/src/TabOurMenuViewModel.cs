@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reactive;
+using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Collections.ObjectModel;
 using System.Reactive.Threading.Tasks;
@@ -76,6 +77,71 @@ namespace Evvoto.Mobile.Core.ViewModel
         public ReactiveCommand<Unit, Unit> ViewBasket { get; }
 
         private int _currentSiteId { get; set; }
+
+        public TabOurMenuViewModel(ILocationService locationService = null, ISiteService siteService = null, IBasketService basketService = null)
+        {
+            _locationService = locationService ?? Locator.Current.GetService<ILocationService>();
+            _siteService = siteService ?? Locator.Current.GetService<ISiteService>();
+            _basketService = basketService ?? Locator.Current.GetService<IBasketService>();
+
+            Categories = new ObservableCollection<MenuCategoryViewModel>();
+            Products = new ObservableCollection<MenuProductViewModel>();
+
+            LoadSite = ReactiveCommand.CreateFromTask(() => _siteService.GetCurrent());
+            LoadSite.Where(x => x != null).Select(x => x.description).ToPropertyEx(this, x => x.SiteName);
+            LoadLocation = ReactiveCommand.CreateFromTask<int, ApiLocation>(id => _locationService.Get(id));
+            LoadLocation.Where(x => x != null).Select(x => x.shortDescription).ToPropertyEx(this, x => x.LocationName);
+            LoadSite.Where(x => x != null).Select(_ => UserService.LocationId).InvokeCommand(LoadLocation);
+            this.WhenAnyValue(x => x.LocationName, x => x.SiteName, (location, site) => $"{location} - {site}")
+                .ToPropertyEx(this, x => x.LocationAndSiteName);
+
+            // The menu tab loads the site's whole menu (no collection time is chosen) each time it shows, once
+            // the site has changed; without a site and VAT type the order stepper opens.
+            LoadMenu = ReactiveCommand.CreateFromTask(LoadMenuExecute);
+            LoadMenu.IsExecuting.Subscribe(x => Loading = x);
+            LoadMenu.InvokeCommand(LoadSite);
+            Selector = ReactiveCommand.CreateFromTask(() => Navigator.Push<OrderStepperViewModel>(false));
+            LoadMenu.Where(_ => UserService.SiteId < 0 || _basketService.VatType <= 0).InvokeCommand(Selector);
+
+            this.WhenAnyValue(x => x.SelectedCategory)
+                .Where(x => x != null)
+                .Select(x => Observable.FromAsync(() => ConfigureProducts(x)))
+                .Concat()
+                .Subscribe()
+                .DisposeWith(Disposables);
+
+            // A product tapped is handed to the site service and opens its detail page.
+            Selected = ReactiveCommand.CreateFromTask(() => Navigator.Push<ProductDetailViewModel>(false));
+            this.WhenAnyValue(x => x.SelectedProduct)
+                .Where(x => x != null)
+                .Do(x =>
+                {
+                    _siteService.SetSelectedProduct(x.CategoryId, x.Id, x.Description, DateTime.MinValue);
+                    SelectedProduct = null;
+                })
+                .Select(_ => Unit.Default)
+                .InvokeCommand(Selected);
+
+            ViewBasket = ReactiveCommand.CreateFromTask(() => Navigator.FromOurMenuToBasket());
+            ViewMyOrders = ReactiveCommand.CreateFromTask(() => Navigator.FromOurMenuToMyOrders());
+            _basketService.Products.Connect().Subscribe(_ => CheckBasket()).DisposeWith(Disposables);
+
+            CommandExceptionHandler(LoadMenu, ViewMyOrders, Selector, Selected, ViewBasket);
+            CommandExceptionHandler(LoadSite);
+            CommandExceptionHandler(LoadLocation);
+        }
+
+        private async Task LoadMenuExecute()
+        {
+            if (UserService.SiteId <= 0 || _currentSiteId == UserService.SiteId)
+            {
+                return;
+            }
+
+            await _siteService.GetMenu();
+            await _basketService.Load();
+            await ConfigureCategories();
+        }
 
         private async Task ConfigureCategories()
         {

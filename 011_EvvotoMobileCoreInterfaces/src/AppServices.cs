@@ -8,6 +8,8 @@ namespace Evvoto.Mobile.Core.Interfaces
 {
     public interface IAppService
     {
+        Assembly CurrentApp { get; }
+
         void SetCurrentApp(Assembly currentApp);
 
         void SetDataDirectory(string path);

@@ -129,6 +129,10 @@ namespace Evvoto.Mobile.Core.Interfaces
 
         DateTime SelectedMenuDate { get; }
 
+        DateTime SelectedDeliveryDate { get; }
+
+        ApiMenuCategory InitialDeliveryCategory { get; }
+
         int MenuId { get; }
 
         List<DateTime> OrderSlots { get; }
@@ -169,9 +173,16 @@ namespace Evvoto.Mobile.Core.Interfaces
 
     public interface IProductService
     {
+        /// <summary>The allergens and nutrients the site records, once Init has loaded them.</summary>
+        List<Models.Product.AllergenItem> Allergens { get; }
+
+        List<Models.Product.NutritionItem> Nutritions { get; }
+
         Task<List<ApiAllergen>> GetAllergen(int productId);
 
         Task<List<ApiNutrition>> GetNutrition(int productId);
+
+        Task Init();
     }
 
     public interface IOffersService

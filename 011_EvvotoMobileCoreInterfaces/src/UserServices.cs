@@ -115,6 +115,8 @@ namespace Evvoto.Mobile.Core.Interfaces
 
         ApiCostCentreCode SelectedCostCode { get; }
 
+        Task GetUserCostCodes();
+
         void SetSelectedCostCode(ApiCostCentreCode code);
     }
 
