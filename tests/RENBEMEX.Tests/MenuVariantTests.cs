@@ -1,0 +1,300 @@
+using System;
+using System.Linq;
+using System.Reactive;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Windows.Input;
+using Evvoto.Mobile.Builder;
+using Evvoto.Mobile.Core;
+using Evvoto.Mobile.Core.Interfaces;
+using Evvoto.Mobile.Core.ViewModel;
+using Evvoto.Mobile.Core.XamarinForms.Views;
+using ReactiveUI;
+using Splat;
+using StandInDevice;
+using Xamarin.Forms;
+using Xunit;
+
+namespace RENBEMEX.Tests
+{
+    /// <summary>
+    /// A caller app's plain page for a view model the app shows no screen for: lists of the view model's
+    /// collections (each item by one of its texts, a tap selecting it), and the command it runs as it shows.
+    /// </summary>
+    internal class ListPage<TViewModel> : BaseView<TViewModel> where TViewModel : BaseViewModel
+    {
+        public ListPage(string onShow, params (string items, string selected, string text)[] lists)
+        {
+            Title = typeof(TViewModel).Name;
+            var layout = new StackLayout();
+            foreach (var (items, selected, text) in lists)
+            {
+                var list = new CollectionView
+                {
+                    SelectionMode = SelectionMode.Single,
+                    ItemTemplate = new DataTemplate(() =>
+                    {
+                        var label = new Label();
+                        label.SetBinding(Label.TextProperty, text);
+                        return label;
+                    })
+                };
+                list.SetBinding(ItemsView.ItemsSourceProperty, items);
+                if (selected != null)
+                    list.SetBinding(SelectableItemsView.SelectedItemProperty, selected, BindingMode.TwoWay);
+                layout.Children.Add(list);
+            }
+            Content = layout;
+            this.WhenActivated(d => (onShow == null ? null : typeof(TViewModel).GetProperty(onShow)?.GetValue(ViewModel) as ICommand)?.Execute(Unit.Default));
+        }
+
+        public static void Register(Phone phone, string onShow, params (string, string, string)[] lists)
+            => phone.Main.Run(() => Locator.CurrentMutable.Register(() => new ListPage<TViewModel>(onShow, lists), typeof(IViewFor<TViewModel>)));
+    }
+
+    /// <summary>Steps of the library's jobs in the running app, as a caller app takes them.</summary>
+    internal static class Caller
+    {
+        public static T Shown<T>(Phone phone) where T : class
+        {
+            T shown = null;
+            Until(() => (shown = phone.Main.Run(() => phone.VisiblePage.BindingContext) as T) != null, typeof(T).Name);
+            return shown;
+        }
+
+        public static void Until(Func<bool> done, string what)
+        {
+            var deadline = DateTime.UtcNow.AddSeconds(15);
+            while (!done())
+            {
+                Assert.True(DateTime.UtcNow < deadline, what + " did not come");
+                Thread.Sleep(50);
+            }
+        }
+
+        /// <summary>Runs a command on the main thread, as a tap on its button does; returns at once.</summary>
+        public static void Run<TIn, TOut>(Phone phone, ReactiveCommand<TIn, TOut> command, TIn input = default)
+            => phone.Main.Run(() => command.Execute(input).Subscribe(_ => { }, _ => { }));
+
+        public static void Push<TViewModel>(Phone phone) where TViewModel : IViewModel
+            => phone.Main.Run(() => Locator.Current.GetService<INavigationLocalConfiguration>().Push<TViewModel>(false));
+
+        /// <summary>The order stepper's choices: a location, one of its sites, a VAT type.</summary>
+        public static void Step(Phone phone, string location, string site, string vatType)
+        {
+            phone.WaitFor("--- OrderStepper");
+            phone.WaitFor(location);
+            phone.Tap(location);
+            phone.WaitFor(site);
+            phone.Tap(site);
+            phone.WaitFor(vatType);
+            phone.Tap(vatType);
+        }
+
+        /// <summary>The app's menu tab at the site chosen, before a collection time is.</summary>
+        public static void ChooseSite(Phone phone, string location, string site)
+        {
+            phone.Tap("Menu");
+            Step(phone, location, site, "Take away");
+            phone.WaitFor("Select your preferred time");
+        }
+
+        /// <summary>The app's menu tab at the day's last collection time.</summary>
+        public static void OpenMenu(Phone phone, string location, string site)
+        {
+            ChooseSite(phone, location, site);
+            var screen = phone.WaitFor("Select your preferred time");
+            phone.Tap(Regex.Matches(screen, @"^\s*(\d\d:\d\d)\s*$", RegexOptions.Multiline).Last().Groups[1].Value);
+            phone.WaitFor("kcal");
+        }
+    }
+
+    /// <summary>
+    /// The menu sources the builder offers (each a BuildApp call, another menu feature) and the menu screens
+    /// of other apps, run in the running app on the Riverside Kiosk: hot drinks all day, breakfast from 07:00
+    /// to 10:30, a weekend brunch.
+    /// </summary>
+    [Collection("app")]
+    public class MenuVariantTests
+    {
+        private readonly ServerFixture _server;
+
+        public MenuVariantTests(ServerFixture server) => _server = server;
+
+        /// <summary>Today, numbered as the seed's category days are: 1 Monday ... 7 Sunday.</summary>
+        private static int Today => DateTime.Today.DayOfWeek == DayOfWeek.Sunday ? 7 : (int)DateTime.Today.DayOfWeek;
+
+        /// <summary>Opens the category on these days only while the test runs.</summary>
+        private Action OpenOn(string category, params int[] days)
+        {
+            var shown = _server.Store.Seed.menuCategories.Single(c => c.description == category);
+            var before = shown.days;
+            shown.days = days.ToList();
+            return () => shown.days = before;
+        }
+
+        private Phone LoggedIn(params string[] buildAppCalls) => new AppSession(_server, buildAppCalls).LogIn("ana@renbemex.example", "Passw0rd!").Phone;
+
+        [Theory]
+        [InlineData(nameof(BuildApp.UseFullMenuWithHiddenCategoriesByDay), "Porridge", false, "120 kcal")]
+        [InlineData(nameof(BuildApp.UsePreferredTimeCollection), null, true, "120 kcal")]
+        [InlineData(nameof(BuildApp.UseFullMenuWithCategoryTimings), "Porridge", true, "0 kcal")]
+        [InlineData(nameof(BuildApp.UseDayMenuWithHiddenCategoriesByDay), "Porridge", false, "0 kcal")]
+        [InlineData(nameof(BuildApp.UseFullMenuWithNoPreferredTimeSelection), null, false, "0 kcal")]
+        public void EachMenuSourceShowsTheKioskAtLastOrdersItsOwnWay(string buildAppCall, string breakfast, bool brunchShown, string flatWhite)
+        {
+            var restore = OpenOn("Weekend brunch", Enumerable.Range(1, 7).Where(d => d != Today).ToArray());
+            try
+            {
+                var phone = LoggedIn(buildAppCall);
+                Caller.OpenMenu(phone, "Riverside", "Riverside Kiosk");
+
+                var screen = phone.WaitFor("Flat white");
+                Assert.Contains(flatWhite, screen);
+                Assert.Equal(brunchShown, screen.Contains("Weekend brunch"));
+                phone.Tap("Breakfast");
+                if (breakfast != null)
+                {
+                    phone.WaitFor(breakfast);
+                    return;
+                }
+                // Closed at that time: the category's times show instead of its products.
+                var menu = Caller.Shown<TabOurMenuPreferredTimeMultiSelectorViewModel>(phone);
+                Caller.Until(() => phone.Main.Run(() => menu.ShowMenuCategoryInformation), "the breakfast times");
+                Assert.Equal("07:00 - 10:30", phone.Main.Run(() => menu.MenuCategoryTimes.AvailibilityCollectionTimes.Select(t => t.AvailabilityTime).Distinct().Single()));
+                Assert.DoesNotContain("Porridge", phone.Show());
+            }
+            finally
+            {
+                restore();
+            }
+        }
+
+        [Fact]
+        public void TheMenuTabWithoutTimesAsksForTheSiteAndListsItsWholeMenu()
+        {
+            var phone = LoggedIn();
+            ListPage<TabOurMenuViewModel>.Register(phone, "LoadMenu", ("Categories", "SelectedCategory", "Description"), ("Products", "SelectedProduct", "Description"));
+
+            Caller.Push<TabOurMenuViewModel>(phone);
+            Caller.Step(phone, "Riverside", "Riverside Kiosk", "Take away");
+
+            Assert.Contains("Breakfast", phone.WaitFor("Flat white"));
+            phone.Tap("Breakfast");
+            phone.WaitFor("Porridge");
+            phone.Tap("Porridge");
+            phone.WaitFor("Add 1 to basket");
+        }
+
+        [Fact]
+        public void TheCurrentTimeMenuLoadsTheMenuOfNow()
+        {
+            var phone = LoggedIn();
+            Caller.ChooseSite(phone, "Riverside", "Riverside Kiosk");
+            // Shown, it reloads (its ViewMyOrders): the menu at the present time, no time is chosen.
+            ListPage<TabOurMenuCurrentTimeMultiSelectorViewModel>.Register(phone, "ViewMyOrders", ("Categories", "SelectedCategory", "Description"), ("Products", "SelectedProduct", "Description"));
+
+            Caller.Push<TabOurMenuCurrentTimeMultiSelectorViewModel>(phone);
+
+            phone.WaitFor("Breakfast");
+            var menu = Caller.Shown<TabOurMenuCurrentTimeMultiSelectorViewModel>(phone);
+            Assert.InRange(phone.Main.Run(() => menu.SelectedTime), DateTime.Now.AddMinutes(-1), DateTime.Now);
+            Caller.Run(phone, menu.ConfigureCategoryProducts, phone.Main.Run(() => menu.Categories.Single(c => c.Description == "Breakfast")));
+
+            phone.WaitFor("Porridge");
+        }
+
+        [Fact]
+        public void ThePreferredTimeMenuLoadsTheMenuAtTheTimePicked()
+        {
+            var phone = LoggedIn();
+            ListPage<TabOurMenuPreferredTimeViewModel>.Register(phone, "LoadMenu", ("Categories", "SelectedCategory", "Description"), ("Products", "SelectedProduct", "Description"));
+            Caller.Push<TabOurMenuPreferredTimeViewModel>(phone);
+            Caller.Step(phone, "Riverside", "Riverside Kiosk", "Take away");
+            var menu = Caller.Shown<TabOurMenuPreferredTimeViewModel>(phone);
+            Caller.Until(() => phone.Main.Run(() => menu.ShowTimeSelector), "the times");
+
+            var last = phone.Main.Run(() => menu.Times.Last());
+            Caller.Run(phone, menu.SelectPreferredTime, last);
+
+            phone.WaitFor("Flat white");
+            Assert.Equal(last.ToShortTimeString(), phone.Main.Run(() => Locator.Current.GetService<IBasketService>().PreferredTime));
+            Assert.False(phone.Main.Run(() => menu.ShowTimeSelector));
+        }
+
+        [Fact]
+        public void ADeliveryDateAndCategoryOpenTheMenuOfThatWeekday()
+        {
+            // Breakfast is served on another weekday than the one delivered on, the brunch on that one.
+            var restoreBreakfast = OpenOn("Breakfast", Today % 7 + 1);
+            var restoreBrunch = OpenOn("Weekend brunch", Today);
+            try
+            {
+                var phone = LoggedIn(nameof(BuildApp.UseFullMenuWithCategoryTimings));
+                Caller.ChooseSite(phone, "Riverside", "Riverside Kiosk");
+                ListPage<DeliveryDateSelectorViewModel>.Register(phone, "Load", ("DeliveryDates", "SelectedDate", "DisplayDate"));
+                ListPage<DeliveryCategorySelectorViewModel>.Register(phone, "Load", ("DetailedCategories", "SelectedCategory", "Description"));
+                ListPage<TabOurMenuPreferredDateSelectorViewModel>.Register(phone, "LoadMenu", ("Categories", "SelectedCategory", "Description"), ("Products", "SelectedProduct", "Description"));
+                Caller.Push<DeliveryDateSelectorViewModel>(phone);
+
+                // The first date a week ahead or more: the same weekday, next week.
+                var dates = Caller.Shown<DeliveryDateSelectorViewModel>(phone);
+                phone.WaitFor(DateTime.Today.AddDays(7).ToString("dddd, dd MMMM"));
+                Caller.Run(phone, dates.GoToCategorySelection);
+                phone.WaitFor("Breakfast");
+                phone.Tap("Weekend brunch");
+
+                var screen = phone.WaitFor("Eggs royale");
+                Assert.Contains("Hot drinks", screen);
+                Assert.DoesNotContain("Breakfast", screen);
+            }
+            finally
+            {
+                restoreBreakfast();
+                restoreBrunch();
+            }
+        }
+
+        [Fact]
+        public void AnOrderDateOpensTheWholeMenuInOneList()
+        {
+            var phone = LoggedIn();
+            Caller.ChooseSite(phone, "Riverside", "Riverside Kiosk");
+            ListPage<OrderDateSelectorViewModel>.Register(phone, "Load", ("DeliveryDates", "SelectedDate", "DisplayDate"));
+            ListPage<TabOurMenuPreferredOrderDateSelectorViewModel>.Register(phone, "LoadMenu", ("Products", "SelectedProduct", "Description"));
+            Caller.Push<OrderDateSelectorViewModel>(phone);
+            var dates = Caller.Shown<OrderDateSelectorViewModel>(phone);
+            var tomorrow = DateTime.Now.AddDays(1).ToString("dd MMMM yyyy");
+            phone.WaitFor(tomorrow);
+            phone.Tap(tomorrow);
+
+            Caller.Run(phone, dates.GoToMenu);
+
+            Assert.Contains("Flat white", phone.WaitFor("Porridge"));
+            var menu = Caller.Shown<TabOurMenuPreferredOrderDateSelectorViewModel>(phone);
+            Assert.Equal(DateTime.Today.AddDays(1), phone.Main.Run(() => menu.SelectedDate.Date));
+            phone.Tap("Porridge");
+            phone.WaitFor("Add 1 to basket");
+        }
+
+        [Fact]
+        public void UseHardcodedMenuShowsTheShippedMenuBeforeLoggingInAndLeadsToSigningUp()
+        {
+            var phone = new AppSession(_server, nameof(BuildApp.UseHardcodedMenu)).Phone;
+            phone.WaitFor("Get started");
+            phone.Main.Run(() =>
+            {
+                Locator.CurrentMutable.Register(() => new PublicProductDetail(), typeof(IViewFor<PublicProductDetailViewModel>));
+                Application.Current.MainPage.Navigation.PushAsync(new PublicOurMenu(MenuFor.AlviNex));
+            });
+
+            Assert.Contains("£1.40", phone.WaitFor("Espresso Single"));
+            phone.Tap("Pastries");
+            phone.WaitFor("Pain au chocolat");
+            phone.Tap("Pain au chocolat");
+            Assert.Contains("£1.80", phone.WaitFor("Sign up"));
+            phone.Tap("Sign up");
+            phone.WaitFor("--- UserLoginOrSignUp");
+        }
+    }
+}
