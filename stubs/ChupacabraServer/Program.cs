@@ -36,6 +36,9 @@ namespace ChupacabraServer
             app.MapOrderingRoutes(store);
             app.MapEvoucherRoutes(store);
             app.MapTopUpRoutes(store);
+            app.MapFavouriteRoutes(store);
+            app.MapCostCentreRoutes(store);
+            app.MapNutritionRoutes(store);
             app.MapPost("/standin/expireTokens", () =>
             {
                 store.ExpireAccessTokens();
