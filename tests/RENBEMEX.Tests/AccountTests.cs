@@ -1,7 +1,4 @@
 using System;
-using System.Threading;
-using Evvoto.Chupacabra;
-using Evvoto.Chupacabra.Models.Request;
 using EntryValidation = Evvoto.Mobile.Core.EntryValidation;
 using Evvoto.Mobile.Core.ViewModel;
 using StandInDevice;
@@ -21,15 +18,7 @@ namespace RENBEMEX.Tests
         private static string NewEmail() => $"u{Guid.NewGuid():N}@example.test";
 
         /// <summary>A new active user, registered through the backend's /register route.</summary>
-        private string NewUser()
-        {
-            var email = NewEmail();
-            new ChupacabraService().Init(_server.Connection, "18", "2", _server.Url).Register(new RegisterUserRequest
-            {
-                login = email, email = email, password = Password, firstName = "Ivy", lastName = "Moss", cityId = 1, mobilePhone = "07700900002", agreedTerms = true
-            }, CancellationToken.None).Wait();
-            return email;
-        }
+        private string NewUser() => _server.NewUser(NewEmail(), Password, "Ivy", "Moss", mobilePhone: "07700900002", cityId: 1).email;
 
         private static void FillSignUp(Phone phone, string email)
         {
@@ -41,15 +30,6 @@ namespace RENBEMEX.Tests
             phone.Type("Password", Password);
             phone.Type("ConfirmPassword", Password);
             phone.Type("DateOfBirth", "07-03-1990");
-        }
-
-        private static void TryLogIn(Phone phone, string email, string password)
-        {
-            phone.Tap("Log in");
-            phone.WaitFor("Forgot password");
-            phone.Type("Email", email);
-            phone.Type("Password", password);
-            phone.Tap("Log in");
         }
 
         /// <summary>Waits until the screen no longer holds the text (a saved profile hides its Done).</summary>
@@ -71,7 +51,8 @@ namespace RENBEMEX.Tests
         [Fact]
         public void ANewUserSignsUpThenLogsIn()
         {
-            var phone = new AppSession(_server).ToLoginOrSignUp().Phone;
+            var app = new AppSession(_server).ToLoginOrSignUp();
+            var phone = app.Phone;
             var email = NewEmail();
 
             FillSignUp(phone, email);
@@ -79,7 +60,7 @@ namespace RENBEMEX.Tests
             phone.Tap("AcceptTerms");
             phone.Tap("Register");
             phone.WaitFor("Thank you for registering");
-            TryLogIn(phone, email, Password);
+            app.TryLogIn(email, Password);
 
             phone.WaitFor("=== [Home]");
             Assert.Equal(new DateTime(1990, 3, 7), _server.Store.FindUser(email).dateOfBirth);
@@ -104,9 +85,8 @@ namespace RENBEMEX.Tests
         [Fact]
         public void LoginRefusesAWrongPasswordAndOffersAnInactiveUserAnActivationCode()
         {
-            var phone = new AppSession(_server).ToLoginOrSignUp().Phone;
+            var phone = new AppSession(_server).ToLoginOrSignUp().TryLogIn("ana@renbemex.example", "Wrong1234").Phone;
 
-            TryLogIn(phone, "ana@renbemex.example", "Wrong1234");
             phone.WaitFor("Log in failed");
             phone.Tap("OK");
             phone.Type("Email", "new@renbemex.example");
@@ -175,7 +155,7 @@ namespace RENBEMEX.Tests
             phone.Tap("TapBack");
             phone.Tap("Sign out");
 
-            TryLogIn(app.ToLoginOrSignUp().Phone, email, Password);
+            app.ToLoginOrSignUp().TryLogIn(email, Password);
             phone.WaitFor("Log in failed");
             phone.Tap("OK");
             phone.Type("Password", "Newpass456");
@@ -197,7 +177,7 @@ namespace RENBEMEX.Tests
             phone.Tap("DELETE");
             phone.WaitFor("Get started");
 
-            TryLogIn(app.ToLoginOrSignUp().Phone, email, Password);
+            app.ToLoginOrSignUp().TryLogIn(email, Password);
             phone.WaitFor("Account not found");
         }
 

@@ -46,13 +46,19 @@ namespace RENBEMEX.Tests
         /// <summary>Logs in from the start and waits for the home tabs.</summary>
         public AppSession LogIn(string email, string password)
         {
-            ToLoginOrSignUp();
+            ToLoginOrSignUp().TryLogIn(email, password);
+            Phone.WaitFor("=== [Home]");
+            return this;
+        }
+
+        /// <summary>From the login-or-sign-up screen: the login form filled in and sent.</summary>
+        public AppSession TryLogIn(string email, string password)
+        {
             Phone.Tap("Log in");
             Phone.WaitFor("Forgot password");
             Phone.Type("Email", email);
             Phone.Type("Password", password);
             Phone.Tap("Log in");
-            Phone.WaitFor("=== [Home]");
             return this;
         }
 
@@ -61,16 +67,6 @@ namespace RENBEMEX.Tests
             using (var http = new HttpClient())
                 http.PostAsync(Server.Url + "/standin/" + control, null).Result.EnsureSuccessStatusCode();
         }
-    }
-
-    /// <summary>
-    /// A caller app's page for a view model this app shows no screen for: the library's BaseView (its dialogs,
-    /// going back), titled by the view model's name.
-    /// </summary>
-    public class CallerPage<TViewModel> : Evvoto.Mobile.Core.XamarinForms.Views.BaseView<TViewModel>
-        where TViewModel : Evvoto.Mobile.Core.ViewModel.BaseViewModel
-    {
-        public CallerPage() => Title = typeof(TViewModel).Name;
     }
 
     /// <summary>App tests share static state (the Xamarin.Forms application, Splat's locator), so they run one at a time.</summary>

@@ -143,11 +143,7 @@ namespace RENBEMEX.Tests
         [Fact]
         public void LoginWithLocationAndSiteSelectionStartsAtTheFirstLocationAndSite()
         {
-            var email = NewEmail();
-            new Evvoto.Chupacabra.ChupacabraService().Init(_server.Connection, "18", "2", _server.Url).Register(new Evvoto.Chupacabra.Models.Request.RegisterUserRequest
-            {
-                login = email, email = email, password = Password, firstName = "Vee", lastName = "Ant", agreedTerms = true
-            }, CancellationToken.None).Wait();
+            var email = _server.NewUser(NewEmail(), Password).email;
 
             var phone = new AppSession(_server, b => b.LoginWithLocationAndSiteSelection()).LogIn(email, Password).Phone;
 

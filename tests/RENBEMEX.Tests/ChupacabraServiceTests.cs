@@ -1,4 +1,3 @@
-using System;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
@@ -16,8 +15,6 @@ namespace RENBEMEX.Tests
 
         public ChupacabraServiceTests(ServerFixture server) => _server = server;
 
-        private IChupacabraService Client() => new ChupacabraService().Init(_server.Connection, "18", "2", _server.Url);
-
         private static RegisterUserRequest NewUser(string email) => new RegisterUserRequest
         {
             login = email, email = email, password = "S3cret!pw", firstName = "Kim", lastName = "Ode",
@@ -27,7 +24,7 @@ namespace RENBEMEX.Tests
         [Fact]
         public async Task NewUserRegistersLogsInAndReadsItselfBack()
         {
-            var client = Client();
+            var client = _server.Client();
             await client.Register(NewUser("kim@example.test"), CancellationToken.None);
             string saved = null;
             client.Saver = json => saved = json;
@@ -44,7 +41,7 @@ namespace RENBEMEX.Tests
         [Fact]
         public async Task LoginFailuresRaiseTheExceptionsTheirCallersCatch()
         {
-            var client = Client();
+            var client = _server.Client();
             await Assert.ThrowsAsync<ChupacabraUserIdNotFoundOrInvalid>(() => client.GetToken("ana@renbemex.example", "wrong", CancellationToken.None));
             await Assert.ThrowsAsync<ChupacabraUserNotFoundException>(() => client.GetToken("nobody@example.test", "x", CancellationToken.None));
             await Assert.ThrowsAsync<ChupacabraUserNeedActivationException>(() => client.GetToken("new@renbemex.example", "Passw0rd!", CancellationToken.None));
@@ -54,7 +51,7 @@ namespace RENBEMEX.Tests
         [Fact]
         public async Task AnExpiredTokenIsRefreshedThroughTheRewrittenRefreshCall()
         {
-            var client = Client();
+            var client = _server.Client();
             await client.GetToken("ana@renbemex.example", "Passw0rd!", CancellationToken.None);
             string saved = null;
             client.Saver = json => saved = json;

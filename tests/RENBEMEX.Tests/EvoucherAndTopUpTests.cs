@@ -6,15 +6,12 @@ using System.Reactive.Threading.Tasks;
 using System.Threading;
 using System.Threading.Tasks;
 using ChupacabraServer;
-using Evvoto.Chupacabra;
-using Evvoto.Chupacabra.Models.Request;
 using Evvoto.Mobile.Core.Interfaces;
 using Evvoto.Mobile.Core.Models;
 using Evvoto.Mobile.Core.Models.Api;
 using Evvoto.Mobile.Core.Services;
 using Evvoto.Mobile.Core.ViewModel;
 using Evvoto.Mobile.Core.ViewModel.Payments;
-using Evvoto.Mobile.Core.XamarinForms.Views;
 using Evvoto.Mobile.JudoPay;
 using JudoDotNetXamarin;
 using JudoPayDotNet.Enums;
@@ -67,35 +64,6 @@ namespace RENBEMEX.Tests
                     Locator.CurrentMutable.Register(() => Activator.CreateInstance(page), typeof(IViewFor<>).MakeGenericType(viewModel));
                 }
             }).LogIn(user.email, "Passw0rd!");
-        }
-
-        private User NewUser(string name)
-        {
-            var email = $"{name}-{Guid.NewGuid():N}@renbemex.example";
-            new ChupacabraService().Init(_server.Connection, "18", "2", _server.Url)
-                .Register(new RegisterUserRequest { login = email, email = email, password = "Passw0rd!", firstName = name, lastName = "Tester", agreedTerms = true }, CancellationToken.None)
-                .Wait();
-            return _server.Store.Users.Single(u => u.email == email);
-        }
-
-        /// <summary>A card the user registered with the card payment service and saved, the default.</summary>
-        private void SavedCard(User user, string lastDigits)
-        {
-            var store = _server.Store;
-            lock (store.Lock)
-            {
-                var receipt = new JudoReceipt
-                {
-                    receiptId = 8200000000 + store.Seed.judo.receipts.Count, registration = true, yourConsumerReference = "consumer-" + user.userId,
-                    consumerToken = "token-" + user.userId, cardToken = Guid.NewGuid().ToString("N"), cardLastfour = lastDigits, cardType = 1
-                };
-                store.Seed.judo.receipts.Add(receipt);
-                store.Seed.userCards.Add(new UserCard
-                {
-                    cardId = store.NextId(store.Seed.userCards, c => c.cardId), userId = user.userId, cardToken = receipt.cardToken, lastDigits = lastDigits,
-                    cardType = "Visa", isDefault = true, consumerReference = receipt.yourConsumerReference, consumerToken = receipt.consumerToken, receiptId = receipt.receiptId
-                });
-            }
         }
 
         /// <summary>An e-voucher of the first kind on sale, bought and paid earlier: its card holds all its tickets.</summary>
@@ -169,7 +137,7 @@ namespace RENBEMEX.Tests
         [Fact]
         public void AnEvoucherIsBoughtWithAnEvoucherCardOnTheCardPaymentPage()
         {
-            var user = NewUser("buyer");
+            var user = _server.NewUser();
             var app = CallerApp(user);
             var hub = Open(app, () => new EvoucherPurchaseAndReedemViewModel());
             Run(app, hub.Load);
@@ -220,7 +188,7 @@ namespace RENBEMEX.Tests
         [Fact]
         public void TheBuyersTicketShowsItsQrCodeAndTheTripsList()
         {
-            var user = NewUser("traveller");
+            var user = _server.NewUser();
             var app = CallerApp(user);
             var card = PaidVoucher(user);
             var hub = Open(app, () => new EvoucherPurchaseAndReedemViewModel());
@@ -255,8 +223,8 @@ namespace RENBEMEX.Tests
         [Fact]
         public void StaffScanAVouchersCodeAndItsTicketIsTakenOffTheCard()
         {
-            var card = PaidVoucher(NewUser("buyer"));
-            var app = CallerApp(NewUser("staff"));
+            var card = PaidVoucher(_server.NewUser());
+            var app = CallerApp(_server.NewUser());
             var permissions = Open(app, () => new EvoucherPermissionsViewModel());
             Run(app, permissions.Load);
             var load = Shown<EvoucherEmailInitialLoadViewModel>(app);
@@ -282,8 +250,8 @@ namespace RENBEMEX.Tests
         [Fact]
         public void AnExpiredQrCodeAndAnotherScanOfTheCardWithinTwoMinutesAreRefused()
         {
-            var card = PaidVoucher(NewUser("buyer"));
-            var app = CallerApp(NewUser("staff"));
+            var card = PaidVoucher(_server.NewUser());
+            var app = CallerApp(_server.NewUser());
             var intermediate = Open(app, () => new EvoucherIntermediateLoadViewModel());
             Run(app, intermediate.Load);
             var admin = Shown<EvoucherAdminViewModel>(app);
@@ -308,8 +276,8 @@ namespace RENBEMEX.Tests
         [Fact]
         public void TheCardIsToppedUpWithAnAmountPaidOnTheCardPaymentPage()
         {
-            var user = NewUser("topper");
-            SavedCard(user, "4444");
+            var user = _server.NewUser();
+            _server.SavedCard(user, "4444");
             var app = CallerApp(user);
             Until(() => _server.Store.Seed.cards.Any(c => c.userId == user.userId));
             var loyaltyCard = _server.Store.Seed.cards.Single(c => c.userId == user.userId);
@@ -338,8 +306,8 @@ namespace RENBEMEX.Tests
         [Fact]
         public void ATopUpTheCardServiceDeclinesAddsNothingToTheCard()
         {
-            var user = NewUser("declined");
-            SavedCard(user, "4444");
+            var user = _server.NewUser();
+            _server.SavedCard(user, "4444");
             var app = CallerApp(user);
             Until(() => _server.Store.Seed.cards.Any(c => c.userId == user.userId));
             var loyaltyCard = _server.Store.Seed.cards.Single(c => c.userId == user.userId);
@@ -361,8 +329,8 @@ namespace RENBEMEX.Tests
         [Fact]
         public void TheTopUpAmountStaysWithinTheConfiguredLimits()
         {
-            var user = NewUser("limits");
-            SavedCard(user, "4444");
+            var user = _server.NewUser();
+            _server.SavedCard(user, "4444");
             var app = CallerApp(user);
             var topUp = Open(app, () => new LoyaltyUserTopUpViewModel());
             Run(app, topUp.Load);
@@ -387,7 +355,7 @@ namespace RENBEMEX.Tests
         [Fact]
         public void TheNativeCardPagesRegisterACardThenPayAnOrderAndATopUpWithIt()
         {
-            var user = NewUser("native");
+            var user = _server.NewUser();
             var app = CallerApp(user);
             var store = _server.Store;
             var registration = new JudoReceipt { receiptId = 8300000000 + store.Seed.judo.receipts.Count, registration = true, cardToken = Guid.NewGuid().ToString("N"), cardLastfour = "4444", cardType = 1 };

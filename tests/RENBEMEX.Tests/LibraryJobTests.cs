@@ -1,14 +1,10 @@
-using System;
 using System.Linq;
 using System.Reactive.Linq;
 using System.Threading;
 using System.Windows.Input;
-using Evvoto.Chupacabra;
 using Evvoto.Chupacabra.Models.Request;
 using Evvoto.Mobile.Core.Interfaces;
 using Evvoto.Mobile.Core.ViewModel;
-using Evvoto.Mobile.Core.XamarinForms.Views;
-using ReactiveUI;
 using Splat;
 using StandInDevice;
 using Xunit;
@@ -27,70 +23,35 @@ namespace RENBEMEX.Tests
 
         public LibraryJobTests(ServerFixture server) => _server = server;
 
-        private static void HasPage<TViewModel>(Phone phone) where TViewModel : BaseViewModel
-            => phone.Main.Run(() => Locator.CurrentMutable.Register(() => new CallerPage<TViewModel>(), typeof(IViewFor<TViewModel>)));
-
-        private string NewUser()
-        {
-            var email = $"lib-{Guid.NewGuid():N}@renbemex.example";
-            new ChupacabraService().Init(_server.Connection, "18", "2", _server.Url).Register(new RegisterUserRequest
-            {
-                login = email, email = email, password = Password, firstName = "Lib", lastName = "Ray", agreedTerms = true
-            }, CancellationToken.None).Wait();
-            return email;
-        }
-
-        /// <summary>The view model of the page on top, once it is one of that type and not the one left.</summary>
-        private static T Shown<T>(Phone phone, T left = null) where T : class
-        {
-            T shown = null;
-            Until(() => (shown = phone.Main.Run(() => phone.VisiblePage.BindingContext) as T) != null && shown != left, typeof(T).Name);
-            return shown;
-        }
-
-        private static void Until(Func<bool> done, string what)
-        {
-            var deadline = DateTime.UtcNow.AddSeconds(15);
-            while (!done())
-            {
-                Assert.True(DateTime.UtcNow < deadline, what + " did not come");
-                Thread.Sleep(50);
-            }
-        }
-
-        /// <summary>Runs a command on the main thread, as a tap on its button does; returns at once.</summary>
-        private static void Run<TIn, TOut>(Phone phone, ReactiveCommand<TIn, TOut> command, TIn input = default)
-            => phone.Main.Run(() => command.Execute(input).Subscribe(_ => { }, _ => { }));
-
         private static UserAddressesViewModel LoadedAddresses(Phone phone, UserAddressesViewModel left, int count)
         {
-            var list = Shown(phone, left);
-            Run(phone, list.Load);
-            Until(() => phone.Main.Run(() => list.AddressData.Count == count && !list.LoadingAddresses), $"{count} addresses");
+            var list = Caller.Shown(phone, left);
+            Caller.Run(phone, list.Load);
+            Caller.Until(() => phone.Main.Run(() => list.AddressData.Count == count && !list.LoadingAddresses), $"{count} addresses");
             return list;
         }
 
         private Phone OpenAddresses(string email)
         {
             var phone = new AppSession(_server).LogIn(email, Password).Phone;
-            HasPage<UserAddressesViewModel>(phone);
-            HasPage<UserAddAddressViewModel>(phone);
-            HasPage<UserUpdateAddressViewModel>(phone);
+            CallerPage<UserAddressesViewModel>.Register(phone);
+            CallerPage<UserAddAddressViewModel>.Register(phone);
+            CallerPage<UserUpdateAddressViewModel>.Register(phone);
             phone.Tap("UserTap");
             phone.WaitFor("My account");
-            Run(phone, Shown<UserOptionsViewModel>(phone).Address);
+            Caller.Run(phone, Caller.Shown<UserOptionsViewModel>(phone).Address);
             return phone;
         }
 
         [Fact]
         public void AnAddressIsSavedOnceCompleteAndThenChanged()
         {
-            var email = NewUser();
+            var email = _server.NewUser(password: Password).email;
             var phone = OpenAddresses(email);
             var empty = LoadedAddresses(phone, null, 0);
 
-            Run(phone, empty.AddAddress);
-            var form = Shown<UserAddAddressViewModel>(phone);
+            Caller.Run(phone, empty.AddAddress);
+            var form = Caller.Shown<UserAddAddressViewModel>(phone);
             var canSave = phone.Main.Run(() =>
             {
                 form.Name.Text = "Home";
@@ -104,17 +65,17 @@ namespace RENBEMEX.Tests
                 return (shortPostcode, ((ICommand)form.AddAddress).CanExecute(null));
             });
             Assert.Equal((false, true), canSave);
-            Run(phone, form.AddAddress);
+            Caller.Run(phone, form.AddAddress);
 
             var list = LoadedAddresses(phone, empty, 1);
             var saved = _server.Store.Seed.addresses.Single(a => a.userId == _server.Store.FindUser(email).userId);
             Assert.True(saved.isDefault);
             Assert.Equal("LS1 4AP", saved.postcode);
-            Run(phone, list.Update, phone.Main.Run(() => list.AddressData[0]));
-            var change = Shown<UserUpdateAddressViewModel>(phone);
+            Caller.Run(phone, list.Update, phone.Main.Run(() => list.AddressData[0]));
+            var change = Caller.Shown<UserUpdateAddressViewModel>(phone);
             Assert.Equal("Leeds", phone.Main.Run(() => change.City.Text));
             phone.Main.Run(() => change.City.Text = "York");
-            Run(phone, change.UpdateAddress);
+            Caller.Run(phone, change.UpdateAddress);
 
             var changed = LoadedAddresses(phone, list, 1);
             Assert.Equal("York", phone.Main.Run(() => changed.AddressData[0].City));
@@ -124,8 +85,8 @@ namespace RENBEMEX.Tests
         [Fact]
         public void AnotherAddressBecomesTheDefaultAndADeletedOneLeaves()
         {
-            var email = NewUser();
-            var api = new ChupacabraService().Init(_server.Connection, "18", "2", _server.Url);
+            var email = _server.NewUser(password: Password).email;
+            var api = _server.Client();
             api.GetToken(email, Password, CancellationToken.None).Wait();
             api.AddUserAddress(new[] { "Home", "Work" }.Select(name => new PostAddUserAddress
             {
@@ -134,13 +95,13 @@ namespace RENBEMEX.Tests
             var phone = OpenAddresses(email);
             var list = LoadedAddresses(phone, null, 2);
 
-            Run(phone, list.SetDefault, phone.Main.Run(() => list.AddressData.Single(a => a.Name == "Work")));
+            Caller.Run(phone, list.SetDefault, phone.Main.Run(() => list.AddressData.Single(a => a.Name == "Work")));
             phone.WaitFor("Do you want to set this address as your default address?");
             phone.Tap("Yes");
             var afterDefault = LoadedAddresses(phone, list, 2);
             Assert.Equal("Work", phone.Main.Run(() => afterDefault.AddressData.Single(a => a.IsDefault).Name));
 
-            Run(phone, afterDefault.Delete, phone.Main.Run(() => afterDefault.AddressData.Single(a => a.Name == "Home")));
+            Caller.Run(phone, afterDefault.Delete, phone.Main.Run(() => afterDefault.AddressData.Single(a => a.Name == "Home")));
             phone.WaitFor("Do you want to delete this address from your account?");
             phone.Tap("Yes");
             var afterDelete = LoadedAddresses(phone, afterDefault, 1);
@@ -150,27 +111,27 @@ namespace RENBEMEX.Tests
         [Fact]
         public void TheLocationAndSiteSelectorKeepsTheSiteChosenOfTheLocationChosen()
         {
-            var phone = new AppSession(_server).LogIn(NewUser(), Password).Phone;
-            HasPage<LocationAndSiteSelectorViewModel>(phone);
-            phone.Main.Run(() => Locator.Current.GetService<INavigationLocalConfiguration>().Push<LocationAndSiteSelectorViewModel>());
-            var selector = Shown<LocationAndSiteSelectorViewModel>(phone);
-            Run(phone, selector.LoadLocations);
-            Until(() => phone.Main.Run(() => selector.Locations.Count) == 2, "the locations");
+            var phone = new AppSession(_server).LogIn(_server.NewUser(password: Password).email, Password).Phone;
+            CallerPage<LocationAndSiteSelectorViewModel>.Register(phone);
+            Caller.Push<LocationAndSiteSelectorViewModel>(phone, modal: true);
+            var selector = Caller.Shown<LocationAndSiteSelectorViewModel>(phone);
+            Caller.Run(phone, selector.LoadLocations);
+            Caller.Until(() => phone.Main.Run(() => selector.Locations.Count) == 2, "the locations");
             var cityCentre = phone.Main.Run(() => selector.Locations.Single(l => l.shortDescription == "City Centre"));
 
             void ChooseCityCentre()
             {
-                Run(phone, selector.SelectLocation, cityCentre);
-                Until(() => phone.Main.Run(() => selector.Sites.Select(s => s.description).SingleOrDefault()) == "City Kitchen", "its site");
+                Caller.Run(phone, selector.SelectLocation, cityCentre);
+                Caller.Until(() => phone.Main.Run(() => selector.Sites.Select(s => s.description).SingleOrDefault()) == "City Kitchen", "its site");
             }
 
             // Back from the site step goes back to the location step.
             ChooseCityCentre();
-            Run(phone, selector.Back);
+            Caller.Run(phone, selector.Back);
             Assert.Equal(SelectionStatus.SelectingLocation, phone.Main.Run(() => selector.Status));
-            Until(() => phone.Main.Run(() => selector.Sites.Count) == 0, "no sites");
+            Caller.Until(() => phone.Main.Run(() => selector.Sites.Count) == 0, "no sites");
             ChooseCityCentre();
-            Run(phone, selector.SelectSite, phone.Main.Run(() => selector.Sites.Single()));
+            Caller.Run(phone, selector.SelectSite, phone.Main.Run(() => selector.Sites.Single()));
 
             phone.WaitFor("--- TabLoyalty");
             phone.WaitFor("City Centre");
@@ -200,8 +161,8 @@ namespace RENBEMEX.Tests
 
             var update = phone.Main.Run(() => new StartForceUpdateViewModel());
             Assert.Equal("Update now", update.UpdateButtonText);
-            Run(phone, update.UpdateNavigation);
-            Until(() => Xamarin.Essentials.Launcher.LastOpened?.ToString() == "https://play.google.com/store/apps", "the store");
+            Caller.Run(phone, update.UpdateNavigation);
+            Caller.Until(() => Xamarin.Essentials.Launcher.LastOpened?.ToString() == "https://play.google.com/store/apps", "the store");
         }
     }
 }

@@ -29,11 +29,7 @@ namespace RENBEMEX.Tests
 
         private Phone NewCustomer(string domain, double balance = 0)
         {
-            var email = $"job-{Guid.NewGuid():N}@{domain}";
-            new ChupacabraService().Init(_server.Connection, "18", "2", _server.Url).Register(new RegisterUserRequest
-            {
-                login = email, email = email, password = Password, firstName = "Jo", lastName = "Bell", agreedTerms = true
-            }, CancellationToken.None).Wait();
+            var email = _server.NewUser($"job-{Guid.NewGuid():N}@{domain}", Password).email;
             var app = new AppSession(_server);
             app.Standin($"cardBalance?email={email}&amount={balance}");
             return app.LogIn(email, Password).Phone;
@@ -45,14 +41,7 @@ namespace RENBEMEX.Tests
         private static CheckoutCollectionViewModel CroissantCheckout(Phone phone)
         {
             Caller.OpenMenu(phone, "Riverside", "Riverside Cafe");
-            phone.Tap("Bakery");
-            phone.WaitFor("Croissant");
-            phone.Tap("Croissant");
-            phone.WaitFor("Add 1 to basket");
-            phone.Tap("Add 1 to basket");
-            phone.WaitFor("View basket");
-            phone.Tap("TapViewBasket");
-            phone.WaitFor("pts");
+            Caller.AddToBasket(phone, "Bakery", "Croissant");
             phone.Tap("Collection");
             phone.WaitFor("Riverside Cafe");
             return Caller.Shown<CheckoutCollectionViewModel>(phone);
@@ -118,7 +107,7 @@ namespace RENBEMEX.Tests
         public void AProductsNutritionAndAllergensShowOnItsPage()
         {
             var phone = NewCustomer("nutrition.test");
-            ListPage<ProductDetailNutritionViewModel>.Register(phone, null, ("Nutrition.Contains", null, "Description"));
+            CallerPage<ProductDetailNutritionViewModel>.Register(phone, null, ("Nutrition.Contains", null, "Description"));
             Caller.OpenMenu(phone, "Riverside", "Riverside Cafe");
             phone.Tap("Flat white");
             phone.WaitFor("Add 1 to basket");
@@ -147,11 +136,9 @@ namespace RENBEMEX.Tests
         [Fact]
         public async Task TooLittleBalanceAndAnotherCompanysCostCentreAreRefused()
         {
-            var client = new ChupacabraService().Init(_server.Connection, "18", "2", _server.Url);
-            const string email = "buyer@acme.example";
-            await client.Register(new RegisterUserRequest { login = email, email = email, password = "S3cret!pw", agreedTerms = true }, CancellationToken.None);
-            await client.GetToken(email, "S3cret!pw", CancellationToken.None);
-            var user = _server.Store.FindUser(email).userId;
+            var user = _server.NewUser("buyer@acme.example", "S3cret!pw").userId;
+            var client = _server.Client();
+            await client.GetToken("buyer@acme.example", "S3cret!pw", CancellationToken.None);
             _server.Store.SetCardPoints(user, 0);
             _server.Store.Seed.cards.Single(c => c.userId == user).amount = 1;
             var croissant = new ApiOrderCheckoutPost

@@ -1,9 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
-using Evvoto.Chupacabra;
-using Evvoto.Chupacabra.Models.Request;
 using Xunit;
 
 namespace RENBEMEX.Tests
@@ -15,26 +12,15 @@ namespace RENBEMEX.Tests
 
         public LoyaltyTests(ServerFixture server) => _server = server;
 
-        /// <summary>A new user of the test's own, registered through the backend's /register; no card yet.</summary>
-        private string NewUser()
-        {
-            var email = $"loyal-{Guid.NewGuid():N}@renbemex.example";
-            new ChupacabraService().Init(_server.Connection, "18", "2", _server.Url)
-                .Register(new RegisterUserRequest { login = email, email = email, password = "Passw0rd!", firstName = "Lou", lastName = "Yal", agreedTerms = true }, CancellationToken.None)
-                .Wait();
-            return email;
-        }
-
         [Fact]
         public void AFirstLoginGivesTheUserACardWithTheWelcomeBonus()
         {
-            var email = NewUser();
+            var user = _server.NewUser();
 
-            var app = new AppSession(_server).LogIn(email, "Passw0rd!");
+            var app = new AppSession(_server).LogIn(user.email, "Passw0rd!");
 
             var screen = app.Phone.WaitFor("50 points");
             Assert.Contains("or £0.50", screen);
-            var user = _server.Store.Users.Single(u => u.email == email);
             Assert.Single(_server.Store.Seed.cards, c => c.userId == user.userId);
         }
 
@@ -73,7 +59,7 @@ namespace RENBEMEX.Tests
         [Fact]
         public void TheOffersTabShowsTheOffersAndTheCardsProgress()
         {
-            var app = new AppSession(_server).LogIn(NewUser(), "Passw0rd!");
+            var app = new AppSession(_server).LogIn(_server.NewUser().email, "Passw0rd!");
             app.Phone.WaitFor("50 points");
 
             app.Phone.Tap("Offers");
@@ -141,11 +127,7 @@ namespace RENBEMEX.Tests
                 app.Phone.Tap("TapPolicy");
                 app.Phone.Back();
                 app.Phone.WaitFor("UserLoginOrSignUp");
-                app.Phone.Tap("Log in");
-                app.Phone.WaitFor("Forgot password");
-                app.Phone.Type("Email", "ana@renbemex.example");
-                app.Phone.Type("Password", "Passw0rd!");
-                app.Phone.Tap("Log in");
+                app.TryLogIn("ana@renbemex.example", "Passw0rd!");
                 app.Phone.WaitFor("=== [Home]");
                 app.Phone.Tap("Services");
                 app.Phone.WaitFor("Get in touch with us");

@@ -1,9 +1,5 @@
 using System;
 using System.Linq;
-using System.Reactive;
-using System.Text.RegularExpressions;
-using System.Threading;
-using System.Windows.Input;
 using Evvoto.Mobile.Builder;
 using Evvoto.Mobile.Core;
 using Evvoto.Mobile.Core.Interfaces;
@@ -17,98 +13,6 @@ using Xunit;
 
 namespace RENBEMEX.Tests
 {
-    /// <summary>
-    /// A caller app's plain page for a view model the app shows no screen for: lists of the view model's
-    /// collections (each item by one of its texts, a tap selecting it), and the command it runs as it shows.
-    /// </summary>
-    internal class ListPage<TViewModel> : BaseView<TViewModel> where TViewModel : BaseViewModel
-    {
-        public ListPage(string onShow, params (string items, string selected, string text)[] lists)
-        {
-            Title = typeof(TViewModel).Name;
-            var layout = new StackLayout();
-            foreach (var (items, selected, text) in lists)
-            {
-                var list = new CollectionView
-                {
-                    SelectionMode = SelectionMode.Single,
-                    ItemTemplate = new DataTemplate(() =>
-                    {
-                        var label = new Label();
-                        label.SetBinding(Label.TextProperty, text);
-                        return label;
-                    })
-                };
-                list.SetBinding(ItemsView.ItemsSourceProperty, items);
-                if (selected != null)
-                    list.SetBinding(SelectableItemsView.SelectedItemProperty, selected, BindingMode.TwoWay);
-                layout.Children.Add(list);
-            }
-            Content = layout;
-            this.WhenActivated(d => (onShow == null ? null : typeof(TViewModel).GetProperty(onShow)?.GetValue(ViewModel) as ICommand)?.Execute(Unit.Default));
-        }
-
-        public static void Register(Phone phone, string onShow, params (string, string, string)[] lists)
-            => phone.Main.Run(() => Locator.CurrentMutable.Register(() => new ListPage<TViewModel>(onShow, lists), typeof(IViewFor<TViewModel>)));
-    }
-
-    /// <summary>Steps of the library's jobs in the running app, as a caller app takes them.</summary>
-    internal static class Caller
-    {
-        public static T Shown<T>(Phone phone) where T : class
-        {
-            T shown = null;
-            Until(() => (shown = phone.Main.Run(() => phone.VisiblePage.BindingContext) as T) != null, typeof(T).Name);
-            return shown;
-        }
-
-        public static void Until(Func<bool> done, string what)
-        {
-            var deadline = DateTime.UtcNow.AddSeconds(15);
-            while (!done())
-            {
-                Assert.True(DateTime.UtcNow < deadline, what + " did not come");
-                Thread.Sleep(50);
-            }
-        }
-
-        /// <summary>Runs a command on the main thread, as a tap on its button does; returns at once.</summary>
-        public static void Run<TIn, TOut>(Phone phone, ReactiveCommand<TIn, TOut> command, TIn input = default)
-            => phone.Main.Run(() => command.Execute(input).Subscribe(_ => { }, _ => { }));
-
-        public static void Push<TViewModel>(Phone phone) where TViewModel : IViewModel
-            => phone.Main.Run(() => Locator.Current.GetService<INavigationLocalConfiguration>().Push<TViewModel>(false));
-
-        /// <summary>The order stepper's choices: a location, one of its sites, a VAT type.</summary>
-        public static void Step(Phone phone, string location, string site, string vatType)
-        {
-            phone.WaitFor("--- OrderStepper");
-            phone.WaitFor(location);
-            phone.Tap(location);
-            phone.WaitFor(site);
-            phone.Tap(site);
-            phone.WaitFor(vatType);
-            phone.Tap(vatType);
-        }
-
-        /// <summary>The app's menu tab at the site chosen, before a collection time is.</summary>
-        public static void ChooseSite(Phone phone, string location, string site)
-        {
-            phone.Tap("Menu");
-            Step(phone, location, site, "Take away");
-            phone.WaitFor("Select your preferred time");
-        }
-
-        /// <summary>The app's menu tab at the day's last collection time.</summary>
-        public static void OpenMenu(Phone phone, string location, string site)
-        {
-            ChooseSite(phone, location, site);
-            var screen = phone.WaitFor("Select your preferred time");
-            phone.Tap(Regex.Matches(screen, @"^\s*(\d\d:\d\d)\s*$", RegexOptions.Multiline).Last().Groups[1].Value);
-            phone.WaitFor("kcal");
-        }
-    }
-
     /// <summary>
     /// The menu sources the builder offers (each a BuildApp call, another menu feature) and the menu screens
     /// of other apps, run in the running app on the Riverside Kiosk: hot drinks all day, breakfast from 07:00
@@ -174,7 +78,7 @@ namespace RENBEMEX.Tests
         public void TheMenuTabWithoutTimesAsksForTheSiteAndListsItsWholeMenu()
         {
             var phone = LoggedIn();
-            ListPage<TabOurMenuViewModel>.Register(phone, "LoadMenu", ("Categories", "SelectedCategory", "Description"), ("Products", "SelectedProduct", "Description"));
+            CallerPage<TabOurMenuViewModel>.Register(phone, "LoadMenu", ("Categories", "SelectedCategory", "Description"), ("Products", "SelectedProduct", "Description"));
 
             Caller.Push<TabOurMenuViewModel>(phone);
             Caller.Step(phone, "Riverside", "Riverside Kiosk", "Take away");
@@ -192,7 +96,7 @@ namespace RENBEMEX.Tests
             var phone = LoggedIn();
             Caller.ChooseSite(phone, "Riverside", "Riverside Kiosk");
             // Shown, it reloads (its ViewMyOrders): the menu at the present time, no time is chosen.
-            ListPage<TabOurMenuCurrentTimeMultiSelectorViewModel>.Register(phone, "ViewMyOrders", ("Categories", "SelectedCategory", "Description"), ("Products", "SelectedProduct", "Description"));
+            CallerPage<TabOurMenuCurrentTimeMultiSelectorViewModel>.Register(phone, "ViewMyOrders", ("Categories", "SelectedCategory", "Description"), ("Products", "SelectedProduct", "Description"));
 
             Caller.Push<TabOurMenuCurrentTimeMultiSelectorViewModel>(phone);
 
@@ -208,7 +112,7 @@ namespace RENBEMEX.Tests
         public void ThePreferredTimeMenuLoadsTheMenuAtTheTimePicked()
         {
             var phone = LoggedIn();
-            ListPage<TabOurMenuPreferredTimeViewModel>.Register(phone, "LoadMenu", ("Categories", "SelectedCategory", "Description"), ("Products", "SelectedProduct", "Description"));
+            CallerPage<TabOurMenuPreferredTimeViewModel>.Register(phone, "LoadMenu", ("Categories", "SelectedCategory", "Description"), ("Products", "SelectedProduct", "Description"));
             Caller.Push<TabOurMenuPreferredTimeViewModel>(phone);
             Caller.Step(phone, "Riverside", "Riverside Kiosk", "Take away");
             var menu = Caller.Shown<TabOurMenuPreferredTimeViewModel>(phone);
@@ -232,9 +136,9 @@ namespace RENBEMEX.Tests
             {
                 var phone = LoggedIn(nameof(BuildApp.UseFullMenuWithCategoryTimings));
                 Caller.ChooseSite(phone, "Riverside", "Riverside Kiosk");
-                ListPage<DeliveryDateSelectorViewModel>.Register(phone, "Load", ("DeliveryDates", "SelectedDate", "DisplayDate"));
-                ListPage<DeliveryCategorySelectorViewModel>.Register(phone, "Load", ("DetailedCategories", "SelectedCategory", "Description"));
-                ListPage<TabOurMenuPreferredDateSelectorViewModel>.Register(phone, "LoadMenu", ("Categories", "SelectedCategory", "Description"), ("Products", "SelectedProduct", "Description"));
+                CallerPage<DeliveryDateSelectorViewModel>.Register(phone, "Load", ("DeliveryDates", "SelectedDate", "DisplayDate"));
+                CallerPage<DeliveryCategorySelectorViewModel>.Register(phone, "Load", ("DetailedCategories", "SelectedCategory", "Description"));
+                CallerPage<TabOurMenuPreferredDateSelectorViewModel>.Register(phone, "LoadMenu", ("Categories", "SelectedCategory", "Description"), ("Products", "SelectedProduct", "Description"));
                 Caller.Push<DeliveryDateSelectorViewModel>(phone);
 
                 // The first date a week ahead or more: the same weekday, next week.
@@ -260,8 +164,8 @@ namespace RENBEMEX.Tests
         {
             var phone = LoggedIn();
             Caller.ChooseSite(phone, "Riverside", "Riverside Kiosk");
-            ListPage<OrderDateSelectorViewModel>.Register(phone, "Load", ("DeliveryDates", "SelectedDate", "DisplayDate"));
-            ListPage<TabOurMenuPreferredOrderDateSelectorViewModel>.Register(phone, "LoadMenu", ("Products", "SelectedProduct", "Description"));
+            CallerPage<OrderDateSelectorViewModel>.Register(phone, "Load", ("DeliveryDates", "SelectedDate", "DisplayDate"));
+            CallerPage<TabOurMenuPreferredOrderDateSelectorViewModel>.Register(phone, "LoadMenu", ("Products", "SelectedProduct", "Description"));
             Caller.Push<OrderDateSelectorViewModel>(phone);
             var dates = Caller.Shown<OrderDateSelectorViewModel>(phone);
             var tomorrow = DateTime.Now.AddDays(1).ToString("dd MMMM yyyy");

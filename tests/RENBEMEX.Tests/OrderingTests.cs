@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using Evvoto.Chupacabra;
 using Evvoto.Chupacabra.Models.Request;
 using Newtonsoft.Json.Linq;
-using StandInDevice;
 using Xunit;
 
 namespace RENBEMEX.Tests
@@ -28,42 +26,10 @@ namespace RENBEMEX.Tests
         /// <summary>A new user of the server, with these points on the card, logged in on a new phone.</summary>
         private AppSession NewCustomer(string email, double points)
         {
-            var client = new ChupacabraService().Init(_server.Connection, "18", "2", _server.Url);
-            client.Register(new RegisterUserRequest { login = email, email = email, password = Password, firstName = "Ola", lastName = "Berg", agreedTerms = true }, CancellationToken.None).GetAwaiter().GetResult();
+            _server.NewUser(email, Password);
             var app = new AppSession(_server);
             app.Standin($"cardPoints?email={email}&points={points}");
             return app.LogIn(email, Password);
-        }
-
-        /// <summary>The menu tab: the order stepper's choices (a lone site is taken by itself), then the day's last collection time.</summary>
-        internal static void OpenMenu(Phone phone, string location, string site, string vatType)
-        {
-            phone.Tap("Menu");
-            phone.WaitFor("--- OrderStepper");
-            phone.WaitFor(location);
-            phone.Tap(location);
-            if (site != null)
-            {
-                phone.WaitFor(site);
-                phone.Tap(site);
-            }
-            phone.WaitFor(vatType);
-            phone.Tap(vatType);
-            var screen = phone.WaitFor("Select your preferred time");
-            phone.Tap(Regex.Matches(screen, @"^\s*(\d\d:\d\d)\s*$", RegexOptions.Multiline).Last().Groups[1].Value);
-            phone.WaitFor("kcal");
-        }
-
-        internal static void AddToBasket(Phone phone, string category, string product)
-        {
-            phone.Tap(category);
-            phone.WaitFor(product);
-            phone.Tap(product);
-            phone.WaitFor("Add 1 to basket");
-            phone.Tap("Add 1 to basket");
-            phone.WaitFor("View basket");
-            phone.Tap("TapViewBasket");
-            phone.WaitFor("pts");
         }
 
         [Fact]
@@ -77,7 +43,7 @@ namespace RENBEMEX.Tests
             phone.WaitFor("Riverside Deli");
             phone.Tap("TapBack");
             phone.WaitFor("City Centre");
-            OpenMenu(phone, "Riverside", "Riverside Cafe", "Take away");
+            Caller.OpenMenu(phone, "Riverside", "Riverside Cafe");
 
             var screen = phone.WaitFor("Flat white");
             Assert.Contains("- Hot drinks", screen);
@@ -90,7 +56,7 @@ namespace RENBEMEX.Tests
         public void AProductWithItsOptionsGoesIntoTheBasketAndOutAgain()
         {
             var phone = new AppSession(_server).LogIn("ana@renbemex.example", "Passw0rd!").Phone;
-            OpenMenu(phone, "Riverside", "Riverside Cafe", "Take away");
+            Caller.OpenMenu(phone, "Riverside", "Riverside Cafe");
 
             phone.Tap("Flat white");
             phone.WaitFor("Add 1 to basket");
@@ -116,7 +82,7 @@ namespace RENBEMEX.Tests
         public void ARequiredOptionNotChosenAndMoreItemsThanTheSiteTakesAreRefused()
         {
             var phone = new AppSession(_server).LogIn("ana@renbemex.example", "Passw0rd!").Phone;
-            OpenMenu(phone, "Riverside", "Riverside Cafe", "Take away");
+            Caller.OpenMenu(phone, "Riverside", "Riverside Cafe");
 
             phone.Tap("Lunch");
             phone.WaitFor("Dips box");
@@ -140,8 +106,8 @@ namespace RENBEMEX.Tests
         {
             var app = NewCustomer("collect@ordering.test", 100);
             var phone = app.Phone;
-            OpenMenu(phone, "Riverside", "Riverside Cafe", "Take away");
-            AddToBasket(phone, "Bakery", "Croissant");
+            Caller.OpenMenu(phone, "Riverside", "Riverside Cafe");
+            Caller.AddToBasket(phone, "Bakery", "Croissant");
 
             phone.Tap("Collection");
             Assert.DoesNotContain("with points", phone.WaitFor("Riverside Cafe"));
@@ -158,7 +124,7 @@ namespace RENBEMEX.Tests
             phone.WaitFor("Order details");
             phone.WaitFor("Croissant");
             phone.Tap("TapBack");
-            OpenMenu(phone, "Riverside", "Riverside Cafe", "Take away");
+            Caller.OpenMenu(phone, "Riverside", "Riverside Cafe");
             phone.Tap("My orders");
             phone.WaitFor("Your orders");
             phone.Tap("Today");
@@ -172,8 +138,8 @@ namespace RENBEMEX.Tests
         public void ATableOrderCarriesItsTableNumber()
         {
             var phone = NewCustomer("table@ordering.test", 1000).Phone;
-            OpenMenu(phone, "Riverside", "Riverside Deli", "Eat in");
-            AddToBasket(phone, "Hot drinks", "Breakfast tea");
+            Caller.OpenMenu(phone, "Riverside", "Riverside Deli", "Eat in");
+            Caller.AddToBasket(phone, "Hot drinks", "Breakfast tea");
 
             phone.Tap("Table service");
             phone.WaitFor("Set table number");
@@ -192,12 +158,12 @@ namespace RENBEMEX.Tests
         public async Task ADeliveryOrderIsPaidOnItsOwnCheckoutAndShowsInMyOrders()
         {
             var app = NewCustomer("deliver@ordering.test", 1000);
-            var client = new ChupacabraService().Init(_server.Connection, "18", "2", _server.Url);
+            var client = _server.Client();
             await client.GetToken("deliver@ordering.test", Password, CancellationToken.None);
             await client.AddUserAddress(new List<PostAddUserAddress> { new PostAddUserAddress { name = "Desk", addressLine1 = "10 Market Street", postcode = "EC2V 6AA" } }, CancellationToken.None);
             var phone = app.Phone;
-            OpenMenu(phone, "City Centre", null, "Take away");
-            AddToBasket(phone, "Lunch", "Chicken wrap");
+            Caller.OpenMenu(phone, "City Centre", null);
+            Caller.AddToBasket(phone, "Lunch", "Chicken wrap");
 
             phone.Tap("Delivery");
             Assert.Contains("Desk", phone.WaitFor("Pay £4.50 with points"));
@@ -221,10 +187,10 @@ namespace RENBEMEX.Tests
 
         private async Task<IChupacabraService> Customer(string email, double points)
         {
-            var client = new ChupacabraService().Init(_server.Connection, "18", "2", _server.Url);
-            await client.Register(new RegisterUserRequest { login = email, email = email, password = "S3cret!pw", agreedTerms = true }, CancellationToken.None);
+            var user = _server.NewUser(email, "S3cret!pw");
+            var client = _server.Client();
             await client.GetToken(email, "S3cret!pw", CancellationToken.None);
-            _server.Store.SetCardPoints(_server.Store.FindUser(email).userId, points);
+            _server.Store.SetCardPoints(user.userId, points);
             return client;
         }
 

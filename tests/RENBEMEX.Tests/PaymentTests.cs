@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using ChupacabraServer;
-using Evvoto.Chupacabra;
 using Evvoto.Chupacabra.Models.Request;
 using Evvoto.Mobile.Core.Interfaces;
 using Splat;
@@ -18,36 +17,6 @@ namespace RENBEMEX.Tests
 
         public PaymentTests(ServerFixture server) => _server = server;
 
-        /// <summary>A new user of the test's own, registered through the backend's /register; no saved card.</summary>
-        private User NewUser()
-        {
-            var email = $"payer-{Guid.NewGuid():N}@renbemex.example";
-            new ChupacabraService().Init(_server.Connection, "18", "2", _server.Url)
-                .Register(new RegisterUserRequest { login = email, email = email, password = "Passw0rd!", firstName = "Pay", lastName = "Er", agreedTerms = true }, CancellationToken.None)
-                .Wait();
-            return _server.Store.Users.Single(u => u.email == email);
-        }
-
-        /// <summary>A card the user registered with the card payment service earlier, and saved.</summary>
-        private void SavedCard(User user, string lastDigits, bool isDefault)
-        {
-            var store = _server.Store;
-            lock (store.Lock)
-            {
-                var receipt = new JudoReceipt
-                {
-                    receiptId = 8000000000 + store.Seed.judo.receipts.Count, registration = true, yourConsumerReference = "consumer-" + user.userId,
-                    consumerToken = "token-" + user.userId, cardToken = Guid.NewGuid().ToString("N"), cardLastfour = lastDigits, cardType = 1
-                };
-                store.Seed.judo.receipts.Add(receipt);
-                store.Seed.userCards.Add(new UserCard
-                {
-                    cardId = store.NextId(store.Seed.userCards, c => c.cardId), userId = user.userId, cardToken = receipt.cardToken, lastDigits = lastDigits,
-                    cardType = "Visa", isDefault = isDefault, consumerReference = receipt.yourConsumerReference, consumerToken = receipt.consumerToken, receiptId = receipt.receiptId
-                });
-            }
-        }
-
         private AppSession ToPayments(User user)
         {
             var app = new AppSession(_server).LogIn(user.email, "Passw0rd!");
@@ -61,7 +30,7 @@ namespace RENBEMEX.Tests
         [Fact]
         public void ACardRegistrationTheCardServiceDeclinesSaysSoAndSavesNoCard()
         {
-            var user = NewUser();
+            var user = _server.NewUser();
             var app = ToPayments(user);
 
             app.Phone.Tap("TapAddPayment");
@@ -78,7 +47,7 @@ namespace RENBEMEX.Tests
         [Fact]
         public void ACardRegistrationTheCardServicePaysSavesTheCardAsTheDefault()
         {
-            var user = NewUser();
+            var user = _server.NewUser();
             var app = ToPayments(user);
 
             app.Phone.Tap("TapAddPayment");
@@ -97,9 +66,9 @@ namespace RENBEMEX.Tests
         [Fact]
         public void AnotherCardBecomesTheDefaultAndACardIsRemoved()
         {
-            var user = NewUser();
-            SavedCard(user, "1111", true);
-            SavedCard(user, "2222", false);
+            var user = _server.NewUser();
+            _server.SavedCard(user, "1111");
+            _server.SavedCard(user, "2222", false);
             var app = ToPayments(user);
             app.Phone.WaitFor("**** 2222");
 
@@ -120,13 +89,13 @@ namespace RENBEMEX.Tests
         [Fact]
         public async Task AnOrderPaidWithTheDefaultCardIsConfirmedOnlyOnceTheCardServicePays()
         {
-            var user = NewUser();
-            SavedCard(user, "1111", true);
+            var user = _server.NewUser();
+            _server.SavedCard(user, "1111");
             var app = new AppSession(_server);
             app.Standin($"cardPoints?email={user.email}&points=1000");
             var phone = app.LogIn(user.email, "Passw0rd!").Phone;
-            OrderingTests.OpenMenu(phone, "Riverside", "Riverside Cafe", "Take away");
-            OrderingTests.AddToBasket(phone, "Bakery", "Croissant");
+            Caller.OpenMenu(phone, "Riverside", "Riverside Cafe");
+            Caller.AddToBasket(phone, "Bakery", "Croissant");
             phone.Tap("Collection");
 
             phone.WaitFor("Visa - **** 1111");
@@ -137,7 +106,7 @@ namespace RENBEMEX.Tests
             phone.Tap("OK");
             phone.WaitFor("--- CheckoutCollection");
             var checkoutId = Locator.Current.GetService<IBasketService>().OrderVerify.checkoutId;
-            var client = new ChupacabraService().Init(_server.Connection, "18", "2", _server.Url);
+            var client = _server.Client();
             await client.GetToken(user.email, "Passw0rd!", CancellationToken.None);
             var forged = new ApiOrderPayment { paymentGateway = "JUDO", paymentMethod = "CARD", result = "success", amount = 1.40m, transactionId = "7000000001", paymentId = "forged" };
             await Assert.ThrowsAnyAsync<Exception>(() => client.OrderConfirm(forged, checkoutId, CancellationToken.None));

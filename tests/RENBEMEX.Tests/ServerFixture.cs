@@ -1,7 +1,10 @@
 using System;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using ChupacabraServer;
+using Evvoto.Chupacabra;
+using Evvoto.Chupacabra.Models.Request;
 using Evvoto.Mobile.Core.Crypto;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
@@ -38,6 +41,40 @@ namespace RENBEMEX.Tests
         }
 
         public Task DisposeAsync() => Server.StopAsync();
+
+        /// <summary>The app's API client, with the app's client credentials, pointed at this server.</summary>
+        public IChupacabraService Client() => new ChupacabraService().Init(Connection, "18", "2", Url);
+
+        /// <summary>A new active user, registered through the backend's /register with the app's client credentials.</summary>
+        /// <param name="email">By default a new address at renbemex.example (cost centres go by the address's domain).</param>
+        public User NewUser(string email = null, string password = "Passw0rd!", string firstName = "Test", string lastName = "User", string mobilePhone = null, int? cityId = null)
+        {
+            email = email ?? $"user-{Guid.NewGuid():N}@renbemex.example";
+            Client().Register(new RegisterUserRequest
+            {
+                login = email, email = email, password = password, firstName = firstName, lastName = lastName, mobilePhone = mobilePhone, cityId = cityId, agreedTerms = true
+            }, CancellationToken.None).Wait();
+            return Store.FindUser(email);
+        }
+
+        /// <summary>A card the user registered with the card payment service earlier, and saved.</summary>
+        public void SavedCard(User user, string lastDigits, bool isDefault = true)
+        {
+            lock (Store.Lock)
+            {
+                var receipt = new JudoReceipt
+                {
+                    receiptId = 8000000000 + Store.Seed.judo.receipts.Count, registration = true, yourConsumerReference = "consumer-" + user.userId,
+                    consumerToken = "token-" + user.userId, cardToken = Guid.NewGuid().ToString("N"), cardLastfour = lastDigits, cardType = 1
+                };
+                Store.Seed.judo.receipts.Add(receipt);
+                Store.Seed.userCards.Add(new UserCard
+                {
+                    cardId = Store.NextId(Store.Seed.userCards, c => c.cardId), userId = user.userId, cardToken = receipt.cardToken, lastDigits = lastDigits,
+                    cardType = "Visa", isDefault = isDefault, consumerReference = receipt.yourConsumerReference, consumerToken = receipt.consumerToken, receiptId = receipt.receiptId
+                });
+            }
+        }
     }
 
     [CollectionDefinition("server")]
