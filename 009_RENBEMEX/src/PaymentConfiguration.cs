@@ -35,7 +35,7 @@ namespace RENBEMEX
 
         public string MerchantId => System.Environment.GetEnvironmentVariable("RENBEMEX_JUDO_MERCHANT_ID") ?? _merchantId;
 
-        public string EnvironmentUrl => _environmentUrl;
+        public string EnvironmentUrl => System.Environment.GetEnvironmentVariable("RENBEMEX_JUDO_ENVIRONMENT_URL") ?? _environmentUrl;
 
         public string Gateway => System.Environment.GetEnvironmentVariable("RENBEMEX_JUDO_GATEWAY") ?? _gateway;
 

@@ -56,6 +56,8 @@ namespace Evvoto.Mobile.Core.Interfaces
 
         string Gateway { get; }
 
+        string EnvironmentUrl { get; }
+
         string JudoWebUrl { get; }
 
         string WebUrl { get; }

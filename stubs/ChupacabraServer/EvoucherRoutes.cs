@@ -194,11 +194,10 @@ namespace ChupacabraServer
                     return Store.Error(404, "EVOUCHER_NOT_FOUND", "E-voucher not found");
                 if (voucher.statusTypeId == Paid)
                     return Store.Error(400, "TRANSACTION_ALREADY_COMPLETED", "This e-voucher is paid already");
-                var receipt = store.Seed.judo.receipts.FirstOrDefault(r => !r.registration && r.receiptId.ToString(CultureInfo.InvariantCulture) == body.paymentId
-                                                                           && r.yourPaymentReference == voucher.transactionRef && r.amount == voucher.amount);
-                if (!string.Equals(body.result, "SUCCESS", StringComparison.OrdinalIgnoreCase) || receipt == null
-                    || store.Seed.evouchers.Any(v => v.receiptId == receipt.receiptId))
+                var receipt = store.Seed.judo.Payment(body.paymentId, voucher.transactionRef, voucher.amount);
+                if (!string.Equals(body.result, "SUCCESS", StringComparison.OrdinalIgnoreCase) || receipt == null)
                     return Store.Error(400, "PAYMENT_NOT_FOUND", "No payment of this e-voucher was made with the card payment service");
+                receipt.usedFor = "e-voucher " + voucher.transactionRef;
                 var type = store.Seed.evoucherTypes.First(t => t.cardTypeId == voucher.cardTypeId);
                 var card = new Card
                 {

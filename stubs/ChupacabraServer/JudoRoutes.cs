@@ -1,7 +1,8 @@
 // Stand-in for the Judo card payment service (billing, not rebuilt here), in the same server under /judo: its web
 // API's payment sessions, and the hosted payment page the app opens with an encrypted query. The page shows what
-// is paid and answers the app through the page's script bridge, invokeCSharpAction('<json>'). Every payment and
-// card registration is declined unless a test's own call (POST /standin/judo/approveNext) set the next one paid.
+// is paid and answers the app through the page's script bridge, invokeCSharpAction('<json>'). Also the gateway the
+// JudoPay SDK's card pages call (/judo/transactions/...). Every payment and card registration is declined unless a
+// test's own call (POST /standin/judo/approveNext) set the next one paid.
 // Sessions, registered cards and receipts are kept in memory.
 using System;
 using System.Collections.Generic;
@@ -58,7 +59,6 @@ namespace ChupacabraServer
         public long receiptId { get; set; }
         public string reference { get; set; }
         public bool registration { get; set; }
-        public string operationType { get; set; }
         public decimal amount { get; set; }
         public string currency { get; set; }
         public string yourConsumerReference { get; set; }
@@ -69,8 +69,17 @@ namespace ChupacabraServer
         public int cardType { get; set; }
         public string endDate { get; set; }
         public DateTime createdAt { get; set; } = DateTime.UtcNow;
-        /// <summary>The checkout a payment's receipt confirmed (the backend's), once it did.</summary>
-        public string checkoutId { get; set; }
+        /// <summary>What a payment's receipt paid for at the backend (an order, a top-up, an e-voucher), once it did.</summary>
+        public string usedFor { get; set; }
+    }
+
+    /// <summary>A card registration or a payment with a registered card, as the SDK's pages send it to the gateway.</summary>
+    public class JudoTransactionRequest : JudoSessionRequest
+    {
+        public string cardNumber { get; set; }
+        public string expiryDate { get; set; }
+        public string cardToken { get; set; }
+        public string consumerToken { get; set; }
     }
 
     public class JudoSessionRequest
@@ -161,10 +170,62 @@ namespace ChupacabraServer
             return (query, session);
         }
 
-        /// <summary>The registration of the card the query pays with, if this consumer registered it.</summary>
-        private static JudoReceipt CardOf(JudoAccount judo, JudoPageQuery query)
-            => judo.receipts.FirstOrDefault(r => r.registration && r.cardToken == query.PaymentDetails.CardToken
-                                                 && r.consumerToken == query.PaymentDetails.ConsumerToken);
+        private const string Declined = "The card was declined";
+
+        /// <summary>The registration of the card a payment is made with, if this consumer registered it.</summary>
+        private static JudoReceipt CardOf(JudoAccount judo, string cardToken, string consumerToken)
+            => judo.receipts.FirstOrDefault(r => r.registration && r.cardToken == cardToken && r.consumerToken == consumerToken);
+
+        private static bool IsCard(string number, string expiry)
+            => Regex.IsMatch(number, "^[0-9]{12,19}$") && Regex.IsMatch(expiry ?? "", "^(0[1-9]|1[0-2])/[0-9]{2}$");
+
+        /// <summary>
+        /// The receipt of a session paid: a card registered (its number and expiry), or a payment with a card the
+        /// consumer registered. Null, and nothing paid, when it is declined: every one is, unless a test approved it.
+        /// </summary>
+        private static JudoReceipt Approve(JudoAccount judo, JudoSession session, bool registration, string number, string expiry, JudoReceipt card)
+        {
+            if (judo.approvals == 0 || (!registration && card == null))
+                return null;
+            judo.approvals--;
+            if (!judo.consumerTokens.TryGetValue(session.yourConsumerReference, out var consumerToken))
+                judo.consumerTokens[session.yourConsumerReference] = consumerToken = Guid.NewGuid().ToString("N");
+            var receipt = new JudoReceipt
+            {
+                receiptId = 7000000001 + judo.receipts.Count,
+                reference = session.reference,
+                registration = registration,
+                amount = session.amount,
+                currency = session.currency,
+                yourConsumerReference = session.yourConsumerReference,
+                consumerToken = consumerToken,
+                yourPaymentReference = session.yourPaymentReference,
+                cardToken = registration ? Guid.NewGuid().ToString("N") : card.cardToken,
+                cardLastfour = registration ? number.Substring(number.Length - 4) : card.cardLastfour,
+                cardType = registration ? CardType(number) : card.cardType,
+                endDate = registration ? expiry : card.endDate
+            };
+            judo.receipts.Add(receipt);
+            return receipt;
+        }
+
+        /// <summary>A receipt as the service answers it.</summary>
+        private static Dictionary<string, object> ReceiptAnswer(JudoReceipt receipt) => new Dictionary<string, object>
+        {
+            ["receiptId"] = receipt.receiptId,
+            ["yourPaymentReference"] = receipt.yourPaymentReference,
+            ["createdAt"] = receipt.createdAt,
+            ["result"] = "Success",
+            ["message"] = "Approved",
+            ["amount"] = receipt.amount,
+            ["cardDetails"] = new { receipt.cardLastfour, receipt.endDate, receipt.cardToken, receipt.cardType },
+            ["consumer"] = new { receipt.consumerToken, receipt.yourConsumerReference }
+        };
+
+        /// <summary>A payment's receipt (not a card registration) of this amount and reference, not used before.</summary>
+        public static JudoReceipt Payment(this JudoAccount judo, string receiptId, string reference, decimal amount)
+            => judo.receipts.FirstOrDefault(r => !r.registration && r.usedFor == null && r.receiptId.ToString(CultureInfo.InvariantCulture) == receiptId
+                                                 && r.yourPaymentReference == reference && r.amount == amount);
 
         private static string Answer(OperationType operation)
             => operation == OperationType.PreAuthorization ? "PAYMENT" : operation == OperationType.PaymentMethod ? "PAYMENT_AS_HOP" : "TOPUP";
@@ -190,7 +251,7 @@ namespace ChupacabraServer
             }
             else
             {
-                var card = CardOf(judo, query);
+                var card = CardOf(judo, query.PaymentDetails.CardToken, query.PaymentDetails.ConsumerToken);
                 body.Append($"<p>Card: {Html(card == null ? "not known" : CardName(card.cardType) + " ending " + card.cardLastfour)}</p>\n");
             }
             body.Append("<button type=\"submit\" name=\"action\" value=\"pay\">Pay</button>\n");
@@ -253,47 +314,50 @@ namespace ChupacabraServer
                         session.answered = true;
                         return Reply("Payment cancelled", new { status = 400, operationType, name = "Cancelled", message = "The payment was cancelled" });
                     }
-                    if (registration && (!Regex.IsMatch(number, "^[0-9]{12,19}$") || !Regex.IsMatch(expiry, "^(0[1-9]|1[0-2])/[0-9]{2}$")))
+                    if (registration && !IsCard(number, expiry))
                         return Form(judo, query, session, r, "Enter the card's number and its expiry date (MM/YY).");
                     session.answered = true;
-                    var card = registration ? null : CardOf(judo, query);
-                    if (judo.approvals == 0 || (!registration && card == null))
-                        return Reply("Payment declined", new { status = 400, operationType, name = "Declined", message = "The card was declined" });
-                    judo.approvals--;
-                    if (!judo.consumerTokens.TryGetValue(session.yourConsumerReference, out var consumerToken))
-                        judo.consumerTokens[session.yourConsumerReference] = consumerToken = Guid.NewGuid().ToString("N");
-                    var receipt = new JudoReceipt
-                    {
-                        receiptId = 7000000001 + judo.receipts.Count,
-                        reference = session.reference,
-                        registration = registration,
-                        operationType = operationType,
-                        amount = session.amount,
-                        currency = session.currency,
-                        yourConsumerReference = session.yourConsumerReference,
-                        consumerToken = consumerToken,
-                        yourPaymentReference = session.yourPaymentReference,
-                        cardToken = registration ? Guid.NewGuid().ToString("N") : card.cardToken,
-                        cardLastfour = registration ? number.Substring(number.Length - 4) : card.cardLastfour,
-                        cardType = registration ? CardType(number) : card.cardType,
-                        endDate = registration ? expiry : card.endDate
-                    };
-                    judo.receipts.Add(receipt);
-                    return Reply("Payment approved", new
-                    {
-                        status = 200,
-                        operationType,
-                        receipt.receiptId,
-                        receipt.yourPaymentReference,
-                        receipt.createdAt,
-                        result = "Success",
-                        message = "Approved",
-                        receipt.amount,
-                        cardDetails = new { receipt.cardLastfour, receipt.endDate, receipt.cardToken, receipt.cardType },
-                        consumer = new { receipt.consumerToken, receipt.yourConsumerReference }
-                    });
+                    var receipt = Approve(judo, session, registration, number, expiry,
+                        registration ? null : CardOf(judo, query.PaymentDetails.CardToken, query.PaymentDetails.ConsumerToken));
+                    if (receipt == null)
+                        return Reply("Payment declined", new { status = 400, operationType, name = "Declined", message = Declined });
+                    var answer = ReceiptAnswer(receipt);
+                    answer["status"] = 200;
+                    answer["operationType"] = operationType;
+                    return Reply("Payment approved", answer);
                 }
             });
+
+            // The gateway the SDK's card pages call (the app's environment URL), with the merchant's credentials: a card
+            // registered, or a payment with a card the consumer registered. A declined one is answered as a receipt too.
+            IResult Transaction(HttpContext context, JudoTransactionRequest body, bool registration)
+            {
+                if (!IsMerchant(context, judo))
+                    return ApiError(401, "Authorization has been denied for this request");
+                var number = Regex.Replace(body.cardNumber ?? "", "\\s", "");
+                if (body.judoId?.Replace("-", "") != judo.judoId.Replace("-", "") || body.amount < 0 || (registration && !IsCard(number, body.expiryDate)))
+                    return ApiError(400, "Sorry, we're unable to process your request. Please check your details and try again.");
+                var session = new JudoSession
+                {
+                    reference = Guid.NewGuid().ToString("N"),
+                    judoId = body.judoId,
+                    amount = body.amount,
+                    currency = body.currency,
+                    yourConsumerReference = body.yourConsumerReference ?? "",
+                    yourPaymentReference = body.yourPaymentReference,
+                    answered = true
+                };
+                lock (store.Lock)
+                {
+                    var receipt = Approve(judo, session, registration, number, body.expiryDate, registration ? null : CardOf(judo, body.cardToken, body.consumerToken));
+                    return Results.Json(receipt != null ? ReceiptAnswer(receipt) : new Dictionary<string, object>
+                    {
+                        ["result"] = "Declined", ["message"] = Declined, ["amount"] = body.amount, ["yourPaymentReference"] = body.yourPaymentReference
+                    });
+                }
+            }
+            app.MapPost("/judo/transactions/registercard", (HttpContext context, JudoTransactionRequest body) => Transaction(context, body, true));
+            app.MapPost("/judo/transactions/payments", (HttpContext context, JudoTransactionRequest body) => Transaction(context, body, false));
 
             // Controls for runs and tests: the next payment or registration is paid; the app's settings for this
             // merchant (the gateway made with the project's own Crypto.Encrypting under the passphrase the app is given).

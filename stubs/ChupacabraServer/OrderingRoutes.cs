@@ -398,11 +398,11 @@ namespace ChupacabraServer
                 return (null, Error(400, "PAYMENT_NOT_SUCCESSFUL", "The payment did not succeed"));
             else if (due > 0 && payment.paymentMethod == "CARD")
             {
-                // Paid on the Judo page: its receipt of this amount, with the payment's reference, not used before.
-                var receipt = Seed.judo.receipts.FirstOrDefault(r => r.operationType == "PAYMENT_AS_HOP" && r.receiptId.ToString() == payment.transactionId);
-                if (receipt == null || receipt.amount != due || receipt.yourPaymentReference != payment.paymentId || receipt.checkoutId != null)
+                // Paid with the card payment service: its receipt of this amount, with the payment's reference, not used before.
+                var receipt = Seed.judo.Payment(payment.transactionId, payment.paymentId, due);
+                if (receipt == null)
                     return (null, Error(400, "PAYMENT_NOT_SUCCESSFUL", "The card payment has no receipt of this order's payment"));
-                receipt.checkoutId = checkoutId;
+                receipt.usedFor = "checkout " + checkoutId;
             }
             checkout.confirmed = true;
             foreach (var order in checkout.orders)

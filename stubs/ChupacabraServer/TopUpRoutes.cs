@@ -51,11 +51,10 @@ namespace ChupacabraServer
                 if (card == null || body.userId != user.userId)
                     return Store.Error(404, "CARD_ID_NOT_FOUND", "Card not found");
                 var amount = Math.Round(body.amount, 2);
-                var receipt = store.Seed.judo.receipts.FirstOrDefault(r => r.operationType == "TOPUP" && r.receiptId.ToString(CultureInfo.InvariantCulture) == body.payment?.transactionId
-                                                                           && r.yourPaymentReference == body.payment.paymentId && r.amount == amount);
-                if (!string.Equals(body.payment?.result, "success", StringComparison.OrdinalIgnoreCase) || receipt == null
-                    || store.Seed.topUps.Any(t => t.receiptId == receipt.receiptId))
+                var receipt = store.Seed.judo.Payment(body.payment?.transactionId, body.payment?.paymentId, amount);
+                if (!string.Equals(body.payment?.result, "success", StringComparison.OrdinalIgnoreCase) || receipt == null)
                     return Store.Error(400, "PAYMENT_NOT_FOUND", "No top-up of this amount was paid with the card payment service");
+                receipt.usedFor = "top-up of card " + cardId;
                 card.amount = (double)((decimal)card.amount + amount);
                 card.updatedAt = DateTime.UtcNow;
                 store.Seed.topUps.Add(new CardTopUp { cardId = cardId, userId = user.userId, amount = amount, receiptId = receipt.receiptId, channelId = body.channelId });

@@ -62,7 +62,8 @@ namespace StandInDevice
 
         /// <summary>
         /// Starts the real app on a new phone: the platform's registrations first, then RENBEMEX.App; then the
-        /// BuildApp calls of a caller app that uses the same libraries, if any, after the app's own.
+        /// BuildApp calls of a caller app that uses the same libraries, if any, after the app's own; then the JudoPay
+        /// SDK's gateway.
         /// </summary>
         public static Phone StartApp(Action<BuildApp> build = null)
         {
@@ -70,6 +71,8 @@ namespace StandInDevice
             {
                 var app = new RENBEMEX.App();
                 build?.Invoke(new BuildApp());
+                // The platform hands the JudoPay SDK the gateway the app is configured for.
+                JudoDotNetXamarin.JudoStandIn.Gateway = Locator.Current.GetService<IPaymentConfiguration>().EnvironmentUrl;
                 return app;
             }, () =>
             {

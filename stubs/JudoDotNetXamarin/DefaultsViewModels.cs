@@ -19,15 +19,12 @@ namespace JudoDotNetXamarin
         public TokenPaymentDefaultsViewModel(string lastFour, string expiry, string cardToken, string consumerToken, CardNetwork cardNetwork)
         {
             LastFour = lastFour;
-            Expiry = expiry;
             CardToken = cardToken;
             ConsumerToken = consumerToken;
             CardNetwork = cardNetwork;
         }
 
         internal string LastFour { get; }
-
-        internal string Expiry { get; }
 
         internal string CardToken { get; }
 

@@ -1,89 +1,59 @@
-// Stand-in for the JudoPay gateway behind JudoDotNetXamarin's pages (not served here). Nothing can be paid:
-// every card registration or payment is declined, unless a test's own call to ApproveNext approves the next one.
+// Stand-in for the JudoPay gateway client behind JudoDotNetXamarin's pages (not served here): a page's button
+// registers a card or pays with a saved one at the gateway whose address the app's platform configures, with the
+// page's Judo settings (the merchant's credentials, judo id, amount, references). Here that gateway is the card
+// payment service's stand-in (stubs/ChupacabraServer), which declines unless a test approved the next payment.
 using System;
-using System.Threading;
-using JudoPayDotNet.Enums;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Net.Http.Json;
+using System.Text;
+using System.Text.Json;
+using System.Threading.Tasks;
 using JudoPayDotNet.Models;
 
 namespace JudoDotNetXamarin
 {
-    /// <summary>
-    /// Test-only switch. The app never calls it; the default answer is "declined".
-    /// </summary>
     public static class JudoStandIn
     {
-        /// <summary>
-        /// The message of a declined receipt.
-        /// </summary>
-        public const string DeclinedMessage = "Card declined";
+        private static readonly HttpClient Http = new HttpClient();
 
-        private static PaymentReceiptModel _approvedNext;
+        private static readonly JsonSerializerOptions Json = new JsonSerializerOptions { PropertyNameCaseInsensitive = true };
 
         /// <summary>
-        /// The next press of a card page's button (any page, once) answers with this receipt, its
-        /// Result set to "Success". Values it leaves empty are filled from the page's settings: Amount,
-        /// YourPaymentReference, CreatedAt, CardDetails (from the saved card on a token payment page)
-        /// and Consumer.
+        /// The gateway's address, e.g. "https://gw1.judopay.com/": the app's environment URL, set by the platform.
         /// </summary>
-        public static void ApproveNext(PaymentReceiptModel receipt)
+        public static string Gateway { get; set; }
+
+        /// <summary>
+        /// Sends one registration ("registercard") or payment ("payments") to the gateway, the card's details added to
+        /// the page's settings: its receipt, approved ("Success") or declined, or an error when the gateway refuses
+        /// the request or cannot be reached.
+        /// </summary>
+        internal static async Task<IResult<ITransactionResult>> Send(string transaction, Judo judo, Dictionary<string, object> card)
         {
-            if (receipt == null)
+            card["judoId"] = judo.JudoId;
+            card["yourConsumerReference"] = judo.ConsumerReference;
+            card["yourPaymentReference"] = judo.PaymentReference;
+            card["yourPaymentMetaData"] = judo.MetaData;
+            card["amount"] = judo.Amount;
+            card["currency"] = judo.Currency;
+            var request = new HttpRequestMessage(HttpMethod.Post, new Uri(new Uri(Gateway), "transactions/" + transaction))
             {
-                throw new ArgumentNullException(nameof(receipt));
-            }
-            Interlocked.Exchange(ref _approvedNext, receipt);
-        }
-
-        /// <summary>
-        /// Drops an approval not used yet, so the next answer is "declined" again.
-        /// </summary>
-        public static void Reset()
-        {
-            Interlocked.Exchange(ref _approvedNext, null);
-        }
-
-        /// <summary>
-        /// The answer to one button press: the approved receipt when a test set one (used once), otherwise a
-        /// declined receipt (Result "Declined", HasError false).
-        /// </summary>
-        internal static IResult<ITransactionResult> Answer(Judo judo, TokenPaymentDefaultsViewModel card)
-        {
-            var receipt = Interlocked.Exchange(ref _approvedNext, null);
-            if (receipt == null)
-            {
-                return new Result<ITransactionResult>(new PaymentReceiptModel
-                {
-                    Result = "Declined",
-                    Message = DeclinedMessage,
-                    Amount = judo.Amount,
-                    YourPaymentReference = judo.PaymentReference,
-                    CreatedAt = DateTimeOffset.Now
-                });
-            }
-
-            receipt.Result = "Success";
-            if (receipt.Amount == 0)
-            {
-                receipt.Amount = judo.Amount;
-            }
-            receipt.YourPaymentReference ??= judo.PaymentReference;
-            if (receipt.CreatedAt == default)
-            {
-                receipt.CreatedAt = DateTimeOffset.Now;
-            }
-            receipt.CardDetails ??= new CardDetailsModel
-            {
-                CardLastfour = card?.LastFour,
-                EndDate = card?.Expiry,
-                CardToken = card?.CardToken,
-                CardType = card?.CardNetwork ?? CardNetwork.Unknown
+                Content = JsonContent.Create(card)
             };
-            receipt.Consumer ??= new ConsumerModel
+            request.Headers.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(judo.Token + ":" + judo.Secret)));
+            try
             {
-                ConsumerToken = card?.ConsumerToken,
-                YourConsumerReference = judo.ConsumerReference
-            };
-            return new Result<ITransactionResult>(receipt);
+                using var response = await Http.SendAsync(request);
+                if (!response.IsSuccessStatusCode)
+                    return new Result<ITransactionResult>(null, await response.Content.ReadFromJsonAsync<ModelError>(Json));
+                return new Result<ITransactionResult>(await response.Content.ReadFromJsonAsync<PaymentReceiptModel>(Json));
+            }
+            catch (HttpRequestException e)
+            {
+                return new Result<ITransactionResult>(null, new ModelError { Message = e.Message });
+            }
         }
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for JudoDotNetXamarin's card pages (JudoPay Xamarin.Forms SDK, not served here): only the members
-// RENBEMEX calls. No card form and no gateway: the page shows a title, a line of text and one button; pressing
-// it raises ResultHandler with JudoStandIn's answer ("declined" unless a test approved the next one).
+// RENBEMEX calls. The registration page takes a card's number and expiry date, the token payment page pays with the
+// saved card; pressing the button sends them to the gateway (JudoStandIn) and raises ResultHandler with its answer.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using JudoPayDotNet.Models;
 using Xamarin.Forms;
@@ -11,6 +12,8 @@ namespace JudoDotNetXamarin
     public class RegisterCardPage : ContentPage
     {
         private readonly Judo _judo;
+        private readonly Entry _number = new Entry { Placeholder = "Card number", Text = "4976000000003436" };
+        private readonly Entry _expiry = new Entry { Placeholder = "Expiry date", Text = "12/30" };
 
         public RegisterCardPage(Judo judo) : this(judo, null)
         {
@@ -19,14 +22,15 @@ namespace JudoDotNetXamarin
         public RegisterCardPage(Judo judo, PaymentDefaultsViewModel defaults)
         {
             _judo = judo ?? throw new ArgumentNullException(nameof(judo));
-            CardPageLayout.Build(this, judo.Theme, "Register card", "Register a card", Press);
+            CardPageLayout.Build(this, judo.Theme, "Register card", "Register a card", Press, _number, _expiry);
         }
 
         public event EventHandler<IResult<ITransactionResult>> ResultHandler;
 
-        private void Press()
+        private async void Press()
         {
-            ResultHandler?.Invoke(this, JudoStandIn.Answer(_judo, null));
+            var card = new Dictionary<string, object> { ["cardNumber"] = _number.Text, ["expiryDate"] = _expiry.Text };
+            ResultHandler?.Invoke(this, await JudoStandIn.Send("registercard", _judo, card));
         }
     }
 
@@ -48,9 +52,10 @@ namespace JudoDotNetXamarin
 
         public event EventHandler<IResult<ITransactionResult>> ResultHandler;
 
-        private void Press()
+        private async void Press()
         {
-            ResultHandler?.Invoke(this, JudoStandIn.Answer(_judo, _card));
+            var card = new Dictionary<string, object> { ["cardToken"] = _card?.CardToken, ["consumerToken"] = _card?.ConsumerToken };
+            ResultHandler?.Invoke(this, await JudoStandIn.Send("payments", _judo, card));
         }
     }
 
@@ -59,7 +64,7 @@ namespace JudoDotNetXamarin
         /// <summary>
         /// Title and button label come from the theme when it sets them, otherwise from fallback.
         /// </summary>
-        internal static void Build(ContentPage page, Theme theme, string fallback, string text, Action press)
+        internal static void Build(ContentPage page, Theme theme, string fallback, string text, Action press, params Entry[] entries)
         {
             page.Title = string.IsNullOrEmpty(theme?.PageTitle) ? fallback : theme.PageTitle;
             var button = new Button
@@ -71,6 +76,18 @@ namespace JudoDotNetXamarin
             {
                 Text = text
             };
+            var layout = new StackLayout
+            {
+                Children =
+                {
+                    label
+                }
+            };
+            foreach (var entry in entries)
+            {
+                layout.Children.Add(entry);
+            }
+            layout.Children.Add(button);
             if (theme != null)
             {
                 page.BackgroundColor = theme.BackgroundColor;
@@ -78,14 +95,7 @@ namespace JudoDotNetXamarin
                 button.TextColor = theme.ButtonTextColor;
                 label.TextColor = theme.LabelActiveTextColor;
             }
-            page.Content = new StackLayout
-            {
-                Children =
-                {
-                    label,
-                    button
-                }
-            };
+            page.Content = layout;
         }
     }
 }

@@ -24,6 +24,7 @@ namespace RENBEMEX.Tests
             Environment.SetEnvironmentVariable("RENBEMEX_API_URL", server.Url);
             Environment.SetEnvironmentVariable("RENBEMEX_API_CONNECTION", server.Connection);
             Environment.SetEnvironmentVariable("RENBEMEX_JUDO_WEB_URL", server.Url + "/judo");
+            Environment.SetEnvironmentVariable("RENBEMEX_JUDO_ENVIRONMENT_URL", server.Url + "/judo/");
             Environment.SetEnvironmentVariable("RENBEMEX_JUDO_PAGE_URL", server.Url + "/judo/DoPayment?r=");
             Environment.SetEnvironmentVariable("RENBEMEX_JUDO_GATEWAY", server.JudoGateway);
             Environment.SetEnvironmentVariable("RENBEMEX_JUDO_MERCHANT_ID", server.Store.Seed.judo.judoId);

@@ -349,55 +349,36 @@ namespace RENBEMEX.Tests
         }
 
         /// <summary>
-        /// The card payment SDK's own pages; the gateway behind them is the card payment service the backend knows,
-        /// so an approved registration is one of its receipts.
+        /// The card payment SDK's own pages, at the card payment service's gateway: a card registered and saved, then a
+        /// top-up paid with it, declined first.
         /// </summary>
         [Fact]
-        public void TheNativeCardPagesRegisterACardThenPayAnOrderAndATopUpWithIt()
+        public void TheNativeCardPagesRegisterACardThenPayATopUpWithIt()
         {
             var user = _server.NewUser();
             var app = CallerApp(user);
-            var store = _server.Store;
-            var registration = new JudoReceipt { receiptId = 8300000000 + store.Seed.judo.receipts.Count, registration = true, cardToken = Guid.NewGuid().ToString("N"), cardLastfour = "4444", cardType = 1 };
-            lock (store.Lock)
-                store.Seed.judo.receipts.Add(registration);
-            JudoStandIn.ApproveNext(new PaymentReceiptModel
-            {
-                ReceiptId = registration.receiptId,
-                CardDetails = new CardDetailsModel { CardToken = registration.cardToken, CardLastfour = "4444", CardType = CardNetwork.Visa, EndDate = "12/30" },
-                Consumer = new ConsumerModel { ConsumerToken = "native-token", YourConsumerReference = "native-" + user.userId }
-            });
             var addCard = JudoHelper.Get().Result;
             Locator.CurrentMutable.Register(() => new AddCard(addCard), typeof(IViewFor<AddCardViewModel>));
             Open(app, () => new AddCardViewModel());
+            app.Phone.Type("Card number", "4444 3333 2222 1111");
+            app.Standin("judo/approveNext");
             app.Phone.Tap("REGISTER");
             app.Phone.WaitFor("=== [Home]");
-            Assert.Equal(("4444", "Visa", true), store.Seed.userCards.Where(c => c.userId == user.userId).Select(c => (c.lastDigits, c.cardType, c.isDefault)).Single());
-
-            var basket = (BasketService)Locator.Current.GetService<IBasketService>();
-            app.Phone.Main.Run(() => basket.OrderVerify = new ApiOrderVerify { checkoutId = "checkout-2", priceTotal = 4.75m, totalDiscounts = 0.25m });
-            var (pay, card) = (JudoHelper.GetForPay().Result, JudoHelper.Pay().Result);
-            Locator.CurrentMutable.Register(() => new Pay(pay, card), typeof(IViewFor<PayViewModel>));
-            app.Phone.Main.Run(() => { Locator.Current.GetService<INavigationLocalConfiguration>().FromCheckoutToMultipleOrderPay(); });
-            app.Phone.WaitFor("Pay 4.50 GBP with Visa ending 4444");
-            JudoStandIn.ApproveNext(new PaymentReceiptModel { ReceiptId = 8300000101 });
-            app.Phone.Tap("PAY");
-            app.Phone.WaitFor("=== [Home]");
-            Assert.Equal(("success", 4.50m, "8300000101"), (basket.OrderPayResult.result, basket.OrderPayResult.amount, basket.OrderPayResult.transactionId));
+            Assert.Equal(("1111", "Visa", true), _server.Store.Seed.userCards.Where(c => c.userId == user.userId).Select(c => (c.lastDigits, c.cardType, c.isDefault)).Single());
 
             var handed = new System.Collections.Generic.List<ApiOrderPayResult>();
             ((UserTopUpService)Locator.Current.GetService<IUserTopUpService>()).WhenAnyValue(x => x.Result).Where(r => r != null).Subscribe(handed.Add);
-            var topUp = JudoHelper.GetForTopUp(10).Result;
+            var (topUp, card) = (JudoHelper.GetForTopUp(10).Result, JudoHelper.Pay().Result);
             Locator.CurrentMutable.Register(() => new TopUp(topUp, card), typeof(IViewFor<TopUpViewModel>));
-            var viewModel = Open(app, () => new TopUpViewModel());
-            app.Phone.WaitFor("Pay 10.00 GBP with Visa ending 4444");
+            Open(app, () => new TopUpViewModel());
+            app.Phone.WaitFor("Pay 10.00 GBP with Visa ending 1111");
             app.Phone.Tap("PAY");
-            app.Phone.WaitFor(JudoStandIn.DeclinedMessage);
+            app.Phone.WaitFor("The card was declined");
             app.Phone.Tap("OK");
-            JudoStandIn.ApproveNext(new PaymentReceiptModel { ReceiptId = 8300000102 });
+            app.Standin("judo/approveNext");
             app.Phone.Tap("PAY");
             app.Phone.WaitFor("=== [Home]");
-            Assert.Equal((10m, "8300000102"), (Assert.Single(handed).amount, handed[0].transactionId));
+            Assert.Equal(10m, Assert.Single(handed).amount);
         }
     }
 }

@@ -1,5 +1,10 @@
 using System;
 using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Net.Http.Json;
+using System.Text;
+using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
 using ChupacabraServer;
@@ -57,23 +62,26 @@ namespace RENBEMEX.Tests
             return Store.FindUser(email);
         }
 
-        /// <summary>A card the user registered with the card payment service earlier, and saved.</summary>
+        /// <summary>
+        /// A Visa card the user registered with the card payment service earlier (at its gateway, approved) and saved
+        /// (the backend's /userCards, with the registration's receipt).
+        /// </summary>
         public void SavedCard(User user, string lastDigits, bool isDefault = true)
         {
-            lock (Store.Lock)
+            var judo = Store.Seed.judo;
+            using var http = new HttpClient();
+            http.PostAsync(Url + "/standin/judo/approveNext", null).Result.EnsureSuccessStatusCode();
+            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(judo.apiToken + ":" + judo.apiSecret)));
+            var registration = new { judoId = judo.judoId, yourConsumerReference = "consumer-" + user.userId, yourPaymentReference = Guid.NewGuid().ToString(), amount = 0.10m, currency = "GBP", cardNumber = "400000000000" + lastDigits, expiryDate = "12/30" };
+            var receipt = http.PostAsJsonAsync(Url + "/judo/transactions/registercard", registration).Result.Content.ReadFromJsonAsync<JsonElement>().Result;
+            var client = Client();
+            client.GetToken(user.email, user.password, CancellationToken.None).Wait();
+            client.PostUserCreditCard(new PostUserCreditCard
             {
-                var receipt = new JudoReceipt
-                {
-                    receiptId = 8000000000 + Store.Seed.judo.receipts.Count, registration = true, yourConsumerReference = "consumer-" + user.userId,
-                    consumerToken = "token-" + user.userId, cardToken = Guid.NewGuid().ToString("N"), cardLastfour = lastDigits, cardType = 1
-                };
-                Store.Seed.judo.receipts.Add(receipt);
-                Store.Seed.userCards.Add(new UserCard
-                {
-                    cardId = Store.NextId(Store.Seed.userCards, c => c.cardId), userId = user.userId, cardToken = receipt.cardToken, lastDigits = lastDigits,
-                    cardType = "Visa", isDefault = isDefault, consumerReference = receipt.yourConsumerReference, consumerToken = receipt.consumerToken, receiptId = receipt.receiptId
-                });
-            }
+                UserId = user.userId, CardToken = receipt.GetProperty("cardDetails").GetProperty("cardToken").GetString(), LastDigits = lastDigits, CardType = "Visa", IsDefault = isDefault,
+                ConsumerReference = registration.yourConsumerReference, ConsumerToken = receipt.GetProperty("consumer").GetProperty("consumerToken").GetString(),
+                TransactionDetails = new TransactionDetails { ReceiptId = receipt.GetProperty("receiptId").ToString(), PaymentReference = registration.yourPaymentReference, Amount = registration.amount }
+            }, CancellationToken.None).Wait();
         }
     }
 
