@@ -273,6 +273,7 @@ namespace Evvoto.Mobile.Core.ViewModel
             if (BasketService.MultipleOrderVerify.priceTotal <= 0) {
                 return;
             }
+            BasketService.SetPayResult(null);
             await Navigator.FromCheckoutToMultipleOrderPay();
         }
 

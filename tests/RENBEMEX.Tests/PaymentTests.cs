@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -119,6 +120,43 @@ namespace RENBEMEX.Tests
             Assert.Contains("£1.40", phone.WaitFor("Total paid"));
             Assert.Single(_server.Store.Orders, o => o.userId == user.userId);
             Assert.True(_server.Store.CardPointsOf(user.userId) >= 1000);
+        }
+
+        /// <summary>The delivery checkout's default card paid on the JudoPay SDK's page the app opens: declined, nothing confirmed; then paid.</summary>
+        [Fact]
+        public async Task DeliveryOrdersPaidWithTheDefaultCardAreConfirmedOnlyOnceTheCardServicePays()
+        {
+            var user = _server.NewUser();
+            _server.SavedCard(user, "1111");
+            var client = _server.Client();
+            await client.GetToken(user.email, "Passw0rd!", CancellationToken.None);
+            await client.AddUserAddress(new List<PostAddUserAddress> { new PostAddUserAddress { name = "Desk", addressLine1 = "10 Market Street", postcode = "EC2V 6AA" } }, CancellationToken.None);
+            var app = new AppSession(_server);
+            var phone = app.LogIn(user.email, "Passw0rd!").Phone;
+            Caller.OpenMenu(phone, "City Centre", null);
+            Caller.AddToBasket(phone, "Lunch", "Chicken wrap");
+            phone.Tap("Delivery");
+
+            phone.WaitFor("Visa - **** 1111");
+            phone.Tap("Visa - **** 1111");
+            phone.WaitFor("Pay 4.50 GBP with Visa ending 1111");
+            phone.Tap("PAY");
+            phone.WaitFor("The card was declined");
+            phone.Tap("OK");
+            phone.Back();
+            phone.WaitFor("--- CheckoutDelivery");
+            Assert.DoesNotContain(_server.Store.Orders, o => o.userId == user.userId);
+
+            app.Standin("judo/approveNext");
+            phone.Tap("Visa - **** 1111");
+            phone.WaitFor("Pay 4.50 GBP with Visa ending 1111");
+            phone.Tap("PAY");
+            phone.WaitFor("Thank you!");
+            phone.Tap("My orders");
+            phone.WaitFor("Your orders");
+            phone.Tap("Today");
+            Assert.Contains("Delivery", phone.WaitFor("City Centre - City Kitchen"));
+            Assert.Single(_server.Store.Orders, o => o.userId == user.userId);
         }
     }
 }

@@ -7,6 +7,9 @@ namespace RENBEMEX.Services
     using Evvoto.Mobile.Core.Interfaces;
     using Evvoto.Mobile.Core.ViewModel;
     using Evvoto.Mobile.Core.ViewModel.Payments;
+    using Evvoto.Mobile.JudoPay;
+
+    using ReactiveUI;
 
     using Splat;
 
@@ -149,11 +152,14 @@ namespace RENBEMEX.Services
         }
 
         /// <summary>
-        /// The card payment of the verified orders (the JudoPay payment page's view model).
+        /// The JudoPay payment page paying the verified orders' total with the default card.
         /// </summary>
-        public Task FromCheckoutToMultipleOrderPay()
+        public async Task FromCheckoutToMultipleOrderPay()
         {
-            return Navigation.Push(new PayViewModel());
+            var judo = await JudoHelper.GetForMultiplePay();
+            var card = await JudoHelper.Pay();
+            Locator.CurrentMutable.Register(() => new Pay(judo, card), typeof(IViewFor<PayViewModel>));
+            await Navigation.Push(new PayViewModel());
         }
 
         public Task FromCheckoutToPaidOrder()

@@ -25,6 +25,7 @@ namespace RENBEMEX.Views
         private readonly Label TotalPrice = new Label { FontSize = 22 };
         private readonly Button PayWithPoints = new Button();
         private readonly Button PayWithDefault = new Button();
+        private readonly Button OtherMethod = new Button { BackgroundColor = Color.FromHex("#A2B4B8") };
         private readonly LoaderControl Loader = new LoaderControl();
 
         public CheckoutDelivery()
@@ -43,7 +44,7 @@ namespace RENBEMEX.Views
                         Content = new StackLayout
                         {
                             Padding = new Thickness(16, 0),
-                            Children = { header, DeliveryAddressName, OrderDate, SiteName, items, Points, TotalPrice, PayWithPoints, PayWithDefault }
+                            Children = { header, DeliveryAddressName, OrderDate, SiteName, items, Points, TotalPrice, PayWithPoints, PayWithDefault, OtherMethod }
                         }
                     },
                     Loader
@@ -66,6 +67,8 @@ namespace RENBEMEX.Views
                 d(this.OneWayBind(ViewModel, vm => vm.UserCreditCard, v => v.PayWithDefault.IsVisible, x => x != null));
                 d(this.OneWayBind(ViewModel, vm => vm.UserCreditCard, v => v.PayWithDefault.Text));
                 d(this.BindCommand(ViewModel, vm => vm.PayMultipleWithDefault, v => v.PayWithDefault));
+                d(this.OneWayBind(ViewModel, vm => vm.Strings["Checkout.Collection.OtherMethod"], v => v.OtherMethod.Text));
+                d(this.BindCommand(ViewModel, vm => vm.OtherMethod, v => v.OtherMethod));
                 d(this.WhenAnyValue(v => v.ViewModel.Paying, v => v.ViewModel.Confirming, (paying, confirming) => paying || confirming)
                     .BindTo(this, v => v.Loader.IsVisible));
             });
