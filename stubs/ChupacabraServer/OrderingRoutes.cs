@@ -434,6 +434,7 @@ namespace ChupacabraServer
             description = product.description,
             notes = product.notes,
             price = product.price,
+            calories = product.calories,
             Product = new
             {
                 productId = product.productId,

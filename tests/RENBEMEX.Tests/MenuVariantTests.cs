@@ -40,12 +40,12 @@ namespace RENBEMEX.Tests
         private Phone LoggedIn(params string[] buildAppCalls) => new AppSession(_server, Program.Calls(buildAppCalls)).LogIn("ana@renbemex.example", "Passw0rd!").Phone;
 
         [Theory]
-        [InlineData(nameof(BuildApp.UseFullMenuWithHiddenCategoriesByDay), "Porridge", false, "120 kcal")]
-        [InlineData(nameof(BuildApp.UsePreferredTimeCollection), null, true, "120 kcal")]
-        [InlineData(nameof(BuildApp.UseFullMenuWithCategoryTimings), "Porridge", true, "0 kcal")]
-        [InlineData(nameof(BuildApp.UseDayMenuWithHiddenCategoriesByDay), "Porridge", false, "0 kcal")]
-        [InlineData(nameof(BuildApp.UseFullMenuWithNoPreferredTimeSelection), null, false, "0 kcal")]
-        public void EachMenuSourceShowsTheKioskAtLastOrdersItsOwnWay(string buildAppCall, string breakfast, bool brunchShown, string flatWhite)
+        [InlineData(nameof(BuildApp.UseFullMenuWithHiddenCategoriesByDay), "Porridge", false)]
+        [InlineData(nameof(BuildApp.UsePreferredTimeCollection), null, true)]
+        [InlineData(nameof(BuildApp.UseFullMenuWithCategoryTimings), "Porridge", true)]
+        [InlineData(nameof(BuildApp.UseDayMenuWithHiddenCategoriesByDay), "Porridge", false)]
+        [InlineData(nameof(BuildApp.UseFullMenuWithNoPreferredTimeSelection), null, false)]
+        public void EachMenuSourceShowsTheKioskAtLastOrdersItsOwnWay(string buildAppCall, string breakfast, bool brunchShown)
         {
             var restore = OpenOn("Weekend brunch", Enumerable.Range(1, 7).Where(d => d != Today).ToArray());
             try
@@ -54,7 +54,7 @@ namespace RENBEMEX.Tests
                 Caller.OpenMenu(phone, "Riverside", "Riverside Kiosk");
 
                 var screen = phone.WaitFor("Flat white");
-                Assert.Contains(flatWhite, screen);
+                Assert.Contains("120 kcal", screen);
                 Assert.Equal(brunchShown, screen.Contains("Weekend brunch"));
                 phone.Tap("Breakfast");
                 if (breakfast != null)
