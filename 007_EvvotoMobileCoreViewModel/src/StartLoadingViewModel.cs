@@ -37,12 +37,16 @@ namespace Evvoto.Mobile.Core.ViewModel
         /// Fetches the configuration, then sends a logged-in user (an id, and its token cached)
         /// home, a user who has logged in before to login or sign-up, and a new one to the start
         /// screens. A user who logged out has no id (-1), whatever token the cache still holds.
+        /// When the app enables the force update and the backend requires a newer build, it goes to
+        /// the force update screen instead; the configuration is read here, once a caller's is in place.
         /// </summary>
         private async Task LoadExecute()
         {
             await GetConfig.Execute();
 
-            if (_userService.UserId != -1 && await _tokenService.Init())
+            if (Locator.Current.GetService<IAppConfig>().EnableForceUpdate && await Locator.Current.GetService<IUpdateService>().ForcedUpdateRequired())
+                await Navigator.Push<StartForceUpdateViewModel>();
+            else if (_userService.UserId != -1 && await _tokenService.Init())
                 await Navigator.LoggedIn();
             else if (_userService.OnBoardingDone)
                 await Navigator.FromOnBoardingToNext();

@@ -32,6 +32,8 @@ namespace Evvoto.Mobile.Core.Interfaces
 
         bool EnableDynamicJudoCredentials { get; }
 
+        bool EnableForceUpdate { get; }
+
         bool EnableGeoLocation { get; }
 
         bool DisplayUserFavourites { get; }

@@ -5,6 +5,7 @@ using System.Windows.Input;
 using Evvoto.Chupacabra.Models.Request;
 using Evvoto.Mobile.Core.Interfaces;
 using Evvoto.Mobile.Core.ViewModel;
+using ReactiveUI;
 using Splat;
 using StandInDevice;
 using Xunit;
@@ -139,30 +140,36 @@ namespace RENBEMEX.Tests
             Assert.Equal((2, 3), (user.LocationId, user.SiteId));
         }
 
-        [Fact]
-        public void AnOlderBuildThanTheBackendRequiresIsSentToTheStore()
+        /// <summary>A caller app's configuration: the app's, with the force update on.</summary>
+        private class ForceUpdateConfig : AppConfig, IAppConfig
         {
-            var phone = new AppSession(_server).Phone;
-            var build = int.Parse(Xamarin.Essentials.VersionTracking.CurrentBuild);
-            bool Required(int version)
-            {
-                _server.Store.Seed.requiredAppVersion = version.ToString();
-                return phone.Main.Run(() => Locator.Current.GetService<IUpdateService>().ForcedUpdateRequired()).Result;
-            }
+            public new bool EnableForceUpdate => true;
+        }
 
+        [Fact]
+        public void AnOlderBuildThanTheBackendRequiresStartsAtTheForceUpdate()
+        {
+            var build = int.Parse(Xamarin.Essentials.VersionTracking.CurrentBuild);
+            _server.Store.Seed.requiredAppVersion = (build + 1).ToString();
             try
             {
-                Assert.Equal((false, true), (Required(build), Required(build + 1)));
+                var phone = new AppSession(_server, b =>
+                {
+                    b.Configuration(() => new ForceUpdateConfig());
+                    Locator.CurrentMutable.Register(() => new CallerPage<StartForceUpdateViewModel>(), typeof(IViewFor<StartForceUpdateViewModel>));
+                }).Phone;
+
+                var update = Caller.Shown<StartForceUpdateViewModel>(phone);
+                Assert.Equal("Update now", update.UpdateButtonText);
+                Caller.Run(phone, update.UpdateNavigation);
+                Caller.Until(() => Xamarin.Essentials.Launcher.LastOpened?.ToString() == "https://play.google.com/store/apps", "the store");
+                _server.Store.Seed.requiredAppVersion = build.ToString();
+                Assert.False(phone.Main.Run(() => Locator.Current.GetService<IUpdateService>().ForcedUpdateRequired()).Result);
             }
             finally
             {
                 _server.Store.Seed.requiredAppVersion = "0";
             }
-
-            var update = phone.Main.Run(() => new StartForceUpdateViewModel());
-            Assert.Equal("Update now", update.UpdateButtonText);
-            Caller.Run(phone, update.UpdateNavigation);
-            Caller.Until(() => Xamarin.Essentials.Launcher.LastOpened?.ToString() == "https://play.google.com/store/apps", "the store");
         }
     }
 }
