@@ -28,6 +28,17 @@ namespace RENBEMEX.Tests
         public string Connection { get; private set; }
         public string JudoGateway { get; private set; }
 
+        /// <summary>
+        /// The phone and the stand-in's sites keep this machine's clock in the time zone where it is now noon: the app
+        /// offers only the day's collection times still ahead (the last at 23:45), so a run at any hour finds them.
+        /// </summary>
+        static ServerFixture()
+        {
+            var hours = 12 - DateTime.UtcNow.Hour;
+            Environment.SetEnvironmentVariable("TZ", "Etc/GMT" + (hours > 0 ? "-" : "+") + Math.Abs(hours));
+            TimeZoneInfo.ClearCachedData();
+        }
+
         public async Task InitializeAsync()
         {
             Environment.SetEnvironmentVariable("RENBEMEX_CONNECTION_PASSPHRASE", Passphrase);
