@@ -138,6 +138,11 @@ namespace Evvoto.Mobile.Core.ViewModel
                 .DisposeWith(Disposables);
 
             Load.InvokeCommand(GetDefaultCard);
+            // The JudoPay SDK's top-up page hands its paid result to the service and takes it back at once: the result is
+            // kept there, as the card payment web page's is, for CheckPending to find when this screen shows again.
+            this.WhenAnyValue(x => x._userTopUpService.Result).Where(x => x != null).ObserveOn(RxApp.MainThreadScheduler)
+                .Subscribe(x => _userTopUpService.SetResult(x))
+                .DisposeWith(Disposables);
             CheckPending.Where(x => x).Select(x => Unit.Default).InvokeCommand(TopUpApi);
             TopUpApi.InvokeCommand(UpdateUser);
 

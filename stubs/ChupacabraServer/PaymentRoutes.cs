@@ -1,5 +1,5 @@
-// Stand-in for the Chupacabra backend: the user's saved payment cards (/userCards). A card is saved only with
-// the receipt of the card payment service's registration of that card (JudoRoutes.cs).
+// Stand-in for the Chupacabra backend: the user's saved payment cards (/userCards). A card is saved only when the
+// card payment service registered it (JudoRoutes.cs).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -68,11 +68,12 @@ namespace ChupacabraServer
             app.MapGet("/userCards", (HttpContext context) => store.WithUser(context, user =>
                 Results.Json(store.Seed.userCards.Where(c => c.userId == user.userId).ToList())));
 
-            // A card is saved with the receipt of its registration; the user's first card becomes the default.
+            // A card is saved with the receipt of its registration, or, sent without one (as e-voucher cards are), with the
+            // consumer token it was registered for; the user's first card becomes the default.
             app.MapPost("/userCards", (HttpContext context, PostUserCardRequest body) => store.WithUser(context, user =>
             {
-                var receipt = store.Seed.judo.receipts.FirstOrDefault(r => r.registration && r.cardToken == body.cardToken
-                                                                           && r.receiptId.ToString() == body.transactionDetails?.receiptId);
+                var receipt = store.Seed.judo.receipts.FirstOrDefault(r => r.registration && r.cardToken == body.cardToken && (body.transactionDetails == null
+                    ? r.consumerToken == body.consumerToken : r.receiptId.ToString() == body.transactionDetails.receiptId));
                 if (string.IsNullOrEmpty(body.cardToken) || receipt == null)
                     return Store.Error(400, "INVALID_CARD", "The card was not registered with the payment provider");
                 var card = new UserCard
@@ -85,8 +86,8 @@ namespace ChupacabraServer
                     consumerReference = body.consumerReference,
                     consumerToken = body.consumerToken,
                     receiptId = receipt.receiptId,
-                    paymentReference = body.transactionDetails.paymentReference,
-                    amount = body.transactionDetails.amount
+                    paymentReference = body.transactionDetails?.paymentReference,
+                    amount = body.transactionDetails?.amount ?? 0
                 };
                 var first = !store.Seed.userCards.Any(c => c.userId == user.userId);
                 store.Seed.userCards.Add(card);

@@ -52,11 +52,13 @@ namespace RENBEMEX.Tests
             typeof(LoyaltyUserTabTopUpViewModel)
         };
 
-        /// <summary>The app started with a caller app's additions, and the user logged in.</summary>
-        private AppSession CallerApp(User user)
+        /// <summary>The app started with a caller app's additions (and its configuration, if it has its own), and the user logged in.</summary>
+        private AppSession CallerApp(User user, Func<object> configuration = null)
         {
             return new AppSession(_server, build =>
             {
+                if (configuration != null)
+                    build.Configuration(configuration);
                 build.PaymentEvoucherConfiguration(() => new EvoucherMerchant { MerchantId = _server.Store.Seed.judo.judoId, Gateway = _server.JudoGateway });
                 foreach (var viewModel in CallerViewModels)
                 {
@@ -350,7 +352,7 @@ namespace RENBEMEX.Tests
 
         /// <summary>
         /// The card payment SDK's own pages, at the card payment service's gateway: a card registered and saved, then a
-        /// top-up paid with it, declined first.
+        /// top-up paid with it, declined first, and added to the loyalty card.
         /// </summary>
         [Fact]
         public void TheNativeCardPagesRegisterACardThenPayATopUpWithIt()
@@ -366,9 +368,14 @@ namespace RENBEMEX.Tests
             app.Phone.WaitFor("=== [Home]");
             Assert.Equal(("1111", "Visa", true), _server.Store.Seed.userCards.Where(c => c.userId == user.userId).Select(c => (c.lastDigits, c.cardType, c.isDefault)).Single());
 
-            var handed = new System.Collections.Generic.List<ApiOrderPayResult>();
-            ((UserTopUpService)Locator.Current.GetService<IUserTopUpService>()).WhenAnyValue(x => x.Result).Where(r => r != null).Subscribe(handed.Add);
-            var (topUp, card) = (JudoHelper.GetForTopUp(10).Result, JudoHelper.Pay().Result);
+            // The caller's top-up screen opens the SDK's top-up page for the amount chosen there.
+            var loyaltyCard = _server.Store.Seed.cards.Single(c => c.userId == user.userId);
+            var amounts = Open(app, () => new LoyaltyUserTopUpViewModel());
+            Run(app, amounts.Load);
+            Until(() => amounts.UserCreditCard == "Visa - **** 1111");
+            Press(app, amounts.Add);
+            Press(app, amounts.Add);
+            var (topUp, card) = (JudoHelper.GetForTopUp(amounts.Amount).Result, JudoHelper.Pay().Result);
             Locator.CurrentMutable.Register(() => new TopUp(topUp, card), typeof(IViewFor<TopUpViewModel>));
             Open(app, () => new TopUpViewModel());
             app.Phone.WaitFor("Pay 10.00 GBP with Visa ending 1111");
@@ -377,8 +384,32 @@ namespace RENBEMEX.Tests
             app.Phone.Tap("OK");
             app.Standin("judo/approveNext");
             app.Phone.Tap("PAY");
-            app.Phone.WaitFor("=== [Home]");
-            Assert.Equal(10m, Assert.Single(handed).amount);
+            Shown<LoyaltyUserTopUpViewModel>(app);
+            Assert.True(Run(app, amounts.CheckPending));
+            app.Phone.WaitFor("Your top-up of £10 was successful.");
+            app.Phone.Tap("OK");
+            Assert.Equal(10.0, Balance(loyaltyCard.cardId));
+        }
+
+        /// <summary>A caller app's configuration: the app's, with e-voucher cards saved on the backend.</summary>
+        private class DirectEvoucherPaymentConfig : AppConfig, IAppConfig
+        {
+            public new bool EnableDirectPaymentForEvoucher => true;
+        }
+
+        [Fact]
+        public void WithDirectPaymentAnEvoucherCardIsSavedOnTheBackend()
+        {
+            var user = _server.NewUser();
+            var app = CallerApp(user, () => new DirectEvoucherPaymentConfig());
+            var cards = Open(app, () => new UserPaymentsEvoucherViewModel());
+            Run(app, cards.AddCard);
+            app.Phone.WaitFor("Register a card");
+            app.Standin("judo/approveNext");
+            app.Phone.Tap("Pay");
+            Shown<UserPaymentsEvoucherViewModel>(app);
+            Until(() => _server.Store.Seed.userCards.Any(c => c.userId == user.userId));
+            Assert.Equal(("3436", true), _server.Store.Seed.userCards.Where(c => c.userId == user.userId).Select(c => (c.lastDigits, c.isDefault)).Single());
         }
     }
 }
