@@ -221,5 +221,24 @@ namespace RENBEMEX.Tests
             phone.Tap("Cancel");
             phone.WaitFor("Get started");
         }
+
+        [Fact]
+        public void StartingWithAnEndedSessionAsksOnceToLogInThenShowsThePoints()
+        {
+            var user = _server.NewUser();
+            var app = new AppSession(_server).LogIn(user.email, "Passw0rd!");
+            app.Phone.WaitFor("50 points");
+            app.Standin("revokeTokens");
+
+            // The same install starts again: the home tab's loads all fail.
+            var phone = Program.StartApp();
+            phone.WaitFor("UserReLogin");
+            phone.Type("Email", user.email);
+            phone.Type("Password", "Passw0rd!");
+            phone.Tap("Log in");
+
+            phone.WaitFor("50 points");
+            Assert.DoesNotContain("UserReLogin", phone.Show());
+        }
     }
 }

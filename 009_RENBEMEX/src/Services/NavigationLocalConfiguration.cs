@@ -1,12 +1,15 @@
 namespace RENBEMEX.Services
 {
     using System;
+    using System.Linq;
     using System.Reflection;
     using System.Threading.Tasks;
 
     using Evvoto.Mobile.Core.Interfaces;
     using Evvoto.Mobile.Core.ViewModel;
     using Evvoto.Mobile.Core.ViewModel.Payments;
+
+    using Rg.Plugins.Popup.Services;
 
     using Splat;
 
@@ -52,18 +55,23 @@ namespace RENBEMEX.Services
         }
 
         /// <summary>
-        /// The session has ended: the re-login popup opens above the current screen.
+        /// The session has ended: the re-login popup opens above the current screen, unless one is
+        /// open already (the screen's loads fail together).
         /// </summary>
         public Task GoToAutoLogout()
         {
-            return Navigation.PushPopup(new UserReLoginViewModel());
+            return PopupNavigation.Instance.PopupStack.Any(p => p.BindingContext is UserReLoginViewModel)
+                ? Task.CompletedTask
+                : Navigation.PushPopup(new UserReLoginViewModel());
         }
 
         /// <summary>
-        /// Closes the re-login popup.
+        /// Closes the re-login popup; the balance is asked for again (as leaving the barcode page
+        /// does), so the home tab under the popup reloads what failed.
         /// </summary>
         public Task ReLogged()
         {
+            Locator.Current.GetService<IUserBalanceService>().ForceUpdate(true);
             return Navigation.Back(true);
         }
 
