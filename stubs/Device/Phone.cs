@@ -324,6 +324,12 @@ namespace StandInDevice
             var item = Find(target);
             Main.Run(() =>
             {
+                if (item.Choice != null)
+                {
+                    ((Picker)item.Element).SelectedIndex = item.Choice.Value;
+                    _screen.OpenPicker = null;
+                    return;
+                }
                 if (item.Tap != null)
                 {
                     item.Tap.SendTapped((View)item.Element);
@@ -396,6 +402,11 @@ namespace StandInDevice
                 return;
             Main.Run(() =>
             {
+                if (_screen.OpenPicker != null)
+                {
+                    _screen.OpenPicker = null;
+                    return;
+                }
                 var popup = Popups().LastOrDefault();
                 if (popup != null)
                 {

@@ -23,13 +23,18 @@ namespace StandInDevice
             public ItemsView List;
             public ListView ListView;
             public TapGestureRecognizer Tap;
+            public int? Choice;
         }
 
         private readonly Dictionary<(object list, object item), View> _itemViews = new Dictionary<(object, object), View>();
         private readonly Dictionary<Element, string> _names = new Dictionary<Element, string>();
+        private readonly HashSet<Picker> _pickers = new HashSet<Picker>();
         private int _touchable;
 
         public List<Item> Items { get; } = new List<Item>();
+
+        /// <summary>The picker whose list is open (the app focused it), until an item is tapped or back is pressed.</summary>
+        public Picker OpenPicker { get; set; }
 
         /// <summary>Walks the page and the popup above it; returns the text a user sees.</summary>
         public string Draw(Page page, Page popup)
@@ -95,6 +100,13 @@ namespace StandInDevice
                     line = toggle.IsToggled ? "[on]" : "[off]";
                     break;
                 case Picker picker:
+                    // Focusing a picker opens its list, as the platform's renderer does.
+                    if (_pickers.Add(picker))
+                        picker.FocusChangeRequested += (_, focus) =>
+                        {
+                            OpenPicker = focus.Focus ? picker : null;
+                            focus.Result = true;
+                        };
                     line = $"[{name ?? picker.Title ?? "picker"}: {(picker.SelectedIndex >= 0 && picker.SelectedIndex < picker.Items.Count ? picker.Items[picker.SelectedIndex] : null)}] of {string.Join(", ", picker.Items)}";
                     break;
                 case DatePicker date:
@@ -120,6 +132,12 @@ namespace StandInDevice
             }
             else if (name != null)
                 Items.Add(new Item { Element = element, Name = name, Text = "" });
+            if (element == OpenPicker)
+                for (var i = 0; i < OpenPicker.Items.Count; i++)
+                {
+                    text.AppendLine($"{indent}  - {OpenPicker.Items[i]}");
+                    Items.Add(new Item { Element = element, Text = OpenPicker.Items[i], Choice = i });
+                }
             // A tappable span (a link in a text) is tapped by its text or its tap's name.
             if (element is Label linked && linked.FormattedText != null)
                 foreach (var span in linked.FormattedText.Spans)

@@ -89,7 +89,7 @@ namespace RENBEMEX.Tests
         }
 
         [Fact]
-        public void FeedbackIsSentOnlyWithAMessage()
+        public void FeedbackIsSentOnlyWithAMessageOfTheTypeChosen()
         {
             var app = new AppSession(_server).LogIn("ana@renbemex.example", "Passw0rd!");
             app.Phone.Tap("Services");
@@ -102,6 +102,8 @@ namespace RENBEMEX.Tests
             Assert.DoesNotContain("***", app.Phone.Show());
             Assert.Equal(sent, _server.Store.Seed.feedbacks.Count);
 
+            app.Phone.Tap("PickerMask");
+            app.Phone.Tap("Service");
             var message = "Great soup " + Guid.NewGuid().ToString("N");
             app.Phone.Type("Message", message);
             app.Phone.Tap("SUBMIT");
@@ -109,7 +111,7 @@ namespace RENBEMEX.Tests
             app.Phone.Tap("OK");
             app.Phone.WaitFor("Get in touch with us");
             var feedback = _server.Store.Seed.feedbacks.Single(f => f.body == message);
-            Assert.Equal(("ana@renbemex.example", 1), (feedback.email, feedback.feedbackTypeId));
+            Assert.Equal(("ana@renbemex.example", 2), (feedback.email, feedback.feedbackTypeId));
         }
 
         [Fact]
