@@ -186,6 +186,9 @@ namespace ChupacabraServer
                 if (!string.IsNullOrWhiteSpace(body.email) && store.Users.Any(u => u != user
                         && string.Equals(u.email, body.email, StringComparison.OrdinalIgnoreCase)))
                     return Store.Error(400, "USER_ALREADY_EXISTS", "A user with this email already exists");
+                // A login made from the e-mail (the register default) follows it.
+                if (!string.IsNullOrWhiteSpace(body.email) && string.Equals(user.login, user.email, StringComparison.OrdinalIgnoreCase))
+                    user.login = body.email;
                 user.firstName = body.firstName;
                 user.lastName = body.lastName;
                 user.email = string.IsNullOrWhiteSpace(body.email) ? user.email : body.email;

@@ -138,6 +138,24 @@ namespace RENBEMEX.Tests
         }
 
         [Fact]
+        public void AChangedEmailLogsIn()
+        {
+            var app = new AppSession(_server).LogIn(NewUser(), Password);
+            var phone = app.Phone;
+            var email = NewEmail();
+
+            OpenProfile(phone);
+            phone.Type("Email", email);
+            phone.Tap("Done");
+            WaitGone(phone, "\nDone\n");
+            phone.Tap("TapBack");
+            phone.Tap("Sign out");
+
+            app.ToLoginOrSignUp().TryLogIn(email, Password);
+            phone.WaitFor("=== [Home]");
+        }
+
+        [Fact]
         public void AChangedPasswordLogsInAndTheOldOneNoLonger()
         {
             var email = NewUser();
