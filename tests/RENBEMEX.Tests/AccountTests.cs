@@ -138,6 +138,24 @@ namespace RENBEMEX.Tests
         }
 
         [Fact]
+        public void AChangedEmailLogsIn()
+        {
+            var app = new AppSession(_server).LogIn(NewUser(), Password);
+            var phone = app.Phone;
+            var email = NewEmail();
+
+            OpenProfile(phone);
+            phone.Type("Email", email);
+            phone.Tap("Done");
+            WaitGone(phone, "\nDone\n");
+            phone.Tap("TapBack");
+            phone.Tap("Sign out");
+
+            app.ToLoginOrSignUp().TryLogIn(email, Password);
+            phone.WaitFor("=== [Home]");
+        }
+
+        [Fact]
         public void AChangedPasswordLogsInAndTheOldOneNoLonger()
         {
             var email = NewUser();
@@ -220,6 +238,25 @@ namespace RENBEMEX.Tests
             phone.WaitFor("UserReLogin");
             phone.Tap("Cancel");
             phone.WaitFor("Get started");
+        }
+
+        [Fact]
+        public void StartingWithAnEndedSessionAsksOnceToLogInThenShowsThePoints()
+        {
+            var user = _server.NewUser();
+            var app = new AppSession(_server).LogIn(user.email, "Passw0rd!");
+            app.Phone.WaitFor("50 points");
+            app.Standin("revokeTokens");
+
+            // The same install starts again: the home tab's loads all fail.
+            var phone = Program.StartApp();
+            phone.WaitFor("UserReLogin");
+            phone.Type("Email", user.email);
+            phone.Type("Password", "Passw0rd!");
+            phone.Tap("Log in");
+
+            phone.WaitFor("50 points");
+            Assert.DoesNotContain("UserReLogin", phone.Show());
         }
     }
 }
