@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reactive;
 using System.Reactive.Linq;
@@ -68,24 +69,28 @@ namespace RENBEMEX.Tests
             }).LogIn(user.email, "Passw0rd!");
         }
 
-        /// <summary>An e-voucher of the first kind on sale, bought and paid earlier: its card holds all its tickets.</summary>
+        /// <summary>
+        /// An e-voucher of the first kind on sale, bought earlier (the backend's /newEvoucher) and paid with a saved card
+        /// (the gateway, then /completeTransaction): its card holds all its tickets.
+        /// </summary>
         private Card PaidVoucher(User user)
         {
-            var store = _server.Store;
-            lock (store.Lock)
+            var type = _server.Store.Seed.evoucherTypes[0];
+            var registration = _server.SavedCard(user, "4444");
+            var client = _server.Client();
+            client.GetToken(user.email, user.password, CancellationToken.None).Wait();
+            var bought = client.NewEvoucher(new List<Evvoto.Chupacabra.Models.Request.ApiEvoucherNew> { new Evvoto.Chupacabra.Models.Request.ApiEvoucherNew { cardTypeId = type.cardTypeId, amount = (float)type.configuration.price, message = type.configuration.description, agreedTC = true } }, CancellationToken.None).Result;
+            var transactionRef = JsonConvert.DeserializeObject<List<ApiEvoucherNew>>(bought).Single().evoucher.transactionRef;
+            var payment = _server.JudoTransaction("payments", user, new
             {
-                var type = store.Seed.evoucherTypes[0];
-                var card = new Card { cardId = store.NextId(store.Seed.cards, c => c.cardId), userId = user.userId, cardTypeId = type.cardTypeId, amount = (double)type.configuration.price };
-                card.data = "EV" + card.cardId.ToString("D10");
-                store.Seed.cards.Add(card);
-                var voucherId = store.NextId(store.Seed.evouchers, v => v.voucherId);
-                store.Seed.evouchers.Add(new Evoucher
-                {
-                    voucherId = voucherId, userId = user.userId, transactionRef = "EV" + voucherId.ToString("D8"), statusTypeId = 2, statusTypeName = "PAID",
-                    amount = type.configuration.price, unitPrice = type.configuration.unitPrice, message = type.description, cardId = card.cardId, cardTypeId = type.cardTypeId
-                });
-                return card;
-            }
+                yourPaymentReference = transactionRef, amount = type.configuration.price,
+                cardToken = registration.GetProperty("cardDetails").GetProperty("cardToken").GetString(), consumerToken = registration.GetProperty("consumer").GetProperty("consumerToken").GetString()
+            });
+            client.EvoucherCompleteTransaction(new Evvoto.Chupacabra.Models.Request.PostEvoucherCompleteTransaction
+            {
+                transactionRef = transactionRef, paymentId = payment.GetProperty("receiptId").ToString(), result = "SUCCESS", amount = type.configuration.price
+            }, CancellationToken.None).Wait();
+            return _server.Store.Seed.cards.Single(c => c.cardId == _server.Store.Seed.evouchers.Single(v => v.transactionRef == transactionRef).cardId);
         }
 
         /// <summary>The QR code the buyer's app shows for the card (EvoucherQrCodeViewModel's payload), made some minutes ago.</summary>

@@ -74,25 +74,39 @@ namespace RENBEMEX.Tests
         }
 
         /// <summary>
-        /// A Visa card the user registered with the card payment service earlier (at its gateway, approved) and saved
-        /// (the backend's /userCards, with the registration's receipt).
+        /// A registration or payment ("registercard", "payments") at the card payment service's gateway, approved, with
+        /// the merchant's credentials, as the JudoPay SDK's pages send it: its receipt.
         /// </summary>
-        public void SavedCard(User user, string lastDigits, bool isDefault = true)
+        public JsonElement JudoTransaction(string transaction, User user, object details)
         {
             var judo = Store.Seed.judo;
             using var http = new HttpClient();
             http.PostAsync(Url + "/standin/judo/approveNext", null).Result.EnsureSuccessStatusCode();
             http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(judo.apiToken + ":" + judo.apiSecret)));
-            var registration = new { judoId = judo.judoId, yourConsumerReference = "consumer-" + user.userId, yourPaymentReference = Guid.NewGuid().ToString(), amount = 0.10m, currency = "GBP", cardNumber = "400000000000" + lastDigits, expiryDate = "12/30" };
-            var receipt = http.PostAsJsonAsync(Url + "/judo/transactions/registercard", registration).Result.Content.ReadFromJsonAsync<JsonElement>().Result;
+            var body = JsonSerializer.SerializeToNode(details).AsObject();
+            body["judoId"] = judo.judoId;
+            body["yourConsumerReference"] = "consumer-" + user.userId;
+            body["currency"] = "GBP";
+            return http.PostAsJsonAsync(Url + "/judo/transactions/" + transaction, body).Result.Content.ReadFromJsonAsync<JsonElement>().Result;
+        }
+
+        /// <summary>
+        /// A Visa card the user registered with the card payment service earlier and saved (the backend's /userCards, with
+        /// the registration's receipt); the registration's receipt.
+        /// </summary>
+        public JsonElement SavedCard(User user, string lastDigits, bool isDefault = true)
+        {
+            var reference = Guid.NewGuid().ToString();
+            var receipt = JudoTransaction("registercard", user, new { yourPaymentReference = reference, amount = 0.10m, cardNumber = "400000000000" + lastDigits, expiryDate = "12/30" });
             var client = Client();
             client.GetToken(user.email, user.password, CancellationToken.None).Wait();
             client.PostUserCreditCard(new PostUserCreditCard
             {
                 UserId = user.userId, CardToken = receipt.GetProperty("cardDetails").GetProperty("cardToken").GetString(), LastDigits = lastDigits, CardType = "Visa", IsDefault = isDefault,
-                ConsumerReference = registration.yourConsumerReference, ConsumerToken = receipt.GetProperty("consumer").GetProperty("consumerToken").GetString(),
-                TransactionDetails = new TransactionDetails { ReceiptId = receipt.GetProperty("receiptId").ToString(), PaymentReference = registration.yourPaymentReference, Amount = registration.amount }
+                ConsumerReference = "consumer-" + user.userId, ConsumerToken = receipt.GetProperty("consumer").GetProperty("consumerToken").GetString(),
+                TransactionDetails = new TransactionDetails { ReceiptId = receipt.GetProperty("receiptId").ToString(), PaymentReference = reference, Amount = 0.10m }
             }, CancellationToken.None).Wait();
+            return receipt;
         }
     }
 
