@@ -172,6 +172,17 @@ namespace ChupacabraServer
 
         private const string Declined = "The card was declined";
 
+        /// <summary>A payment session for the request's judo id, amount and references.</summary>
+        private static JudoSession Session(JudoSessionRequest body) => new JudoSession
+        {
+            reference = Guid.NewGuid().ToString("N"),
+            judoId = body.judoId,
+            amount = body.amount,
+            currency = body.currency,
+            yourConsumerReference = body.yourConsumerReference ?? "",
+            yourPaymentReference = body.yourPaymentReference
+        };
+
         /// <summary>The registration of the card a payment is made with, if this consumer registered it.</summary>
         private static JudoReceipt CardOf(JudoAccount judo, string cardToken, string consumerToken)
             => judo.receipts.FirstOrDefault(r => r.registration && r.cardToken == cardToken && r.consumerToken == consumerToken);
@@ -271,15 +282,7 @@ namespace ChupacabraServer
                 if (body.judoId != judo.judoId.Replace("-", "") || string.IsNullOrEmpty(body.yourConsumerReference)
                     || string.IsNullOrEmpty(body.yourPaymentReference) || body.amount < 0)
                     return ApiError(400, "Sorry, we're unable to process your request. Please check your details and try again.");
-                var session = new JudoSession
-                {
-                    reference = Guid.NewGuid().ToString("N"),
-                    judoId = body.judoId,
-                    amount = body.amount,
-                    currency = body.currency,
-                    yourConsumerReference = body.yourConsumerReference,
-                    yourPaymentReference = body.yourPaymentReference
-                };
+                var session = Session(body);
                 lock (store.Lock)
                     judo.sessions.Add(session);
                 return Results.Json(new { postUrl = $"{context.Request.Scheme}://{context.Request.Host}/judo/DoPayment", reference = session.reference });
@@ -337,16 +340,7 @@ namespace ChupacabraServer
                 var number = Regex.Replace(body.cardNumber ?? "", "\\s", "");
                 if (body.judoId?.Replace("-", "") != judo.judoId.Replace("-", "") || body.amount < 0 || (registration && !IsCard(number, body.expiryDate)))
                     return ApiError(400, "Sorry, we're unable to process your request. Please check your details and try again.");
-                var session = new JudoSession
-                {
-                    reference = Guid.NewGuid().ToString("N"),
-                    judoId = body.judoId,
-                    amount = body.amount,
-                    currency = body.currency,
-                    yourConsumerReference = body.yourConsumerReference ?? "",
-                    yourPaymentReference = body.yourPaymentReference,
-                    answered = true
-                };
+                var session = Session(body);
                 lock (store.Lock)
                 {
                     var receipt = Approve(judo, session, registration, number, body.expiryDate, registration ? null : CardOf(judo, body.cardToken, body.consumerToken));
