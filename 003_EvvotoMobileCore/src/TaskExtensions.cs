@@ -4,7 +4,17 @@ namespace Evvoto.Mobile.Core
 {
     public static class TaskExtensions
     {
-        public static async void Await(this Task task) => await task;
+        public static async void Await(this Task task)
+        {
+            try
+            {
+                await task;
+            }
+            catch (System.Exception ex)
+            {
+                System.Diagnostics.Debug.WriteLine(ex);
+            }
+        }
 
         public static async Task<(T0, T1)> GetWhenAll<T0, T1>(Task<T0> task0, Task<T1> task1)
         {
