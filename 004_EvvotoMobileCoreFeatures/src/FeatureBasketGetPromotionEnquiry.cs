@@ -47,7 +47,7 @@ namespace Evvoto.Mobile.Core.Features
                 SiteId = _userService.SiteId,
                 OrderTypeId = _siteService.DeliveryOption,
                 VatTypeId = _basketService.VatType,
-                Products = _basketService.Products.Items.GroupBy(p => p.Id).Select(p => p.FirstOrDefault()).Select(p => new GetPromotionProduct
+                Products = _basketService.Products.Items.GroupBy(p => p.ProductId).Select(p => p.FirstOrDefault()).Select(p => new GetPromotionProduct
                 {
                     ProductId = p.ProductId,
                     ProductGroupId = p.GroupId,

@@ -543,11 +543,11 @@ namespace ChupacabraServer
             app.MapPost("/cards/pointsenquiry", (HttpContext context, Enquiry body) => store.WithUser(context, user =>
                 Results.Json(new { pointsEarned = store.PointsEarned(Math.Floor(body.total)) })));
 
-            // One entry a basket item on promotion at the site.
+            // One entry a product on promotion at the site, with the discount for its quantity.
             app.MapPost("/cards/promotionenquiry", (HttpContext context, Enquiry body) => store.WithUser(context, user =>
                 Results.Json(body.products
                     .Where(p => store.DiscountOf(body.siteId, p.productId) > 0)
-                    .Select(p => new { productId = p.productId, discountValue = store.DiscountOf(body.siteId, p.productId) }))));
+                    .Select(p => new { productId = p.productId, discountValue = store.DiscountOf(body.siteId, p.productId) * p.quantity }))));
 
             app.MapPost("/checkout/verify", (HttpContext context, CheckoutRequest body, int? vatTypeId) => store.WithUser(context, user =>
             {
