@@ -35,7 +35,7 @@ namespace Evvoto.Mobile.Core.Features
             var response = await _chupacabraService.IsTimeSlotAvailable(m, _userService.SiteId, CancellationToken.Token);
             // Only a literal empty JSON array means the slot is free; any other reply, including
             // whitespace variants, is treated as unavailable.
-            return !response.Equals(@"[]");
+            return response.Equals(@"[]");
         }
     }
 }

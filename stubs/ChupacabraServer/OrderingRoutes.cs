@@ -527,7 +527,7 @@ namespace ChupacabraServer
                 return category == null ? Store.Error(404, "MENU_CATEGORY_NOT_FOUND", "Menu category not found") : Results.Json(TimesOf(category));
             }));
 
-            // The answer lists the requested time when the site can still take the items then, and is empty when not.
+            // The answer is empty when the site can still take the items then, and lists the requested time when not.
             app.MapPost("/sites/{siteId:int}/timeSlots", (HttpContext context, int siteId, TimeSlotRequest body) => store.WithUser(context, user =>
             {
                 var site = store.Seed.sites.FirstOrDefault(s => s.siteId == siteId && s.enabled);
@@ -536,7 +536,7 @@ namespace ChupacabraServer
                 if (!TimeSpan.TryParse(body.timeSlot, CultureInfo.InvariantCulture, out var utc))
                     return Store.Error(400, "INVALID_TIME", "The time slot is not valid");
                 var time = DateTime.SpecifyKind(DateTime.UtcNow.Date + utc, DateTimeKind.Utc).ToLocalTime();
-                return Results.Json(store.SlotProblem(site, time, body.numberItems) == null ? new[] { body.timeSlot } : new string[0]);
+                return Results.Json(store.SlotProblem(site, time, body.numberItems) == null ? new string[0] : new[] { body.timeSlot });
             }));
 
             // The points a basket earns on the card: pointsPerPound for each whole pound.

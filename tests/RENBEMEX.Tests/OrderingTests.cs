@@ -222,9 +222,9 @@ namespace RENBEMEX.Tests
             var client = await Customer("slots@ordering.test", 0);
             var slot = new ApiTimeSlot { productId = new[] { 301 }, timeSlot = Soon.ToUniversalTime().ToString("HH:mm"), numberItems = 8 };
 
-            Assert.NotEqual("[]", await client.IsTimeSlotAvailable(slot, 1, CancellationToken.None));
-            slot.numberItems = 9;
             Assert.Equal("[]", await client.IsTimeSlotAvailable(slot, 1, CancellationToken.None));
+            slot.numberItems = 9;
+            Assert.NotEqual("[]", await client.IsTimeSlotAvailable(slot, 1, CancellationToken.None));
             var past = await Assert.ThrowsAsync<ChupacabraException>(() => client.OrderVerify(Croissants(1, Soon.AddDays(-1)), 2, CancellationToken.None));
             Assert.Equal("SLOT_UNAVAILABLE", past.Error.Code);
             var tooMany = await Assert.ThrowsAsync<ChupacabraException>(() => client.OrderVerify(Croissants(9, Soon), 2, CancellationToken.None));
