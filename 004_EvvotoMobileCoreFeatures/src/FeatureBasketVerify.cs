@@ -83,14 +83,14 @@ namespace Evvoto.Mobile.Core.Features
             return JsonConvert.DeserializeObject <ApiOrderVerify >(resJson ) ;
         }
         /// <summary>
-        /// This appends the local base UTC offset to a time string that has no "+" and then
+        /// This appends the local UTC offset to a time string that has no "+" and then
         /// re-emits it in round-trip "o" format.
         /// </summary>
         private string ParseToApiFormat (string current)
         {
-            // BaseUtcOffset ignores daylight saving, so the offset is the zone's standard one.
-            TimeSpan utcOffset = TimeZoneInfo.Local.BaseUtcOffset ;
-            string utcString = String.Format ("{0:00}:{1:00}" , utcOffset.Hours , utcOffset.Minutes ) ;
+            // The offset is the one in effect at the given local time, daylight saving included.
+            TimeSpan utcOffset = TimeZoneInfo.Local.GetUtcOffset (DateTime.Parse (current ) ) ;
+            string utcString = String.Format ("{0:00}:{1:00}" , utcOffset.Hours , Math.Abs (utcOffset.Minutes ) ) ;
             // The "00" format drops the sign of positive offsets, so "+" is added; negative
             // offsets keep their "-".
             if (!utcString.Contains ("+" ) && !utcString.Contains ("-" ) )
