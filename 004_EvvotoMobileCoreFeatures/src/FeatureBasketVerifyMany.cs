@@ -78,13 +78,13 @@ namespace Evvoto.Mobile.Core.Features
             return apiMultipleOrderVerify ;
         }
         /// <summary>
-        /// This behaves like the single verify helper: the local base offset is appended when the
+        /// This behaves like the single verify helper: the local offset for that date is appended when the
         /// string has no "+", then output in "o" format.
         /// </summary>
         private string ParseToApiFormat (string current)
         {
-            TimeSpan utcOffset = TimeZoneInfo.Local.BaseUtcOffset ;
-            string utcString = String.Format ("{0:00}:{1:00}" , utcOffset.Hours , utcOffset.Minutes ) ;
+            TimeSpan utcOffset = TimeZoneInfo.Local.GetUtcOffset (DateTime.Parse (current ) ) ;
+            string utcString = String.Format ("{0:00}:{1:00}" , utcOffset.Hours , Math.Abs (utcOffset.Minutes ) ) ;
             if (!utcString.Contains ("+" ) && !utcString.Contains ("-" ) )
             {
                 utcString = "+" + utcString ;
