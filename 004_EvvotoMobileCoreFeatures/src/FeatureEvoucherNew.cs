@@ -33,9 +33,11 @@ namespace Evvoto.Mobile.Core.Features
         {
             var request = Evouchers(evoucher, _userService.GetCurrent());
             var evoucherNew = await _chupacabraService.NewEvoucher(request, CancellationToken.Token);
-            // Returns null if the server returns an empty list; an empty body deserializes to a
-            // null list and makes FirstOrDefault throw.
-            return JsonConvert.DeserializeObject<List<ApiEvoucherNew>>(evoucherNew).FirstOrDefault();
+            // Returns null if the server returns an empty list; an empty or null body also
+            // yields null.
+            if (string.IsNullOrEmpty(evoucherNew))
+                return null;
+            return JsonConvert.DeserializeObject<List<ApiEvoucherNew>>(evoucherNew)?.FirstOrDefault();
         }
 
         private List<RequestEvoucherNew> Evouchers(ApiEvoucher evoucher, ApiCurrentUser user)
