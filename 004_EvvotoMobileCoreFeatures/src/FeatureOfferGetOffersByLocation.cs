@@ -10,6 +10,7 @@ using Evvoto.Mobile.Core.Models;
 using Evvoto.Mobile.Core.Models.Api;
 
 using I18NPortable;
+using Newtonsoft.Json;
 using Splat;
 
 namespace Evvoto.Mobile.Core.Features
@@ -56,7 +57,7 @@ namespace Evvoto.Mobile.Core.Features
                             {
                                 if (reward.rewardAttributes != null && reward.rewardAttributes.Any())
                                 {
-                                    return !reward.rewardAttributes.Any(att => att.value.ToLower() == ("site")) || !reward.rewardAttributes.Any(att => location.Sites.Any(site => site.code?.ToLower() == att.value.ToLower())) &&
+                                    return (!reward.rewardAttributes.Any(att => att.value.ToLower() == ("site")) || !reward.rewardAttributes.Any(att => location.Sites.Any(site => site.code?.ToLower() == att.value.ToLower()))) &&
                                            (!reward.rewardAttributes.Any(att => att.value.ToLower() == "segment") || !reward.rewardAttributes.AnyAsync(async att => await IsSegmentLinkedToCard(att)).Result);
                                 }
                             }
@@ -123,7 +124,7 @@ namespace Evvoto.Mobile.Core.Features
             int.TryParse(attribute.value, out var segment);
             if (segment != 0)
             {
-                await _chupacabraService.IsSegmentLinkedToCard(segment, _userService.CardId, CancellationToken.Token);
+                hasNay = JsonConvert.DeserializeAnonymousType(await _chupacabraService.IsSegmentLinkedToCard(segment, _userService.CardId, CancellationToken.Token), new { linked = false }).linked;
             }
 
             return hasNay;
