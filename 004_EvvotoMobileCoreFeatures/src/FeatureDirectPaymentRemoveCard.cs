@@ -29,7 +29,7 @@ namespace Evvoto.Mobile.Core.Features
 
         public async Task Execute(ApiUserCreditCard card)
         {
-            var cards = _cacheService.Get<List<ApiUserCreditCard>>(CacheKeys.UserCreditCards(_userService.UserId), null);
+            var cards = _cacheService.Get<List<ApiUserCreditCard>>(CacheKeys.UserCreditCards(_userService.UserId), null) ?? new List<ApiUserCreditCard>();
 
             // When the default card is removed and others remain, the first non-default card is
             // promoted before the delete.

@@ -31,7 +31,7 @@ namespace Evvoto.Mobile.Core.Features
 
         public async Task Execute(ApiUserCreditCard card)
         {
-            var cards = _cacheService.Get<List<ApiUserCreditCard>>(CacheKeys.UserEvoucherCreditCards(_userService.UserId), null);
+            var cards = _cacheService.Get<List<ApiUserCreditCard>>(CacheKeys.UserEvoucherCreditCards(_userService.UserId), null) ?? new List<ApiUserCreditCard>();
 
             // Removing the default card while others remain promotes the first non-default card.
             if (card.isDefault && cards.Count > 1)

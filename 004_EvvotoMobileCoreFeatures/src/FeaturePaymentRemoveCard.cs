@@ -23,8 +23,7 @@ namespace Evvoto.Mobile.Core.Features
         }
         public async Task Execute(ApiUserCreditCard card)
         {
-            // Expects the card list to be cached already under this user's key.
-            var userCards = _cacheService.Get<System.Collections.Generic.List<ApiUserCreditCard>>(CacheKeys.UserCreditCards(_userService.UserId), null);
+            var userCards = _cacheService.Get<System.Collections.Generic.List<ApiUserCreditCard>>(CacheKeys.UserCreditCards(_userService.UserId), null) ?? new System.Collections.Generic.List<ApiUserCreditCard>();
 
             // A default card with at least one other card passes the default on before it is
             // removed; a sole card is simply removed.
