@@ -35,11 +35,12 @@ namespace Evvoto.Mobile.Core.Features
 
             var list = JsonConvert.DeserializeObject<List<ApiProductGroup>>(await _chupacabraService.GetMenu(_userService.SiteId, time.ToString("HH:mm"), CancellationToken.Token))
                 .Select(x => x.groupId).ToList();
-            // Accumulates across menus, as ids from earlier menus are re-walked for later ones.
+            // Holds the category ids of the menu being walked; cleared for each menu.
             var allGroups = new List<int>();
 
             menu.ForEach(m =>
             {
+                allGroups.Clear();
                 m.menuCategories.ForEach(cat =>
                 {
                     allGroups.Add(cat.menuCategoryId);
