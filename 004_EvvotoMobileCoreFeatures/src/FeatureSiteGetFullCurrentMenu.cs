@@ -39,12 +39,12 @@ namespace Evvoto.Mobile.Core.Features
             // "00:00".
             var list = JsonConvert.DeserializeObject<List<ApiProductGroup>>(await _chupacabraService.GetMenu(_userService.SiteId, time.ToString("HH:mm"), CancellationToken.Token))
                 .Select(x => x.groupId).ToList();
-            // Declared outside the per-menu loop, so ids accumulate across menus; a later menu
-            // also re-walks earlier menus' ids, which FirstOrDefault then skips when absent.
+            // Holds the category ids of the menu being walked; cleared for each menu.
             var allGroups = new List<int>();
 
             menu.ForEach(m =>
             {
+                allGroups.Clear();
                 m.menuCategories.ForEach(cat =>
                 {
                     // Duplicate ids are kept, so a category seen twice is added to the rebuilt

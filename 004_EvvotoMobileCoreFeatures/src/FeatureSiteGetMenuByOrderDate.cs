@@ -59,10 +59,11 @@ namespace Evvoto.Mobile.Core.Features
 			//We go through the menu to remove non available products
 			var allGroups = new List<int>();
 
-			// allGroups is declared outside this loop and never cleared, so each menu also walks
-			// the ids gathered from earlier menus; ids not found in this menu are skipped.
+			// allGroups is declared outside this loop and cleared for each menu, so each menu walks
+			// only its own ids; ids not found in this menu are skipped.
 			menu.ForEach(m =>
 			{
+				allGroups.Clear();
 				m.menuCategories.ForEach(cat =>
 				{
 					allGroups.Add(cat.menuCategoryId);
@@ -104,7 +105,7 @@ namespace Evvoto.Mobile.Core.Features
 								return;
 							}
 
-							cat.available = true;
+							cat.available = false;
 							copy.Add(disabled);
 						}
 					}
@@ -117,7 +118,7 @@ namespace Evvoto.Mobile.Core.Features
 							return;
 						}
 
-						cat.available = true;
+						cat.available = false;
 						copy.Add(cat);
 					}
 				});

@@ -50,10 +50,10 @@ namespace Evvoto.Mobile.Core.Features
 			//We go through the menu to remove non available products
 			var allGroups = new List<int>();
 
-			// allGroups is never cleared between menus, so ids from earlier menus are visited
-			// again here and skipped when not found.
+			// allGroups is cleared for each menu, so each menu walks only its own ids.
 			menu.ForEach(m =>
 			{
+				allGroups.Clear();
 				m.menuCategories.ForEach(cat =>
 				{
 					allGroups.Add(cat.menuCategoryId);

@@ -43,7 +43,7 @@ namespace RENBEMEX.Tests
         [InlineData(nameof(BuildApp.UseFullMenuWithHiddenCategoriesByDay), "Porridge", false)]
         [InlineData(nameof(BuildApp.UsePreferredTimeCollection), null, true)]
         [InlineData(nameof(BuildApp.UseFullMenuWithCategoryTimings), "Porridge", true)]
-        [InlineData(nameof(BuildApp.UseDayMenuWithHiddenCategoriesByDay), "Porridge", false)]
+        [InlineData(nameof(BuildApp.UseDayMenuWithHiddenCategoriesByDay), null, false)]
         [InlineData(nameof(BuildApp.UseFullMenuWithNoPreferredTimeSelection), null, false)]
         public void EachMenuSourceShowsTheKioskAtLastOrdersItsOwnWay(string buildAppCall, string breakfast, bool brunchShown)
         {
