@@ -101,6 +101,7 @@ namespace Evvoto.Mobile.Core.Features
 
                     // One nutrition request per product, made even for categories removed a few
                     // lines later.
+                    if (cat.menuProducts != null)
                     foreach (var product in cat.menuProducts)
                     {
                         var json2 = await _chupacabraService.GetProductNutritionInformation(product.productId, CancellationToken.Token);

@@ -127,6 +127,7 @@ namespace Evvoto.Mobile.Core.Features
 
 					// This makes one nutrition request per product, in sequence, so a large menu
 					// is slow to load.
+					if (cat.menuProducts != null)
 					foreach (var product in cat.menuProducts)
 					{
 						//Fetch Calories for each product
