@@ -40,8 +40,8 @@ namespace Evvoto.Mobile.Core.Features
             var locations = JsonConvert.DeserializeObject<ApiLocation[]>(locationResponse);
             var sitesResponse = await _chupacabraService.GetSites(CancellationTokenFeature.Token);
             var sites = JsonConvert.DeserializeObject<ApiSite[]>(sitesResponse);
-            // Throws only when both lists are empty. A single empty list passes this check.
-            if (!locations.Any() && !sites.Any())
+            // Throws when either list is empty.
+            if (!locations.Any() || !sites.Any())
                 throw new ChupacabraNoConfigured(new ChupacabraError());
 			
             // Takes the first non-zero id from each list. For example, ids 0, 7, 9 give 7.
