@@ -62,10 +62,12 @@ namespace RENBEMEX.Tests
                 form.MobilePhone.Text = "07700900003";
                 form.Postcode.Text = "LS1 4A";
                 var shortPostcode = ((ICommand)form.AddAddress).CanExecute(null);
+                form.Postcode.Text = "M1 1AE";
+                var shortestPostcode = ((ICommand)form.AddAddress).CanExecute(null);
                 form.Postcode.Text = "LS1 4AP";
-                return (shortPostcode, ((ICommand)form.AddAddress).CanExecute(null));
+                return (shortPostcode, shortestPostcode, ((ICommand)form.AddAddress).CanExecute(null));
             });
-            Assert.Equal((false, true), canSave);
+            Assert.Equal((false, true, true), canSave);
             Caller.Run(phone, form.AddAddress);
 
             var list = LoadedAddresses(phone, empty, 1);

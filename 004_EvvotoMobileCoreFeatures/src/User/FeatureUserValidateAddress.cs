@@ -16,10 +16,12 @@ namespace Evvoto.Mobile.Core.Features.User
         public bool Execute(string name, string addressLine1, string city, string postcode, string country, string mobilePhone)
         {
             if (string.IsNullOrWhiteSpace(postcode)) return false;
-            // Counts every character, spaces included, so "AB1 2CD" has length 7 and passes, while
-            // a 6-character code without a space fails.
+            // Counts every character, spaces included, so "AB1 2CD" has length 7 and passes. A
+            // shorter code passes with five or more non-space characters ending in the two letters
+            // of its inward code, so "M1 1AE" and "M11AE" pass while "LS1 4A" fails.
             var cleanPostcode = postcode.ToCharArray().Count();
-            bool postCodeValid = cleanPostcode >= 7 && cleanPostcode <= 10;
+            bool shortPostcode = postcode.Count(c => !char.IsWhiteSpace(c)) >= 5 && postcode.Trim().Reverse().Take(2).All(char.IsLetter);
+            bool postCodeValid = cleanPostcode <= 10 && (cleanPostcode >= 7 || shortPostcode);
 
             return !string.IsNullOrWhiteSpace(name) &&
                    !string.IsNullOrWhiteSpace(addressLine1) &&
