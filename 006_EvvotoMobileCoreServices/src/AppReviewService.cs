@@ -42,9 +42,9 @@ namespace Evvoto.Mobile.Core.Services
         {
             if(!ReviewDurationCounts.Contains(ReviewDurationCount)) 
                 return;
-            var res = true;
+            var res = false;
 #if DEBUG
-            res = false;
+            res = true;
 #endif
             await CrossStoreReview.Current.RequestReview(res);
         }
