@@ -79,6 +79,7 @@ namespace Evvoto.Mobile.Core.Features
 			CancellationToken.Dispose( ) ;
 			Connection.Dispose( ) ;
 			Recovered.Dispose( ) ;
+			CancellationToken = null ;
 		}
 	}
 }

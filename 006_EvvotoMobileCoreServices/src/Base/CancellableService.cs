@@ -32,7 +32,7 @@ namespace Evvoto.Mobile.Core.Services.Base
                 if (!hasInternet)
                 {
                     // Only a token from a live source can be cancelled.
-                    if(CancellationToken.Token.CanBeCanceled)
+                    if(CancellationToken?.Token.CanBeCanceled == true)
                         CancellationToken?.Cancel();
                 }
             })
@@ -57,6 +57,7 @@ namespace Evvoto.Mobile.Core.Services.Base
                 return;
             CancellationToken.Cancel();
             CancellationToken.Dispose();
+            CancellationToken = null;
         }
     }
 }
