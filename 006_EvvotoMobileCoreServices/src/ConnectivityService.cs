@@ -2,6 +2,7 @@ using Evvoto.Mobile.Core.Interfaces;
 using ReactiveUI;
 using System;
 using System.Reactive.Linq;
+using System.Reactive.Subjects;
 using Xamarin.Essentials;
 using ReactiveUI.Fody.Helpers;
 
@@ -18,6 +19,9 @@ namespace Evvoto.Mobile.Core.Services
 
         private bool _hasInternet { get; set; }
 
+        private readonly BehaviorSubject<bool> _hasInternetSubject;
+        private readonly BehaviorSubject<bool> _internetRecoveredSubject;
+
         public IObservable<bool> HasInternet { get; private set; }
         public IObservable<bool> InternetRecovered { get; private set; }
 
@@ -25,11 +29,12 @@ namespace Evvoto.Mobile.Core.Services
         {
             _hasInternet = Connectivity.NetworkAccess == NetworkAccess.Internet;
             Connected = _hasInternet;
-            // Observable.Return produces a single snapshot, so these properties are replaced on
-            // each change rather than pushing new values. Subscribers must read them again to see
-            // an update.
-            HasInternet = Observable.Return(_hasInternet);
-            InternetRecovered = Observable.Return(false);
+            // HasInternet and InternetRecovered push each new value to their subscribers, and a
+            // new subscriber gets the current value first.
+            _hasInternetSubject = new BehaviorSubject<bool>(_hasInternet);
+            HasInternet = _hasInternetSubject;
+            _internetRecoveredSubject = new BehaviorSubject<bool>(false);
+            InternetRecovered = _internetRecoveredSubject;
             Observable.FromEventPattern<ConnectivityChangedEventArgs>(x => Connectivity.ConnectivityChanged += x, x => Connectivity.ConnectivityChanged -= x)
                 .Select(x => x.EventArgs.NetworkAccess)
                 .Do(Set)
@@ -40,16 +45,12 @@ namespace Evvoto.Mobile.Core.Services
         {
             // InternetRecovered is true only for the change that went from no internet to
             // internet; any later change resets it.
-            InternetRecovered = Observable.Return(false);
-            if (arg == NetworkAccess.Internet && !_hasInternet)
-            {
-                InternetRecovered = Observable.Return(true);
-            }
+            _internetRecoveredSubject.OnNext(arg == NetworkAccess.Internet && !_hasInternet);
 
             // Any NetworkAccess other than Internet, including Local or ConstrainedInternet,
             // counts as disconnected.
             _hasInternet = arg == NetworkAccess.Internet;
-            HasInternet = Observable.Return(_hasInternet);
+            _hasInternetSubject.OnNext(_hasInternet);
             Connected = _hasInternet;
         }
     }
