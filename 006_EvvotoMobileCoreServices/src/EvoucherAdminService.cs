@@ -51,7 +51,10 @@ namespace Evvoto.Mobile.Core.Services
 
             if (!string.IsNullOrEmpty(lastUpdate))
             {
-                LastUpdate = DateTimeOffset.Parse(lastUpdate);
+                if (DateTimeOffset.TryParse(lastUpdate, out var lastUpdateTime))
+                {
+                    LastUpdate = lastUpdateTime;
+                }
             }
         }
 
@@ -202,11 +205,8 @@ namespace Evvoto.Mobile.Core.Services
 
             if (info is null) return _database.HasPending();
 
-            if ((int)(info.amount / pending.UnitPrice) < pending.TicketsRemaining)
-            {
-                pending.BalanceUpdated = true;
-                _database.Save(pending);
-            }
+            pending.BalanceUpdated = true;
+            _database.Save(pending);
 
             return _database.HasPending();
         }
@@ -275,7 +275,7 @@ namespace Evvoto.Mobile.Core.Services
             if(count == 0 && remaining > 0)
                 return true;
 
-            return (int)((decimal)count * unitPrice) <= remaining;
+            return count <= remaining;
         }
         #endregion
 
