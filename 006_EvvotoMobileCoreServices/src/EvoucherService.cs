@@ -62,12 +62,16 @@ namespace Evvoto.Mobile.Core.Services
             Availables = new SourceCache<ApiEvoucher, int>(v => v.cardTypeId);
             MyEvouchers = new List<ApiEvoucherUserDetails>();
 
-            // The last connection time survives restarts through Preferences; an empty value
-            // leaves LastConnection at its default.
+            // The last connection time survives restarts through Preferences; an empty value, or
+            // one that does not parse (saved under another culture), leaves LastConnection at its
+            // default.
             var lastConnectString = Preferences.Get("EvoucherLastConnection", "");
             if (!string.IsNullOrEmpty(lastConnectString))
             {
-                LastConnection = DateTimeOffset.Parse(lastConnectString);
+                if (DateTimeOffset.TryParse(lastConnectString, out var lastConnection))
+                {
+                    LastConnection = lastConnection;
+                }
             }
 
              // Starts true so the user's vouchers are fetched at least once after launch.
