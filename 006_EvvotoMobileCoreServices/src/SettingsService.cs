@@ -15,6 +15,7 @@ namespace Evvoto.Mobile.Core.Services
         {
             UserId = Preferences.Get("UserId", -1);
             OnBoardingDone = Preferences.Get("OnBoardingDone", false);
+            OrderTermsAgreed = Preferences.Get("OrderTermsAgreed", false);
         }
 
         public void SetUserId(int id)
