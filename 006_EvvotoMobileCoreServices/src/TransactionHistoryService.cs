@@ -65,17 +65,17 @@ namespace Evvoto.Mobile.Core.Services
                     // Reward transactions are de-duplicated by transaction id. The other lists use
                     // default equality, so entries that match in content but are separate objects
                     // may be kept twice.
-                    Transactions.rewardTransactions = Transactions.rewardTransactions.Union(newtransactions2.rewardTransactions, ApiRewardTransaction.RewardTransactionIdComparer).ToList();
+                    Transactions.rewardTransactions = (Transactions.rewardTransactions ?? newtransactions2.rewardTransactions).Union(newtransactions2.rewardTransactions, ApiRewardTransaction.RewardTransactionIdComparer).ToList();
                 }
 
                 if (newtransactions2.cardBalanceAdjustments != null && newtransactions2.cardBalanceAdjustments.Any())
                 {
-                    Transactions.cardBalanceAdjustments = Transactions.cardBalanceAdjustments.Union(newtransactions2.cardBalanceAdjustments).ToArray();
+                    Transactions.cardBalanceAdjustments = (Transactions.cardBalanceAdjustments ?? newtransactions2.cardBalanceAdjustments).Union(newtransactions2.cardBalanceAdjustments).ToArray();
                 }
 
                 if (newtransactions2.cardPointsAdjustments != null && newtransactions2.cardPointsAdjustments.Any())
                 {
-                    Transactions.cardPointsAdjustments = Transactions.cardPointsAdjustments.Union(newtransactions2.cardPointsAdjustments).ToList();
+                    Transactions.cardPointsAdjustments = (Transactions.cardPointsAdjustments ?? newtransactions2.cardPointsAdjustments).Union(newtransactions2.cardPointsAdjustments).ToList();
                 }
 
             }
@@ -91,12 +91,13 @@ namespace Evvoto.Mobile.Core.Services
         {
             var gingerjson = _preferencesService.Get(CacheKeys.UserTransactionHistoryLastUpdate(_userService.CardId), "");
 
-            if (!string.IsNullOrEmpty(gingerjson))
+            if (!string.IsNullOrEmpty(gingerjson) && DateTime.TryParse(gingerjson, out var lastRequest))
             {
-                return DateTime.Parse(gingerjson);
+                return lastRequest;
             }
 
-            // An empty stored value yields DateTime's default value instead of throwing.
+            // An empty stored value, or one that does not parse (saved under another culture),
+            // yields DateTime's default value instead of throwing.
             return new DateTime();
         }
 
