@@ -218,9 +218,8 @@ namespace Evvoto.Mobile.Core.ViewModel {
                 var totalExtra = _basketService.Products.Items.Select(x => x.Extras.Select(e => e.IsMultiple == false ? e.Price : e.Price * e.Quantity).Sum()).Sum();
 
                 // The total is clamped at zero so large discounts never show a negative amount.
-                // This replaces Amount without the minimum-charge surcharge that LoadExecute may
-                // have added.
-                var total = Math.Max((totalProduct + totalExtra) - youSavedAmount, decimal.Zero);
+                // The minimum-charge surcharge that LoadExecute may have added is kept.
+                var total = Math.Max((totalProduct + totalExtra) - youSavedAmount, decimal.Zero) + (MinimumAmountNotReached ? _basketService.DeliveryLocationAutomaticCharge : decimal.Zero);
 
                 Amount = _currencyService.Format(total);
             }
