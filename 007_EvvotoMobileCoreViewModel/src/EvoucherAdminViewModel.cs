@@ -111,7 +111,8 @@ namespace Evvoto.Mobile.Core.ViewModel
 
             // Data is cleared after every result so the same code can be scanned again; an empty
             // value is filtered out below and does not trigger another validation.
-            Validate.Do(x =>
+            Validate.ObserveOn(RxApp.MainThreadScheduler)
+                .Do(x =>
                 {
                     Data = string.Empty;
                 })
