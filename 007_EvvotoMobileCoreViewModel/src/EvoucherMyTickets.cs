@@ -52,10 +52,6 @@ namespace Evvoto.Mobile.Core.ViewModel
             });
 
 
-            // Refresh and Update both feed Updating, so the property follows whichever command
-            // last reported its executing state.
-            Refresh.IsExecuting.ToPropertyEx(this, x => x.Updating);
-
             Update = ReactiveCommand.CreateFromTask(async () =>
             {
                 if (!EvoucherService.NeedUpdate)
@@ -72,7 +68,10 @@ namespace Evvoto.Mobile.Core.ViewModel
             });
 
 
-            Update.IsExecuting.ToPropertyEx(this, x => x.Updating);
+            // Refresh and Update both feed Updating, so the property is true while either command
+            // is executing.
+            Update.IsExecuting.CombineLatest(Refresh.IsExecuting, (updating, refreshing) => updating || refreshing)
+                .ToPropertyEx(this, x => x.Updating);
 
 
             Load = ReactiveCommand.CreateFromTask(async () =>
@@ -149,6 +148,7 @@ namespace Evvoto.Mobile.Core.ViewModel
                 .DisposeWith(Disposables);
             
             this.CommandExceptionHandler(Load, Select);
+            this.CommandExceptionHandler(Update, Refresh);
 
         }
 
