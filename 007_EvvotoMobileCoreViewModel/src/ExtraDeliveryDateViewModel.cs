@@ -49,9 +49,9 @@ namespace Evvoto.Mobile.Core.ViewModel
 			#region Commands
 			Load = ReactiveCommand.CreateFromTask(LoadExecute);
 
-			Load
+			_isLoading = Load
 				.IsExecuting
-				.ToPropertyEx(this, x => x.Loading);
+				.ToProperty(this, x => x.Loading);
 
 			this.WhenAnyValue(x => x.SelectedDate)
 				.Where(x => x != null)
