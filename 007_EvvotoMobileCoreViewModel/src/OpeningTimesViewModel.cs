@@ -44,7 +44,17 @@ namespace Evvoto.Mobile.Core.ViewModel
             this.WhenAnyValue(x => x.ShowingOpeningTimes)
                 .Where(x => x == true)
                 .ObserveOn(RxApp.MainThreadScheduler)
-                .Do(async x => await ConfigureTimes())
+                .Do(async x =>
+                {
+                    try
+                    {
+                        await ConfigureTimes();
+                    }
+                    catch (Exception ex)
+                    {
+                        AppCenter.GenerateReport(ex);
+                    }
+                })
                 .Subscribe();
         }
 
