@@ -83,18 +83,17 @@ namespace Evvoto.Mobile.Core.ViewModel
 
             // DayOfWeek counts Sunday as 0, while site times use 1 to 7 with Sunday as 7. For
             // example, Sunday gives 0, which maps to 7, and Monday stays 1.
-            var dayOfWeek = (int)order.orderDate.DayOfWeek;
+            var dayOfWeek = (int)order.orderDate.ToLocalTime().DayOfWeek;
             var parsed = dayOfWeek == 0 ? 7 : dayOfWeek;
 
             var day = siteTimes.FirstOrDefault(x => x.dayOfWeek == parsed);
 
             // Flags that the total differs from the subtotal, so the view can show the adjustment.
             AdjustedTotal = order.priceSubTotal != order.priceTotal;
-            OpeningTime = day.startTimeOrdering + " - " + day.endTimeOrdering;
+            OpeningTime = day != null ? day.startTimeOrdering + " - " + day.endTimeOrdering : string.Empty;
             OrderNumber = order.orderId.ToString();
-            CollectionDate = GetCollectionDate(order.orderDate);
-            // The time is converted to local time, while the collection date uses orderDate
-            // unconverted, so near midnight the two can fall on different days.
+            CollectionDate = GetCollectionDate(order.orderDate.ToLocalTime());
+            // The time and the collection date are both converted to local time.
             CollectionTime = order.orderDate.ToLocalTime().ToString("HH:mm");
 
             if (!string.IsNullOrEmpty(order.orderTypeInfo) && !string.IsNullOrWhiteSpace(order.orderTypeInfo))

@@ -161,8 +161,8 @@ namespace Evvoto.Mobile.Core.ViewModel
             return ApiOrders
                     .Where(x =>
                         !isToday ?
-                        x.orderDate.Date < DateTime.Today.Date :
-                        x.orderDate.Date == DateTime.Today.Date)
+                        x.orderDate.ToLocalTime().Date < DateTime.Today.Date :
+                        x.orderDate.ToLocalTime().Date == DateTime.Today.Date)
                     .OrderByDescending(x => x.orderDate)
                     .Select(x => x.ToOrderDone(_locations, _sites));
 
