@@ -29,7 +29,7 @@ namespace Evvoto.Mobile.Core.ViewModel
                 Id = order.token,
                 Title = order.orderLines != null && order.orderLines.Any()
                     ? (order.orderLines.Select(line => line.shortDescription).Aggregate((current, next) =>
-                        $"{current}, {next.First()}...") ?? string.Empty).Trim()
+                        $"{current}, {next}") ?? string.Empty).Trim()
                     : string.Empty,
                 Amount = baseTotal.ToString("0.00"),
                 Currency = Locator.Current.GetService<ICurrencyService>().Symbol.ToString(),
