@@ -233,11 +233,12 @@ namespace Evvoto.Mobile.Core.ViewModel
 
         void SetOrShowVatTypes(OrderStepViewModel step)
         {
-            // The tax step has no back guard: a single tax type is always chosen, and Steps keeps
-            // the previous step's options.
+            // The tax step has no back guard: a single tax type is always chosen, and Steps shows
+            // that one option.
             if (step.Steps.Count == 1)
             {
                 Vat = step.Steps.FirstOrDefault();
+                Steps = new ObservableCollection<SelectableStep>(step.Steps);
                 return;
             }
 
