@@ -104,14 +104,17 @@ namespace Evvoto.Mobile.Core.ViewModel
             {
                 // A missing per-portion value shows as "0 calories".
                 Calories = $"{vColourValueMckkal.ValuePerPortion ?? 0} calories";
+                _calories = (long)(vColourValueMckkal.ValuePerPortion ?? 0);
             }
             else
             {
                 Calories = "0 calories";
+                _calories = 0;
             }
 
             // Ids 19 to 23 select fat, saturates, carbs, sugar and protein; an absent id leaves
-            // the previous product's value in place because the fields are never reset.
+            // that field empty because the fields are reset first.
+            _fat = _saturates = _sugar = _protein = _carbs = null;
             var valFat = Nutritions.FirstOrDefault(x => x.NutritionId == 19);
 
             if (valFat != null)
