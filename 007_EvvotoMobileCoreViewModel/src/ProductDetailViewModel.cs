@@ -118,8 +118,9 @@ namespace Evvoto.Mobile.Core.ViewModel
 		    {
 			    foreach (var extra in group)
 			    {
-				    // The same favourite is looked up again for every extra; an option is only
-				    // ever switched on here, never off, so preselected defaults stay selected.
+				    // The same favourite is looked up again for every extra. In a single-choice group
+				    // the favourite option replaces the default; elsewhere an option is only switched
+				    // on, so preselected defaults stay selected.
 				    var favourite = _basketService.Favourites.Items.FirstOrDefault(x => x.productId == this.Id);
 				    if (favourite.UserFavouriteProductOptions != null &&
 				        favourite.UserFavouriteProductOptions.Any())
@@ -128,7 +129,14 @@ namespace Evvoto.Mobile.Core.ViewModel
 					    {
 						    if (extra.Id == option.productOptionId)
 						    {
-							    extra.IsSelected = true;
+							    if (group.Type == ProductDetailType.RequiredAndUnique)
+							    {
+								    group.ForEach(o => o.IsSelected = o.Id == extra.Id);
+							    }
+							    else
+							    {
+								    extra.IsSelected = true;
+							    }
 						    }
 					    }
 				    }
@@ -221,11 +229,10 @@ namespace Evvoto.Mobile.Core.ViewModel
 						{
 							return Unit.Default;
 						}
-						// This branch clears the first other selected option, not the tapped one,
-						// and keeps the tapped option selected.
+						// This branch clears the tapped option.
 						for (var i = 0; i < group.Count; i++)
 						{
-							if (group[i].IsSelected && group[i].Id != extra.Id)
+							if (group[i].IsSelected && group[i].Id == extra.Id)
 							{
 								group[i].IsSelected = false;
 								break;
