@@ -126,11 +126,12 @@ namespace Evvoto.Mobile.Core.ViewModel
 
             // Every change of category rebuilds the product list on the view model scheduler. A
             // null category (before Load, or an empty menu) just leaves the list empty.
-            this.WhenAnyValue(x => x.SelectedCategory).ObserveOn(Scheduler).Do(async c =>
-            {
-                await ConfigureProducts(c);
-            }).Subscribe();
+            var configureProducts = ReactiveCommand.CreateFromTask<MenuCategoryViewModel>(c => ConfigureProducts(c));
+            this.WhenAnyValue(x => x.SelectedCategory).ObserveOn(Scheduler)
+                .SelectMany(c => configureProducts.Execute(c).Catch(Observable.Empty<Unit>()))
+                .Subscribe();
 
+            this.CommandExceptionHandler(configureProducts);
             this.CommandExceptionHandler(Load);
             this.CommandExceptionHandler(ProductDetail);
         }
@@ -161,7 +162,8 @@ namespace Evvoto.Mobile.Core.ViewModel
         /// </summary>
         private async Task ConfigureProducts(MenuCategoryViewModel selectedCategory)
         {
-            Products = new ObservableCollection<MenuProductViewModel>();
+            var products = new ObservableCollection<MenuProductViewModel>();
+            Products = products;
             if (selectedCategory == null)
             {
                 return;
@@ -190,7 +192,7 @@ namespace Evvoto.Mobile.Core.ViewModel
             foreach (var product in menuProducts)
             {
                 await Task.Delay(30);
-                Products.Add(product);
+                products.Add(product);
             }
         }
 
