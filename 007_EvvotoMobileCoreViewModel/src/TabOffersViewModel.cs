@@ -134,6 +134,8 @@ namespace Evvoto.Mobile.Core.ViewModel
                         // the counts match but the ids differ.
                         innerCache.AddOrUpdate(item);
                     }
+
+                    innerCache.Remove(innerCache.Keys.Except(offers.Select(o => o.OfferId)).ToList());
                 });
             }
         }
