@@ -163,6 +163,7 @@ namespace Evvoto.Mobile.Core.ViewModel
                 // With no selection and an empty menu there is nothing to show.
                 if (_siteService.Categories.Items.FirstOrDefault() == null)
                 {
+                    CanChangeProductCategory = true;
                     return Unit.Default;
                 }
 
@@ -171,7 +172,7 @@ namespace Evvoto.Mobile.Core.ViewModel
 
             // For an unavailable category the category-times panel is shown in place of products.
             // Category changes are allowed again straight away.
-            if (!category.available)
+            if (category != null && !category.available)
             {
                 MenuCategoryTimes.SelectedCategory = category;
 
@@ -186,8 +187,9 @@ namespace Evvoto.Mobile.Core.ViewModel
 
             // The favourites category skips this check because its menuProducts list is
             // deliberately empty.
-            if (!category.description.Equals("Favourites") && (category?.menuProducts == null || !category.menuProducts.Any()))
+            if (category?.description != "Favourites" && (category?.menuProducts == null || !category.menuProducts.Any()))
             {
+                CanChangeProductCategory = true;
                 return Unit.Default;
             }
 
@@ -247,7 +249,7 @@ namespace Evvoto.Mobile.Core.ViewModel
                     CategoryId = selectedCategory == null ? category.menuCategoryId : selectedCategory.Id,
                     Description = api.description,
                     Id = api.productId,
-                    IsFavourite = false,
+                    IsFavourite = _basketService.IsInFavourites(api.productId),
                     ImageUrl = api.Product == null ? "" : api.Product.imageUrl,
                     Price = Locator.Current.GetService<ICurrencyService>().Format(api.price)
                 }).ToList();
@@ -354,10 +356,9 @@ namespace Evvoto.Mobile.Core.ViewModel
 
             ConfigureCategoryProducts = ReactiveCommand.CreateFromTask<MenuCategoryViewModel, Unit>(ConfigureProducts);
 
-            // Only a change to null is forwarded, and ConfigureProducts then falls back to the
-            // site's first category. Assigning a non-null category here does not reload products.
+            // Every change is forwarded. For null, ConfigureProducts falls back to the site's
+            // first category.
             this.ObservableForProperty(_ => _.SelectedCategory)
-                .Where(selected => selected.Value == null)
                 .Select(selected => selected.Value)
                 .InvokeCommand(this, _ => _.ConfigureCategoryProducts);
 

@@ -101,6 +101,7 @@ namespace RENBEMEX.Tests
             Caller.Push<TabOurMenuCurrentTimeMultiSelectorViewModel>(phone);
 
             phone.WaitFor("Breakfast");
+            phone.WaitFor("Flat white");
             var menu = Caller.Shown<TabOurMenuCurrentTimeMultiSelectorViewModel>(phone);
             Assert.InRange(phone.Main.Run(() => menu.SelectedTime), DateTime.Now.AddMinutes(-1), DateTime.Now);
             Caller.Run(phone, menu.ConfigureCategoryProducts, phone.Main.Run(() => menu.Categories.Single(c => c.Description == "Breakfast")));
