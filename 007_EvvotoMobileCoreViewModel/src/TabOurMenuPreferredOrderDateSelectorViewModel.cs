@@ -165,11 +165,11 @@ namespace Evvoto.Mobile.Core.ViewModel {
 
             foreach (var category in Categories) {
                 ShowMenuCategoryInformation = false;
-                // A category with no products ends the whole build, so later categories are never
-                // added. The flags set after the loop are also never updated in that case.
+                // A category with no products is skipped, and the build carries on with the next
+                // category.
                 if (category?.Products == null || !category.Products.Any())
                 {
-                    return Unit.Default;
+                    continue;
                 }
 
                 var categoryProducts = category.Products
@@ -292,10 +292,9 @@ namespace Evvoto.Mobile.Core.ViewModel {
             Products         = new ObservableCollection<MenuProductViewModel>();
             
 
-            // The menu and basket are reloaded only when the user has a site and it differs from
-            // the last site configured. ConfigureCategories records that site in _currentSiteId,
-            // so returning to the same site skips the reload.
-            if (_userService.SiteId > 0 && _currentSiteId != _userService.SiteId) {
+            // The menu and basket are reloaded whenever the user has a site. ConfigureCategories
+            // records that site in _currentSiteId.
+            if (_userService.SiteId > 0) {
                 await _siteService.GetMenu(default(DateTime));
                 await _basketService.Load();
 
