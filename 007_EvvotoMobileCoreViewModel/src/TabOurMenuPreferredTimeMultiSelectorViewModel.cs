@@ -266,7 +266,10 @@ namespace Evvoto.Mobile.Core.ViewModel
             if (!category.description.Equals("Favourites"))
             { 
                 if (category?.menuProducts == null || !category.menuProducts.Any())
+                {
+                    CanChangeProductCategory = true;
                     return Unit.Default;
+                }
             }
 
             var productsList = new List<MenuProductViewModel>();
@@ -291,7 +294,7 @@ namespace Evvoto.Mobile.Core.ViewModel
                         CategoryId = selectedCategory == null ? category.menuCategoryId : selectedCategory.Id,
                         Description = api.description,
                         Id = api.productId,
-                        IsFavourite = false,
+                        IsFavourite = _basketService.IsInFavourites(api.productId),
                         Calories = $"{api.calories} kcal",
                         ImageUrl = api.Product == null ? "" : api.Product.imageUrl,
                         Price = Locator.Current.GetService<ICurrencyService>().Format(api.price)
@@ -300,7 +303,10 @@ namespace Evvoto.Mobile.Core.ViewModel
             }
 
             if (!productsList.Any())
+            {
+                CanChangeProductCategory = true;
                 return Unit.Default;
+            }
 
             foreach (var product in productsList)
             {
