@@ -235,10 +235,11 @@ namespace Evvoto.Mobile.Core.ViewModel
 
                 this.ShowMenuCategoryInformation = false;
 
-                // A missing category or one with no products returns early, leaving Loaded,
-                // ShowTimeInformation and CanChangeProductCategory unchanged.
+                // A missing category or one with no products returns early, leaving Loaded and
+                // ShowTimeInformation unchanged; category changes are allowed again.
                 if (category?.menuProducts == null || !category.menuProducts.Any())
                 {
+                    this.CanChangeProductCategory = true;
                     return Unit.Default;
                 }
 

@@ -250,7 +250,7 @@ namespace Evvoto.Mobile.Core.ViewModel
             
             // For an unavailable category, its times are shown instead of products. Category
             // changes are re-enabled before returning so the user can move on.
-            if (!category.available)
+            if (category != null && !category.available)
             {
                 MenuCategoryTimes.SelectedCategory = category;
                 CanChangeProductCategory = true;
@@ -263,7 +263,7 @@ namespace Evvoto.Mobile.Core.ViewModel
 
             // Only real categories stop here when they have no products. Favourites carries on
             // because its products come from elsewhere.
-            if (!category.description.Equals("Favourites"))
+            if (category?.description != "Favourites")
             { 
                 if (category?.menuProducts == null || !category.menuProducts.Any())
                 {

@@ -227,18 +227,17 @@ namespace Evvoto.Mobile.Core.ViewModel
         private async Task<Unit> ConfigureProducts(MenuCategoryViewModel selectedCategory)
         {
             // Category changes are blocked while products are added, and every path that finishes
-            // the category sets this back to true, except the early returns for a category with no
-            // products.
+            // the category sets this back to true.
             CanChangeProductCategory = false;
             Products = new ObservableCollection<MenuProductViewModel>();
 
             if (!(selectedCategory is null))
             {
-                // FirstOrDefault can return null when the id is not in the site categories, and
-                // the available check below reads category without a null test.
+                // FirstOrDefault can return null when the id is not in the site categories, so
+                // the available check below tests category for null first.
                 var category = _siteService.Categories.Items.FirstOrDefault(x => x.menuCategoryId.Equals(selectedCategory.Id));
 
-                if (!category.available)
+                if (category != null && !category.available)
                 {
                     // An unavailable category shows its own times in place of products; the
                     // Products list stays empty.
@@ -254,6 +253,7 @@ namespace Evvoto.Mobile.Core.ViewModel
 
                 if (category?.menuProducts == null || !category.menuProducts.Any())
                 {
+                    CanChangeProductCategory = true;
                     return Unit.Default;
                 }
 
@@ -270,6 +270,7 @@ namespace Evvoto.Mobile.Core.ViewModel
 
                 if (!newItems.Any())
                 {
+                    CanChangeProductCategory = true;
                     return Unit.Default;
                 }
 
