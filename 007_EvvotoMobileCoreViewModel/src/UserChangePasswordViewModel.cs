@@ -220,6 +220,11 @@ namespace Evvoto.Mobile.Core.ViewModel
                  NewPassword.Validation = _validationService.IsValidPassword(password)
                      ? EntryValidation.OK
                      : EntryValidation.Error;
+
+                 if (!string.IsNullOrEmpty(ConfirmPassword.Text))
+                     ConfirmPassword.Validation = NewPassword.Validation == EntryValidation.OK && password.Equals(ConfirmPassword.Text)
+                         ? EntryValidation.OK
+                         : EntryValidation.Error;
              })
              .Subscribe();
         }

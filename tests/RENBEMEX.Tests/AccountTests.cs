@@ -167,6 +167,9 @@ namespace RENBEMEX.Tests
             phone.Type("OldPassword", Password);
             phone.Type("NewPassword", "Newpass456");
             phone.Type("ConfirmPassword", "Newpass456");
+            phone.Type("NewPassword", "Newpass789");
+            phone.WaitFor("( Change password ) disabled");
+            phone.Type("NewPassword", "Newpass456");
             phone.Tap("ChangePassword");
             phone.WaitFor("Your password has been changed");
             phone.Tap("OK");
