@@ -347,7 +347,8 @@ namespace Evvoto.Mobile.Core.ViewModel
                               string.IsNullOrEmpty(Email.Text) || string.IsNullOrEmpty(Phone.Text) || !Phone.Text.Equals(Current.mobilePhone) ||
                               !_validationService.IsValidEmail(Email.Text) || !Email.Text.Equals(Current.email) ||
                               EvaluateDateOfBirth() || EvaluateContactMethods() || EvaluateGender() || EvaluateCity() ||
-                              (_validationService.IsValidUKPostcode(Postcode.Text) &&
+                              (string.IsNullOrEmpty(Postcode.Text) ? !string.IsNullOrEmpty(Current.postcode) :
+                               _validationService.IsValidUKPostcode(Postcode.Text) &&
                                !Postcode.Text.Equals(Current.postcode));
             return doneVisible;
         }
@@ -379,8 +380,8 @@ namespace Evvoto.Mobile.Core.ViewModel
             }
 
             // Gender is compared case-insensitively, so "Male" and "male" are treated as
-            // unchanged. Current.gender must not be null here.
-            return SelectedGender.Value.ToLower() != Current.gender.ToLower();
+            // unchanged; a user with no stored gender counts as changed.
+            return SelectedGender.Value.ToLower() != Current.gender?.ToLower();
         }
 
         private bool EvaluateContactMethods()
@@ -460,13 +461,13 @@ namespace Evvoto.Mobile.Core.ViewModel
             Current.postcode = Postcode.Text;
 
             // SelectedGender and SelectedCity are read only when their lists have items; if
-            // nothing is selected, these dereferences throw.
-            if (Genders != null && Genders.Any())
+            // nothing is selected, the stored values are kept.
+            if (Genders != null && Genders.Any() && SelectedGender != null)
             {
                 Current.gender = SelectedGender.Value;
             }
 
-            if (Cities != null && Cities.Any())
+            if (Cities != null && Cities.Any() && SelectedCity != null)
             {
                 Current.cityId = SelectedCity.cityId;
                 Current.city = SelectedCity.cityName;
@@ -523,7 +524,7 @@ namespace Evvoto.Mobile.Core.ViewModel
             // and checkboxes restore only if that ran first; otherwise they stay unset.
             if (Genders != null)
             {
-                SelectedGender = Genders.FirstOrDefault(x => x.Value.ToLower() == user.gender.ToLower());
+                SelectedGender = Genders.FirstOrDefault(x => x.Value.ToLower() == user.gender?.ToLower());
             }
 
             if (Cities != null)

@@ -123,7 +123,8 @@ namespace RENBEMEX.Tests
         [Fact]
         public void ProfileChangesAreSavedAndShownAgain()
         {
-            var phone = new AppSession(_server).LogIn(NewUser(), Password).Phone;
+            // A user with no city: the profile keeps it as it is.
+            var phone = new AppSession(_server).LogIn(_server.NewUser(NewEmail(), Password, "Ivy", "Moss", mobilePhone: "07700900002").email, Password).Phone;
 
             OpenProfile(phone);
             phone.Type("FirstName", "Iris");
