@@ -133,6 +133,10 @@ namespace Evvoto.Mobile.Core.ViewModel
 		        }
 		        _userBiometric.Login();
 	        }
+	        else
+	        {
+		        ShowLogin = true;
+	        }
         }
 
         private void CancelBioAction()
