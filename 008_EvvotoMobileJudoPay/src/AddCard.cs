@@ -26,13 +26,18 @@ namespace Evvoto.Mobile.JudoPay
     {
         private string _paymentReference;
 
-        public AddCard(Judo judo, PaymentDefaultsViewModel defaults) : base(judo, defaults) { }
+        public AddCard(Judo judo, PaymentDefaultsViewModel defaults) : base(judo, defaults) { Init(judo); }
 
         /// <summary>
         /// Takes the payment reference from the Judo settings at construction, because the receipt
         /// handler reports it back with the saved card.
         /// </summary>
         public AddCard(Judo judo) : base(judo)
+        {
+            Init(judo);
+        }
+
+        private void Init(Judo judo)
         {
             var config = Locator.Current.GetService<IJudoTheming>();
             var userSvc = Locator.Current.GetService<IUserService>();
