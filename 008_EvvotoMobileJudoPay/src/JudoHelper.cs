@@ -29,8 +29,8 @@ namespace Evvoto.Mobile.JudoPay
             var paymentService = Locator.Current.GetService<IPaymentService>();
             if (appConfig.EnableDynamicJudoCredentials)
             {
-                // Both dynamic branches always use the sandbox environment and set no payment
-                // reference.
+                // Both dynamic branches take the environment from the local payment configuration
+                // and set no payment reference.
                 if (await paymentService.IsLocationBased())
                 {
                     var user = Locator.Current.GetService<IUserService>();
@@ -38,7 +38,7 @@ namespace Evvoto.Mobile.JudoPay
                     return new Judo
                     {
                         JudoId = configuration.MerchantId,
-                        Environment = JudoEnvironment.Sandbox,
+                        Environment = paymentConfiguration.IsLive ? JudoEnvironment.Live : JudoEnvironment.Sandbox,
                         ConsumerReference = "",
                         AmexAccepted = true,
                         AvsEnabled = false,
@@ -56,7 +56,7 @@ namespace Evvoto.Mobile.JudoPay
                 return new Judo
                 {
                     JudoId = response.MerchantId,
-                    Environment = JudoEnvironment.Sandbox,
+                    Environment = paymentConfiguration.IsLive ? JudoEnvironment.Live : JudoEnvironment.Sandbox,
                     ConsumerReference = "",
                     AmexAccepted = true,
                     AvsEnabled = false,
