@@ -31,7 +31,7 @@ public class TopUp : TokenPaymentPage, IViewFor<TopUpViewModel>
         "ViewModel", typeof(TopUpViewModel), typeof(IViewFor<TopUpViewModel>), null, BindingMode.TwoWay, null,
         OnViewModelChanged);
 
-    private bool canGoBack;
+    private bool canGoBack = true;
     private ActivityIndicator indicator;
 
     public TopUp(Judo judo, TokenPaymentDefaultsViewModel model) : base(judo, model)
@@ -118,6 +118,7 @@ public class TopUp : TokenPaymentPage, IViewFor<TopUpViewModel>
         if (e.Response == null && e.HasError)
         {
             ViewModel.Error = e.Error.Message;
+            canGoBack = true;
 
             return;
         }
@@ -127,6 +128,7 @@ public class TopUp : TokenPaymentPage, IViewFor<TopUpViewModel>
         if (!e.Response.Result.Equals("Success"))
         {
             ViewModel.Error = e.Response.Message;
+            canGoBack = true;
             return;
         }
 
@@ -135,6 +137,7 @@ public class TopUp : TokenPaymentPage, IViewFor<TopUpViewModel>
         if (receipt == null)
         {
             ViewModel.Error = "Error";
+            canGoBack = true;
             return;
         }
 

@@ -384,6 +384,10 @@ namespace RENBEMEX.Tests
             Locator.CurrentMutable.Register(() => new TopUp(topUp, card), typeof(IViewFor<TopUpViewModel>));
             Open(app, () => new TopUpViewModel());
             app.Phone.WaitFor("Pay 10.00 GBP with Visa ending 1111");
+            app.Phone.Back();
+            Shown<LoyaltyUserTopUpViewModel>(app);
+            Open(app, () => new TopUpViewModel());
+            app.Phone.WaitFor("Pay 10.00 GBP with Visa ending 1111");
             app.Phone.Tap("PAY");
             app.Phone.WaitFor("The card was declined");
             app.Phone.Tap("OK");
