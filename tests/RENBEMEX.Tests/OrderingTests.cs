@@ -79,6 +79,17 @@ namespace RENBEMEX.Tests
         }
 
         [Fact]
+        public void TheCheckoutListsAFreeOptionChosenWithAProduct()
+        {
+            var phone = NewCustomer("free.option@ordering.test", 0).Phone;
+            Caller.OpenMenu(phone, "Riverside", "Riverside Cafe");
+            Caller.AddToBasket(phone, "Hot drinks", "Flat white");
+
+            phone.Tap("Collection");
+            Assert.DoesNotContain("Oat milk", phone.WaitFor("Whole milk"));
+        }
+
+        [Fact]
         public void ARequiredOptionNotChosenAndMoreItemsThanTheSiteTakesAreRefused()
         {
             var phone = new AppSession(_server).LogIn("ana@renbemex.example", "Passw0rd!").Phone;

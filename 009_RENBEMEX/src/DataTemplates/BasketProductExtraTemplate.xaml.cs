@@ -22,8 +22,11 @@ namespace RENBEMEX.DataTemplates
 
                 dispose(this.OneWayBind(ViewModel, vm => vm.Name, v => v.Name.Text,
                   t => t.Trim()));
-                // Zero or negative prices hide the whole row, including the name.
+                // Zero or negative prices hide the price label; a free extra's name still shows
+                // when it was chosen (one of a multiple-quantity group only with a quantity above 0).
                 dispose(this.OneWayBind(ViewModel, vm => vm.Price, v => v.IsVisible,
+                    p => p > 0 || !ViewModel.IsMultiple || ViewModel.Quantity > 0));
+                dispose(this.OneWayBind(ViewModel, vm => vm.Price, v => v.Price.IsVisible,
                     p => p > 0));
                 // The currency service is looked up on every price change, so one must be
                 // registered with Splat before any price is bound.
