@@ -1,4 +1,5 @@
 using System;
+using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using Evvoto.Mobile.Core;
 using Evvoto.Mobile.Core.ViewModel;
@@ -28,6 +29,7 @@ namespace RENBEMEX.Datatemplates {
                 d(this.OneWayBind(ViewModel, vm => vm.Strings["LoyaltyUserBarcode.Title"], v => v.Scan.Text));
 
           this.QRCanvas.PaintSurface += this.QRCanvasOnPaintSurface;
+          d(Disposable.Create(() => this.QRCanvas.PaintSurface -= this.QRCanvasOnPaintSurface));
             });
         }
 
