@@ -31,7 +31,7 @@ namespace RENBEMEX.Views
             // Runs the Load command once it is non-null, mapping the value to Unit because the
             // command takes no input; this subscription is not passed to d, so it is never
             // disposed with the other bindings.
-            this.WhenAnyValue(v => v.ViewModel.Load).Where(x => x!=null).Select(x=> Unit.Default).InvokeCommand(ViewModel.Load);
+            this.WhenAnyValue(v => v.ViewModel.Load).Where(x => x!=null).Select(x=> Unit.Default).InvokeCommand(this, v => v.ViewModel.Load);
         	d.Invoke( this.BindCommand(ViewModel, vm => vm.Back, v => v.TapBack) );
             d.Invoke( this.Bind(ViewModel, vm => vm.SpecialInstructions, v => v.SpecialInstructions.Text) );
             d.Invoke( this.OneWayBind(ViewModel, vm => vm.Points, v => v.Points.Text) );

@@ -25,7 +25,7 @@ namespace RENBEMEX.Views
             d(this.WhenAnyValue(v => v.ViewModel.Load)
                 .Where(x => x != null)
                 .Select(x => Unit.Default)
-                .InvokeCommand(ViewModel.Load));
+                .InvokeCommand(this, v => v.ViewModel.Load));
             d(this.BindCommand(ViewModel, vm => vm.Back, v => v.TapBack));
 
             d(this.OneWayBind(ViewModel, vm => vm.Today, v => v.Today.Text));
@@ -59,9 +59,9 @@ namespace RENBEMEX.Views
             d(this.OneWayBind(ViewModel, vm => vm.Finding, v => v.FirstSlotFinder.IsVisible));
             d(this.OneWayBind(ViewModel, vm => vm.ChangingCard, v => v.SlotSelector.IsVisible));
             d(this.BindCommand(ViewModel, vm => vm.CloseSelector, v => v.TapCloseSelector));
-            d(this.OneWayBind(ViewModel, vm => vm.Paying, v => v.Loader.IsVisible));
-            d(this.OneWayBind(ViewModel, vm => vm.Confirming, v => v.Loader.IsVisible));
-            d(this.OneWayBind(ViewModel, vm => vm.Checking, v => v.Loader.IsVisible));
+            d(this.WhenAnyValue(v => v.ViewModel.Paying, v => v.ViewModel.Confirming, v => v.ViewModel.Checking,
+                            (paying, confirming, checking) => paying || confirming || checking)
+                .BindTo(this, v => v.Loader.IsVisible));
 
             // Captions come from the ViewModel's string lookup by key, so changing text means
             // editing the translations, not this view.

@@ -53,7 +53,7 @@ namespace RENBEMEX.Views
 
             this.WhenActivated(d =>
             {
-                d(this.WhenAnyValue(v => v.ViewModel.Load).Where(x => x != null).Select(x => Unit.Default).InvokeCommand(ViewModel.Load));
+                d(this.WhenAnyValue(v => v.ViewModel.Load).Where(x => x != null).Select(x => Unit.Default).InvokeCommand(this, v => v.ViewModel.Load));
                 d(this.BindCommand(ViewModel, vm => vm.Back, v => v.TapBack));
                 d(this.OneWayBind(ViewModel, vm => vm.Strings["Basket.Delivery"], v => v.PageTitle.Text));
                 d(this.OneWayBind(ViewModel, vm => vm.DeliveryAddressName, v => v.DeliveryAddressName.Text));

@@ -55,8 +55,8 @@ namespace RENBEMEX.Views
             d(this.OneWayBind(ViewModel, vm => vm.UserCreditCard, v => v.PayWithDefault.IsVisible, x => x != null));
             d(this.OneWayBind(ViewModel, vm => vm.UserCreditCard, v => v.PayWithDefault.Text));
 
-            d(this.OneWayBind(ViewModel, vm => vm.Paying, v => v.Loader.IsVisible));
-            d(this.OneWayBind(ViewModel, vm => vm.Confirming, v => v.Loader.IsVisible));
+            d(this.WhenAnyValue(v => v.ViewModel.Paying, v => v.ViewModel.Confirming, (paying, confirming) => paying || confirming)
+                .BindTo(this, v => v.Loader.IsVisible));
 
             // Checked only when the view model is set, not on later edits. An empty table number
             // at that moment puts the entry in its error state, on the main thread because it

@@ -29,10 +29,9 @@ namespace RENBEMEX.Views
 
                 d(this.BindCommand(ViewModel, vm => vm.Back, v => v.ButtonBehavior));
 
-                d(this.OneWayBind(ViewModel, vm => vm.Loading, v => v.LoaderControl.IsVisible));
-                // Both bindings write the same IsVisible, so the loader shows whatever Loading or
-                // Selecting last changed to, not their combination.
-                d(this.OneWayBind(ViewModel, vm => vm.Selecting, v => v.LoaderControl.IsVisible));
+                // The loader shows while Loading or Selecting is set.
+                d(this.WhenAnyValue(v => v.ViewModel.Loading, v => v.ViewModel.Selecting, (loading, selecting) => loading || selecting)
+                    .BindTo(this, v => v.LoaderControl.IsVisible));
             });
         }
     }

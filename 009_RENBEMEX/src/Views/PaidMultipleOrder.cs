@@ -34,7 +34,7 @@ namespace RENBEMEX.Views
 
             this.WhenActivated(d =>
             {
-                d(this.WhenAnyValue(v => v.ViewModel.Load).Where(x => x != null).Select(x => Unit.Default).InvokeCommand(ViewModel.Load));
+                d(this.WhenAnyValue(v => v.ViewModel.Load).Where(x => x != null).Select(x => Unit.Default).InvokeCommand(this, v => v.ViewModel.Load));
                 d(this.BindCommand(ViewModel, vm => vm.Close, v => v.TapClose));
                 d(this.BindCommand(ViewModel, vm => vm.MyOrder, v => v.MyOrder));
                 d(this.OneWayBind(ViewModel, vm => vm.NavigatingToMyOrder, v => v.Loader.IsVisible));

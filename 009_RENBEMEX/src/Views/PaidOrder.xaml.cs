@@ -22,7 +22,7 @@ namespace RENBEMEX.Views
                 // Runs Load once per activation, only after the view model supplies a non-null
                 // Load command; the Where filter keeps InvokeCommand from receiving a null command
                 // before ViewModel is set.
-                d(this.WhenAnyValue(v => v.ViewModel.Load).Where(x => x != null).Select(x => Unit.Default).InvokeCommand(ViewModel.Load));
+                d(this.WhenAnyValue(v => v.ViewModel.Load).Where(x => x != null).Select(x => Unit.Default).InvokeCommand(this, v => v.ViewModel.Load));
 
                 d(this.BindCommand(this.ViewModel, vm => vm.Close, v => v.TapClose));
                 d(this.OneWayBind(this.ViewModel, vm => vm.Amount, v => v.Amount.Text));

@@ -29,7 +29,7 @@ namespace RENBEMEX.Views
                     .WhenAnyValue(v => v.ViewModel.GetMaxItems)
                     .Where(x => x != null)
                     .Select(x => Unit.Default)
-                    .InvokeCommand(this.ViewModel.GetMaxItems));
+                    .InvokeCommand(this, v => v.ViewModel.GetMaxItems));
 
                 d(
                     this.OneWayBind(

@@ -23,7 +23,7 @@ namespace RENBEMEX.Views
                 this.WhenAnyValue(v => v.ViewModel.Load)
                     .Where(x => x != null)
                     .Select(x => Unit.Default)
-                    .InvokeCommand(ViewModel.Load);
+                    .InvokeCommand(this, v => v.ViewModel.Load);
 
                 // Disposed with the activation, so the label binding ends when the view
                 // deactivates.

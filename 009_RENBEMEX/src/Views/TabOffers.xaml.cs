@@ -25,7 +25,7 @@ namespace RENBEMEX.Views
             this.WhenActivated(d =>
             {
                 // Runs the load once Load is non-null, off the UI thread.
-                this.WhenAnyValue(x => x.ViewModel.Load).Where(x => x != null).Select(x => Unit.Default).ObserveOn(RxApp.TaskpoolScheduler).InvokeCommand(ViewModel.Load);
+                this.WhenAnyValue(x => x.ViewModel.Load).Where(x => x != null).Select(x => Unit.Default).ObserveOn(RxApp.TaskpoolScheduler).InvokeCommand(this, v => v.ViewModel.Load);
 
                 d(this.OneWayBind(ViewModel, vm => vm.Offers, v => v.Offers.ItemsSource));
                 d(this.OneWayBind(ViewModel, vm => vm.Strings["Offers.OfferTitle"], v => v.OffersTitle.Text));

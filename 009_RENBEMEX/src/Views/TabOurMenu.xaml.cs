@@ -34,7 +34,7 @@ namespace RENBEMEX.Views
             // Runs LoadMenu once a command is available. The null filter skips the emission made
             // before ViewModel or its command is set, and Unit.Default is sent as the command's
             // parameter.
-            this.WhenAnyValue(v => v.ViewModel.LoadMenu).Where(x => x != null).Select(x => Unit.Default).InvokeCommand(this.ViewModel.LoadMenu);
+            this.WhenAnyValue(v => v.ViewModel.LoadMenu).Where(x => x != null).Select(x => Unit.Default).InvokeCommand(this, v => v.ViewModel.LoadMenu);
             d(this.BindCommand(ViewModel, vm => vm.ViewMyOrders, v => v.TapMyOrders));
             d(this.BindCommand(ViewModel, vm => vm.Selector, v => v.TapSelector));
             d(this.OneWayBind(ViewModel, vm => vm.LocationName, v => v.SelectedSite.Text));

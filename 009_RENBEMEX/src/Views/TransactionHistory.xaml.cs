@@ -24,7 +24,7 @@ namespace RENBEMEX.Views
                 this.WhenAnyValue(v => v.ViewModel.Load)
                     .Where(x => x != null).Select(x => Unit.Default)
                     .ObserveOn(RxApp.TaskpoolScheduler)
-                    .InvokeCommand(ViewModel.Load);
+                    .InvokeCommand(this, v => v.ViewModel.Load);
 
                 d(this.OneWayBind(ViewModel, vm => vm.Transactions, v => v.Transactions.ItemsSource));
 

@@ -28,7 +28,7 @@ namespace RENBEMEX.Views
             // cannot execute.
             this.WhenAnyValue(x => x.ViewModel.Load)
                 .Where(x => x != null)
-                .Select(x => System.Reactive.Unit.Default).InvokeCommand(ViewModel.Load);
+                .Select(x => System.Reactive.Unit.Default).InvokeCommand(this, v => v.ViewModel.Load);
 
             d(this.BindCommand(ViewModel, vm => vm.Back, v => v.TapBack));
             d(this.BindCommand(ViewModel, vm => vm.Done, v => v.TapDone));
@@ -42,10 +42,9 @@ namespace RENBEMEX.Views
 
             d(this.BindCommand(ViewModel, vm => vm.ChangePassword, v => v.TapChangePassword));
 
-            // This and the next binding both write Loader.IsVisible, so whichever of Loading or
-            // UpdatingUser changes last decides visibility.
-            d(this.OneWayBind(ViewModel, vm => vm.Loading, v => v.Loader.IsVisible));
-            d(this.OneWayBind(ViewModel, vm => vm.UpdatingUser, v => v.Loader.IsVisible));
+            // The loader shows while Loading or UpdatingUser is set.
+            d(this.WhenAnyValue(v => v.ViewModel.Loading, v => v.ViewModel.UpdatingUser, (loading, updating) => loading || updating)
+                .BindTo(this, v => v.Loader.IsVisible));
 
             // Labels come from the view model's Strings lookup by key, so they follow its
             // localisation.

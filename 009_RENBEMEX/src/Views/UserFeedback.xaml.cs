@@ -23,7 +23,7 @@ namespace RENBEMEX.Views
                 d(this.WhenAnyValue(v => v.ViewModel.Load)
                     .Where(x => x != null)
                     .Select(_ => Unit.Default)
-                    .InvokeCommand(this.ViewModel.Load));
+                    .InvokeCommand(this, v => v.ViewModel.Load));
 
                 d(this.BindCommand(ViewModel, vm => vm.Back, v => v.TapBack));
                 d(this.BindCommand(ViewModel, vm => vm.Send, v => v.TapSend));

@@ -26,7 +26,7 @@ namespace RENBEMEX.Views
             d(this.WhenAnyValue(v => v.ViewModel.Biometric)
                 .Where(x => x != null)
                 .Select(x => Unit.Default)
-                .InvokeCommand(ViewModel.Biometric));
+                .InvokeCommand(this, v => v.ViewModel.Biometric));
 
             d(this.Bind(ViewModel, vm => vm.UserName, v => v.Email.ViewModel));
             d(this.Bind(ViewModel, vm => vm.Password, v => v.Password.ViewModel));
@@ -38,16 +38,14 @@ namespace RENBEMEX.Views
             d(this.BindCommand(ViewModel, vm => vm.Login, v => v.Password));
             d(this.BindCommand(ViewModel, vm => vm.Login, v => v.Login));
 
-            // Four bindings target Loader.IsVisible; whichever source changed last wins, so one
-            // finishing request can hide the overlay while another still runs.
-            d(this.OneWayBind(ViewModel, vm => vm.RequestActivationCodeExecuting, v => v.Loader.IsVisible));
+            // The loader shows while any of the four requests runs.
             d(this.OneWayBind(ViewModel, vm => vm.ShowFingerprint, v => v.AndroidTouching.IsVisible));
             d(this.BindCommand(ViewModel, vm => vm.CancelBiometric, v => v.CancelAndroid));
             d(this.OneWayBind(ViewModel, vm => vm.ShowFingerprintButton, v => v.FingerprintButton.IsVisible));
             d(this.BindCommand(ViewModel, vm => vm.Biometric, v => v.TapLoginBiometric));
-            d(this.OneWayBind(ViewModel, vm => vm.LoginExecuting, v => v.Loader.IsVisible));
-            d(this.OneWayBind(ViewModel, vm => vm.BiometricExecuting, v => v.Loader.IsVisible));
-            d(this.OneWayBind(ViewModel, vm => vm.LoginBiometricExecuting, v => v.Loader.IsVisible));
+            d(this.WhenAnyValue(v => v.ViewModel.RequestActivationCodeExecuting, v => v.ViewModel.LoginExecuting, v => v.ViewModel.BiometricExecuting, v => v.ViewModel.LoginBiometricExecuting,
+                            (requesting, login, biometric, loginBiometric) => requesting || login || biometric || loginBiometric)
+                .BindTo(this, v => v.Loader.IsVisible));
 
             d(this.OneWayBind(ViewModel, vm => vm.Strings["LoginView.SignUp"], v => v.SignUp.Text));
             d(this.OneWayBind(ViewModel, vm => vm.Strings["LoginView.Forgot"], v => v.Forgot.Text));

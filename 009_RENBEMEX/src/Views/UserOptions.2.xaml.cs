@@ -20,7 +20,7 @@ namespace RENBEMEX.Views
             this.WhenAnyValue(v => v.ViewModel.Load)
                 .Where(x => x != null)
                 .Select(x => System.Reactive.Unit.Default)
-                .InvokeCommand(ViewModel.Load);
+                .InvokeCommand(this, v => v.ViewModel.Load);
 			
             d(this.OneWayBind(ViewModel, vm => vm.Initials, v => v.Initials.Text));
             d(this.OneWayBind(ViewModel, vm => vm.UserName, v => v.UserName.Text));

@@ -28,7 +28,7 @@ namespace RENBEMEX.Views
          this.WhenAnyValue(v => v.ViewModel.Load)
            .Where(x => x != null)
            .Select(x => Unit.Default)
-           .InvokeCommand(ViewModel.Load);
+           .InvokeCommand(this, v => v.ViewModel.Load);
            
         d(this.BindCommand(ViewModel, vm => vm.Back, v => v.TapBack));
         d(this.OneWayBind(ViewModel, vm => vm.Cards, v => v.Cards.ItemsSource));

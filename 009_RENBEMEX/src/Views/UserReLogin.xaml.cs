@@ -23,7 +23,7 @@ namespace RENBEMEX.Views
                 d(this.WhenAnyValue(v => v.ViewModel.Biometric)
                     .Where(x => x != null)
                     .Select(x => Unit.Default)
-                    .InvokeCommand(ViewModel.Biometric));
+                    .InvokeCommand(this, v => v.ViewModel.Biometric));
 
                 d(this.Bind(ViewModel, vm => vm.UserName, v => v.Email.ViewModel));
                 d(this.Bind(ViewModel, vm => vm.Password, v => v.Password.ViewModel));
@@ -37,11 +37,10 @@ namespace RENBEMEX.Views
 
                 d(this.BindCommand(ViewModel, vm => vm.CancelBiometric, v => v.CancelAndroid));
 
-                // All three executing flags write to the same Loader.IsVisible, so the loader
-                // shows whatever value changed last.
-                d(this.OneWayBind(ViewModel, v => v.LoginExecuting, v => v.Loader.IsVisible));
-                d(this.OneWayBind(ViewModel, vm => vm.BiometricExecuting, v => v.Loader.IsVisible));
-                d(this.OneWayBind(ViewModel, vm => vm.LoginBiometricExecuting, v => v.Loader.IsVisible));
+                // The loader shows while any of the three executing flags is set.
+                d(this.WhenAnyValue(v => v.ViewModel.LoginExecuting, v => v.ViewModel.BiometricExecuting, v => v.ViewModel.LoginBiometricExecuting,
+                                (login, biometric, loginBiometric) => login || biometric || loginBiometric)
+                    .BindTo(this, v => v.Loader.IsVisible));
 
                 d(this.OneWayBind(ViewModel, vm => vm.Strings["LoginView.Login"], v => v.Login.Text));
                 d(this.OneWayBind(ViewModel, vm => vm.Strings["LoginView.UseBiometric"], v => v.UseBiometric.Text));

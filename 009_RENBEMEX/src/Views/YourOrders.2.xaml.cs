@@ -31,7 +31,7 @@ namespace RENBEMEX.Views {
 				this.WhenAnyValue(v => v.ViewModel.Load)
 					.Where( x => x != null)
 					.Select(x => Unit.Default)
-					.InvokeCommand(ViewModel.Load);
+					.InvokeCommand(this, v => v.ViewModel.Load);
 
 				disposable(this.OneWayBind(ViewModel, vm => vm.Orders, v => v.Orders.ItemsSource));
 				disposable(this.OneWayBind(ViewModel, vm => vm.Loading, v => v.Loader.IsVisible));

@@ -52,7 +52,7 @@ namespace Evvoto.Mobile.Core.XamarinForms.Views
                 // The menu is read once, when the page first shows.
                 if (ViewModel.Categories == null)
                 {
-                    d(Observable.Return(ReadMenu(menuFile)).InvokeCommand(ViewModel.Load));
+                    d(Observable.Return(ReadMenu(menuFile)).InvokeCommand(this, v => v.ViewModel.Load));
                 }
             });
         }
