@@ -25,7 +25,7 @@ namespace RENBEMEX.Views
                 this.WhenAnyValue(x => x.ViewModel.LoadLocations)
                     .Where(x => x != null)
                     .Select(x => Unit.Default)
-                    .InvokeCommand(ViewModel.LoadLocations);
+                    .InvokeCommand(this, x => x.ViewModel.LoadLocations);
 
                 d(this.BindCommand(ViewModel, vm => vm.Back, v => v.ButtonBehavior));
 
