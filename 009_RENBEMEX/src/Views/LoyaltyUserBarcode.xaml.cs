@@ -25,7 +25,7 @@ namespace RENBEMEX.Views
                 this.WhenAnyValue(v => v.ViewModel.Load)
                     .Where(x => x != null)
                     .Select(x => Unit.Default)
-                    .InvokeCommand(ViewModel.Load);
+                    .InvokeCommand(this, v => v.ViewModel.Load);
                 
                 d(this.BindCommand(ViewModel, vm => vm.Back, v => v.Back));
                 // Pull-to-refresh reuses Load, so it follows the same spinner and error bindings
