@@ -18,6 +18,7 @@ using I18NPortable;
 using Evvoto.Mobile.Core.Interfaces;
 using Evvoto.Mobile.Core.Constants;
 using Rg.Plugins.Popup.Extensions;
+using System.Threading.Tasks;
 
 namespace RENBEMEX.Views
 {
@@ -39,8 +40,8 @@ namespace RENBEMEX.Views
             {
                 // Handlers registered inside WhenActivated; the view model's interactions are
                 // answered by the popups defined below.
-                ViewModel.RequestPaymentRejection.RegisterHandler(ctx => { HandlePaymentRejectionCallback(ctx); });
-                ViewModel.RepaymentComplete.RegisterHandler(ctx => { HandlePaymentResponseRepaymentCallback(ctx); });
+                ViewModel.RequestPaymentRejection.RegisterHandler(ctx => HandlePaymentRejectionCallback(ctx));
+                ViewModel.RepaymentComplete.RegisterHandler(ctx => HandlePaymentResponseRepaymentCallback(ctx));
 
                 ViewModel.Rating.RegisterHandler(interaction =>
                 {
@@ -159,7 +160,7 @@ namespace RENBEMEX.Views
 
         }
 
-        private async void HandlePaymentResponseRepaymentCallback(IInteractionContext<RepaymentContainer, bool> context)
+        private async Task HandlePaymentResponseRepaymentCallback(IInteractionContext<RepaymentContainer, bool> context)
         {
             var options = new Popups.PopupOption
             {
@@ -172,23 +173,21 @@ namespace RENBEMEX.Views
             var popup = new RENBEMEX.Views.Popups.Popup(this, options, true);
 
             // The popup is pushed only when the main page is a NavigationPage; otherwise nothing
-            // is shown and the subscription below never fires, so the interaction is never
+            // is shown and the awaited output below never arrives, so the interaction is never
             // answered.
             if (Application.Current.MainPage is NavigationPage nav)
                 await nav.Navigation.PushPopupAsync(popup);
 
             // Take(1) makes the interaction answered exactly once, with the first button press;
-            // the subscription then completes on its own, so it is not tied to the activation
+            // the awaited sequence then completes on its own, so it is not tied to the activation
             // disposables.
-            popup.Output.Take(1).ObserveOn(RxApp.MainThreadScheduler).Subscribe(result =>
-            {
-                // Only Button1 counts as agreement; Button2 or any other result key yields false.
-                context.SetOutput(result.ResultKey == RENBEMEX.Views.Popups.Popup.Button1Key);
-            });
+            var result = await popup.Output.Take(1).ObserveOn(RxApp.MainThreadScheduler);
+            // Only Button1 counts as agreement; Button2 or any other result key yields false.
+            context.SetOutput(result.ResultKey == RENBEMEX.Views.Popups.Popup.Button1Key);
         }
 
 
-        private async void HandlePaymentRejectionCallback(IInteractionContext<RejectionContainer, bool> context)
+        private async Task HandlePaymentRejectionCallback(IInteractionContext<RejectionContainer, bool> context)
         {
             var options = new Popups.PopupOption
             {
@@ -203,12 +202,10 @@ namespace RENBEMEX.Views
             if (Application.Current.MainPage is NavigationPage nav)
                 await nav.Navigation.PushPopupAsync(popup);
 
-            popup.Output.Take(1).ObserveOn(RxApp.MainThreadScheduler).Subscribe(result =>
-            {
-                // Button1 ("Ok") answers true and accepts the decline; Button2 asks for another
-                // card and answers false.
-                context.SetOutput(result.ResultKey == RENBEMEX.Views.Popups.Popup.Button1Key);
-            });
+            var result = await popup.Output.Take(1).ObserveOn(RxApp.MainThreadScheduler);
+            // Button1 ("Ok") answers true and accepts the decline; Button2 asks for another
+            // card and answers false.
+            context.SetOutput(result.ResultKey == RENBEMEX.Views.Popups.Popup.Button1Key);
         }
 
     }
