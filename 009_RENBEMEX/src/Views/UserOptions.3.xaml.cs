@@ -88,10 +88,11 @@ namespace RENBEMEX.Views
                 ProceedToConfirmation.Text = Resx.LocalizedString.Continue;
                 TurnOffNotificationsText.Text = Resx.LocalizedString.ManageOption_TurnOffMarketingComms;
 
-                // These recognizers are added on every activation and never removed, so each
-                // reactivation attaches the same recognizer again.
-                ChangeCommunicationsText.GestureRecognizers.Add(TapCommunications);
-                ChangePasswordText.GestureRecognizers.Add(TapChangePassword);
+                // These recognizers are added on activation only when not already attached.
+                if (!ChangeCommunicationsText.GestureRecognizers.Contains(TapCommunications))
+                    ChangeCommunicationsText.GestureRecognizers.Add(TapCommunications);
+                if (!ChangePasswordText.GestureRecognizers.Contains(TapChangePassword))
+                    ChangePasswordText.GestureRecognizers.Add(TapChangePassword);
             });
         }
 
