@@ -13,8 +13,8 @@ namespace Evvoto.Mobile.Core.Crypto
             {
                 var key = Encoding.ASCII.GetBytes(passPhrase.PadRight(32, ' '));
                 var iv = Encoding.ASCII.GetBytes(passPhrase.PadRight(16, '_'));
-                var plaintext = EncryptStringToBytes_Aes(message, key, iv);
-                return Convert.ToBase64String(plaintext);
+                var encrypted = EncryptStringToBytes_Aes(message, key, iv);
+                return Convert.ToBase64String(encrypted);
             }
         }
 
