@@ -82,9 +82,9 @@ namespace Evvoto.Mobile.Core
                         {
                             using (var cs = new CryptoStream(ms, ct, CryptoStreamMode.Read))
                             {
-                                using (var sw = new StreamReader(cs))
+                                using (var sr = new StreamReader(cs))
                                 {
-                                    text = sw.ReadToEnd();
+                                    text = sr.ReadToEnd();
                                 }
                             }
                         }
