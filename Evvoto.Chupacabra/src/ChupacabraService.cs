@@ -113,8 +113,8 @@ namespace Evvoto.Chupacabra
             var result = await ExecuteApiCall(call);
             // The response is deserialized and applied to the handler first. Saver is then given
             // the same raw JSON, so the stored copy and the in-memory token match.
-            var converter = JsonConvert.DeserializeObject<GetTokenResponse>(result);
-            SetSavedToken(converter);
+            var token = JsonConvert.DeserializeObject<GetTokenResponse>(result);
+            SetSavedToken(token);
             // Saver is optional. With no Saver set, the token lives only in this instance.
             Saver?.Invoke(result);
             return result;
@@ -941,10 +941,10 @@ namespace Evvoto.Chupacabra
                     Func<Task<HttpResponseMessage>> call = () => _api.RefreshToken(cancellationToken);
                     // The refresh request uses the same retry and refresh policies as any other call.
                     var response = await ExecuteApiCall(call);
-                    var converter = JsonConvert.DeserializeObject<GetTokenResponse>(response);
+                    var token = JsonConvert.DeserializeObject<GetTokenResponse>(response);
                     // The new token is stored on the handler before the caller's retry runs, so the
                     // retried request carries it.
-                    SetSavedToken(converter);
+                    SetSavedToken(token);
                     // Saver receives the raw JSON response rather than the deserialized object. This
                     // lets the app persist it and pass it back later through Init or SetSavedToken.
                     Saver?.Invoke(response);
