@@ -902,13 +902,13 @@ namespace Evvoto.Chupacabra
             // refreshes the token before trying again, for up to 10 retries. The refresh runs with
             // CancellationToken.None, so cancelling the original call does not abort a refresh
             // that has started.
-            var policy1 = Policy.Handle<ChupacabraRefreshNeededException>()
+            var refreshPolicy = Policy.Handle<ChupacabraRefreshNeededException>()
                 .RetryAsync(10, async (ex, retries) => await RefreshToken(CancellationToken.None)
                 );
 
             // Retry policy for other API failures. It retries up to 3 times with a fixed 300 ms
             // pause between attempts.
-            var policy2 = Policy.Handle<ApiException>()
+            var retryPolicy = Policy.Handle<ApiException>()
                 .RetryAsync(3, async (exception, retryCount) =>
                 {
                     // The pause does not observe the caller's cancellation token, so a cancelled
@@ -921,7 +921,7 @@ namespace Evvoto.Chupacabra
             // invocations of the call. The method delegate is invoked again on every attempt,
             // which is why callers pass a factory instead of a started task. Each new request then
             // goes out with whatever token is current after a refresh.
-            return await policy1.WrapAsync(policy2)
+            return await refreshPolicy.WrapAsync(retryPolicy)
                 .ExecuteAsync(async () => await (await method.Invoke()).Resolve());
         }
 
