@@ -23,25 +23,24 @@ namespace Evvoto.Chupacabra
 
         protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
-            var req = request;
             var id = Guid.NewGuid().ToString();
 
             var msg = $"[{id} -   Request]";
-            foreach (var header in req.Headers)
+            foreach (var header in request.Headers)
             {
             }
 
-            if (req.Content != null)
+            if (request.Content != null)
             {
-                foreach (var header in req.Content.Headers)
+                foreach (var header in request.Content.Headers)
                 {
 
                 }
 
-                if (req.Content is StringContent || IsTextBasedContentType(req.Headers) ||
-                    IsTextBasedContentType(req.Content.Headers))
+                if (request.Content is StringContent || IsTextBasedContentType(request.Headers) ||
+                    IsTextBasedContentType(request.Content.Headers))
                 {
-                    var result = await req.Content.ReadAsStringAsync();
+                    var result = await request.Content.ReadAsStringAsync();
                 }
             }
 
@@ -65,7 +64,7 @@ namespace Evvoto.Chupacabra
                 }
                 if (authenticationHeaderValue == null)
                     return new HttpResponseMessage(HttpStatusCode.Unauthorized);
-                req.Headers.Authorization = authenticationHeaderValue;
+                request.Headers.Authorization = authenticationHeaderValue;
             }
 
             var reqDateTime = DateTime.Now;
@@ -74,22 +73,21 @@ namespace Evvoto.Chupacabra
             var resDateTime = DateTime.Now;
 
             msg = $"[{id} - Response]";
-            var res = response;
-            foreach (var header in res.Headers)
+            foreach (var header in response.Headers)
             {
             }
 
-            if (res.Content != null)
+            if (response.Content != null)
             {
-                foreach (var header in res.Content.Headers)
+                foreach (var header in response.Content.Headers)
                 {
                 }
 
-                if (res.Content is StringContent || IsTextBasedContentType(res.Headers) ||
-                    IsTextBasedContentType(res.Content.Headers))
+                if (response.Content is StringContent || IsTextBasedContentType(response.Headers) ||
+                    IsTextBasedContentType(response.Content.Headers))
                 {
                     var start = DateTime.Now;
-                    var result = await res.Content.ReadAsStringAsync();
+                    var result = await response.Content.ReadAsStringAsync();
                     var end = DateTime.Now;
                 }
             }
