@@ -95,9 +95,8 @@ namespace Evvoto.Mobile.Builder
             Locator.CurrentMutable.Register(() => new FeatureUserGetContactMethods(), typeof(IFeatureUserGetContactMethods));
             Locator.CurrentMutable.Register(() => new FeatureUserGetCities(), typeof(IFeatureUserGetCities));
             Locator.CurrentMutable.Register(() => new FeatureUserDeleteAccount(), typeof(IFeatureUserDeleteAccount));
-            // The aggregate is a lazy singleton built from transient features. Whatever features
-            // it resolves are fixed at its first resolve. Variants registered after that first
-            // resolve will not reach it.
+            // The aggregate is a lazy singleton, but each of its properties resolves its feature
+            // on every read, so a variant registered after its first resolve still reaches it.
             Locator.CurrentMutable.RegisterLazySingleton(() => new UserFeatures(), typeof(IUserFeatures));
             //Payment features
             Locator.CurrentMutable.Register(() => new FeatureDirectPaymentGetCards(), typeof(IFeaturePaymentGetCards));
@@ -131,8 +130,8 @@ namespace Evvoto.Mobile.Builder
             Locator.CurrentMutable.Register(() => new FeatureBasketIsTimeSlotAvailable(), typeof(IFeatureBasketIsTimeSlotAvailable));
             Locator.CurrentMutable.Register(() => new FeatureBasketFirsSlotAvailable(), typeof(IFeatureBasketFirsSlotAvailable));
             Locator.CurrentMutable.Register(() => new FeatureBasketPostPromotionTransaction(), typeof(IFeatureBasketPostPromotionTransaction));
-            // This is a lazy singleton, like UserFeatures. Basket features captured on first
-            // resolve stay fixed for the app's lifetime.
+            // This is a lazy singleton, like UserFeatures. Its properties also resolve the basket
+            // features on every read, so none is fixed at its first resolve.
             Locator.CurrentMutable.RegisterLazySingleton(() => new BasketFeatures(), typeof(IBasketFeatures));
 
 
