@@ -35,7 +35,7 @@ namespace Evvoto.Chupacabra
 
         /// <summary>
         /// Shares its route with RefreshToken. The two differ only in the Authorization scheme and
-        /// in that this one sends a body.
+        /// in that this one declares a body.
         /// </summary>
         [Headers("Authorization: Basic")]
         [Post("/oauth/token")]
@@ -43,8 +43,8 @@ namespace Evvoto.Chupacabra
 
         /// <summary>
         /// Bearer_Refresh is a distinct scheme name, so the pipeline can tell a refresh call apart
-        /// from an ordinary Bearer call on the same route. No body is sent; the request is
-        /// identified by the header alone.
+        /// from an ordinary Bearer call on the same route. No body is declared: HttpLoggingHandler
+        /// sends the call with the Basic credentials and a body holding the refresh token.
         /// </summary>
         [Headers("Authorization: Bearer_Refresh")]
         [Post("/oauth/token")]
