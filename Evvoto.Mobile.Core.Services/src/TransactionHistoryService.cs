@@ -89,9 +89,9 @@ namespace Evvoto.Mobile.Core.Services
 
         private DateTime LastRequest()
         {
-            var gingerjson = _preferencesService.Get(CacheKeys.UserTransactionHistoryLastUpdate(_userService.CardId), "");
+            var lastUpdate = _preferencesService.Get(CacheKeys.UserTransactionHistoryLastUpdate(_userService.CardId), "");
 
-            if (!string.IsNullOrEmpty(gingerjson) && DateTime.TryParse(gingerjson, out var lastRequest))
+            if (!string.IsNullOrEmpty(lastUpdate) && DateTime.TryParse(lastUpdate, out var lastRequest))
             {
                 return lastRequest;
             }
