@@ -64,13 +64,13 @@ namespace Evvoto.Mobile.Core.Features
 
             // The three calls are awaited one after another, and any failure ends the fetch before
             // the timestamp below is written.
-            var rewardsJsonTask        = await _chupacabraService.GetMobileRewards(CancellationToken.Token);
-            var cardRewardsJsonTask    = await _chupacabraService.GetRewardsByCardId(_userService.CardId, CancellationToken.Token);
-            var activeRewardsJsonTask  = await _chupacabraService.GetActiveRewards(_userService.SiteId, _userService.CardId, CancellationToken.Token);
+            var rewardsJson        = await _chupacabraService.GetMobileRewards(CancellationToken.Token);
+            var cardRewardsJson    = await _chupacabraService.GetRewardsByCardId(_userService.CardId, CancellationToken.Token);
+            var activeRewardsJson  = await _chupacabraService.GetActiveRewards(_userService.SiteId, _userService.CardId, CancellationToken.Token);
 
-            var rewards       = JsonConvert.DeserializeObject<List<ApiReward>>(rewardsJsonTask);
-            var cardRewards   = JsonConvert.DeserializeObject<List<ApiCardReward>>(cardRewardsJsonTask);
-            var activeRewards = JsonConvert.DeserializeObject<List<ApiCardReward>>(activeRewardsJsonTask);
+            var rewards       = JsonConvert.DeserializeObject<List<ApiReward>>(rewardsJson);
+            var cardRewards   = JsonConvert.DeserializeObject<List<ApiCardReward>>(cardRewardsJson);
+            var activeRewards = JsonConvert.DeserializeObject<List<ApiCardReward>>(activeRewardsJson);
             
             // The updated time is recorded once all three responses have been read, before offers
             // are built from them.

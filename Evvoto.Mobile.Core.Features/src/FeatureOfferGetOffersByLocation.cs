@@ -120,14 +120,14 @@ namespace Evvoto.Mobile.Core.Features
             if(attribute == null)
                 return false;
 
-            var hasNay = false;
+            var isLinked = false;
             int.TryParse(attribute.value, out var segment);
             if (segment != 0)
             {
-                hasNay = JsonConvert.DeserializeAnonymousType(await _chupacabraService.IsSegmentLinkedToCard(segment, _userService.CardId, CancellationToken.Token), new { linked = false }).linked;
+                isLinked = JsonConvert.DeserializeAnonymousType(await _chupacabraService.IsSegmentLinkedToCard(segment, _userService.CardId, CancellationToken.Token), new { linked = false }).linked;
             }
 
-            return hasNay;
+            return isLinked;
         }
 
         /// <summary>

@@ -258,12 +258,12 @@ namespace Evvoto.Mobile.Core.Services
         /// <returns>IReadOnlyList of Type</returns>
         public List<T> Get<T>() where T : class, new()
         {
-            List<T> userCreditCards = new List<T>();
+            List<T> entities = new List<T>();
             lock (Locker)
             {
-                userCreditCards = _db.Table<T>().ToList();
+                entities = _db.Table<T>().ToList();
             }
-            return userCreditCards ?? new List<T>();
+            return entities ?? new List<T>();
         }
 
         /// <summary>

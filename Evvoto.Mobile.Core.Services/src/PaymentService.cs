@@ -121,10 +121,10 @@ namespace Evvoto.Mobile.Core.Services
             using (var decryption = new AesManaged())
             {
                 var encryptedText = Convert.FromBase64String(configuration);
-                var fromBase64String = Encoding.UTF8.GetBytes(iv);
+                var ivBytes = Encoding.UTF8.GetBytes(iv);
                 var encoding = Encoding.UTF8;
                 var key = encoding.GetBytes(token);
-                var transform = decryption.CreateDecryptor(key, fromBase64String);
+                var transform = decryption.CreateDecryptor(key, ivBytes);
                
                 using(var ms = new System.IO.MemoryStream(encryptedText))                  
                 using(var cs = new System.Security.Cryptography.CryptoStream(ms, transform, System.Security.Cryptography.CryptoStreamMode.Read)) 

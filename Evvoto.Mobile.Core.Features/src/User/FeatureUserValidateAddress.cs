@@ -19,9 +19,9 @@ namespace Evvoto.Mobile.Core.Features.User
             // Counts every character, spaces included, so "AB1 2CD" has length 7 and passes. A
             // shorter code passes with five or more non-space characters ending in the two letters
             // of its inward code, so "M1 1AE" and "M11AE" pass while "LS1 4A" fails.
-            var cleanPostcode = postcode.ToCharArray().Count();
+            var postcodeLength = postcode.ToCharArray().Count();
             bool shortPostcode = postcode.Count(c => !char.IsWhiteSpace(c)) >= 5 && postcode.Trim().Reverse().Take(2).All(char.IsLetter);
-            bool postCodeValid = cleanPostcode <= 10 && (cleanPostcode >= 7 || shortPostcode);
+            bool postCodeValid = postcodeLength <= 10 && (postcodeLength >= 7 || shortPostcode);
 
             return !string.IsNullOrWhiteSpace(name) &&
                    !string.IsNullOrWhiteSpace(addressLine1) &&
