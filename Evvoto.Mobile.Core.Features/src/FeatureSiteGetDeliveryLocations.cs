@@ -30,11 +30,9 @@ namespace Evvoto.Mobile.Core.Features
         {
             // The key has no site or user part, so every site shares one cached set of delivery
             // locations.
-            var result = _cacheService.GetOrFetchLatest<IEnumerable<ApiDeliveryLocation>>(CacheKeys.DeliveryLocations,
+            return _cacheService.GetOrFetchLatest<IEnumerable<ApiDeliveryLocation>>(CacheKeys.DeliveryLocations,
                                              () => _chupacabraService.GetDeliveryLocations(CancellationToken.Token),
                                              tag: "Session");
-
-            return result;
         }
     }
 }

@@ -33,11 +33,9 @@ namespace Evvoto.Mobile.Core.Features
         {
             // SiteId is used in both the key and the request, so switching sites reads a separate
             // cache entry rather than the previous site's options.
-            var result = _cacheService.GetOrFetchLatest<List<ApiDeliveryOptions>>(CacheKeys.SiteDeliveryOptions(_userService.SiteId),
+            return _cacheService.GetOrFetchLatest<List<ApiDeliveryOptions>>(CacheKeys.SiteDeliveryOptions(_userService.SiteId),
                                                         () => _chupacabraService.GetSiteDeliveryOptions(
                                                             _userService.SiteId, CancellationToken.Token));
-
-            return result;
         }
     }
 }

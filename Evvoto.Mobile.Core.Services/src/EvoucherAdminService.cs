@@ -81,8 +81,7 @@ namespace Evvoto.Mobile.Core.Services
             var evData = new EvoucherData();
             if (data.Length == 12) //Scanned
             {
-                string py = data.ToString();
-                var evoucherAdminDetailed = _cacheService.Get<ApiEvoucherAdminDetailed>(CacheKeys.AdminEmailEvoucher(py));
+                var evoucherAdminDetailed = _cacheService.Get<ApiEvoucherAdminDetailed>(CacheKeys.AdminEmailEvoucher(data));
                 if (evoucherAdminDetailed == null)
                 {
                     LastValidation = EvoucherValidation.Invalid;

@@ -12,7 +12,7 @@ namespace Evvoto.Mobile.Core.Services
         /// </summary>
         public static EvoucherItem ToDatabase(this EvoucherData evoucher)
         {
-            EvoucherItem item = new EvoucherItem
+            return new EvoucherItem
             {
                 Id = evoucher.Id,
                 UserId = evoucher.UserId,
@@ -24,8 +24,6 @@ namespace Evvoto.Mobile.Core.Services
                 BalanceUpdated = false,
                 TransactionId = evoucher.TransactionId,
             };
-
-            return item;
         }
 
         /// <summary>

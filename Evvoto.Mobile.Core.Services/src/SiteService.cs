@@ -225,8 +225,7 @@ namespace Evvoto.Mobile.Core.Services
 
         public async Task GetDetailedMenuCategories(int menuId)
         {
-            var detailsMenuCategories = await DetailedMenuCategories.Execute(menuId);
-            List<ApiMenuCategoryDetailed> detailedCategories = detailsMenuCategories;
+            List<ApiMenuCategoryDetailed> detailedCategories = await DetailedMenuCategories.Execute(menuId);
             if (detailedCategories != null && detailedCategories.Any())
             {
                 // update menu categories
@@ -243,8 +242,7 @@ namespace Evvoto.Mobile.Core.Services
         public void SetInitialDeliveryCategory(int categoryId)
         {
             // An unknown id sets the initial category to null.
-            var category = Categories.Items.Where(x => x.menuCategoryId == categoryId).FirstOrDefault();
-            InitialDeliveryCategory = category;
+            InitialDeliveryCategory = Categories.Items.Where(x => x.menuCategoryId == categoryId).FirstOrDefault();
         }
 
         public void SetSelectedMenuDate(DateTime deliveryDate)

@@ -36,8 +36,7 @@ namespace Evvoto.Mobile.Core.Services
 
             if (Transactions == default)
             {
-                var newtransactions = await Get.Execute(_userService.CardId, DateTime.Now.AddMonths(-12).ToString("yyyMMdd"), DateTime.Now.ToString("yyyyMMdd"));
-                Transactions = newtransactions;
+                Transactions = await Get.Execute(_userService.CardId, DateTime.Now.AddMonths(-12).ToString("yyyMMdd"), DateTime.Now.ToString("yyyyMMdd"));
                 // The last-update time is stored with the current culture's format, and
                 // LastRequest parses it back with the same culture.
                 _preferencesService.Set(CacheKeys.UserTransactionHistoryLastUpdate(_userService.CardId), DateTime.Now.ToString());

@@ -202,10 +202,8 @@ namespace Evvoto.Mobile.Core.Services
                 // before the final read to avoid returning the pre-promotion list.
                 _cacheService.Delete(CacheKeys.UserCards(_userService.UserId));
 
-                var latest = await _cacheService.GetOrFetchLatest<List<ApiCard>>(CacheKeys.UserCards(_userService.UserId),
+                _apicards = await _cacheService.GetOrFetchLatest<List<ApiCard>>(CacheKeys.UserCards(_userService.UserId),
                     () => _chupacabraService.GetMyCards(CancellationToken.Token));
-
-                _apicards = latest;
             }
             catch (Exception e)
             {
