@@ -85,8 +85,8 @@ namespace Evvoto.Mobile.Core.Features
                     }
                 });
 
-                // The rebuilt list replaces the original, so category order follows the
-                // accumulated id order.
+                // The rebuilt list replaces the original, so category order follows allGroups,
+                // which holds this menu's ids in the menu's own order.
                 m.menuCategories = copy;
             });
             // ToArray snapshots let categories be removed while iterating.

@@ -123,8 +123,8 @@ namespace Evvoto.Mobile.Core.Features
 					}
 				});
 
-				// Categories are replaced with the rebuilt list, so their order follows allGroups
-				// instead of the server order.
+				// Categories are replaced with the rebuilt list, so their order follows allGroups,
+				// which keeps this menu's server order.
 				m.menuCategories = copy;
 			});
 
