@@ -30,8 +30,8 @@ namespace Evvoto.Mobile.Core.Features
             if (card.isDefault && userCards.Count > 1)
             {
                 // Picks the first card that is not default, which is never the card being removed.
-                var temp = userCards.FirstOrDefault(x => !x.isDefault);
-                await Locator.Current.GetService<IFeaturePaymentSetDefaultCard>().Execute(temp);
+                var alternative = userCards.FirstOrDefault(x => !x.isDefault);
+                await Locator.Current.GetService<IFeaturePaymentSetDefaultCard>().Execute(alternative);
                 // Reloaded because the set-default feature rewrote the cached list; the old copy
                 // holds stale default flags.
                 userCards = _cacheService.Get<System.Collections.Generic.List<ApiUserCreditCard>>(CacheKeys.UserCreditCards(_userService.UserId),
