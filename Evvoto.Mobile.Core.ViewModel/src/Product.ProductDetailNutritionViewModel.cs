@@ -98,13 +98,13 @@ namespace Evvoto.Mobile.Core.ViewModel
                 Nutritions = new List<ApiNutrition>();
             }
 
-            var vColourValueMckkal = Nutritions.FirstOrDefault(x => x.Description.Equals("Calories"));
+            var valCalories = Nutritions.FirstOrDefault(x => x.Description.Equals("Calories"));
 
-            if (vColourValueMckkal != null)
+            if (valCalories != null)
             {
                 // A missing per-portion value shows as "0 calories".
-                Calories = $"{vColourValueMckkal.ValuePerPortion ?? 0} calories";
-                _calories = (long)(vColourValueMckkal.ValuePerPortion ?? 0);
+                Calories = $"{valCalories.ValuePerPortion ?? 0} calories";
+                _calories = (long)(valCalories.ValuePerPortion ?? 0);
             }
             else
             {
