@@ -194,10 +194,10 @@ namespace Evvoto.Mobile.Core.ViewModel
                                 {
                                     stringBuilder.ToString();
 
-                                    int monthYear = int.Parse(stringBuilder.ToString().Substring(0, 2));
+                                    int month = int.Parse(stringBuilder.ToString().Substring(0, 2));
                                     int year = int.Parse(stringBuilder.ToString().Substring(2, 2));
 
-                                    var cardToSave = new ExpirationDate(monthYear, year);
+                                    var cardToSave = new ExpirationDate(month, year);
 
                                     _cacheService.Set(
                                                       CacheKeys.CardExpiration(obj.cardDetails.cardToken),
@@ -527,10 +527,10 @@ namespace Evvoto.Mobile.Core.ViewModel
 
                         if (stringBuilder.Length == 4)
                         {
-                            int monthYear = int.Parse(stringBuilder.ToString().Substring(0, 2));
+                            int month = int.Parse(stringBuilder.ToString().Substring(0, 2));
                             int year = int.Parse(stringBuilder.ToString().Substring(2, 2));
 
-                            var cardToSave = new ExpirationDate(monthYear, year);
+                            var cardToSave = new ExpirationDate(month, year);
 
                             _cacheService.Set(
                                               CacheKeys.CardExpiration(receipt.cardDetails.cardToken),

@@ -65,11 +65,11 @@ namespace Evvoto.Mobile.Core.ViewModel
 
         private async Task LoadExecute()
         {
-            // Despite the name this counts days: 14 gives today plus the next thirteen days.
-            int advanceMonths = 14;
+            // 14 gives today plus the next thirteen days.
+            int advanceDays = 14;
             var dates = new List<DeliveryDateViewModel>();
 
-            for (int i = 0; i < advanceMonths; i++)
+            for (int i = 0; i < advanceDays; i++)
             {
                 // Uses the local time of day as well as the date, so each entry keeps the current
                 // clock time.

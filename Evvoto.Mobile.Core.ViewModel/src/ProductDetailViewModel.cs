@@ -434,12 +434,12 @@ namespace Evvoto.Mobile.Core.ViewModel
 
 		private async Task AddToBasketExecute()
 		{
-			var max = MinimumAmountOrdered();
+			var message = MinimumAmountOrdered();
 			// Any non-blank message stops the add by throwing InsufficientQuantityException, which
 			// carries the message text.
-			if (!string.IsNullOrWhiteSpace(max))
+			if (!string.IsNullOrWhiteSpace(message))
 			{
-				throw new InsufficientQuantityException(max);
+				throw new InsufficientQuantityException(message);
 			}
 			var price = _siteService.SelectedProduct.price;
 			var productId = _siteService.SelectedProduct.productId;

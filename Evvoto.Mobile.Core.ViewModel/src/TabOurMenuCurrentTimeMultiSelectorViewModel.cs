@@ -205,26 +205,26 @@ namespace Evvoto.Mobile.Core.ViewModel
 
                 foreach (var favItem in _basketService.Favourites.Items)
                 {
-                    var isAvailable = toCheck.FirstOrDefault(x => x.productId == favItem.productId);
+                    var favouriteProduct = toCheck.FirstOrDefault(x => x.productId == favItem.productId);
 
-                    if (isAvailable == null)
+                    if (favouriteProduct == null)
                     {
                         continue;
                     }
 
                     // A favourite is listed only if some available category contains that product
                     // entry.
-                    var availableCatId = false;
+                    var inAvailableCategory = false;
 
                     foreach (var cat in _siteService.Categories.Items)
                     {
-                        if (cat.menuProducts.Contains(isAvailable) && cat.available)
+                        if (cat.menuProducts.Contains(favouriteProduct) && cat.available)
                         {
-                            availableCatId = true;
+                            inAvailableCategory = true;
                         }
                     }
 
-                    if (!availableCatId)
+                    if (!inAvailableCategory)
                     {
                         continue;
                     }
@@ -232,11 +232,11 @@ namespace Evvoto.Mobile.Core.ViewModel
                     matchingFavourites.Add(new MenuProductViewModel
                     {
                         CategoryId = selectedCategory == null ? category.menuCategoryId : selectedCategory.Id,
-                        Description = isAvailable.description,
-                        Id = isAvailable.productId,
+                        Description = favouriteProduct.description,
+                        Id = favouriteProduct.productId,
                         IsFavourite = true,
-                        ImageUrl = isAvailable.Product == null ? "" : isAvailable.Product.imageUrl,
-                        Price = Locator.Current.GetService<ICurrencyService>().Format(isAvailable.price)
+                        ImageUrl = favouriteProduct.Product == null ? "" : favouriteProduct.Product.imageUrl,
+                        Price = Locator.Current.GetService<ICurrencyService>().Format(favouriteProduct.price)
                     });
                 }
 

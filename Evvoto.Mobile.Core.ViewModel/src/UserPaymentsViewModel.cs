@@ -161,7 +161,7 @@ namespace Evvoto.Mobile.Core.ViewModel
         /// </summary>
         private async Task<List<Models.Api.ApiUserCreditCard>> RemoveFunc(UserCardViewModel card)
         {
-            var async = await this.UserInteraction.Handle(new InteractionConfiguration
+            var confirmed = await this.UserInteraction.Handle(new InteractionConfiguration
             {
                 InteractionType = InteractionType.Confirmation,
                 Cancel = "Cancel",
@@ -169,7 +169,7 @@ namespace Evvoto.Mobile.Core.ViewModel
                 Ok = "Yes",
                 Title = "Remove"
             });
-            if (async)
+            if (confirmed)
             {
                 await _paymentService.Remove(card.ToCache());
             }

@@ -164,7 +164,7 @@ namespace Evvoto.Mobile.Core.ViewModel
             // who already enabled them are not asked again.
             if (_userBiometric.CanUseBiometric && !_userBiometric.IsUsingBiometric)
             {
-                var async = await
+                var confirmed = await
                     InteractionExtensions.SafeHandle(UserInteraction, new InteractionConfiguration
                     {
                         InteractionType = InteractionType.Confirmation,
@@ -173,7 +173,7 @@ namespace Evvoto.Mobile.Core.ViewModel
                         Cancel = Strings["Alert.NO"],
                         Ok = Strings["Alert.YES"]
                     });
-                if (async)
+                if (confirmed)
                 {
                     // The credentials just used are handed to the biometric store so later
                     // sign-ins can reuse them.

@@ -202,11 +202,11 @@ namespace Evvoto.Mobile.Core.ViewModel
         private async Task<List<ApiOrder>> LoadExecute()
         {
 
-            var locationsTask = await _locationService.GetAll();
-            _locations = new List<ApiLocation>(locationsTask);
+            var locations = await _locationService.GetAll();
+            _locations = new List<ApiLocation>(locations);
 
-            var sitesTask = await _siteService.GetAll();
-            _sites = new List<ApiSite>(sitesTask);
+            var sites = await _siteService.GetAll();
+            _sites = new List<ApiSite>(sites);
 
             return await _orderService.YourOrders();
         }
