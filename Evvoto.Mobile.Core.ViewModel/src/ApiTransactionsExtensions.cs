@@ -32,7 +32,7 @@ namespace Evvoto.Mobile.Core.ViewModel
         {
             // Price is the total minus any discount; a missing total gives 0 and ignores the
             // discount, e.g. 20 total, 5 discount gives 15.
-            var result = apiTransactions.rewardTransactions.Select(transaction => {
+            return apiTransactions.rewardTransactions.Select(transaction => {
                 double price = 0;
                 if (transaction.totalAmount.HasValue)
                 {
@@ -54,7 +54,6 @@ namespace Evvoto.Mobile.Core.ViewModel
                         new TransactionHistoryDetail { Name = detail.productDescription, Price = detail.price ?? default }).ToList()
                 };
             }).ToList();
-            return result;
         }
     }
 }

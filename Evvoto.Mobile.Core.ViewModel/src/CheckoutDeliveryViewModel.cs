@@ -85,8 +85,7 @@ namespace Evvoto.Mobile.Core.ViewModel
                 Cancel = Strings["Alert.CancelText"],
                 Ok = Strings["Alert.YES"]
             };
-            var result = await UserInteraction.Handle(timeNotAvailableInteraction);
-            return result;
+            return await UserInteraction.Handle(timeNotAvailableInteraction);
         }
 
         /// <summary>

@@ -160,9 +160,7 @@ namespace Evvoto.Mobile.Core.ViewModel
             var total = evoucher.cardDetails.amount;
             var price = evoucher.evoucher.unitPrice;
 
-            int left = (int)(total / price);
-            
-            return left;
+            return (int)(total / price);
         }
 
         private bool Filter(Models.Api.ApiEvoucherUserDetails details)

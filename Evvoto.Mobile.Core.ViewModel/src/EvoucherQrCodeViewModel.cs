@@ -70,7 +70,7 @@ namespace Evvoto.Mobile.Core.ViewModel
             var cardBalance = current.cardDetails.amount;
             var cardUnitPrice = current.evoucher.unitPrice;
 
-            var code = JsonConvert.SerializeObject(new EvoucherData
+            return JsonConvert.SerializeObject(new EvoucherData
             {
                 ChannelId = -1,
                 CreatedAt = DateTimeOffset.UtcNow,
@@ -83,8 +83,6 @@ namespace Evvoto.Mobile.Core.ViewModel
                 AppVersionBuild = VersionTracking.CurrentBuild,
                 LastConnection = EvoucherService.LastConnection
             });
-
-            return code;
         }
 
         [Reactive]

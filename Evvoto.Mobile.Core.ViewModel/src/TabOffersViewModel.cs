@@ -146,15 +146,13 @@ namespace Evvoto.Mobile.Core.ViewModel
         /// </summary>
         private Unit ReloadCache(List<Offer> offers)
         {
-            var cacheUpdated = _cacheService.Get(CacheKeys.UserOffersUpdated(_userService.UserId), new DateTime());
-            UpdatedOn = cacheUpdated;
+            UpdatedOn = _cacheService.Get(CacheKeys.UserOffersUpdated(_userService.UserId), new DateTime());
             return Unit.Default;
         }
 
         private async Task<ApiLocation> GetLocation()
         {
-            var result = await _locationService.Get(UserService.LocationId);
-            return result;
+            return await _locationService.Get(UserService.LocationId);
         }
 
         private void ClearCache()

@@ -117,11 +117,9 @@ namespace Evvoto.Mobile.Core.ViewModel
 
             ChangePassword = ReactiveCommand.CreateFromTask(async () =>
             {
-                var response = await UserService.Features.UserChangePassword.Execute(
+                return await UserService.Features.UserChangePassword.Execute(
                     OldPassword.Text,
                     NewPassword.Text);
-
-                return response;
             },
             canChangePassword);
 
