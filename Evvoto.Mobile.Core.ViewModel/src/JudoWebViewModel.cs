@@ -192,8 +192,6 @@ namespace Evvoto.Mobile.Core.ViewModel
 
                                 if (stringBuilder.Length == 4)
                                 {
-                                    stringBuilder.ToString();
-
                                     int month = int.Parse(stringBuilder.ToString().Substring(0, 2));
                                     int year = int.Parse(stringBuilder.ToString().Substring(2, 2));
 

@@ -226,7 +226,6 @@ namespace Evvoto.Mobile.Core.ViewModel
                 .ObserveOn(RxApp.MainThreadScheduler);
             Amount = _paymentConfiguration.DefaultTopUpAmount;
             _userTopUpService.SetResult(null);
-            var x = _userTopUpService.Result;
             Busy = false;
         }
     }

@@ -386,7 +386,6 @@ namespace Evvoto.Mobile.Core.ViewModel
 			foreach (var availableType in multipleAvailables)
 			{
 				var optionsWithValues = availableType.ToList();
-				var currentQuantity = availableType.Quantity;
 				var itemTotalQuantity = optionsWithValues.Sum(x => x.Quantity);
 				// Below the minimum gives one message. A group whose minimum equals its maximum
 				// can also meet the second test, so the same message may be added twice for that
