@@ -164,9 +164,9 @@ namespace Evvoto.Mobile.Core.ViewModel
         }
 
         /// <summary>
-        /// The price is cast to float before formatting.
+        /// The price is a float, so it is formatted as one.
         /// </summary>
-        private string FormatPrice(ApiEvoucher x) => _currencyService.Format((float)x.configuration.price);
+        private string FormatPrice(ApiEvoucher x) => _currencyService.Format(x.configuration.price);
 
         [ObservableAsProperty]
         public ApiEvoucher Current { get; }

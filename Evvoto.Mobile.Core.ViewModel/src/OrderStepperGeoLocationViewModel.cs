@@ -146,7 +146,7 @@ namespace Evvoto.Mobile.Core.ViewModel
         {
             // Both coordinates must have values here; a site with a null latitude or longitude
             // throws rather than being skipped.
-            var from = new Xamarin.Essentials.Location(site.latitude.Value, (double) site.longitude.Value);
+            var from = new Xamarin.Essentials.Location(site.latitude.Value, site.longitude.Value);
 
             // A zero coordinate on either side is treated as unknown and gives a distance of 0,
             // which sorts that site first in the nearest-first list.
