@@ -300,9 +300,9 @@ namespace Evvoto.Mobile.Core.ViewModel
         private async Task ConfirmOrderExecute()
         {
             await Confirm();
-            // Delivery option 2 leads to the multiple-order confirmation screen; every other value
+            // Delivery leads to the multiple-order confirmation screen; every other value
             // leads to the single-order one.
-            if (SiteService.DeliveryOption == 2) {
+            if (SiteService.DeliveryOption == (int)BasketDelivery.Delivery) {
                 await Navigator.FromCheckoutToPaidMultipleOrder();
                 return;
             }

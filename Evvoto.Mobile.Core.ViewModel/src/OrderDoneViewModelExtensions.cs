@@ -55,11 +55,11 @@ namespace Evvoto.Mobile.Core.ViewModel
                 return "Collection";
             switch (orderTypeId)
             {
-                case 2:
+                case (int)BasketDelivery.Delivery:
                     return "Delivery";
-                case 3:
+                case (int)BasketDelivery.Room:
                     return "Room";
-                case 4:
+                case (int)BasketDelivery.Table:
                     return "Table";
                 default:
                     return "Collection";
