@@ -40,7 +40,7 @@ namespace Evvoto.Mobile.Core.ViewModel
                 .Subscribe();
 
             // The async lambda inside Do is not awaited by the pipeline, so exceptions from
-            // ConfigureTimes are not routed into this subscription.
+            // ConfigureTimes are caught and reported inside it.
             this.WhenAnyValue(x => x.ShowingOpeningTimes)
                 .Where(x => x == true)
                 .ObserveOn(RxApp.MainThreadScheduler)

@@ -83,7 +83,7 @@ namespace Evvoto.Mobile.Core.ViewModel
         void ConfigureStep(OrderStepViewModel step)
         {
             // Steps may still be null on the first configured step, and the single-option paths
-            // below leave it untouched.
+            // below, except the tax step's, leave it untouched.
             if (Steps is null)
                 Steps = new ObservableCollection<SelectableStep>();
 

@@ -93,7 +93,7 @@ namespace Evvoto.Mobile.Core.ViewModel
 
         /// <summary>
         /// Keeps the keyed cache in step with a fresh list. Null or empty clears it, a different
-        /// count rebuilds it, and an equal count updates only offers whose JSON differs.
+        /// count rebuilds it, and an equal count updates offers whose JSON differs and drops unlisted ones.
         /// </summary>
         private void AddOrUpdate(List<Offer> offers)
         {
