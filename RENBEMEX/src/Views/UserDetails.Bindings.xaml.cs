@@ -15,13 +15,13 @@ namespace RENBEMEX.Views
         public UserDetails()
         {
             InitializeComponent();
-            this.WhenActivated(pt);
+            this.WhenActivated(SetupBindings);
         }
 
         /// <summary>
         /// Each binding passed to d is disposed through d's owner, so it must not outlive the view.
         /// </summary>
-        private void pt(System.Action<System.IDisposable> d)
+        private void SetupBindings(System.Action<System.IDisposable> d)
         {
             // Emits the current Load at once and again whenever it is replaced, so the user loads
             // on opening. Null is filtered out, and InvokeCommand skips the call while the command

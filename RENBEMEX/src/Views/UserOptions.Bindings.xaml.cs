@@ -13,7 +13,7 @@ namespace RENBEMEX.Views
         /// <summary>
         /// Every binding is handed to d, so its lifetime is whatever the caller gives d.
         /// </summary>
-        private void qq(Action<IDisposable> d)
+        private void SetupBindings(Action<IDisposable> d)
         {
             // Runs Load each time the Load property becomes non-null, including when ViewModel is
             // first assigned. A null command is filtered out so InvokeCommand gets nothing to run.

@@ -60,7 +60,7 @@ namespace RENBEMEX.Views
         public UserOptions()
         {
             InitializeComponent();
-            this.WhenActivated(qq);
+            this.WhenActivated(SetupBindings);
         }
 
         private object GetResource(string key)
