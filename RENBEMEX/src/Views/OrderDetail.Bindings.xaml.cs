@@ -21,8 +21,8 @@ namespace RENBEMEX.Views
             d(this.OneWayBind(ViewModel, vm => vm.Loading, v => v.Loader.IsVisible));
             d(this.OneWayBind(ViewModel, vm => vm.CollectionDate, v => v.CollectionDate.Text));
             // Time and table number are mutually exclusive: an empty or null table number shows
-            // the collection time, otherwise the table number is shown. Lines 23 and 25 must use
-            // opposite tests of the same value, or both containers or neither could appear.
+            // the collection time, otherwise the table number is shown. The two containers'
+            // bindings must use opposite tests of the same value, or both or neither could appear.
             d(this.OneWayBind(ViewModel, vm => vm.TableNumber, v => v.CollectionTimeContainer.IsVisible, string.IsNullOrEmpty));
             d(this.OneWayBind(ViewModel, vm => vm.CollectionTime, v => v.CollectionTime.Text));
             d(this.OneWayBind(ViewModel, vm => vm.TableNumber, v => v.TableNumberContainer.IsVisible, t => !string.IsNullOrEmpty(t)));
