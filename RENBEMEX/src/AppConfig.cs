@@ -103,11 +103,7 @@ namespace RENBEMEX
 
         public int ChannelId => _channelId;
 
-        /// <summary>
-        /// Returns the literal 2, not _cardTypeId; if you change the constant, this property keeps
-        /// returning 2.
-        /// </summary>
-        public int CardTypeId => 2;
+        public int CardTypeId => _cardTypeId;
 
         public bool ReceivePushNotifications => _receivePushNotifications;
 
