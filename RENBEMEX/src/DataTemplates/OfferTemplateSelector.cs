@@ -16,11 +16,11 @@ namespace RENBEMEX.DataTemplates {
         }
         
         protected override DataTemplate OnSelectTemplate(object item, BindableObject container) {
-            var product = (Offer) item;
+            var offer = (Offer) item;
 
             // Required of zero or below, including negative values, falls through to the plain
             // layout; only a strictly positive count gets the reward layout.
-            if (product.Required > 0) {
+            if (offer.Required > 0) {
                 return _withReward;
             }
         
