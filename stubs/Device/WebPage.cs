@@ -1,4 +1,4 @@
-// Stand-in for the phone's web view of the Judo payment page (part of stubs/Device; on Android, 010's
+// Stand-in for the phone's web view of the Judo payment page (part of stubs/Device; on Android, RENBEMEX.Droid's
 // JudoWebViewRenderer and its JSBridge): loads the address a JudoWebView shows, shows the page's headings,
 // paragraphs, entries and buttons as views, posts a form when one of its buttons is tapped, and hands the
 // argument of a page's invokeCSharpAction('...') call to JudoWebView.InvokeAction on the main thread, as the

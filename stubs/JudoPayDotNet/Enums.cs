@@ -9,7 +9,7 @@ namespace JudoPayDotNet.Enums
 
     /// <summary>
     /// Card networks, parsed by name from a saved card's cardType. The numbers follow the card type
-    /// index that 008's CardTypes list uses; only the networks the app accepts are listed.
+    /// index that Evvoto.Mobile.JudoPay's CardTypes list uses; only the networks the app accepts are listed.
     /// </summary>
     public enum CardNetwork
     {

@@ -42,7 +42,8 @@ namespace Xamarin.Essentials
     }
 
     /// <summary>
-    /// Named only by a using alias (007 LocationControlViewModel.cs); nothing dials, so it has no members.
+    /// Named only by a using alias (Evvoto.Mobile.Core.ViewModel's LocationControlViewModel.cs); nothing dials,
+    /// so it has no members.
     /// </summary>
     public static class PhoneDialer
     {

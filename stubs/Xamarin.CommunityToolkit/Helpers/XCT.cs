@@ -2,8 +2,9 @@
 namespace Xamarin.CommunityToolkit.Helpers
 {
     /// <summary>
-    /// Called by the XCTInitCaller classes in 006, 008 and 009. The toolkit's Init only makes sure
-    /// the assembly is kept and loaded; this one has nothing to set up either.
+    /// Called by the XCTInitCaller classes in Evvoto.Mobile.Core.Services, Evvoto.Mobile.JudoPay and
+    /// RENBEMEX. The toolkit's Init only makes sure the assembly is kept and loaded; this one has
+    /// nothing to set up either.
     /// </summary>
     public static class XCT
     {

@@ -2,9 +2,9 @@
 namespace Xamarin.CommunityToolkit.UI.Views
 {
     /// <summary>
-    /// Parts 003-009 only import this namespace (DataTemplates/BasketProductTemplate.xaml.cs) and use
+    /// RENBEMEX only imports this namespace (DataTemplates/BasketProductTemplate.xaml.cs) and uses
     /// none of its types; this internal type makes the namespace exist so the using binds.
-    /// (010's LinkerPleaseInclude names Expander, but 010 is not built.)
+    /// (RENBEMEX.Droid's LinkerPleaseInclude names Expander, but RENBEMEX.Droid is not built.)
     /// </summary>
     internal static class NamespaceAnchor
     {
