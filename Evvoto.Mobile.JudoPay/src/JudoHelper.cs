@@ -240,7 +240,7 @@ namespace Evvoto.Mobile.JudoPay
             judo.ConsumerReference = user.ConsumerReference;
             judo.PaymentReference =
                 $"{EncodeToBase64Format($"{user.CardId}:{DateTime.Now:yyMMddHHmmssfff}")}-TOPUP";
-            judo.Amount = Convert.ToDecimal(amount);
+            judo.Amount = amount;
             judo.Currency = GetCurrency();
             judo.MetaData = new Dictionary<string, string>
             {

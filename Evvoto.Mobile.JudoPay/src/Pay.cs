@@ -3,7 +3,6 @@ using System.Reactive.Disposables;
 using Evvoto.Mobile.Core;
 using Evvoto.Mobile.Core.Interfaces;
 using Evvoto.Mobile.Core.Models.Api;
-using Evvoto.Mobile.Core.ViewModel;
 using Evvoto.Mobile.Core.ViewModel.Payments;
 using Evvoto.Mobile.JudoPay;
 using I18NPortable;
@@ -40,7 +39,7 @@ public class Pay : TokenPaymentPage, IViewFor<PayViewModel>
         // reactivating the page never leaves two handlers registered.
         this.WhenActivated(d =>
         {
-            ((BaseViewModel)ViewModel).UserInteraction.RegisterHandler(async interaction =>
+            ViewModel.UserInteraction.RegisterHandler(async interaction =>
             {
                 switch (interaction.Input.InteractionType)
                 {

@@ -5,7 +5,6 @@ using System.Text;
 using Evvoto.Mobile.Core;
 using Evvoto.Mobile.Core.Interfaces;
 using Evvoto.Mobile.Core.Models.Api;
-using Evvoto.Mobile.Core.ViewModel;
 using Evvoto.Mobile.Core.ViewModel.Payments;
 using Evvoto.Mobile.JudoPay;
 using I18NPortable;
@@ -46,7 +45,7 @@ public class TopUp : TokenPaymentPage, IViewFor<TopUpViewModel>
         // answer true, and a yes/no prompt answers with the button pressed.
         this.WhenActivated(d =>
         {
-            ((BaseViewModel)ViewModel).UserInteraction.RegisterHandler(async interaction =>
+            ViewModel.UserInteraction.RegisterHandler(async interaction =>
             {
                 switch (interaction.Input.InteractionType)
                 {
