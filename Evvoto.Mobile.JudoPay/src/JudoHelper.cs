@@ -356,8 +356,6 @@ namespace Evvoto.Mobile.JudoPay
             var token = Crypto.DecryptString(paymentConfiguration.Gateway, Environment.GetEnvironmentVariable("RENBEMEX_JUDO_GATEWAY_PASSPHRASE") ?? "<GATEWAY_DECRYPTION_KEY>");
             if (!ContainsCorrectString(token)) throw new Exception("Incorrectly formated string");
 
-            var part1 = GetPart(token, true);
-            var part2 = GetPart(token, false);
             return GetPart(token, true);
         }
     }

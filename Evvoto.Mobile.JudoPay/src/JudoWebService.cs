@@ -47,12 +47,11 @@ public class JudoWebService : IJudoWebService
     {
         // Only an ApiException triggers a retry. Up to 3 retries are made 300 ms apart, so there
         // are at most 4 attempts, and any other exception passes straight out.
-        var apiResponse = await Policy.Handle<ApiException>()
+        return await Policy.Handle<ApiException>()
             .RetryAsync(3, async (exception, retryCount) => { await Task.Delay(300).ConfigureAwait(false); }).ExecuteAsync(async () =>
             {
                 return await (await method()).Resolve();
             });
-        return apiResponse;
     }
 
     /// <summary>
