@@ -31,9 +31,9 @@ namespace Evvoto.Mobile.Core.Features
         }
         public async Task <ApiOrderVerify > Execute (SourceCache <BasketProduct, string > products, DateTime selectedTime )
         {
-            // A null default is returned when the user is missing from the cache, and the email
-            // read below then throws.
-            var user = _cacheService.Get( CacheKeys.UserKey (_userService.UserId ) , ( ApiCurrentUser ) null ) ;
+            // A user missing from the cache is read from the server.
+            var user = _cacheService.Get( CacheKeys.UserKey (_userService.UserId ) , ( ApiCurrentUser ) null )
+                ?? JsonConvert.DeserializeObject <ApiCurrentUser >(await _chupacabraService.GetCurrentUser (CancellationToken.Token ) ) ;
             var discounts = 0m ;
             if (_basketService.PromotionEnquiries != null )
             {
@@ -44,7 +44,7 @@ namespace Evvoto.Mobile.Core.Features
             ApiOrderCheckoutPost model = new ApiOrderCheckoutPost
             {
                 email = user.email , isTest = false , locationId = _userService.LocationId , siteId = _userService.SiteId ,
-                orderDate = ParseToApiFormat (selectedTime.ToString( ) ) , currencyId = 0 , cardId = _userService.CardId ,
+                orderDate = ParseToApiFormat (selectedTime.ToLocalTime( ).ToString( ) ) , currencyId = 0 , cardId = _userService.CardId ,
                 channelId = _appConfig.ChannelId , totalDiscounts = discounts , orderTypeId = _siteService.DeliveryOption , vatTypeId = _basketService.VatType ,
                 deliveryLocationId = _basketService.DeliveryLocation , deliveryLocationName = _basketService.DeliveryLocationName ?? "" ,
                 specialInstructions = _basketService.SpecialInstructions ?? String.Empty , orderLines = products.Items.Select (p => new ApiOrderLines
@@ -52,7 +52,7 @@ namespace Evvoto.Mobile.Core.Features
                         price = p.ProductPrice , menuProductId = p.MenuProductId , productId = p.ProductId , productGroupId = p.MenuCategoryId ,
                         productGroupDescription = p.MenuCategoryDescription , shortDescription = p.ProductName , qty = 1 ,
                         vat = 0 , vatable = true ,
-                        discount = Math.Round (_basketService.PromotionEnquiries?.FirstOrDefault (promotion => promotion.productId == p.ProductId )?.discountValue ?? 0 , 2 ) ,
+                        discount = Math.Round ((_basketService.PromotionEnquiries?.FirstOrDefault (promotion => promotion.productId == p.ProductId )?.discountValue ?? 0 ) / products.Items.Count (x => x.ProductId == p.ProductId ) , 2 ) ,
                         orderLineOptions = p.Extras.Select(e =>
                             {
                                 // Only multiple-choice extras carry their own quantity; all other
@@ -84,7 +84,8 @@ namespace Evvoto.Mobile.Core.Features
         }
         /// <summary>
         /// This appends the local UTC offset to a time string that has no "+" and then
-        /// re-emits it in round-trip "o" format.
+        /// re-emits it in round-trip "o" format. The selected time, in UTC, is turned into local
+        /// time before it comes here.
         /// </summary>
         private string ParseToApiFormat (string current)
         {

@@ -32,21 +32,18 @@ namespace Evvoto.Mobile.Core.Features
         }
         public async Task <ApiMultipleOrderVerify  > Execute (SourceCache <BasketProduct, string > products )
         {
-            // A null user from the cache makes the email read in the loop below throw.
-            var user = _cacheService.Get( CacheKeys.UserKey (_userService.UserId ) , ( ApiCurrentUser ) null ) ;
-            var discounts = 0m ;
-            if (_basketService.PromotionEnquiries != null )
-            {
-                discounts = Math.Round (_basketService.PromotionEnquiries.Sum (x => x.discountValue ) , 2 ) ;
-            }
+            // A user missing from the cache is read from the server.
+            var user = _cacheService.Get( CacheKeys.UserKey (_userService.UserId ) , ( ApiCurrentUser ) null )
+                ?? JsonConvert.DeserializeObject <ApiCurrentUser >(await _chupacabraService.GetCurrentUser (CancellationToken.Token ) ) ;
             List <ApiOrderCheckoutPost> ListOfModels = new List <ApiOrderCheckoutPost >( ) ;
             //groupby produces an IGROUPING<TKEY,TVALUE> whereas we need to convert them to list to be added in the ApiOrderChckout version (which has orderLines property as List type)
             var groupbyTime = products.Items.GroupBy (p => p.OrderDate) ;
             //group by takes the products in the basket and outputs them according to the time they should be delivered
             foreach (var selectedtime in groupbyTime )
             {
-                // Every model carries the full basket discount total rather than a share of it,
-                // while line discounts come from the matching promotion.
+                // Each model carries its own products' share of the discounts: a product's
+                // promotion discount is split evenly over its units in the basket.
+                var discounts = Math.Round (selectedtime.Sum (p => (_basketService.PromotionEnquiries?.FirstOrDefault (promotion => promotion.productId == p.ProductId )?.discountValue ?? 0 ) / products.Items.Count (x => x.ProductId == p.ProductId ) ) , 2 ) ;
                 ApiOrderCheckoutPost model = new ApiOrderCheckoutPost
                 {
                     email = user.email , addressId = _basketService.DeliveryAddress.addressId, isTest = false , locationId = _userService.LocationId , siteId = _userService.SiteId ,
@@ -59,7 +56,7 @@ namespace Evvoto.Mobile.Core.Features
                             price = p.ProductPrice , menuProductId = p.MenuProductId , productId = p.ProductId , productGroupId = p.MenuCategoryId ,
                             productGroupDescription = p.MenuCategoryDescription , shortDescription = p.ProductName , qty = 1 ,
                             vat = 0 , vatable = true ,
-                            discount = Math.Round (_basketService.PromotionEnquiries?.FirstOrDefault (promotion => promotion.productId == p.ProductId )?.discountValue ?? 0 , 2 ) ,
+                            discount = Math.Round ((_basketService.PromotionEnquiries?.FirstOrDefault (promotion => promotion.productId == p.ProductId )?.discountValue ?? 0 ) / products.Items.Count (x => x.ProductId == p.ProductId ) , 2 ) ,
                             orderLineOptions = p.Extras.Select(e => new ApiOrderLineOptions
                             {
                                 price = e.Price , productOptionId = e.Id , qty = e.Quantity, vatable = true , vat = 0 , shortDescription = e.Name

@@ -81,6 +81,8 @@ namespace RENBEMEX.Tests
             var checkout = CroissantCheckout(phone);
             Caller.Until(() => phone.Main.Run(() => checkout.CanPayWithBalance), "paying from the balance");
             Assert.Equal("Pay £1.40 from balance", phone.Main.Run(() => checkout.PayWithBalanceText));
+            // The order is verified with the user read from the server when the cache has lost it.
+            phone.Main.Run(() => Locator.Current.GetService<ICacheService>().Delete(Evvoto.Mobile.Core.CacheKeys.UserKey(UserOf(phone))));
 
             Caller.Run(phone, checkout.PayWithBalance);
 

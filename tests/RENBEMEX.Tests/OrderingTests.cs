@@ -130,6 +130,8 @@ namespace RENBEMEX.Tests
             phone.Tap("Pay £1.40 with points");
             Assert.Contains("£1.40", phone.WaitFor("Total paid"));
             Assert.Equal(860, _server.Store.CardPointsOf(_server.Store.FindUser("collect@ordering.test").userId));
+            // The order is for the collection time shown, in this phone's time zone.
+            Assert.Equal(new TimeSpan(23, 45, 0), _server.Store.Orders.Single(o => o.userId == _server.Store.FindUser("collect@ordering.test").userId).orderDate.TimeOfDay);
 
             phone.Tap("My order");
             phone.WaitFor("Order details");
