@@ -94,16 +94,16 @@ namespace Evvoto.Mobile.Core.Services
             _siteService = siteService ?? Locator.Current.GetService<ISiteService>();
             _userService = userService ?? Locator.Current.GetService<IUserService>();
 
-            // Every change set on Products lowers MaxItems by the whole current count, not by the
-            // change. For example, with MaxItems 10 and products added one at a time, the count
-            // goes 1, 2, 3 and MaxItems goes 9, 7, 4. Nothing happens while MaxItems is -1 or 0.
+            // Every change set on Products lowers MaxItems by the products it adds and raises it
+            // by those it removes. For example, with MaxItems 10 and products added one at a time,
+            // MaxItems goes 9, 8, 7. Nothing happens while MaxItems is -1 or 0.
             Products
                 .Connect()
                 .Do(x =>
                 {
                     if (MaxItems > 0)
                     {
-                        MaxItems -= Products.Count;
+                        MaxItems -= x.Adds - x.Removes;
                     }
                 }).Subscribe();
         }
@@ -412,8 +412,7 @@ namespace Evvoto.Mobile.Core.Services
 
         /// <summary>
         /// Rebuilds Favourites from the server. Each favourite id is also written onto the matching
-        /// menu product in the site categories; a favourite with no matching menu product throws
-        /// there.
+        /// menu product in the site categories, where there is one.
         /// </summary>
         public async Task GetFavourites()
         {
@@ -429,7 +428,11 @@ namespace Evvoto.Mobile.Core.Services
 
                 Products.Items.FirstOrDefault(x => x.ProductId == fav.productId);
 
-                product.favouriteProductId = fav.userFavouriteProductId;
+                // A favourite whose product is not on this site's menu has nothing to mark.
+                if (product != null)
+                {
+                    product.favouriteProductId = fav.userFavouriteProductId;
+                }
 
                 res.Add(product);
             }

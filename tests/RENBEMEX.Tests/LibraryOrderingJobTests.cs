@@ -52,7 +52,9 @@ namespace RENBEMEX.Tests
         {
             var phone = NewCustomer("favourites.test");
             var user = UserOf(phone);
-            List<int> Favourite() => _server.Store.Seed.favourites.SingleOrDefault(f => f.userId == user)?.UserFavouriteProductOptions.Select(o => o.productOptionId).ToList();
+            List<int> Favourite() => _server.Store.Seed.favourites.SingleOrDefault(f => f.userId == user && f.productId == 101)?.UserFavouriteProductOptions.Select(o => o.productOptionId).ToList();
+            // A favourite from the kiosk's menu, which this site's menu does not hold.
+            phone.Main.Run(() => Locator.Current.GetService<IChupacabraService>().AddToFavouriteProducts(new ApiAddFavouriteProduct { productId = 401 }, CancellationToken.None)).Wait();
             Caller.OpenMenu(phone, "Riverside", "Riverside Cafe");
             phone.Tap("Flat white");
             phone.WaitFor("Add 1 to basket");
