@@ -183,8 +183,8 @@ namespace Evvoto.Mobile.Core.ViewModel
                 TotalDiscount = CurrencyService.Format(0);
             }
 
-            // TotalDecimalPrice is set before any delivery charge is added, so platform payment
-            // gets the discounted basket without that charge.
+            // TotalDecimalPrice is what platform payment charges: the discounted basket, plus any
+            // delivery charge added below.
             TotalDecimalPrice = basketPrice;
             TotalPrice = CurrencyService.Format(basketPrice);
 
@@ -199,6 +199,7 @@ namespace Evvoto.Mobile.Core.ViewModel
                 );
                 MinimumAmountNotReached = true;
                 basketPrice += BasketService.DeliveryLocationAutomaticCharge;
+                TotalDecimalPrice = basketPrice;
                 TotalPrice = CurrencyService.Format(basketPrice);
             }
             else {
@@ -228,9 +229,10 @@ namespace Evvoto.Mobile.Core.ViewModel
             var currentDayOfWeek = (int)DateTime.Today.DayOfWeek;
             var parsed = currentDayOfWeek == 0 ? 7 : currentDayOfWeek;
             var siteTime = siteTimes.FirstOrDefault(x => x.dayOfWeek == parsed);
-            // FirstOrDefault returns null when the site has no entry for today, and this line then
-            // throws.
-            OrderingTime = siteTime.startTimeOrdering + " - " + siteTime.endTimeOrdering;
+            // A site with no entry for today shows no ordering time.
+            if (siteTime != null) {
+                OrderingTime = siteTime.startTimeOrdering + " - " + siteTime.endTimeOrdering;
+            }
 
         }
 
