@@ -59,12 +59,12 @@ namespace Evvoto.Mobile.Core.ViewModel
         [ObservableAsProperty]
         public bool Loading { get; }
 
-        public ReactiveCommand<Unit, IEnumerable<ApiLocation>> LoadLocations { get; }
-        public ReactiveCommand<Unit, IEnumerable<ApiSite>> LoadSite { get; }
-        public ReactiveCommand<int, IEnumerable<ApiDeliveryLocation>> LoadDeliveryLocations { get; }
-        public ReactiveCommand<Unit, IEnumerable<ApiVatType>> LoadVatTypes { get; }
+        [Reactive] public ReactiveCommand<Unit, IEnumerable<ApiLocation>> LoadLocations { get; private set; }
+        [Reactive] public ReactiveCommand<Unit, IEnumerable<ApiSite>> LoadSite { get; private set; }
+        [Reactive] public ReactiveCommand<int, IEnumerable<ApiDeliveryLocation>> LoadDeliveryLocations { get; private set; }
+        [Reactive] public ReactiveCommand<Unit, IEnumerable<ApiVatType>> LoadVatTypes { get; private set; }
 
-        public ReactiveCommand<Unit, Unit> SetValues { get; }
+        [Reactive] public ReactiveCommand<Unit, Unit> SetValues { get; private set; }
 
         public ReactiveCommand<Unit, Unit> BeforeStep { get; }
         public ReactiveCommand<SelectableStep, Unit> SelectStep { get; }
@@ -286,8 +286,10 @@ namespace Evvoto.Mobile.Core.ViewModel
             .ToPropertyEx(this, x => x.Loading);
 
             // InvokeCommand watches the LoadLocations property itself, so the command assigned
-            // further down is still used. The same applies to the other step loaders.
-            this.WhenAnyValue(x => x.Step)
+            // further down is still used. The same applies to the other step loaders and
+            // SetValues. InvokeCommand drops the values sent before the command is there, so the
+            // first step is sent again when LoadLocations is assigned.
+            this.WhenAnyValue(x => x.Step, x => x.LoadLocations, (step, _) => step)
                 .Where(x => x == OrderStep.Location)
                 .Select(_ => Unit.Default)
                 .InvokeCommand(this, x => x.LoadLocations);
