@@ -29,6 +29,7 @@ namespace Evvoto.Mobile.Core.ViewModel
         readonly ISiteService _siteService;
         List<ApiLocation> _locations;
         List<ApiSite> _sites;
+        int _fills;
 
 
         [Reactive]
@@ -96,12 +97,15 @@ namespace Evvoto.Mobile.Core.ViewModel
                 .CombineLatest(StartDeliveryOrdering.IsExecuting, (ordering, deliveryOrdering) => ordering || deliveryOrdering)
                 .ToProperty(this, nameof(Loading));
 
-            // When ApiOrders is null, orders are fetched and assigned; a non-null assignment then
-            // triggers the subscription that fills Orders.
+            // When ApiOrders is null, Load fetches the orders and Loaded assigns them; a non-null
+            // assignment then triggers the subscription that fills Orders.
             this.WhenAnyValue(x => x.ApiOrders)
                 .Where(orders => orders == null)
-                .Subscribe(async x => ApiOrders = await LoadExecute())
+                .Select(_ => Unit.Default)
+                .InvokeCommand(Load)
                 .DisposeWith(Disposables);
+
+            Load.Subscribe(Loaded).DisposeWith(Disposables);
 
             this.WhenAnyValue(x => x.ApiOrders)
                 .Where(x => x != null)
@@ -177,6 +181,8 @@ namespace Evvoto.Mobile.Core.ViewModel
         /// </summary>
         async Task Populate(IEnumerable<OrderDoneViewModel> orders)
         {
+            // A newer fill stops this one, so two fills never add to the list together.
+            var fill = ++_fills;
 
             if (Orders == null)
             {
@@ -189,6 +195,11 @@ namespace Evvoto.Mobile.Core.ViewModel
 
             foreach (var order in orders)
             {
+                if (fill != _fills)
+                {
+                    return;
+                }
+
                 Orders.Add(order);
                 // The 15 ms pause between adds makes rows appear one after another; 20 orders take
                 // about 300 ms to list.
