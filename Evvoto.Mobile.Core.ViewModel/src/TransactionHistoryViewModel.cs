@@ -116,6 +116,8 @@ namespace Evvoto.Mobile.Core.ViewModel
                 case PromotionTimePeriod.OneYear:
                     // This case keeps the last twelve months.
                     return data.Where(x => x.Date > DateTime.Now.AddMonths(-12)).ToList().ToViewModel();
+                case PromotionTimePeriod.ThreeYears:
+                    return data.Where(x => x.Date > DateTime.Now.AddYears(-3)).ToList().ToViewModel();
                 case PromotionTimePeriod.OneMonth:
                 default:
                     // OneMonth and any unlisted value share this cutoff. The comparison is strict,
