@@ -5,7 +5,7 @@ namespace Evvoto.Mobile.Core.Features
 {
     /// <summary>
     /// Builds a local successful result for a balance payment of multiple orders without calling
-    /// the server. As in the single-order balance result, the amount is zero and the reason "freeItem".
+    /// the server. As in the single-order balance result, the amount is the verified total.
     /// </summary>
     public class FeatureBasketMultiplePayBalanceOrder : CancellableFeature, IFeatureBasketMultiplePayBalanceOrder
     {
@@ -13,9 +13,9 @@ namespace Evvoto.Mobile.Core.Features
         {
             return new ApiOrderPayResult
             {
-                amount = System.Convert.ToDecimal(0),
+                amount = System.Convert.ToDecimal(verify.priceTotal),
                 date = System.DateTime.UtcNow.ToString("o"),
-                reason = "freeItem",
+                reason = "Balance Payment",
                 result = "success",
                 transactionId = System.DateTime.UtcNow.Ticks.ToString(),
                 paymentReference = verify.checkoutId

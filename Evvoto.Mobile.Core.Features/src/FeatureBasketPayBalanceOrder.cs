@@ -11,13 +11,12 @@ namespace Evvoto.Mobile.Core.Features
     {
         public ApiOrderPayResult Execute(ApiOrderVerify verify)
         {
-            // Amount is always zero and the reason reads "freeItem", matching the free-order
-            // result field for field.
+            // The verified total is paid from the balance.
             return new ApiOrderPayResult
             {
-                amount = System.Convert.ToDecimal(0),
+                amount = verify.priceTotal,
                 date = System.DateTime.UtcNow.ToString("o"),
-                reason = "freeItem",
+                reason = "Balance Payment",
                 result = "success",
                 transactionId = System.DateTime.UtcNow.Ticks.ToString(),
                 paymentReference = verify.checkoutId
