@@ -61,20 +61,19 @@ namespace Evvoto.Mobile.Core.Services
             {
                 if (newtransactions2.rewardTransactions != null && newtransactions2.rewardTransactions.Any())
                 {
-                    // Reward transactions are de-duplicated by transaction id. The other lists use
-                    // default equality, so entries that match in content but are separate objects
-                    // may be kept twice.
+                    // Reward transactions are de-duplicated by transaction id. The adjustments have
+                    // no type of their own, so they are de-duplicated by their JSON.
                     Transactions.rewardTransactions = (Transactions.rewardTransactions ?? newtransactions2.rewardTransactions).Union(newtransactions2.rewardTransactions, ApiRewardTransaction.RewardTransactionIdComparer).ToList();
                 }
 
                 if (newtransactions2.cardBalanceAdjustments != null && newtransactions2.cardBalanceAdjustments.Any())
                 {
-                    Transactions.cardBalanceAdjustments = (Transactions.cardBalanceAdjustments ?? newtransactions2.cardBalanceAdjustments).Union(newtransactions2.cardBalanceAdjustments).ToArray();
+                    Transactions.cardBalanceAdjustments = (Transactions.cardBalanceAdjustments ?? newtransactions2.cardBalanceAdjustments).Concat(newtransactions2.cardBalanceAdjustments).GroupBy(x => JsonConvert.SerializeObject(x)).Select(x => x.First()).ToArray();
                 }
 
                 if (newtransactions2.cardPointsAdjustments != null && newtransactions2.cardPointsAdjustments.Any())
                 {
-                    Transactions.cardPointsAdjustments = (Transactions.cardPointsAdjustments ?? newtransactions2.cardPointsAdjustments).Union(newtransactions2.cardPointsAdjustments).ToList();
+                    Transactions.cardPointsAdjustments = (Transactions.cardPointsAdjustments ?? newtransactions2.cardPointsAdjustments).Concat(newtransactions2.cardPointsAdjustments).GroupBy(x => JsonConvert.SerializeObject(x)).Select(x => x.First()).ToList();
                 }
 
             }
