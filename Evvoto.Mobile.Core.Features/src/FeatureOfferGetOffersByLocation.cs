@@ -60,6 +60,9 @@ namespace Evvoto.Mobile.Core.Features
                                     return (!reward.rewardAttributes.Any(att => att.value.ToLower() == ("site")) || !reward.rewardAttributes.Any(att => location.Sites.Any(site => site.code?.ToLower() == att.value.ToLower()))) &&
                                            (!reward.rewardAttributes.Any(att => att.value.ToLower() == "segment") || !reward.rewardAttributes.AnyAsync(async att => await IsSegmentLinkedToCard(att)).Result);
                                 }
+
+                                // A reward with no attributes has no site or segment to leave it out.
+                                return true;
                             }
                         }
 
@@ -84,7 +87,7 @@ namespace Evvoto.Mobile.Core.Features
 
                         // Location attribute values are parsed as integers. A non-empty value that
                         // is not numeric throws from int.Parse.
-                        if (reward.rewardAttributes.Any(x => x.attributeId == (int)RewardAttributes.Location))
+                        if (reward.rewardAttributes?.Any(x => x.attributeId == (int)RewardAttributes.Location) == true)
                         {
                             foreach (var item in reward.rewardAttributes)
                             {

@@ -66,6 +66,7 @@ namespace RENBEMEX.Tests
 
             var screen = app.Phone.WaitFor("Lunch club");
             Assert.Contains("Welcome gift", screen);
+            Assert.Contains("Free refill", screen);
             Assert.Contains("Coffee card", screen);
             Assert.Contains("6 more to go", screen);
         }
