@@ -65,7 +65,9 @@ namespace Evvoto.Mobile.Core.Features
             ApiEvoucherNew evoucher)
         {
             var paymentSelected = await _paymentService.GetDefault();
-            var user = _userService.GetCurrent();
+            // A user missing from the cache is read from the server.
+            var user = _userService.GetCurrent()
+                ?? JsonConvert.DeserializeObject<ApiCurrentUser>(await _chupacabraService.GetCurrentUser(CancellationToken.Token));
             return new PostEvoucherCompleteTransaction
             {
                 amount = payResult.amount,

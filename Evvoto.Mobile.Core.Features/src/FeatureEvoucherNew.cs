@@ -31,7 +31,9 @@ namespace Evvoto.Mobile.Core.Features
 
         public async Task<ApiEvoucherNew> Execute(ApiEvoucher evoucher)
         {
-            var request = Evouchers(evoucher, _userService.GetCurrent());
+            // A user missing from the cache is read from the server.
+            var request = Evouchers(evoucher, _userService.GetCurrent()
+                ?? JsonConvert.DeserializeObject<ApiCurrentUser>(await _chupacabraService.GetCurrentUser(CancellationToken.Token)));
             var evoucherNew = await _chupacabraService.NewEvoucher(request, CancellationToken.Token);
             // Returns null if the server returns an empty list; an empty or null body also
             // yields null.

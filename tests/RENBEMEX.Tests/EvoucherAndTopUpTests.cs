@@ -153,6 +153,8 @@ namespace RENBEMEX.Tests
             Run(app, purchase.Load);
             Assert.Equal(new[] { "BUS 10 TRIPS £15.00", "COFFEE 5 CUPS £10.00" }, purchase.Evouchers.Select(e => e.Description + " " + e.Price));
 
+            // The voucher is ordered and paid for by the user read from the server when the cache has lost it.
+            app.Phone.Main.Run(() => Locator.Current.GetService<ICacheService>().Delete(Evvoto.Mobile.Core.CacheKeys.UserKey(user.userId)));
             app.Phone.Main.Run(() => purchase.Selected = purchase.Evouchers[0]);
             var summary = Shown<EvoucherSummaryViewModel>(app);
             Run(app, summary.Load);
