@@ -41,14 +41,11 @@ namespace Evvoto.Mobile.Core.Features
             //group by takes the products in the basket and outputs them according to the time they should be delivered
             foreach (var selectedtime in groupbyTime )
             {
-                // Each model carries its own products' share of the discounts: a product's
-                // promotion discount is split evenly over its units in the basket.
-                var discounts = Math.Round (selectedtime.Sum (p => (_basketService.PromotionEnquiries?.FirstOrDefault (promotion => promotion.productId == p.ProductId )?.discountValue ?? 0 ) / products.Items.Count (x => x.ProductId == p.ProductId ) ) , 2 ) ;
                 ApiOrderCheckoutPost model = new ApiOrderCheckoutPost
                 {
                     email = user.email , addressId = _basketService.DeliveryAddress.addressId, isTest = false , locationId = _userService.LocationId , siteId = _userService.SiteId ,
                     orderDate = ParseToApiFormat (selectedtime.Key.ToString( ) ) , currencyId = 0 , cardId = _userService.CardId ,
-                    channelId = _appConfig.ChannelId , totalDiscounts = discounts , orderTypeId = _siteService.DeliveryOption , vatTypeId = _basketService.VatType ,
+                    channelId = _appConfig.ChannelId , orderTypeId = _siteService.DeliveryOption , vatTypeId = _basketService.VatType ,
                     deliveryLocationId = _basketService.DeliveryLocation , deliveryLocationName = _basketService.DeliveryLocationName ?? "" ,
                     specialInstructions = _basketService.SpecialInstructions ?? String.Empty ,
                     orderLines = selectedtime.Select (p => new ApiOrderLines
@@ -63,6 +60,9 @@ namespace Evvoto.Mobile.Core.Features
                             } ).ToList()
                         } ).ToList( )
                 } ;
+                // Each order carries its own lines' discounts, a product's promotion discount
+                // being split evenly over its units in the basket.
+                model.totalDiscounts = model.orderLines.Sum (line => line.discount ) ;
                 ListOfModels.Add (model ) ;
 
             }
