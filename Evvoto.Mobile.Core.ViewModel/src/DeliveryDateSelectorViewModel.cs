@@ -26,7 +26,6 @@ namespace Evvoto.Mobile.Core.ViewModel
         public ReactiveCommand<Unit, Unit> Load { get; }
         public ReactiveCommand<Unit, Unit> GoToCategorySelection { get; }
 
-        [Reactive]
         public ObservableCollection<DeliveryDateViewModel> DeliveryDates
         {
             get => _deliveryDates;
@@ -38,7 +37,6 @@ namespace Evvoto.Mobile.Core.ViewModel
         /// </summary>
         public bool Loading => _isLoading?.Value ?? false;
 
-        [Reactive]
         public DeliveryDateViewModel SelectedDate
         {
             get => _selectedDate;

@@ -26,7 +26,6 @@ namespace Evvoto.Mobile.Core.ViewModel
 		public ReactiveCommand<Unit, Unit> GoToDeliveryCheckout { get; }
 		public ReactiveCommand<Unit, Unit> GoToCategorySelection { get; }
 
-		[Reactive]
 		public ObservableCollection<DeliveryDateViewModel> DeliveryDates
 		{
 			get => _deliveryDates;
@@ -34,7 +33,6 @@ namespace Evvoto.Mobile.Core.ViewModel
 		}
 		public bool Loading => _isLoading?.Value ?? false;
 
-		[Reactive]
 		public DeliveryDateViewModel SelectedDate
 		{
 			get => _selectedDate;

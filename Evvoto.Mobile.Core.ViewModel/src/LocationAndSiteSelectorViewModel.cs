@@ -42,19 +42,16 @@ namespace Evvoto.Mobile.Core.ViewModel
         private ObservableAsPropertyHelper<bool> _isLoadingLocations;
         private ObservableAsPropertyHelper<bool> _isLoadingSites;
 
-        [Reactive]
         public ApiLocation SelectedLocation
         {
             get => _selectedLocation;
             set => this.RaiseAndSetIfChanged(ref _selectedLocation, value);
         }
-        [Reactive]
         public ApiSite SelectedSite
         {
             get => _selectedSite;
             set => this.RaiseAndSetIfChanged(ref _selectedSite, value);
         }
-        [Reactive]
         public SelectionStatus Status
         {
             get => _status;

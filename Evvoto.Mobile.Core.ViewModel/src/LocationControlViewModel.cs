@@ -18,7 +18,6 @@ namespace Evvoto.Mobile.Core.ViewModel
 
         private string _selected;
 
-        [Reactive]
         public string Selected
         {
             get => _selected;

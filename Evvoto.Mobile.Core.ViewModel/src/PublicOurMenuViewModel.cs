@@ -29,7 +29,6 @@ namespace Evvoto.Mobile.Core.ViewModel
 
         #region Properties
 
-        [Reactive]
         public ObservableCollection<MenuCategoryViewModel> Categories
         {
             get { return categories_el; }
@@ -39,7 +38,6 @@ namespace Evvoto.Mobile.Core.ViewModel
             }
         }
 
-        [Reactive]
         public ObservableCollection<MenuProductViewModel> Products
         {
             get { return products_el; }
@@ -49,7 +47,6 @@ namespace Evvoto.Mobile.Core.ViewModel
             }
         }
 
-        [Reactive]
         public MenuCategoryViewModel SelectedCategory
         {
             get { return selectedCategory_el; }
@@ -59,7 +56,6 @@ namespace Evvoto.Mobile.Core.ViewModel
             }
         }
 
-        [Reactive]
         public MenuProductViewModel Selected
         {
             get { return selected; }

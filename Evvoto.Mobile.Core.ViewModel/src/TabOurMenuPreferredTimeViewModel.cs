@@ -75,39 +75,39 @@ namespace Evvoto.Mobile.Core.ViewModel
 
         public ReactiveCommand<MenuCategoryViewModel, Unit> ConfigureCategoryProducts { get; }
 
-        [Reactive] public ObservableCollection<MenuCategoryViewModel> Categories { get => categories; set => this.RaiseAndSetIfChanged(ref categories, value); }
+        public ObservableCollection<MenuCategoryViewModel> Categories { get => categories; set => this.RaiseAndSetIfChanged(ref categories, value); }
 
-        [Reactive] public ObservableCollection<MenuProductViewModel> Products { get => products; set => this.RaiseAndSetIfChanged(ref products, value); }
+        public ObservableCollection<MenuProductViewModel> Products { get => products; set => this.RaiseAndSetIfChanged(ref products, value); }
 
-        [Reactive] public ObservableCollection<DateTime> Times { get => times; set => this.RaiseAndSetIfChanged(ref times, value); }
+        public ObservableCollection<DateTime> Times { get => times; set => this.RaiseAndSetIfChanged(ref times, value); }
 
-        [Reactive] public MenuCategoryViewModel SelectedCategory { get => selectedCategory; set => this.RaiseAndSetIfChanged(ref selectedCategory, value); }
+        public MenuCategoryViewModel SelectedCategory { get => selectedCategory; set => this.RaiseAndSetIfChanged(ref selectedCategory, value); }
 
-        [Reactive] public MenuProductViewModel SelectedProduct { get => selectedProduct; set => this.RaiseAndSetIfChanged(ref selectedProduct, value); }
+        public MenuProductViewModel SelectedProduct { get => selectedProduct; set => this.RaiseAndSetIfChanged(ref selectedProduct, value); }
 
-        [Reactive] public bool ShowCategories { get => showCategories; set => this.RaiseAndSetIfChanged(ref showCategories, value); }
+        public bool ShowCategories { get => showCategories; set => this.RaiseAndSetIfChanged(ref showCategories, value); }
 
-        [Reactive] public int TotalBasketProducts { get => totalBasketProducts; set => this.RaiseAndSetIfChanged(ref totalBasketProducts, value); }
+        public int TotalBasketProducts { get => totalBasketProducts; set => this.RaiseAndSetIfChanged(ref totalBasketProducts, value); }
 
-        [Reactive] public string BasketPrice { get => basketPrice; set => this.RaiseAndSetIfChanged(ref basketPrice, value); }
+        public string BasketPrice { get => basketPrice; set => this.RaiseAndSetIfChanged(ref basketPrice, value); }
 
-        [Reactive] public DateTime SelectedTime { get => selectedTime; set => this.RaiseAndSetIfChanged(ref selectedTime, value); }
+        public DateTime SelectedTime { get => selectedTime; set => this.RaiseAndSetIfChanged(ref selectedTime, value); }
 
-        [Reactive] public bool ShowTimeSelector { get => showTimeSelector; set => this.RaiseAndSetIfChanged(ref showTimeSelector, value); }
+        public bool ShowTimeSelector { get => showTimeSelector; set => this.RaiseAndSetIfChanged(ref showTimeSelector, value); }
 
-        [Reactive] public bool ShowTimeInformation { get => showTimeInformation; set => this.RaiseAndSetIfChanged(ref showTimeInformation, value); }
+        public bool ShowTimeInformation { get => showTimeInformation; set => this.RaiseAndSetIfChanged(ref showTimeInformation, value); }
 
-        [Reactive] public bool ShowMenuCategoryInformation { get => showMenuCategoryInformation; set => this.RaiseAndSetIfChanged(ref showMenuCategoryInformation, value); }
+        public bool ShowMenuCategoryInformation { get => showMenuCategoryInformation; set => this.RaiseAndSetIfChanged(ref showMenuCategoryInformation, value); }
 
-        [Reactive] public bool Loading { get => loading; set => this.RaiseAndSetIfChanged(ref loading, value); }
+        public bool Loading { get => loading; set => this.RaiseAndSetIfChanged(ref loading, value); }
 
-        [Reactive] public bool Loaded { get => loaded; set => this.RaiseAndSetIfChanged(ref loaded, value); }
+        public bool Loaded { get => loaded; set => this.RaiseAndSetIfChanged(ref loaded, value); }
 
-        [Reactive] public bool CanChangeProductCategory { get => canChangeProductCategory; set => this.RaiseAndSetIfChanged(ref canChangeProductCategory, value); }
+        public bool CanChangeProductCategory { get => canChangeProductCategory; set => this.RaiseAndSetIfChanged(ref canChangeProductCategory, value); }
 
-        [Reactive] public OpeningTimesViewModel OpeningTimes { get => openingTimes; set => this.RaiseAndSetIfChanged(ref openingTimes, value); }
+        public OpeningTimesViewModel OpeningTimes { get => openingTimes; set => this.RaiseAndSetIfChanged(ref openingTimes, value); }
 
-        [Reactive] public MenuCategoryTimesViewModel MenuCategoryTimes { get => menuCategoryTimes; set => this.RaiseAndSetIfChanged(ref menuCategoryTimes, value); }
+        public MenuCategoryTimesViewModel MenuCategoryTimes { get => menuCategoryTimes; set => this.RaiseAndSetIfChanged(ref menuCategoryTimes, value); }
 
         public string SiteName => siteName?.Value;
 

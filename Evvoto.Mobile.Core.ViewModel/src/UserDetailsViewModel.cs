@@ -57,53 +57,45 @@ namespace Evvoto.Mobile.Core.ViewModel
         private ObservableAsPropertyHelper<ApiCurrentUser> _current;
         private ObservableAsPropertyHelper<bool> _updatingUser;
 
-        [Reactive]
         public string Initials
         {
             get => _initials;
             set => this.RaiseAndSetIfChanged(ref _initials, value);
         }
-        [Reactive]
         public EntryUnderlinedViewModel FirstName
         {
             get => _firstName;
             set => this.RaiseAndSetIfChanged(ref _firstName, value);
         }
-        [Reactive]
         public EntryUnderlinedViewModel LastName
         {
             get => _lastName;
             set => this.RaiseAndSetIfChanged(ref _lastName, value);
         }
-        [Reactive]
         public EntryUnderlinedViewModel Email
         {
             get => _email;
             set => this.RaiseAndSetIfChanged(ref _email, value);
         }
 
-        [Reactive]
         public EntryUnderlinedViewModel DateOfBirth
         {
             get => _dateOfBirth;
             set => this.RaiseAndSetIfChanged(ref _dateOfBirth, value);
         }
 
-        [Reactive]
         public EntryUnderlinedViewModel Gender
         {
             get => _gender;
             set => this.RaiseAndSetIfChanged(ref _gender, value);
         }
 
-        [Reactive]
         public EntryUnderlinedViewModel City
         {
             get => _city;
             set => this.RaiseAndSetIfChanged(ref _city, value);
         }
 
-        [Reactive]
         public EntryUnderlinedViewModel Postcode
         {
             get => _postcode;
@@ -111,55 +103,47 @@ namespace Evvoto.Mobile.Core.ViewModel
         }
 
 
-        [Reactive]
         public EntryUnderlinedViewModel Phone
         {
             get => _phone;
             set => this.RaiseAndSetIfChanged(ref _phone, value);
         }
 
-        [Reactive]
         public ObservableCollection<CheckboxWithTextViewModel> ContactMethods
         {
             get => _contactMethods;
             set => this.RaiseAndSetIfChanged(ref _contactMethods, value);
         }
-        [Reactive]
         public ObservableCollection<ApiUserContactMethod> InitialContactMethods
         {
             get => _initialContactMethods;
             set => this.RaiseAndSetIfChanged(ref _initialContactMethods, value);
         }
 
-        [Reactive]
         public ObservableCollection<ApiGender> Genders
         {
             get => _genders;
             set => this.RaiseAndSetIfChanged(ref _genders, value);
         }
 
-        [Reactive]
         public ApiGender SelectedGender
         {
             get => _selectedGender;
             set => this.RaiseAndSetIfChanged(ref _selectedGender, value);
         }
 
-        [Reactive]
         public ObservableCollection<ApiCity> Cities
         {
             get => _cities;
             set => this.RaiseAndSetIfChanged(ref _cities, value);
         }
 
-        [Reactive]
         public ApiCity SelectedCity
         {
             get => _selectedCity;
             set => this.RaiseAndSetIfChanged(ref _selectedCity, value);
         }
 
-        [Reactive]
         public bool Loading
         {
             get => _loading;

@@ -121,7 +121,7 @@ namespace ReactiveUI.Fody
             var backingField = FindBackingField(type, property);
             if (setter == null || setter.IsStatic || backingField == null || !IsCompilerGenerated(setter))
             {
-                // Get-only or hand-written properties (several already call RaiseAndSetIfChanged) stay as written.
+                // Get-only or hand-written properties stay as written.
                 WriteInfo($"ReactiveUI.Fody: [Reactive] {type.FullName}.{property.Name} is not an instance auto-property with a setter; left as it is.");
                 return false;
             }

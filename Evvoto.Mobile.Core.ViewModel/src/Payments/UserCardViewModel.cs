@@ -33,7 +33,6 @@ namespace Evvoto.Mobile.Core.ViewModel.Payments
 
         #region Properties
 
-        [Reactive]
         public int CardId
         {
             get => cardId;
@@ -42,14 +41,12 @@ namespace Evvoto.Mobile.Core.ViewModel.Payments
             set => this.RaiseAndSetIfChanged(ref cardId, value);
         }
 
-        [Reactive]
         public int UserId
         {
             get => userId;
             set => this.RaiseAndSetIfChanged(ref userId, value);
         }
 
-        [Reactive]
         public string CardToken
         {
             get => cardToken;
@@ -58,21 +55,18 @@ namespace Evvoto.Mobile.Core.ViewModel.Payments
             set => this.RaiseAndSetIfChanged(ref cardToken, value);
         }
 
-        [Reactive]
         public string CardType
         {
             get => cardType;
             set => this.RaiseAndSetIfChanged(ref cardType, value);
         }
 
-        [Reactive]
         public string LastDigits
         {
             get => lastDigits;
             set => this.RaiseAndSetIfChanged(ref lastDigits, value);
         }
 
-        [Reactive]
         public bool IsDefault
         {
             // Setting this does not clear IsDefault on other cards; this class holds no reference
@@ -81,20 +75,17 @@ namespace Evvoto.Mobile.Core.ViewModel.Payments
             set => this.RaiseAndSetIfChanged(ref isDefault, value);
         }
 
-        [Reactive]
         public string ConsumerReference
         {
             get => consumerReference;
             set => this.RaiseAndSetIfChanged(ref consumerReference, value);
         }
 
-        [Reactive]
         public string ConsumerToken
         {
             get => consumerToken;
             set => this.RaiseAndSetIfChanged(ref consumerToken, value);
         }
-        [Reactive]
         public bool Deleted
         {
             get => deleted;
